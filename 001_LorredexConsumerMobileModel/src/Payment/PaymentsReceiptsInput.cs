@@ -1,0 +1,16 @@
+using Lorredex.Consumer.Mobile.Model.Enum.Payment;
+using Lorredex.Consumer.Mobile.Model.Interface;
+using System;
+
+namespace Lorredex.Consumer.Mobile.Model.Payment
+{
+    /// <summary>
+    /// Both dates and the search phrase are nullable and may be omitted.
+    /// </summary>
+    public class PaymentsReceiptsInput
+    {
+        public DateTime? FromDate { get; set; }
+        public DateTime? ToDate { get; set; }
+        public string SearchPhrase { get; set; }
+    }
+}

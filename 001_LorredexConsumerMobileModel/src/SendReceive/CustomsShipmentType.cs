@@ -1,0 +1,33 @@
+namespace Lorredex.Consumer.Mobile.Model.SendReceive
+{
+    /// <summary>
+    /// Customs shipment type.
+    /// </summary>
+    public class CustomsShipmentType
+    {
+        /// <summary>
+        /// Customs shipment type id.
+        /// </summary>
+        public int CustomsShipmentTypeId { get; set; }
+
+        /// <summary>
+        /// Customs shipment type name in English.
+        /// </summary>
+        public string CustomsShipmentTypeNameEN { get; set; }
+
+        /// <summary>
+        /// Customs shipment type name in Faroese.
+        /// </summary>
+        public string CustomsShipmentTypeNameFO { get; set; }
+
+		/// <summary>
+		/// Customs shipment type name in Danish.
+		/// </summary>
+		public string CustomsShipmentTypeNameDA { get; set; }
+
+		/// <summary>
+		/// Customs shipment type name in Icelandic.
+		/// </summary>
+		public string CustomsShipmentTypeNameIS { get; set; }
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using Lorredex.Consumer.Mobile.Model.Logging;
+using Lorredex.Consumer.Mobile.Model.Metrics;
+
+namespace Lorredex.Consumer.Mobile.Service.Logging
+{
+    /// <summary>
+    /// Error reports are sent only after the user has consented to logging. They are filed as
+    /// tickets through MetricsService.CreateTicket.
+    /// </summary>
+    public class ErrorService
+    {
+        /// <summary>
+        /// This is static and defaults to false, so nothing is reported until it is set.
+        /// </summary>
+        public static bool HasConsentedToLogging { get; set; }
+
+        /// <summary>
+        /// This is async void, so callers cannot await it, and any exception from CreateTicket is
+        /// not returned to the caller. The source argument is not included in the ticket.
+        /// </summary>
+        public static async void LogError(string errorMessage, string source, string authToken)
+        {
+            if (HasConsentedToLogging)
+            {
+                await MetricsService.CreateTicket(new Ticket(){Content = errorMessage, Email = null, Json = null, Name = "Automated Error Report"}, authToken);
+            }
+        }
+
+
+        /// <summary>
+        /// Same as the overload above, except that extraInfo is sent in the ticket's Json field.
+        /// </summary>
+        public static async void LogError(string errorMessage, string source, string extraInfo, string authToken)
+        {
+            if (HasConsentedToLogging)
+            {
+                await MetricsService.CreateTicket(new Ticket() { Content = errorMessage, Email = null, Json = extraInfo, Name = "Automated Error Report" }, authToken);
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Lorredex.Consumer.Mobile.ViewModel.Screens.SendReceive;
+using System.ComponentModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
+{
+    public partial class SendReceiveSpecification : ContentView, INotifyPropertyChanged
+    {
+
+        DataTemplate LoadDataTemplate()
+        {
+            // The factory runs once per list item, so each entry gets its own grid and option view
+            // instead of sharing one.
+            return new DataTemplate(() =>
+            {
+                // Both idioms get 20 units of bottom padding, which spaces consecutive entries
+                // apart.
+                Grid grid = new Grid { Padding = Device.Idiom == TargetIdiom.Tablet ? new Thickness(0, 0, 0, 20) : new Thickness(0, 0, 0, 20) };
+
+                var itemsView = new Specification.SendReceiveServiceOptionView();
+                grid.Children.Add(itemsView);
+
+                return grid;
+            });
+        }
+    }
+}

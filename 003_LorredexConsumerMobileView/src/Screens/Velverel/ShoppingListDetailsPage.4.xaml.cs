@@ -1,0 +1,11 @@
+namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
+{
+    using Lorredex.Consumer.Mobile.ViewModel;
+    using Xamarin.Forms.Xaml;
+
+
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ShoppingListDetailsPage : Xamarin.Forms.ContentPage
+    {
+    }
+}
