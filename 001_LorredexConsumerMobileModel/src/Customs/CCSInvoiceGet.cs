@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Enum.Payment;
 
 namespace Lorredex.Consumer.Mobile.Model.Customs
 {

@@ -1,5 +1,4 @@
 using Lorredex.Consumer.Mobile.Model.Enum;
-using Lorredex.Consumer.Mobile.Model.Enum.Payment;
 using System.Collections.Generic;
 
 namespace Lorredex.Consumer.Mobile.Model.Payment

@@ -1,5 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Enum.Payment;
-using Lorredex.Consumer.Mobile.Model.Interface;
 using System;
 
 namespace Lorredex.Consumer.Mobile.Model.Payment

@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Interface;
 using System.ComponentModel.DataAnnotations;
 
 namespace Lorredex.Consumer.Mobile.Model.Platform

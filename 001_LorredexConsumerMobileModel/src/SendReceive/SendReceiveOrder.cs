@@ -298,7 +298,7 @@ namespace Lorredex.Consumer.Mobile.Model.SendReceive
         /// <summary>
         /// List of items to pay for this order (Text, Value, Count)
         /// </summary>
-        public List<InvoiceLine> InvoiceLines { get; set; }
+        public List<Payment.SendReceiveInvoiceLine> InvoiceLines { get; set; }
 
         /// <summary>
         /// List of invoice for this order.

@@ -1,5 +1,4 @@
 using System;
-using Lorredex.Consumer.Mobile.Model.Logging;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 
 namespace Lorredex.Consumer.Mobile.Service.Logging

@@ -1,5 +1,4 @@
 using Lorredex.Consumer.Mobile.Model.PriceMatrix;
-using Lorredex.Consumer.Mobile.Model.Error;
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Lorredex.Consumer.Mobile.Model.SendReceive;
 using Newtonsoft.Json;

@@ -53,7 +53,7 @@ namespace Lorredex.Consumer.Mobile.Service.Service
             {
                 // Static content comes from a fixed external host, not from ApiUrl; errors are
                 // logged and return null.
-                return await RestServices.GetServiceData<StaticContentContainer>("https://content.example/GetJSON.Mobile.json");
+                return await RestServices.GetServiceData<StaticContentContainer>($"{RestServices.ContentUrl}/GetJSON.Mobile.json");
             }
             catch (Exception e)
             {

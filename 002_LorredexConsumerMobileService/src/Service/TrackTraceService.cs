@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Lorredex.Consumer.Mobile.Model.Logon;
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Lorredex.Consumer.Mobile.Model.TrackTrace;
 using Lorredex.Consumer.Mobile.Service.Service;

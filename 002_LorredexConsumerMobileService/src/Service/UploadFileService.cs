@@ -52,7 +52,7 @@ namespace Lorredex.Consumer.Mobile.Service.Service
             // A new HttpClient is created and disposed for every upload, and the response is
             // disposed when the method returns.
             using var client = new HttpClient();
-            using var response = await client.PostAsync("https://forms-storage.example/", form);
+            using var response = await client.PostAsync($"{RestServices.FormsStorageUrl}/", form);
             // A non-success status throws HttpRequestException instead of returning false, so
             // callers must handle both the exception and a false result.
             response.EnsureSuccessStatusCode();
@@ -74,7 +74,7 @@ namespace Lorredex.Consumer.Mobile.Service.Service
 
             // The response is read as a plain string and compared exactly and case-sensitively, so
             // any other text, including null, yields false.
-            var res = await RestServices.GetServiceData<string>("https://forms.example/API/ThFormApi/ThForm/SaveSubmission", JsonConvert.SerializeObject(body));
+            var res = await RestServices.GetServiceData<string>($"{RestServices.FormsUrl}/API/ThFormApi/ThForm/SaveSubmission", JsonConvert.SerializeObject(body));
             return res == "success";
         }
 

@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Interface;
 
 namespace Lorredex.Consumer.Mobile.Model.MyLorredex.Addresses
 {

@@ -1,5 +1,4 @@
 using Lorredex.Consumer.Mobile.Model.Enum.SendReceive;
-using Lorredex.Consumer.Mobile.Model.Interface;
 using Lorredex.Consumer.Mobile.Model.Order;
 
 namespace Lorredex.Consumer.Mobile.Model.Order.Waybill

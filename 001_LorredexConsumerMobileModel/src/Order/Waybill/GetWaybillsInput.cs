@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Interface;
 using System;
 
 namespace Lorredex.Consumer.Mobile.Model.Order.Waybill
