@@ -1,14 +1,6 @@
-using Lorredex.Consumer.Mobile.Model.Cache;
-using Lorredex.Consumer.Mobile.Model.Response;
-using Lorredex.Consumer.Mobile.View.Delegates;
-using Lorredex.Consumer.Mobile.View.Popups;
 using Lorredex.Consumer.Mobile.View.Screens.TrackTrace;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
-using Lorredex.Consumer.Mobile.ViewModel.Events;
-using Lorredex.Consumer.Mobile.ViewModel.Navigation;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.BarcodeScanner;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace.Details;
 using System;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
@@ -20,7 +12,6 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SendReceivePage : ContentPage
 	{
-		public Command ScrollToTopCommand { get; set; }
 		/// <summary>
 		/// OneWayToSource so the value flows from the page to the bound view model property,
 		/// letting the view model call back into the page to scroll; the default is null.

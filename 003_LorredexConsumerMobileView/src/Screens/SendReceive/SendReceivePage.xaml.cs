@@ -1,6 +1,5 @@
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Tabs;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Extensions;
 using System;

@@ -322,5 +322,13 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive.Specification
 			return tap;
 		}
 
+		/// <summary>
+		/// The pages open the key by making it visible, so closing hides it again.
+		/// </summary>
+		private void Close(object sender, System.EventArgs e)
+		{
+			IsVisible = false;
+		}
+
     }
 }
