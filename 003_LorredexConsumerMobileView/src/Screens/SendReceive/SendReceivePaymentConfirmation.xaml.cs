@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.View.ViewModel.SendReceivePage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
