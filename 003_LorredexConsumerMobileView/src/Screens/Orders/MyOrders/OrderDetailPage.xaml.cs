@@ -4,8 +4,15 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Orders.MyOrders
 {
     public partial class OrderDetailPage : ContentPage
     {
+        public OrderDetailPage()
+        {
+            InitializeComponent();
+        }
+
         private sealed partial class cj
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 object pageRoot = FindReference("PageRoot");
