@@ -5,6 +5,11 @@ namespace Lorredex.Consumer.Mobile.View.Screens.PaymentsReceipts
 {
     public partial class PaymentsReceiptsPage : ContentPage
     {
+        public PaymentsReceiptsPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Builds the view for a single receipt row: invoice number and amount on the left, arrow
         /// or pay button on the right, then id and date, then a divider.

@@ -6,6 +6,11 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Orders.Waybills
 {
     public partial class WaybillDetailPage : ContentPage
     {
+        public WaybillDetailPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Each caption label comes before the value label it describes.
         /// </summary>
