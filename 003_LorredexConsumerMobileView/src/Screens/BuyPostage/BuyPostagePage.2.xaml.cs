@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Logging;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

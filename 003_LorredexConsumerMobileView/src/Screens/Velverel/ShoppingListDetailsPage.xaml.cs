@@ -1,27 +1,13 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Lorredex.Consumer.Mobile.ViewModel.Messages;
 using Lorredex.Consumer.Mobile.ViewModel;
-using Lorredex.Consumer.Mobile.Model.MetaDataModels;
-using Lorredex.Consumer.Mobile.ViewModel.ShoppingListViewModels;
 using FFImageLoading.Svg.Forms;
-using Lorredex.Consumer.Mobile.View.DesignServices;
 using FFImageLoading.Forms;
-using Lorredex.Consumer.Mobile.View.Screens.Popups.BagPopups;
-using Lorredex.Consumer.Mobile.View.Screens.Popups.GeneralPopup;
-using Lorredex.Consumer.Mobile.View.Screens.Popups.TripPopups;
-using Lorredex.Consumer.Mobile.Model.Enums;
 using ZXing;
 using Xamarin.Essentials;
-using Lorredex.Consumer.Mobile.View.NavigationServices;
-using Lorredex.Consumer.Mobile.ViewModel.Utility;
-using Lorredex.Consumer.Mobile.View.Screens.PaymentPages;
-using Lorredex.Consumer.Mobile.View.Screens.Popups.VideoCallPopups;
 using Lorredex.Consumer.Mobile.View.Helpers;
 using ZXing.Net.Mobile.Forms;
-using Lorredex.Consumer.Mobile.View.Screens.EditableLists;
-using Lorredex.Consumer.Mobile.View.Screens.Popups;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
 {

@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.ViewModel.Screens.BuyPostage.Payment;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
