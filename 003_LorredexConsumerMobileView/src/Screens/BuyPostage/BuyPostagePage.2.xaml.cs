@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class BuyPostagePage : ContentPage
   {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using Lorredex.Consumer.Mobile.Model;
-using Lorredex.Consumer.Mobile.View.CustomLayout.StandardMenu;
 using Lorredex.Consumer.Mobile.View.Helpers;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Xamarin.Forms;

@@ -9,7 +9,6 @@ using Command = Lorredex.Consumer.Mobile.ViewModel.Base.Command;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SendReceivePage : ContentPage
 	{
 		/// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Lorredex.Consumer.Mobile.View.Base;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel;

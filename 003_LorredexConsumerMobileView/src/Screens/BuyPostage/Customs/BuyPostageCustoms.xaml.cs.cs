@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Customs
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class BuyPostageCustoms : ContentView
 	{
 		public BuyPostageCustoms()
