@@ -1,5 +1,7 @@
 // Stands in for Xamarin.Essentials.VersionTracking: the app is version 1.0.0, build 1. The versions and
-// builds launched before are kept in Preferences, so first launches are told across restarts.
+// builds launched before are kept in Preferences, so first launches are told across restarts. Each Track()
+// is one launch (the app calls it once, when its main page is made), so a new App in the same process
+// counts as a restart.
 using System.Linq;
 
 namespace Xamarin.Essentials
@@ -22,29 +24,27 @@ namespace Xamarin.Essentials
 
         public static bool IsFirstLaunchEver
         {
-            get { Track(); return isFirstLaunchEver; }
+            get { EnsureTracked(); return isFirstLaunchEver; }
         }
 
         public static bool IsFirstLaunchForCurrentVersion
         {
-            get { Track(); return isFirstLaunchForCurrentVersion; }
+            get { EnsureTracked(); return isFirstLaunchForCurrentVersion; }
         }
 
         public static bool IsFirstLaunchForCurrentBuild
         {
-            get { Track(); return isFirstLaunchForCurrentBuild; }
+            get { EnsureTracked(); return isFirstLaunchForCurrentBuild; }
         }
 
         /// <summary>
-        /// Once per run of the app: tells first launches from the stored history, then adds the current
-        /// version and build to it.
+        /// A launch: tells first launches from the stored history, then adds the current version and
+        /// build to it.
         /// </summary>
         public static void Track()
         {
             lock (sync)
             {
-                if (tracked)
-                    return;
                 tracked = true;
 
                 isFirstLaunchEver = !Preferences.ContainsKey(VersionsKey, SharedName) || !Preferences.ContainsKey(BuildsKey, SharedName);
@@ -62,6 +62,15 @@ namespace Xamarin.Essentials
 
                 Preferences.Set(VersionsKey, string.Join("|", versions), SharedName);
                 Preferences.Set(BuildsKey, string.Join("|", builds), SharedName);
+            }
+        }
+
+        static void EnsureTracked()
+        {
+            lock (sync)
+            {
+                if (!tracked)
+                    Track();
             }
         }
     }
