@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using System;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-[XamlFilePath("Screens\\Orders\\PayInvoice\\PayInvoicePage.xaml")]
 public partial class PayInvoicePage : ContentPage
 {
     public PayInvoicePage()
