@@ -188,9 +188,8 @@ namespace Lorredex.Consumer.Mobile.View.Controls
         /// </param>
         private async void LorredexLogoTap(object sender, EventArgs e)
         {
-            // clearStack empties the navigation history, so Back cannot return to the page the
-            // user was on.
-            await MainViewModel.Navigation.NavigateToRoot(clearStack: true);
+            // Pops back to the root page and closes its menus.
+            await MainViewModel.Navigation.NavigateToRoot(closeMenusOnReturn: true);
         }
 
         /// <summary>

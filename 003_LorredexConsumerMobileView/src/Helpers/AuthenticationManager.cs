@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Lorredex.Consumer.Mobile.View.Interface;
-using Lorredex.Consumer.Mobile.ViewModel.Constant;
 using Lorredex.Consumer.Mobile.ViewModel.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
 
@@ -20,7 +19,7 @@ namespace Lorredex.Consumer.Mobile.View.Helpers
             fingerprintManager = DependencyService.Get<IFingerprintManager>();            
         }
 
-        public (bool canAuthenticate, string response) CheckFingerprintAvailable()
+        public (bool isAvailable, string message) CheckFingerprintAvailable()
         {
             // No registered implementation on this platform, so report unavailable with a reason
             // instead of throwing.

@@ -2,6 +2,8 @@ using System.Linq;
 
 namespace Lorredex.Consumer.Mobile.View.Helpers
 {
+    using Model = Lorredex.Consumer.Mobile.Model;
+
     /*
      * Abstraction for accessing device specific information
      */
