@@ -1,0 +1,87 @@
+using Lorredex.Consumer.Mobile.View.Model.Controls;
+using Xamarin.Forms;
+
+namespace Lorredex.Consumer.Mobile.View.Controls.Form
+{
+    /// <summary>
+    /// Framed single-line text field. Label names the field in the user activity record; the frame
+    /// turns red when text has been entered that IsValid rejects.
+    /// </summary>
+    public class EditText : ContentView
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(EditText), null, BindingMode.TwoWay, propertyChanged: OnValidityChanged);
+        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(EditText), null);
+        public static readonly BindableProperty LabelProperty = BindableProperty.Create(nameof(Label), typeof(string), typeof(EditText), null);
+        public static readonly BindableProperty IsValidProperty = BindableProperty.Create(nameof(IsValid), typeof(bool), typeof(EditText), true, propertyChanged: OnValidityChanged);
+        public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(EditText), false);
+        public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(EditText), Keyboard.Default);
+        public static readonly BindableProperty StartWithCapitalProperty = BindableProperty.Create(nameof(StartWithCapital), typeof(bool), typeof(EditText), false);
+        public static readonly BindableProperty TrackValueProperty = BindableProperty.Create(nameof(TrackValue), typeof(bool), typeof(EditText), true);
+
+        private readonly Frame frame;
+
+        public EditText()
+        {
+            var entry = new TrackedEntry { BackgroundColor = Color.Transparent };
+            entry.SetBinding(Entry.TextProperty, new Binding(nameof(Text), BindingMode.TwoWay, source: this));
+            entry.SetBinding(Entry.PlaceholderProperty, new Binding(nameof(Placeholder), source: this));
+            entry.SetBinding(Entry.IsPasswordProperty, new Binding(nameof(IsPassword), source: this));
+            entry.SetBinding(TrackedEntry.LabelProperty, new Binding(nameof(Label), source: this));
+            entry.SetBinding(TrackedEntry.TrackValueProperty, new Binding(nameof(TrackValue), source: this));
+            entry.SetBinding(InputView.KeyboardProperty, new Binding(nameof(Keyboard), source: this,
+                converter: new CapitalConverter(this)));
+
+            frame = new Frame
+            {
+                Padding = new Thickness(10, 0),
+                CornerRadius = 0,
+                HasShadow = false,
+                BorderColor = Color.FromHex("#C4C9D0"),
+                Content = entry,
+            };
+            Content = frame;
+        }
+
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
+        public string Label { get => (string)GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
+        public bool IsValid { get => (bool)GetValue(IsValidProperty); set => SetValue(IsValidProperty, value); }
+        public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
+        public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
+        public bool StartWithCapital { get => (bool)GetValue(StartWithCapitalProperty); set => SetValue(StartWithCapitalProperty, value); }
+        public bool TrackValue { get => (bool)GetValue(TrackValueProperty); set => SetValue(TrackValueProperty, value); }
+
+        /// <summary>
+        /// An empty field is not marked, so a form does not open full of red frames.
+        /// </summary>
+        private static void OnValidityChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var editText = (EditText)bindable;
+            bool showError = !editText.IsValid && !string.IsNullOrEmpty(editText.Text);
+            editText.frame.BorderColor = showError ? Color.FromHex("#BF0000") : Color.FromHex("#C4C9D0");
+        }
+
+        /// <summary>
+        /// StartWithCapital swaps the default keyboard for one that capitalises sentences.
+        /// </summary>
+        private class CapitalConverter : IValueConverter
+        {
+            private readonly EditText owner;
+
+            public CapitalConverter(EditText owner) => this.owner = owner;
+
+            public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+            {
+                if (owner.StartWithCapital && (value == null || value == Keyboard.Default))
+                {
+                    return Keyboard.Create(KeyboardFlags.CapitalizeSentence);
+                }
+
+                return value ?? Keyboard.Default;
+            }
+
+            public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+                => throw new System.NotSupportedException();
+        }
+    }
+}
