@@ -102,10 +102,10 @@ namespace Lorredex.Consumer.Mobile.View
         {
             switch (screenType)
             {
-                case ScreenType.Startup:
+                case ScreenType.Loading:
                     return new LoadingPage();
 
-                case ScreenType.TEST:
+                case ScreenType.Test:
                     return new Screens.Testing.TestPage();
 
                 case ScreenType.UserActivityTest:
@@ -116,13 +116,13 @@ namespace Lorredex.Consumer.Mobile.View
 
                 #region MENU
 
-                case ScreenType.SendAndReceive:
+                case ScreenType.SendReceive:
                     return new SendReceivePage();
 
                 case ScreenType.BuyPostage:
                     return new BuyPostagePage();
 
-                case ScreenType.TrackTrace:
+                case ScreenType.TrackTraceList:
                     return new TrackTraceListPage();
 
                 case ScreenType.TrackTraceResults:
@@ -131,10 +131,10 @@ namespace Lorredex.Consumer.Mobile.View
                 case ScreenType.FindPrices:
                     return new FindPricesPage();
 
-                case ScreenType.PayInvoice:
+                case ScreenType.PayInvoices:
                 // Both pay-invoice screen types share one page. Their view model supplies the
                 // difference.
-                case ScreenType.PayInvoiceLog:
+                case ScreenType.PayCustoms:
                     return new PayInvoicePage();
 
                 #endregion MENU
@@ -170,7 +170,7 @@ namespace Lorredex.Consumer.Mobile.View
                 case ScreenType.MyActivity:
                     return new MyActivityPage();
 
-                case ScreenType.StripeWebView:
+                case ScreenType.GenericPayment:
                     return new WebViewPage();
 
                 case ScreenType.SendReceivePaymentConfirmation:
@@ -197,7 +197,7 @@ namespace Lorredex.Consumer.Mobile.View
                 case ScreenType.ViewCCS:
                     return new ViewCCSPage();
 
-                case ScreenType.Waybills:
+                case ScreenType.WaybillList:
                     return new WaybillListPage();
 
                 case ScreenType.WaybillDetail:
@@ -221,7 +221,7 @@ namespace Lorredex.Consumer.Mobile.View
                 case ScreenType.PromotionsMenu:
                     return new Screens.Velverel.PromotionsMenuPage();
 
-                case ScreenType.BrochuresList:
+                case ScreenType.BrochureList:
                     return new Screens.Velverel.BrochuresListPage();
 
                 case ScreenType.ViewBrochure:
@@ -230,10 +230,10 @@ namespace Lorredex.Consumer.Mobile.View
                 case ScreenType.CreateShoppingList:
                     return new Screens.Velverel.CreateShoppingListPage();
 
-                case ScreenType.VelverelProducts:
+                case ScreenType.ProductList:
                     return new Screens.Velverel.ProductsListPage();
 
-                case ScreenType.EditShoppingLists:
+                case ScreenType.ShoppingListList:
                     return new Screens.Velverel.EditShoppingListsPage();
 
                 case ScreenType.ShoppingListDetails:
@@ -384,9 +384,9 @@ namespace Lorredex.Consumer.Mobile.View
                     var watch = System.Diagnostics.Stopwatch.StartNew();
                     LoginPage loginPage = null;
 
-                    // A screen flagged Login is refused with false when the user is already logged
+                    // A screen flagged UserLoggedOut is refused with false when the user is already logged
                     // in. Nothing is pushed in that case.
-                    if (screenViewModel.ScreenRequirements.HasFlag(ScreenRequirements.Login)
+                    if (screenViewModel.ScreenRequirements.HasFlag(ScreenRequirements.UserLoggedOut)
                         && await MainViewModel.GetIsLoggedIn())
                     {
                         isNavigating = false;
@@ -394,7 +394,7 @@ namespace Lorredex.Consumer.Mobile.View
                     }
 
                     // If screen requires login and user isn't already logged in then navigate to login page
-                    if (screenViewModel.ScreenRequirements.HasFlag(ScreenRequirements.LoginGate)
+                    if (screenViewModel.ScreenRequirements.HasFlag(ScreenRequirements.UserLoggedIn)
                         && !await MainViewModel.GetIsLoggedIn())
                     {
                         // LoginViewModel completes this source. Awaiting it below holds the
@@ -403,7 +403,7 @@ namespace Lorredex.Consumer.Mobile.View
                         TaskCompletionSource<bool> loginTask = new TaskCompletionSource<bool>();
 
                         LoginViewModel loginViewModel =
-                        new LoginViewModel(screenViewModel.ScreenRequirements.HasFlag(ScreenRequirements.MakeTraderAdmin), loginTask);
+                        new LoginViewModel(screenViewModel.ScreenRequirements.HasFlag(ScreenRequirements.BusinessUser), loginTask);
                         loginPage = new LoginPage();
                         loginPage.BindingContext = loginViewModel;
                         await Navigation.PushAsync(loginPage);
@@ -488,12 +488,12 @@ namespace Lorredex.Consumer.Mobile.View
 
         public bool SetNavigationRoot(ScreenType screenType, bool isAnimated)
         {
-            // Startup is not produced by ViewModelHelper. It is replaced just below by a directly
+            // Loading is not produced by ViewModelHelper. It is replaced just below by a directly
             // created LoadingViewModel.
             ScreenViewModel viewModel = ViewModelHelper.GetScreenViewModel(screenType);
 
             // Loading page is a special case as its not a common screen type
-            if (screenType == ScreenType.Startup)
+            if (screenType == ScreenType.Loading)
             {
                 viewModel = new LoadingViewModel();
             }
@@ -668,10 +668,10 @@ namespace Lorredex.Consumer.Mobile.View
                 switch (appAction.Id)
                 {
                     case "track":
-                        await NavigateTo(ScreenType.TrackTrace);
+                        await NavigateTo(ScreenType.TrackTraceList);
                         break;
                     case "send":
-                        await NavigateTo(ScreenType.SendAndReceive);
+                        await NavigateTo(ScreenType.SendReceive);
                         break;
                     case "postage":
                         await NavigateTo(ScreenType.BuyPostage);

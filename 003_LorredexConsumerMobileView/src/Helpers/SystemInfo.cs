@@ -2,6 +2,7 @@ using System.Linq;
 
 namespace Lorredex.Consumer.Mobile.View.Helpers
 {
+    using Model = Lorredex.Consumer.Mobile.Model;
     /*
      * Abstraction for accessing device specific information
      */
@@ -19,7 +20,7 @@ namespace Lorredex.Consumer.Mobile.View.Helpers
         public string DeviceName { get => Xamarin.Essentials.DeviceInfo.Name; }
         public string DeviceVersion { get => Xamarin.Essentials.DeviceInfo.VersionString; }
         /// <summary>
-        /// Platforms other than Android, iOS and UWP map to Undefined.
+        /// Platforms other than Android, iOS and UWP map to Unknown.
         /// </summary>
         public Model.Enum.DeviceOSType Platform
         {
@@ -28,15 +29,15 @@ namespace Lorredex.Consumer.Mobile.View.Helpers
                 if (Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android)
                     return Model.Enum.DeviceOSType.Android;
                 else if (Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.iOS)
-                    return Model.Enum.DeviceOSType.IOS;
+                    return Model.Enum.DeviceOSType.iOS;
                 else if (Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.UWP)
                     return Model.Enum.DeviceOSType.UWP;
                 else
-                    return Model.Enum.DeviceOSType.Undefined;
+                    return Model.Enum.DeviceOSType.Unknown;
             }
         }
         /// <summary>
-        /// Idioms with no matching DeviceType, including unknown, map to Undefined.
+        /// Idioms with no matching DeviceType, including unknown, map to Unknown.
         /// </summary>
         public Model.Enum.DeviceType DeviceType
         {
@@ -53,7 +54,7 @@ namespace Lorredex.Consumer.Mobile.View.Helpers
                 else if (Xamarin.Essentials.DeviceInfo.Idiom == Xamarin.Essentials.DeviceIdiom.Watch)
                     return Model.Enum.DeviceType.Watch;
                 else
-                    return Model.Enum.DeviceType.Undefined;
+                    return Model.Enum.DeviceType.Unknown;
             }
         }
 
@@ -69,19 +70,19 @@ namespace Lorredex.Consumer.Mobile.View.Helpers
         public bool HasInternetConnection { get => Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet; }
         /// <summary>
         /// No internet access wins over any listed profile, so a connected WiFi without internet
-        /// reports NoInternet.
+        /// reports None.
         /// </summary>
         public Model.Enum.ConnectionType ConnectionType
         {
             get
             {
                 if (!HasInternetConnection)
-                    return Model.Enum.ConnectionType.NoInternet;
+                    return Model.Enum.ConnectionType.None;
 
                 var profiles = Xamarin.Essentials.Connectivity.ConnectionProfiles;
 
                 // Order sets priority when several profiles are active: WiFi before Ethernet
-                // before Cellular; Bluetooth or unknown alone gives Undefined.
+                // before Cellular; Bluetooth or unknown alone gives Unknown.
                 if (profiles.Contains(Xamarin.Essentials.ConnectionProfile.WiFi))
                     return Model.Enum.ConnectionType.WiFi;
                 else if (profiles.Contains(Xamarin.Essentials.ConnectionProfile.Ethernet))
@@ -89,7 +90,7 @@ namespace Lorredex.Consumer.Mobile.View.Helpers
                 else if (profiles.Contains(Xamarin.Essentials.ConnectionProfile.Cellular))
                     return Model.Enum.ConnectionType.Cellular;
                 else
-                    return Model.Enum.ConnectionType.Undefined;
+                    return Model.Enum.ConnectionType.Unknown;
             }
         }
     }

@@ -56,7 +56,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens
 
         private async void OpenSendReceive(object sender, EventArgs e)
         {
-            await MainViewModel.Navigation.NavigateTo(ScreenType.SendAndReceive);
+            await MainViewModel.Navigation.NavigateTo(ScreenType.SendReceive);
             // The menu closes only after navigation finishes, and only if the binding context is a
             // ScreenViewModel.
             var viewModel = BindingContext as ScreenViewModel;

@@ -5,7 +5,7 @@ using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity;
-using MenuItem = Lorredex.Consumer.Mobile.ViewModel.Model.MenuItem;
+using MenuItem = Lorredex.Consumer.Mobile.ViewModel.Models.MenuItem;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.Base;
 

@@ -1,5 +1,5 @@
 using System;
-namespace Lorredex.Consumer.Mobile.ViewModel.Model
+namespace Lorredex.Consumer.Mobile.ViewModel.Models
 {
     using Lorredex.Consumer.Mobile.ViewModel.Base;
     using System.Collections.ObjectModel;

@@ -54,7 +54,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels
         public override ScreenType ScreenType => ScreenType.Home;
         public override MetricAppFeature AppFeature => MetricAppFeature.Home;
         public override MetricAppFeatureSection? AppFeatureSection => null;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         public bool IsFirstVisit
         {

@@ -14,7 +14,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels
         public override ScreenType ScreenType => ScreenType.Test;
         public override MetricAppFeature AppFeature => MetricAppFeature.General;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Test;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         public string Platform => MainViewModel.SystemInfo.Platform.ToString();
         public string Build => MainViewModel.SystemInfo.CurrentBuild;
         public string Version => MainViewModel.SystemInfo.CurrentVersion;

@@ -24,7 +24,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage
             // CheckedChanged also fires on uncheck, so navigate only when login becomes selected,
             // not when switching to guest.
             if (e.Value)
-                await MainViewModel.Navigation.NavigateTo(ScreenType.LoginPrompt);
+                await MainViewModel.Navigation.NavigateTo(ScreenType.Login);
         }
     }
 }

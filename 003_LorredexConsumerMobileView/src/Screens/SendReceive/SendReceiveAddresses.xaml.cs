@@ -36,7 +36,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
 
         async void FindPrices_Tapped(System.Object sender, System.EventArgs e)
         {
-            await MainViewModel.Navigation.NavigateTo(ScreenType.POST_OFFICE_LOCATION);
+            await MainViewModel.Navigation.NavigateTo(ScreenType.FindPrices);
         }
 
     }

@@ -20,7 +20,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Utility
         /// <summary>
         /// No prior conditions are needed before this screen can show.
         /// </summary>
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         public override void HandleLocaleChange()
         {

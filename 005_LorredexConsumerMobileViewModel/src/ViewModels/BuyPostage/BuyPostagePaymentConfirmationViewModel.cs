@@ -131,7 +131,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             get { return MetricAppFeatureSection.BuyPostageFeatureConfirmation; }
         }
 
-        public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.None;
+        public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.NoRequirements;
 
         /// <summary>
         /// The constructor starts loading without awaiting it. CreatedOrder, PostageCodes and

@@ -24,7 +24,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         public override ScreenType ScreenType => ScreenType.BuyPostage;
         public override MetricAppFeature AppFeature => MetricAppFeature.BuyPostage;
         public override MetricAppFeatureSection? AppFeatureSection => this.CurrentStage;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         public MetricAppFeatureSection CurrentStage
         {

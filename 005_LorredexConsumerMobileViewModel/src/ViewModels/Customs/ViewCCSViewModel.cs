@@ -18,11 +18,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
 {
     public class ViewCCSViewModel : ScreenViewModel
     {
-        public override ScreenType ScreenType => ScreenType.CCSDetail;
+        public override ScreenType ScreenType => ScreenType.ViewCCS;
 
         public override MetricAppFeature AppFeature => MetricAppFeature.Customs;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.CCSView;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         private bool _isShowingDetails = true;
         

@@ -23,7 +23,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
         public override ScreenType ScreenType => ScreenType.MyActivity;
         public override MetricAppFeature AppFeature => MetricAppFeature.MyLorredex;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.MyActivity;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         public bool IsMyActivity
         {

@@ -20,7 +20,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
         public override MetricAppFeature AppFeature => MetricAppFeature.UserAccount;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.AccountStatement;
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.RequireAuth;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
         private Command m_GetStatementCommand;
         public Command GetStatementCommand

@@ -25,7 +25,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
         public override MetricAppFeature AppFeature =>
             MetricAppFeature.My_Lorredex;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.My_Lorredex_AddressBook;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.Login;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
         ObservableCollection<AddressVM> addresses;
         IEnumerable<Country> countries;

@@ -35,7 +35,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.PaymentsReceipts
         public override ScreenType ScreenType => ScreenType.PaymentsReceipts;
         public override MetricAppFeature AppFeature => MetricAppFeature.PaymentReceipts;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.SelectFilteringOptions;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.RequireActiveOrPendingUser;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         public ObservableCollection<PaymentAndReceiptItem> Items
         {
             get => items;

@@ -16,7 +16,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 
 		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ResetPassword;
 
-		public override ScreenRequirements ScreenRequirements => ScreenRequirements.Base;
+		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
 		private string currentPassword;
 		public string CurrentPassword

@@ -18,7 +18,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 
 		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ForgottenPassword;
 
-		public override ScreenRequirements ScreenRequirements => ScreenRequirements.Simple;
+		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
 		private bool isPrivateUser = false;
 		public bool IsPrivateUser

@@ -22,7 +22,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 
 		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Login;
 
-		public override ScreenRequirements ScreenRequirements => ScreenRequirements.Simple;
+		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
 		private bool canUseSamleikin;
 		public bool CanUseSamleikin

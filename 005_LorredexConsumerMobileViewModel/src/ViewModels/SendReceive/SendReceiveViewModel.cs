@@ -59,7 +59,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public override MetricAppFeatureSection? AppFeatureSection => CurrentStage;
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.Authenticated;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         private MetricAppFeatureSection currentStage;
 
         public MetricAppFeatureSection CurrentStage

@@ -82,7 +82,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared
         public override ScreenType ScreenType => ScreenType.GenericPayment;
         public override MetricAppFeature AppFeature => MetricAppFeature.MobileApp;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Undefined;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         public override void HandleLocaleChange()
         {

@@ -35,7 +35,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace
 
 		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.TrackTraceList;
 
-		public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.None;
+		public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.NoRequirements;
 
 		public TrackTraceListViewModel()
 		{

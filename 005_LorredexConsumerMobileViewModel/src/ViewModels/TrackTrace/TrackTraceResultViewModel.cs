@@ -22,7 +22,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace
         public override ScreenType ScreenType => ScreenType.TrackTraceResults;
         public override MetricAppFeature AppFeature => MetricAppFeature.TrackTrace;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.TrackTraceListResult;
-        public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.None;
+        public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.NoRequirements;
         public string TrackTraceCode
         {
             get

@@ -11,10 +11,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
 {
     public class HTMLViewModel : ScreenViewModel
     {
-        public override ScreenType ScreenType => ScreenType.HTML;
+        public override ScreenType ScreenType => ScreenType.HtmlViewer;
         public override MetricAppFeature AppFeature => MetricAppFeature.General;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.HTMLPage;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         public override void HandleLocaleChange() => handleLocaleChange();
         public override void OnResume() => onResume();

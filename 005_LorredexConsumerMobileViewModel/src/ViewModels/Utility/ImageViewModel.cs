@@ -8,10 +8,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
 {
     public class ImageViewModel : ScreenViewModel
     {
-        public override ScreenType ScreenType => ScreenType.Image;
+        public override ScreenType ScreenType => ScreenType.ImageViewer;
         public override MetricAppFeature AppFeature => MetricAppFeature.General;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ImagePage;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         private Command _shareCommand;
         public Command ShareCommand

@@ -8,10 +8,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
 {
     public class PDFViewModel : ScreenViewModel
     {
-        public override ScreenType ScreenType => ScreenType.PDF;
+        public override ScreenType ScreenType => ScreenType.PdfViewer;
         public override MetricAppFeature AppFeature => MetricAppFeature.General;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.PDFPage;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         private Command _shareCommand;
         public Command ShareCommand
         {

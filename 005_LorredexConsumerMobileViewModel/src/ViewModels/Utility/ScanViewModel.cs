@@ -14,7 +14,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
         public override ScreenType ScreenType => ScreenType.Scan;
         public override MetricAppFeature AppFeature => MetricAppFeature.General;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Scan;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         private Command<Result> _scanCommand;
         public Command<Result> ScanCommand

@@ -13,7 +13,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
         public override ScreenType ScreenType => ScreenType.SubmitFeedback;
         public override MetricAppFeature AppFeature => MetricAppFeature.SubmitFeedback;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.SubmitFeedback;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         private Command _contactUsCommand;
         public Command ContactUsCommand
         {

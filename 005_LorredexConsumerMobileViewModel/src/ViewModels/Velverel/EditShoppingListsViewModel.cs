@@ -26,7 +26,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.EditLists;
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         private ObservableCollection<ShoppingListList> shoppingLists;
 

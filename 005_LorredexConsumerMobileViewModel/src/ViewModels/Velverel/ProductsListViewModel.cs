@@ -27,7 +27,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override MetricAppFeatureSection? AppFeatureSection { get => MetricAppFeatureSection.ProductList; }
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         private bool hasLoadedAllData;
 

@@ -1,8 +1,8 @@
 using System;
 using Lorredex.Consumer.Mobile.Model.Metrics;
-using Lorredex.Consumer.Mobile.Service.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
+using Lorredex.Consumer.Mobile.ViewModel.Extensions;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 {
@@ -13,7 +13,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
     public class PromotionsMenuViewModel : ScreenViewModel
     {
 
-        public override Enum.ScreenType ScreenType => ScreenType.PromotionsMenu;
+        public override ScreenType ScreenType => ScreenType.PromotionsMenu;
 
         public override MetricAppFeature AppFeature => MetricAppFeature.ShoppingList;
 
@@ -22,7 +22,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
         /// <summary>
         /// No sign-in or other precondition is required to open this screen.
         /// </summary>
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.NoRequirements;
 
 
         private Command _closeMenuCommand;
@@ -63,9 +63,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                 {
                     await MainViewModel.Navigation.NavigateTo(ScreenType.ShoppingListList);
                 });
-            ShoppingListInstructionsCommand = new Command(async () =>
+            ShoppingListInstructionsCommand = new Command(() =>
             {
-                await MainViewModel.Navigation.NavigateTo(ScreenType.ShoppingListInstructions);
+                // The instructions are the how-to page linked from the shopping list content.
+                var url = MainViewModel.GetLinksForPage(StaticContentLinkType.Velverel)?.GetLink(StaticContentExtensions.Item1Link)?.Content?.Link?.Url;
+                if (url != null) MainViewModel.Instance.OpenExternalLink(url);
             });
 
             // Button4 is bound to the same back navigation as CloseMenuCommand, so both leave the

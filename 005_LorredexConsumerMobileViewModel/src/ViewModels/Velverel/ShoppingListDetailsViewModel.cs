@@ -29,13 +29,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         #region Public Properites
 
-        public override ScreenType ScreenType => ScreenType.EditShoppingList;
+        public override ScreenType ScreenType => ScreenType.ShoppingListDetails;
 
         public override MetricAppFeature AppFeature => MetricAppFeature.ShoppingList;
 
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ShoppingListDetail;
 
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         private ObservableCollection<PickerItem> _shoppingLists;
         public ObservableCollection<PickerItem> ShoppingLists { get { return _shoppingLists; } set { if (Equals(_shoppingLists, value)) return; _shoppingLists = value; OnPropertyChanged(nameof(ShoppingLists)); } }

@@ -44,7 +44,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         public override ScreenType ScreenType => ScreenType.MyOrders;
         public override MetricAppFeature AppFeature => MetricAppFeature.MyAccount;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.MyOrders;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.LoggedInUser;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
         public bool IsActive
         {

@@ -36,7 +36,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         public override ScreenType ScreenType => ScreenType.OrderDetail;
         public override MetricAppFeature AppFeature => MetricAppFeature.OrdersCompleted;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.OrderDetails;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         private Command viewInstructionsCommand;
         public Command ViewInstructionsCommand

@@ -50,7 +50,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice
 			8 			// pay invoice = 8
 			: 7;				// customs = 7
 
-		public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
 		private int currentStep;
         public int CurrentStep 					// current step on screem

@@ -23,7 +23,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.UploadMissingDocu
         public override ScreenType ScreenType => ScreenType.UploadMissingDocuments;
         public override MetricAppFeature AppFeature => MetricAppFeature.OrderTracking;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.UploadMissingDocs;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         public int CurrentStage
         {

@@ -25,7 +25,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills
         public override ScreenType ScreenType => ScreenType.WaybillDetail;
         public override MetricAppFeature AppFeature => MetricAppFeature.MailToMyAddress;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.WaybillDetail;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.RequireActiveOrPendingUser;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         public WaybillDetail Waybill
         {
             get => waybill;

@@ -42,7 +42,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills
         public override ScreenType ScreenType => ScreenType.WaybillList;
         public override MetricAppFeature AppFeature => MetricAppFeature.NominatedDelivery;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.OrdersList;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.LoginSession;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.UserLoggedIn;
 
         public ObservableCollection<Model.Order.Waybill.Waybill> Waybills
         {

@@ -27,7 +27,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration
 
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Authentication;
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.RequiresConnection;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         public int CurrentStep
         {

@@ -24,7 +24,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfi
         public override ScreenType ScreenType => ScreenType.SendReceivePaymentConfirmation;
         public override MetricAppFeature AppFeature => MetricAppFeature.SendReceive;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.SRExpressLetterAirmailParcelEMDPaymentConfirmed;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         #endregion
 
         #region Properties
