@@ -13,7 +13,6 @@ using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Business.Orders.Transactions;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace;

@@ -1,5 +1,4 @@
 using Lorredex.Consumer.Mobile.Model.StaticContent;
-using Lorredex.Consumer.Mobile.Service.MobileBackendService;
 using System.Linq;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.Extensions

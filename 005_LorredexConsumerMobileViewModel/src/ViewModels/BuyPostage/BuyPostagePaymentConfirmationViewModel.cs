@@ -1,11 +1,7 @@
 using System;
 using Lorredex.Consumer.Mobile.Model.BuyPostage;
-using Lorredex.Consumer.Mobile.Model.Enum.Product;
-using Lorredex.Consumer.Mobile.Model.Enum.Purchase;
 using Lorredex.Consumer.Mobile.Model.Enum.SendReceive;
-using Lorredex.Consumer.Mobile.Model.Enum.Service;
 using Lorredex.Consumer.Mobile.Model.Metrics;
-using Lorredex.Consumer.Mobile.Model.Purchase;
 using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
@@ -14,7 +10,6 @@ using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
 using System.Collections.ObjectModel;
 using Lorredex.Consumer.Mobile.Model.Platform;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Common;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfirmation;
 using ScreenType = Lorredex.Consumer.Mobile.ViewModel.Enum.ScreenType;
 

@@ -4,20 +4,17 @@ using System.Linq;
 using System.Threading.Tasks;
 using Lorredex.Consumer.Mobile.Model.BuyPostage;
 using Lorredex.Consumer.Mobile.Model.Enum.SendReceive;
-using Lorredex.Consumer.Mobile.Model.Enum.Service;
 using Lorredex.Consumer.Mobile.Model.PriceMatrix;
 using Lorredex.Consumer.Mobile.Model.UI;
 using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Extensions;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Create;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
 using System.Collections.Generic;
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage.Model;
-using PostageType = Lorredex.Consumer.Mobile.Model.BuyPostage.PostageType;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
 {

@@ -2,7 +2,6 @@ using Lorredex.Consumer.Mobile.Model.BuyPostage;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Platform;
-using Lorredex.Consumer.Mobile.Model.Requests.BuyPostage;
 using Lorredex.Consumer.Mobile.Model.StaticContent;
 using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;

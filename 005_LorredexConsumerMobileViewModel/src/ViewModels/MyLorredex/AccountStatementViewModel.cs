@@ -7,7 +7,6 @@ using Lorredex.Consumer.Mobile.Model.UI;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Payment.Payloads;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Enum;
 

@@ -3,8 +3,6 @@ using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Security;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
-using Lorredex.Consumer.Mobile.ViewModel.Fields;
-using Lorredex.Consumer.Mobile.ViewModel.Fields.Validation.ValidationRules;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 {

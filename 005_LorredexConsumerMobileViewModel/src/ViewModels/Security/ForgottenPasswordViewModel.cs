@@ -3,7 +3,6 @@ using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Security;
 using Lorredex.Consumer.Mobile.Service.Service;
-using Lorredex.Consumer.Mobile.Service.Service.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;

@@ -1,14 +1,10 @@
-using Lorredex.Consumer.Mobile.Model.Business.Subscription;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
-using Lorredex.Consumer.Mobile.ViewModel.Fields;
-using Lorredex.Consumer.Mobile.ViewModel.Fields.Validation.ValidationRules;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration.Setup;
 using System;
 using System.Threading.Tasks;
 

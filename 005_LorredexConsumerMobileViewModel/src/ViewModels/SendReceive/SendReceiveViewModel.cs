@@ -20,7 +20,6 @@ using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.BasketConfirmati
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfirmation;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specification;
-using InvoiceLine = Lorredex.Consumer.Mobile.Model.SendReceive.InvoiceLine;
 using PaymentCode = Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfirmation.PaymentCode;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Lorredex.Consumer.Mobile.Model.Enum;
-using Lorredex.Consumer.Mobile.Model.Manifest;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;

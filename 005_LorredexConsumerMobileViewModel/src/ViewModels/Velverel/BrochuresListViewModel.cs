@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Lorredex.Consumer.Mobile.Model.Base;
 using Lorredex.Consumer.Mobile.Model.Velverel;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;

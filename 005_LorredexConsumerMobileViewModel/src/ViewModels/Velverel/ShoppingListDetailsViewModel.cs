@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Lorredex.Consumer.Mobile.Model.Velverel;
-using Lorredex.Consumer.Mobile.Model.Backend;
 
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Platform;
-using Lorredex.Consumer.Mobile.Model.QueryStringParameters;
 using Lorredex.Consumer.Mobile.Model.UI;
-using Lorredex.Consumer.Mobile.Service.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models;

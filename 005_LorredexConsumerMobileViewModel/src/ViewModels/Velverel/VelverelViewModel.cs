@@ -3,7 +3,6 @@ using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Extensions;
-using Lorredex.Consumer.Mobile.ViewModel.Helpers;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Order;
 using Lorredex.Consumer.Mobile.Model.SendReceive;
 using Lorredex.Consumer.Mobile.Service.Service;
-using Lorredex.Consumer.Mobile.Service.Settings;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;

@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Config;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Payment;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
-using Lorredex.Consumer.Mobile.ViewModel.Constants;
 using Lorredex.Consumer.Mobile.ViewModel.Extensions;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;

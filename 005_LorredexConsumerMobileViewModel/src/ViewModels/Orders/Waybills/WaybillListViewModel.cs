@@ -7,7 +7,6 @@ using Lorredex.Consumer.Mobile.Model.Order.Waybill;
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
-using Lorredex.Consumer.Mobile.ViewModel.Constants;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Extensions;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;

@@ -1,4 +1,3 @@
-using Option = Lorredex.Consumer.Mobile.Model.Option;
 // ReSharper disable InconsistentNaming
 
 

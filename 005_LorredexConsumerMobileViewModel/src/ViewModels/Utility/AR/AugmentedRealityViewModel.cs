@@ -1,6 +1,5 @@
 using System;
 using System.Numerics;
-using Lorredex.Consumer.Mobile.Model.Manifest;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility.AR
