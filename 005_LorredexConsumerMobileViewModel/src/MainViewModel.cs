@@ -262,17 +262,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel
             // that flag to pick which stored credentials to retry.
             IsBusinessUser = userTypeId == 1;
 
-            if (loginResponse == null) return LoginResult.ServerError;
+            if (loginResponse == null) return LoginResult.Failed;
 
             if (!loginResponse.IsVerified)
-                return LoginResult.Unverified;
+                return LoginResult.NotVerified;
 
             if (!loginResponse.IsLorredexApproved && IsBusinessUser)
-                return LoginResult.IDCheck;
+                return LoginResult.NotApproved;
 
             // The verification and approval checks come before this one. An unverified or
             // unapproved user gets a specific result even when no token was issued.
-            if (string.IsNullOrEmpty(loginResponse.Token)) return LoginResult.ServerError;
+            if (string.IsNullOrEmpty(loginResponse.Token)) return LoginResult.Failed;
 
             // Store user token, username and password secure preference
             await StorageHelper.SetSecureValue("token", loginResponse.Token);
@@ -621,7 +621,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel
                 DeviceTypeId = SystemInfo.DeviceType,
                 GeoLocation = new GeoLocation{},
                 MessagingToken = await GetMessagingToken(),
-                Role = role == "personal" ? RoleType.Personal : RoleType.Business,
+                Role = role == "personal" ? RoleType.Private : RoleType.Business,
                 MobileAppRequestHeader = new MobileAppRequestHeader
                 {
                     DeviceId = (await StorageHelper.GetSecureValue("deviceId")),
@@ -645,7 +645,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel
                 DeviceTypeId = SystemInfo.DeviceType,
                 GeoLocation = new GeoLocation { },
                 MessagingToken = await GetMessagingToken(),
-                Role = role == "personal" ? RoleType.Personal : RoleType.Business,
+                Role = role == "personal" ? RoleType.Private : RoleType.Business,
                 MobileAppRequestHeader = new MobileAppRequestHeader
                 {
                     DeviceId = (await StorageHelper.GetSecureValue("deviceId")),
@@ -819,8 +819,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel
         {
             try
             {
-                // The reminder flag is true only for the ReminderEmptyBox reason.
-                await Navigation.NavigateTo(new ViewCCSViewModel(ccsId, notificationReason == CustomsNotificationReason.ReminderEmptyBox));
+                // The documents flag is true only for the DocumentRequired reason.
+                await Navigation.NavigateTo(new ViewCCSViewModel(ccsId, notificationReason == CustomsNotificationReason.DocumentRequired));
             }
             catch (Exception e)
             {

@@ -14,6 +14,11 @@ namespace Lorredex.Consumer.Mobile.Model.Enum
         SendAndReceive = 6,
         CustomsWebPay = 7,
         InvoiceWebPay = 8,
+        Plus = 9,
+        LMD = 10,
+        DomesticConsignment = 11,
+        DomesticExpress = 12,
+        DomesticIncoming = 13,
         Other = 255
     }
 }

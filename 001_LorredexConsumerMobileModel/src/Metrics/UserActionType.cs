@@ -5,6 +5,6 @@ namespace Lorredex.Consumer.Mobile.Model.Metrics
         /// <summary>
         /// Focus is zero, so an action that is never set reads as Focus.
         /// </summary>
-        Focus = 0, ValueChange, Click, Clear, Dialog
+        Focus = 0, ValueChange, Click, Clear, Dialog, Cancel
     }
 }

@@ -4,7 +4,7 @@ namespace Lorredex.Consumer.Mobile.Model.Payment
 {
     public class PaymentAndReceiptItem
     {
-        public int ServiceTypeId { get; set; }
+        public Enum.ServiceType ServiceTypeId { get; set; }
         public string LorredexId { get; set; }
         public string InvoiceNo { get; set; }
         public string InvoiceDate { get; set; }

@@ -459,9 +459,9 @@ public abstract class ScreenViewModel : BaseViewModel
         OnPropertyChanged(nameof(IsLoggedIn));
         OnPropertyChanged(nameof(IsBusinessUser));
         OnPropertyChanged(nameof(UserName));
-        // Only the Recommendations feature reloads shopping lists on resume; other screens just
+        // Only the Velverel feature reloads shopping lists on resume; other screens just
         // re-raise the notifications.
-        if (AppFeature == MetricAppFeature.Recommendations)
+        if (AppFeature == MetricAppFeature.Velverel)
         {
             // MainViewModel.Instance is dereferenced without the null check the user properties
             // use, so this path expects the instance to exist.

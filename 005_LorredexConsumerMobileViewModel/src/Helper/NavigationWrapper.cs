@@ -48,7 +48,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
                 var bearerToken = await MainViewModel.GetAuthToken();
                 // The caller waits for this submission, so a slow metrics call delays the return
                 // of NavigateBack.
-                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.Navigation,
+                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.Close,
                     oldVM.AppFeature, oldVM.AppFeatureSection, CurrentScreenViewModel.AppFeature, CurrentScreenViewModel.AppFeatureSection,
                     oldVM.MetricContent1, oldVM.MetricContent2, CurrentScreenViewModel.MetricContent1, CurrentScreenViewModel.MetricContent2);
             }
@@ -71,7 +71,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
                 {
                     var appRequestHeader = await MainViewModel.GetAppRequestHeader<InsertMetric>();
                     var bearerToken = await MainViewModel.GetAuthToken();
-                    await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.NavigationForward,
+                    await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.Open,
                         oldVM.AppFeature, oldVM.AppFeatureSection,CurrentScreenViewModel.AppFeature, CurrentScreenViewModel.AppFeatureSection,
                         oldVM.MetricContent1, oldVM.MetricContent2, CurrentScreenViewModel.MetricContent1, CurrentScreenViewModel.MetricContent2);
                 }
@@ -91,7 +91,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
             {
                 var appRequestHeader = await MainViewModel.GetAppRequestHeader<InsertMetric>();
                 var bearerToken = await MainViewModel.GetAuthToken();
-                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.NavigationForward,
+                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.Open,
                     oldVM.AppFeature, oldVM.AppFeatureSection, CurrentScreenViewModel.AppFeature, CurrentScreenViewModel.AppFeatureSection,
                     oldVM.MetricContent1, oldVM.MetricContent2, CurrentScreenViewModel.MetricContent1, CurrentScreenViewModel.MetricContent2);
             }
@@ -106,11 +106,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
             // The as int? check matches only boxed int IDs.
             if (item == null || item.ID as int? == -1)
             {
-                MainViewModel.RecordUserActivity(title, "Dropdown", UserActionType.Select, "(null)");
+                MainViewModel.RecordUserActivity(title, "Dropdown", UserActionType.ValueChange, "(null)");
             }
             else
             {
-                MainViewModel.RecordUserActivity(title, "Dropdown", UserActionType.Select, $"{item.Title} ({item.ID})");
+                MainViewModel.RecordUserActivity(title, "Dropdown", UserActionType.ValueChange, $"{item.Title} ({item.ID})");
             }
             return item;
         }
@@ -142,7 +142,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
         public async Task<bool> ShowAlert(string title, string message, string accept, string cancel)
         {
             var result = await navigationHelper.ShowAlert(title, message, accept, cancel);
-            MainViewModel.RecordUserActivity(title, "Dialog", UserActionType.Answer, result.ToString());
+            MainViewModel.RecordUserActivity(title, "Dialog", UserActionType.Dialog, result.ToString());
             return result;
         }
 
@@ -164,7 +164,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
             var result = await navigationHelper.GetARMeasurement();
             if (result != null)
             {
-                MainViewModel.RecordUserActivity("Took AR Measurement", "AR", UserActionType.Select, $"{result.Value.X},{result.Value.Y},{result.Value.Z}");
+                MainViewModel.RecordUserActivity("Took AR Measurement", "AR", UserActionType.ValueChange, $"{result.Value.X},{result.Value.Y},{result.Value.Z}");
             }
             else
             {
@@ -201,7 +201,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
             {
                 var appRequestHeader = await MainViewModel.GetAppRequestHeader<InsertMetric>();
                 var bearerToken = await MainViewModel.GetAuthToken();
-                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.Navigation,
+                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.Close,
                     oldVM.AppFeature, oldVM.AppFeatureSection, CurrentScreenViewModel.AppFeature, CurrentScreenViewModel.AppFeatureSection,
                     oldVM.MetricContent1, oldVM.MetricContent2, CurrentScreenViewModel.MetricContent1, CurrentScreenViewModel.MetricContent2);
             }
@@ -217,8 +217,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
             {
                 var appRequestHeader = await MainViewModel.GetAppRequestHeader<InsertMetric>();
                 var bearerToken = await MainViewModel.GetAuthToken();
-                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.Navigation,
-                    CurrentScreenViewModel.AppFeature, CurrentScreenViewModel.AppFeatureSection, MetricAppFeature.Browser, MetricAppFeatureSection.OpenLink,
+                await Lorredex.Consumer.Mobile.Service.Logging.MetricsService.SubmitMetrics(appRequestHeader, bearerToken, MetricActionType.LinkClick,
+                    CurrentScreenViewModel.AppFeature, CurrentScreenViewModel.AppFeatureSection, MetricAppFeature.Browser, MetricAppFeatureSection.ExternalUrl,
                     null, null, url, null, null);
             }
 

@@ -52,7 +52,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels
         private Command viewAllCommand;
 
         public override ScreenType ScreenType => ScreenType.Home;
-        public override MetricAppFeature AppFeature => MetricAppFeature.Home;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Homepage;
         public override MetricAppFeatureSection? AppFeatureSection => null;
         public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 

@@ -12,8 +12,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels
         #region Public Properties
 
         public override ScreenType ScreenType => ScreenType.Test;
-        public override MetricAppFeature AppFeature => MetricAppFeature.General;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Test;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
+        public override MetricAppFeatureSection? AppFeatureSection => null;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         public string Platform => MainViewModel.SystemInfo.Platform.ToString();
         public string Build => MainViewModel.SystemInfo.CurrentBuild;
@@ -153,8 +153,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels
     public class UserActivityTestViewModel : TestViewModel
     {
         public override ScreenType ScreenType => ScreenType.UserActivityTest;
-        public override MetricAppFeature AppFeature => MetricAppFeature.General;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.UserActivityTest;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
+        public override MetricAppFeatureSection? AppFeatureSection => null;
 
         public UserActivityTestViewModel() { }
     }

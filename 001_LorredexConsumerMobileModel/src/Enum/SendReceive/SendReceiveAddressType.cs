@@ -8,6 +8,8 @@ namespace Lorredex.Consumer.Mobile.Model.Enum.SendReceive
         Unselected = -1,
         AccountAddress,
         NewAddress,
-        LorredexLogistics
+        LorredexLogistics,
+        Customer,
+        Commercial
     }
 }

@@ -52,7 +52,7 @@ namespace Lorredex.Consumer.Mobile.View.Model.Controls
                 return;
             }
 
-            MainViewModel.RecordUserActivity(Label, "MultilineEntry", UserActionType.Entered, getValue(Text), getValue(_oldValue));
+            MainViewModel.RecordUserActivity(Label, "MultilineEntry", UserActionType.ValueChange, getValue(Text), getValue(_oldValue));
             // Cleared so a later unfocus without a matching focus compares against null rather
             // than stale text.
             _oldValue = null;
@@ -60,7 +60,7 @@ namespace Lorredex.Consumer.Mobile.View.Model.Controls
 
         private void UAEntry_Focused(object sender, FocusEventArgs e)
         {
-            MainViewModel.RecordUserActivity(Label, "MultilineEntry", UserActionType.Focused);
+            MainViewModel.RecordUserActivity(Label, "MultilineEntry", UserActionType.Focus);
             // Snapshot taken on focus so unfocus can report both the new and previous values.
             _oldValue = Text;
         }

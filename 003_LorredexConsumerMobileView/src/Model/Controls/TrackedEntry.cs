@@ -50,14 +50,14 @@ namespace Lorredex.Consumer.Mobile.View.Model.Controls
                 return;
             }
 
-            MainViewModel.RecordUserActivity(Label, "Entry", UserActionType.Entered, getValue(Text), getValue(_oldValue));
+            MainViewModel.RecordUserActivity(Label, "Entry", UserActionType.ValueChange, getValue(Text), getValue(_oldValue));
             // Reset after logging so the next focus starts from a fresh snapshot.
             _oldValue = null;
         }
 
         private void UAEntry_Focused(object sender, FocusEventArgs e)
         {
-            MainViewModel.RecordUserActivity(Label, "Entry", UserActionType.Focused);
+            MainViewModel.RecordUserActivity(Label, "Entry", UserActionType.Focus);
             // Stored after logging the focus so the comparison on unfocus uses the text as it was
             // when editing began.
             _oldValue = Text;

@@ -25,19 +25,19 @@ namespace Lorredex.Consumer.Mobile.View.Resources.TemplateSelector
             // nullable here and takes the default branch.
             switch (value as MetricAppFeatureSection?)
             {
-                case MetricAppFeatureSection.BuyPostageSpecification:
+                case MetricAppFeatureSection.Specification:
                     return Specification;
-                case MetricAppFeatureSection.BuyPostageAddresses:
+                case MetricAppFeatureSection.Addresses:
                     return Addresses;
-                case MetricAppFeatureSection.BuyPostageOrderDetails:
+                case MetricAppFeatureSection.OrderDetails:
                     return OrderDetails;
-                case MetricAppFeatureSection.BuyPostageBasket:
+                case MetricAppFeatureSection.BasketConfirmation:
                     return Basket;
-                case MetricAppFeatureSection.BuyPostagePayment:
+                case MetricAppFeatureSection.Payment:
                     return Payment;
-                case MetricAppFeatureSection.BuyPostageConfirmation:
+                case MetricAppFeatureSection.PaymentConfirmation:
                     return Confirmation;
-                case MetricAppFeatureSection.BuyPostageLoginPrompt:
+                case MetricAppFeatureSection.LoginPrompt:
                     return LoginPrompt;
                 // Any other section, or a non-enum value, shows Specification, so an unset
                 // property returns null rather than throwing.

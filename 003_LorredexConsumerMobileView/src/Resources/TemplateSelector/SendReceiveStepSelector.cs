@@ -24,17 +24,17 @@ namespace Lorredex.Consumer.Mobile.View.Resources.TemplateSelector
             // never an exception.
             switch (value as MetricAppFeatureSection?)
             {
-                case MetricAppFeatureSection.SendParcelSearch:
+                case MetricAppFeatureSection.Addresses:
                     return Step1;
-                case MetricAppFeatureSection.SendParcelValue:
+                case MetricAppFeatureSection.Specification:
                     return Step2;
-                case MetricAppFeatureSection.SendParcelWho:
+                case MetricAppFeatureSection.OrderDetails:
                     return Step3;
-                case MetricAppFeatureSection.SendParcelContact:
+                case MetricAppFeatureSection.BasketConfirmation:
                     return Step4;
-                case MetricAppFeatureSection.SendParcelPayment:
+                case MetricAppFeatureSection.Payment:
                     return Step5;
-                case MetricAppFeatureSection.SendParcelConfirmation:
+                case MetricAppFeatureSection.PaymentConfirmation:
                     return Step6;
                 // Unlisted sections, receive sections included, show Step1.
                 default:

@@ -51,7 +51,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
             var hiddenWithoutSender = new DataTrigger(typeof(BoxView))
             {
                 Binding = new Binding("FromAddress"),
-                Value = SendReceiveAddressType.None
+                Value = SendReceiveAddressType.Unselected
             };
             hiddenWithoutSender.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = false });
             var middleSeparatorStyle = new Style(typeof(BoxView));

@@ -12,7 +12,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Utility
         /// Usage metrics from this screen count toward the sign-in feature, since it is shown while
         /// the app starts or signs in.
         /// </summary>
-        public override MetricAppFeature AppFeature => MetricAppFeature.Login;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Security;
         /// <summary>
         /// Null reports no sub-section within that feature.
         /// </summary>

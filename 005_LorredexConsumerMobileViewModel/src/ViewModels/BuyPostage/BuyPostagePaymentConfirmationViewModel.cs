@@ -123,7 +123,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
 
         public override MetricAppFeatureSection? AppFeatureSection
         {
-            get { return MetricAppFeatureSection.BuyPostageFeatureConfirmation; }
+            get { return MetricAppFeatureSection.PaymentConfirmation; }
         }
 
         public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.NoRequirements;

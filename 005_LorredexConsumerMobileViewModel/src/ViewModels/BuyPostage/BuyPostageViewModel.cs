@@ -48,12 +48,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             {
                 switch (CurrentStage)
                 {
-                    case MetricAppFeatureSection.BuyPostageSpecification:
+                    case MetricAppFeatureSection.Specification:
                         return 1;
-                    case MetricAppFeatureSection.BuyPostageAddresses:
-                    case MetricAppFeatureSection.BuyPostageBasket:
+                    case MetricAppFeatureSection.Addresses:
+                    case MetricAppFeatureSection.BasketConfirmation:
                         return 2;
-                    case MetricAppFeatureSection.BuyPostageCustoms:
+                    case MetricAppFeatureSection.OrderDetails:
                         return 3;
                     default:
                         return 1;
@@ -66,15 +66,15 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             {
                 switch (CurrentStage)
                 {
-                    case MetricAppFeatureSection.BuyPostageAddresses:
+                    case MetricAppFeatureSection.Addresses:
                         return "buy_postage.addresses_title";
-                    case MetricAppFeatureSection.BuyPostageSpecification:
+                    case MetricAppFeatureSection.Specification:
                         return "buy_postage.specification_title";
-                    case MetricAppFeatureSection.BuyPostageCustoms:
+                    case MetricAppFeatureSection.OrderDetails:
                         return "buy_postage.order_details_title";
-                    case MetricAppFeatureSection.BuyPostageBasket:
+                    case MetricAppFeatureSection.BasketConfirmation:
                         return "buy_postage.basket_title";
-                    case MetricAppFeatureSection.BuyPostageLogin:
+                    case MetricAppFeatureSection.LoginPrompt:
                         return "buy_postage.login_title";
 
                     default:
@@ -365,7 +365,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                 IsBusy = false;
                 // Switching to the payment stage before polling begins lets the view show the
                 // payment page while payment is awaited.
-                CurrentStage = MetricAppFeatureSection.BuyPostagePayment;
+                CurrentStage = MetricAppFeatureSection.Payment;
                 // startPolling is async void and is not awaited, so CreateOrder returns true as
                 // soon as polling has begun.
                 startPolling();
@@ -473,7 +473,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
 
                 // The stage change comes before IsBusy is cleared, so the completion screen is set
                 // up before the busy state ends.
-                CurrentStage = MetricAppFeatureSection.BuyPostageComplete;
+                CurrentStage = MetricAppFeatureSection.PaymentConfirmation;
                 IsBusy = false;
             }
             else if (order.AttemptedPaymentYN)
@@ -753,7 +753,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             // The specification calls back to toggle the XL error state on this screen.
             Specification = new BuyPostageSpecificationViewModel((state) => ShowXLError = state);
 
-            CurrentStage = MetricAppFeatureSection.BuyPostageSpecification;
+            CurrentStage = MetricAppFeatureSection.Specification;
 
             // Both external links are optional. When they are missing, their commands stay null.
             var findPostOfficeLinks = MainViewModel.GetLinksForPage(StaticContentLinkType.BuyPostage);
@@ -783,10 +783,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             base.onResume();
             switch (this.CurrentStage)
             {
-                case MetricAppFeatureSection.BuyPostageSpecification:
+                case MetricAppFeatureSection.Specification:
                     this.Specification.OnResume();
                     break;
-                case MetricAppFeatureSection.BuyPostageLogin:
+                case MetricAppFeatureSection.LoginPrompt:
                     var isLoggedIn = await MainViewModel.GetIsLoggedIn();
                     if (isLoggedIn)
                     {
@@ -797,16 +797,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                         LoginPrompt.OnResume();
                     }
                     break;
-                case MetricAppFeatureSection.BuyPostageBasket:
+                case MetricAppFeatureSection.BasketConfirmation:
                     this.Basket.OnResume();
                     break;
-                case MetricAppFeatureSection.BuyPostageAddresses:
+                case MetricAppFeatureSection.Addresses:
                     this.Addresses.OnResume();
                     break;
-                case MetricAppFeatureSection.BuyPostageCustoms:
+                case MetricAppFeatureSection.OrderDetails:
                     this.Customs.OnResume();
                     break;
-                case MetricAppFeatureSection.BuyPostagePayment:
+                case MetricAppFeatureSection.Payment:
                 default:
                     break;
             }
@@ -819,23 +819,23 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         {
             switch (this.CurrentStage)
             {
-                case MetricAppFeatureSection.BuyPostageSpecification:
+                case MetricAppFeatureSection.Specification:
                     this.Specification.Clear();
                     return;
-                case MetricAppFeatureSection.BuyPostageLogin:
+                case MetricAppFeatureSection.LoginPrompt:
                     this.LoginPrompt.Clear();
                     return;
-                case MetricAppFeatureSection.BuyPostageBasket:
+                case MetricAppFeatureSection.BasketConfirmation:
                     this.Basket.Clear();
                     return;
-                case MetricAppFeatureSection.BuyPostageAddresses:
+                case MetricAppFeatureSection.Addresses:
                     this.Addresses.Clear();
                     return;
-                case MetricAppFeatureSection.BuyPostageCustoms:
+                case MetricAppFeatureSection.OrderDetails:
                     this.Customs.Clear();
                     return;
 
-                case MetricAppFeatureSection.BuyPostagePayment:
+                case MetricAppFeatureSection.Payment:
                 default:
                     break;
             }
@@ -853,7 +853,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             var startStage = CurrentStage;
             switch (this.CurrentStage)
             {
-                case MetricAppFeatureSection.BuyPostageSpecification:
+                case MetricAppFeatureSection.Specification:
                     if (this.Specification.CanProceedToNextStep())
                     {
                         // IsGoods is nullable, so an unanswered goods question counts as not goods
@@ -866,7 +866,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                                 // step back to the specification.
                                 Addresses = new BuyPostageAddressesViewModel();
                             }
-                            this.CurrentStage = MetricAppFeatureSection.BuyPostageAddresses;
+                            this.CurrentStage = MetricAppFeatureSection.Addresses;
                             // Going down the international route changes the step count from the
                             // default two to three. It is not set back to two if the user returns
                             // to the domestic route.
@@ -880,17 +880,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                                 // The basket is rebuilt each time from the current specification,
                                 // so earlier basket entries are discarded.
                                 Basket = new BuyPostageBasketViewModel(Specification.SelectedCountryGroup, Specification.SelectedWeightBoundary, Specification.SelectedTransportType, GetPricePerItem());
-                                this.CurrentStage = MetricAppFeatureSection.BuyPostageBasket;
+                                this.CurrentStage = MetricAppFeatureSection.BasketConfirmation;
                             }
                             else
                             {
                                 // On the specification stage CurrentStage is never the login
                                 // stage, so the prompt is always recreated here and earlier prompt
                                 // input is lost.
-                                if (LoginPrompt == null || CurrentStage != MetricAppFeatureSection.BuyPostageLogin)
+                                if (LoginPrompt == null || CurrentStage != MetricAppFeatureSection.LoginPrompt)
                                 {
                                     LoginPrompt = new LoginPromptStepViewModel();
-                                    this.CurrentStage = MetricAppFeatureSection.BuyPostageLogin;
+                                    this.CurrentStage = MetricAppFeatureSection.LoginPrompt;
                                 }
                             }
                         }
@@ -905,7 +905,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                     break;
                 // The login stage repeats the specification checks because the specification
                 // choice still decides the route after sign-in.
-                case MetricAppFeatureSection.BuyPostageLogin:
+                case MetricAppFeatureSection.LoginPrompt:
                     if (this.Specification.CanProceedToNextStep())
                     {
                         if (!this.Specification.IsDomestic && this.Specification.IsGoods == true)
@@ -914,7 +914,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                             {
                                 Addresses = new BuyPostageAddressesViewModel();
                             }
-                            this.CurrentStage = MetricAppFeatureSection.BuyPostageAddresses;
+                            this.CurrentStage = MetricAppFeatureSection.Addresses;
                             this.StepCount = 3;
                         }
                         else
@@ -923,16 +923,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                             if (isLoggedIn || (LoginPrompt?.CanProceedToNextStep() ?? false))
                             {
                                 Basket = new BuyPostageBasketViewModel(Specification.SelectedCountryGroup, Specification.SelectedWeightBoundary, Specification.SelectedTransportType, GetPricePerItem());
-                                this.CurrentStage = MetricAppFeatureSection.BuyPostageBasket;
+                                this.CurrentStage = MetricAppFeatureSection.BasketConfirmation;
                             }
                             else
                             {
                                 // When already on the login stage, the existing prompt is kept so
                                 // its input survives a failed attempt.
-                                if (LoginPrompt == null || CurrentStage != MetricAppFeatureSection.BuyPostageLogin)
+                                if (LoginPrompt == null || CurrentStage != MetricAppFeatureSection.LoginPrompt)
                                 {
                                     LoginPrompt = new LoginPromptStepViewModel();
-                                    this.CurrentStage = MetricAppFeatureSection.BuyPostageLogin;
+                                    this.CurrentStage = MetricAppFeatureSection.LoginPrompt;
                                 }
                             }
                         }
@@ -945,7 +945,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                             MainViewModel.TranslationManager.GetTranslation("alert.ok"));
                     }
                     break;
-                case MetricAppFeatureSection.BuyPostageBasket:
+                case MetricAppFeatureSection.BasketConfirmation:
                     if (this.Basket.CanProceedToNextStep())
                     {
                         if (await CreateOrder())
@@ -964,13 +964,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                             MainViewModel.TranslationManager.GetTranslation("alert.ok"));
                     }
                     break;
-                case MetricAppFeatureSection.BuyPostageAddresses:
+                case MetricAppFeatureSection.Addresses:
                     if (this.Addresses.CanProceedToNextStep())
                     {
                         // Customs is rebuilt from the current specification and addresses on every
                         // forward move, so earlier customs entries are discarded.
                         this.Customs = new BuyPostageCustomsViewModel(this.Specification, this.Addresses, GetPricePerItem());
-                        this.CurrentStage = MetricAppFeatureSection.BuyPostageCustoms;
+                        this.CurrentStage = MetricAppFeatureSection.OrderDetails;
                     }
                     else
                     {
@@ -980,7 +980,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                             MainViewModel.TranslationManager.GetTranslation("alert.ok"));
                     }
                     break;
-                case MetricAppFeatureSection.BuyPostageCustoms:
+                case MetricAppFeatureSection.OrderDetails:
                     if (this.Customs.CanProceedToNextStep())
                     {
                         if (await CreateOrder())
@@ -1011,10 +1011,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                     break;
                 // Moving forward from payment only changes the stage; it does not check payment
                 // status.
-                case MetricAppFeatureSection.BuyPostagePayment:
-                    CurrentStage = MetricAppFeatureSection.BuyPostageComplete;
+                case MetricAppFeatureSection.Payment:
+                    CurrentStage = MetricAppFeatureSection.PaymentConfirmation;
                     break;
-                case MetricAppFeatureSection.BuyPostageComplete:
+                case MetricAppFeatureSection.PaymentConfirmation:
                 default:
                     return;
             }
@@ -1038,19 +1038,19 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             var startStage = CurrentStage;
             switch (this.CurrentStage)
             {
-                case MetricAppFeatureSection.BuyPostageSpecification:
+                case MetricAppFeatureSection.Specification:
                     await this.MainViewModel.Navigation.NavigateBack();
                     return;
-                case MetricAppFeatureSection.BuyPostageBasket:
-                case MetricAppFeatureSection.BuyPostageLogin:
-                case MetricAppFeatureSection.BuyPostageAddresses:
-                    this.CurrentStage = MetricAppFeatureSection.BuyPostageSpecification;
+                case MetricAppFeatureSection.BasketConfirmation:
+                case MetricAppFeatureSection.LoginPrompt:
+                case MetricAppFeatureSection.Addresses:
+                    this.CurrentStage = MetricAppFeatureSection.Specification;
                     break;
-                case MetricAppFeatureSection.BuyPostageCustoms:
-                    this.CurrentStage = MetricAppFeatureSection.BuyPostageAddresses;
+                case MetricAppFeatureSection.OrderDetails:
+                    this.CurrentStage = MetricAppFeatureSection.Addresses;
                     break;
-                case MetricAppFeatureSection.BuyPostagePayment:
-                case MetricAppFeatureSection.BuyPostageComplete:
+                case MetricAppFeatureSection.Payment:
+                case MetricAppFeatureSection.PaymentConfirmation:
                     await this.MainViewModel.Navigation.NavigateBack();
                     return;
                 default:

@@ -21,7 +21,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
         public override ScreenType ScreenType => ScreenType.ViewCCS;
 
         public override MetricAppFeature AppFeature => MetricAppFeature.Customs;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.CCSView;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Detail;
         public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         private bool _isShowingDetails = true;
@@ -281,7 +281,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                         // identify what is being paid. The two null arguments are passed through
                         // unchanged.
                         var paymentURLResponse = await Service.PaymentService.GetPaymentURL(Locale,
-                            (int?) ServiceType.CCS, submission.CCSId.ToString(), (decimal) invoiceRes.TotalAmount,
+                            (int?) ServiceType.Customs, submission.CCSId.ToString(), (decimal) invoiceRes.TotalAmount,
                             null, null, await MainViewModel.GetAuthToken(), await MainViewModel.GetScrambledDeviceID());
 
                         var paymentModel = new GenericPaymentViewModel("my_activity.my_activity.customs_payment_title",
@@ -334,7 +334,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 DocumentData = Convert.ToBase64String(data),
                 FileName = file.FileName,
                 OrderId = CCSId.ToString(),
-                ServiceType = ServiceType.CCS
+                ServiceType = ServiceType.Customs
             };
 
             var request = await MainViewModel.GetAppRequestHeader(input);
@@ -394,7 +394,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             {
                 var id = CCSId.ToString();
                 token = await MainViewModel.GetAuthToken();
-                await Service.PaymentService.UpdatePaymentStatus(ServiceType.CCS, id, token, false);
+                await Service.PaymentService.UpdatePaymentStatus(ServiceType.Customs, id, token, false);
                 return null;
             }
 
@@ -422,7 +422,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 var locale = Locale;
                 var token = await MainViewModel.GetAuthToken();
                 // The single-space argument is passed to the service as it stands.
-                var receipt = await Service.CustomsService.DownloadReceiptWEB((int) ServiceType.CCS, ccsId, " ", locale, token);
+                var receipt = await Service.CustomsService.DownloadReceiptWEB((int) ServiceType.Customs, ccsId, " ", locale, token);
                 // The receipt content arrives as Base64 and is decoded before saving. Content that
                 // is not valid Base64 throws and ends up in the catch.
                 var filePath = MainViewModel.StorageHelper.SaveFile(Convert.FromBase64String(receipt.Content), receipt.FileName);
@@ -447,7 +447,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 var requestData = new DownloadInvoiceInput
                 {
                     InvoiceOrPONumber = PONumber,
-                    PaymentType = (int)ServiceType.CCS
+                    PaymentType = (int)ServiceType.Customs
                 };
                 
                 var request = await MainViewModel.GetAppRequestHeader(requestData);
@@ -710,7 +710,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             var downloadDocument = new CCSDocumentDownload()
             {
                 DocumentId = document.DocumentId,
-                ServiceType = (int) ServiceType.CCS
+                ServiceType = (int) ServiceType.Customs
             };
             
             try

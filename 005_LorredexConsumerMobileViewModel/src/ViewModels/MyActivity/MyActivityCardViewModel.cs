@@ -129,7 +129,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
                 case ServiceType.Customs: return new CustomsActivityCard(card);
                 case ServiceType.Waybill: return new WaybillActivityCard(card);
                 case ServiceType.BuyPostage: return new BuyPostageActivityCard(card);
-                case ServiceType.SendReceive: return new SendReceiveActivityCard(card);
+                case ServiceType.SendAndReceive: return new SendReceiveActivityCard(card);
                 default: return null;
             }
         }

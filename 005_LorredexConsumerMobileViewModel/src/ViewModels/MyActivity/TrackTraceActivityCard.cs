@@ -39,7 +39,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
         }
 
         /// <summary>
-        /// Maps an event type to its translated status text. InferredEvent is shown with the
+        /// Maps an event type to its translated status text. Warning is shown with the
         /// warning text.
         /// </summary>
         private string getEventText()
@@ -48,17 +48,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
             {
                 case TrackTraceEventType.Registered:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_registered");
-                case TrackTraceEventType.ProcessingStarted:
+                case TrackTraceEventType.ReadyToProcess:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_ready_to_process");
-                case TrackTraceEventType.InHouseOther:
+                case TrackTraceEventType.InHouseAction:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_in_house_action");
-                case TrackTraceEventType.OntheWay:
+                case TrackTraceEventType.InTransit:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_in_transit");
                 case TrackTraceEventType.Completed:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_completed");
                 case TrackTraceEventType.Ordered:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_ordered");
-                case TrackTraceEventType.InferredEvent:
+                case TrackTraceEventType.Warning:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_warning");
                 default:
                     return MainViewModel.TranslationManager.GetTranslation("my_activity.my_activity.track_trace_unknown");
@@ -67,7 +67,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
         }
 
         /// <summary>
-        /// Ordered, InferredEvent and any unknown type return null, which leaves the card without
+        /// Ordered, Warning and any unknown type return null, which leaves the card without
         /// an icon.
         /// </summary>
         private string getEventIcon()
@@ -76,16 +76,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
             {
                 case TrackTraceEventType.Registered:
                     return "resource://Lorredex.Consumer.Mobile.View.assets.icons.track_trace.tt_01_confirmed_60.svg";
-                case TrackTraceEventType.ProcessingStarted:
+                case TrackTraceEventType.ReadyToProcess:
                     return "resource://Lorredex.Consumer.Mobile.View.assets.icons.track_trace.tt_03_received_60.svg";
-                case TrackTraceEventType.InHouseOther:
+                case TrackTraceEventType.InHouseAction:
                     return "resource://Lorredex.Consumer.Mobile.View.assets.icons.track_trace.tt_07_delay_60.svg";
-                case TrackTraceEventType.OntheWay:
+                case TrackTraceEventType.InTransit:
                     return "resource://Lorredex.Consumer.Mobile.View.assets.icons.track_trace.tt_08_out_for_delivery_60.svg";
                 case TrackTraceEventType.Completed:
                     return "resource://Lorredex.Consumer.Mobile.View.assets.icons.track_trace.tt_11_delivered_60.svg";
                 case TrackTraceEventType.Ordered:
-                case TrackTraceEventType.InferredEvent:
+                case TrackTraceEventType.Warning:
                 default:
                     return null;
             }

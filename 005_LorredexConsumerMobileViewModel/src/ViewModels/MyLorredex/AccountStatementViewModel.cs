@@ -16,7 +16,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
     {
         public override ScreenType ScreenType => ScreenType.AccountStatement;
 
-        public override MetricAppFeature AppFeature => MetricAppFeature.UserAccount;
+        public override MetricAppFeature AppFeature => MetricAppFeature.UserProfile;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.AccountStatement;
 
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;

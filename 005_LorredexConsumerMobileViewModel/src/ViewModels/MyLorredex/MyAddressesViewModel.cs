@@ -23,8 +23,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
     {
         public override ScreenType ScreenType => ScreenType.MyAddresses;
         public override MetricAppFeature AppFeature =>
-            MetricAppFeature.My_Lorredex;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.My_Lorredex_AddressBook;
+            MetricAppFeature.MyLorredex;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.AddressBook;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
         ObservableCollection<AddressVM> addresses;

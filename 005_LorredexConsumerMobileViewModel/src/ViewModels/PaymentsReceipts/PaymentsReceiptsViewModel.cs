@@ -33,8 +33,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.PaymentsReceipts
         private string searchKey;
 
         public override ScreenType ScreenType => ScreenType.PaymentsReceipts;
-        public override MetricAppFeature AppFeature => MetricAppFeature.PaymentReceipts;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.SelectFilteringOptions;
+        public override MetricAppFeature AppFeature => MetricAppFeature.PaymentsReceipts;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.List;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         public ObservableCollection<PaymentAndReceiptItem> Items
         {

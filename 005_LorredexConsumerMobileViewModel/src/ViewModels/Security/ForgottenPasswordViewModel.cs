@@ -15,7 +15,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 
 		public override MetricAppFeature AppFeature => MetricAppFeature.Security;
 
-		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ForgottenPassword;
+		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ResetPassword;
 
 		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 

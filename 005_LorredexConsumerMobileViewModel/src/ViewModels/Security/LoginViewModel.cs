@@ -124,18 +124,18 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 				IsBusy = false;
 				switch (loginResult)
 				{
-					case LoginResult.LoginSuccessfull:
+					case LoginResult.Success:
 						await MainViewModel.Navigation.NavigateBack();
 						break;
-					case LoginResult.PendingPositVerification:
+					case LoginResult.NotVerified:
 						await MainViewModel.Navigation.ShowAlert(MainViewModel.TranslationManager.GetTranslation("awaiting_verification.title"), MainViewModel.TranslationManager.GetTranslation("awaiting_verification.body"), MainViewModel.TranslationManager.GetTranslation("alert.ok"));
 						break;
-					case LoginResult.PendingEmailVerification:
+					case LoginResult.NotApproved:
 						await MainViewModel.Navigation.ShowAlert(MainViewModel.TranslationManager.GetTranslation("awaiting_approval.title"), MainViewModel.TranslationManager.GetTranslation("awaiting_approval.body"), MainViewModel.TranslationManager.GetTranslation("alert.ok"));
 						break;
 					// Any result not listed above falls through to the invalid username or
 					// password alert.
-					case LoginResult.InvalidInput:
+					case LoginResult.Failed:
 					default:
 						await MainViewModel.Navigation.ShowAlert(MainViewModel.TranslationManager.GetTranslation("error.error.invalid_username_password_title"), MainViewModel.TranslationManager.GetTranslation("error.invalid_username_password"), MainViewModel.TranslationManager.GetTranslation("alert.ok"));
 						break;
@@ -201,18 +201,18 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 				IsBusy = false;
 				switch (loginResult)
 				{
-					case LoginResult.LoginSuccessfull:
+					case LoginResult.Success:
 						// SetResult may be called only once; a second successful login on this
 						// screen would throw.
 						LoginTask.SetResult(await MainViewModel.GetIsLoggedIn());
 						break;
-					case LoginResult.PendingPositVerification:
+					case LoginResult.NotVerified:
 						await MainViewModel.Navigation.ShowAlert(MainViewModel.TranslationManager.GetTranslation("awaiting_verification.title"), MainViewModel.TranslationManager.GetTranslation("awaiting_verification.body"), MainViewModel.TranslationManager.GetTranslation("alert.ok"));
 						break;
-					case LoginResult.PendingEmailVerification:
+					case LoginResult.NotApproved:
 						await MainViewModel.Navigation.ShowAlert(MainViewModel.TranslationManager.GetTranslation("awaiting_approval.title"), MainViewModel.TranslationManager.GetTranslation("awaiting_approval.body"), MainViewModel.TranslationManager.GetTranslation("alert.ok"));
 						break;
-					case LoginResult.InvalidInput:
+					case LoginResult.Failed:
 					default:
 						await MainViewModel.Navigation.ShowAlert(MainViewModel.TranslationManager.GetTranslation("error.error.invalid_username_password_title"), MainViewModel.TranslationManager.GetTranslation("error.invalid_username_password"), MainViewModel.TranslationManager.GetTranslation("alert.ok"));
 						break;

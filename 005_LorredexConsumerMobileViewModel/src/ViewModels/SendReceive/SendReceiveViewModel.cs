@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Enum.SendReceive;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Platform;
@@ -39,13 +40,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             {
                 switch (CurrentStage)
                 {
-                    case MetricAppFeatureSection.SendReceive_SendAddresses:
+                    case MetricAppFeatureSection.Addresses:
                         return 1;
-                    case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                    case MetricAppFeatureSection.Specification:
                         return 2;
-                    case MetricAppFeatureSection.SendReceive_OrderDetails:
+                    case MetricAppFeatureSection.OrderDetails:
                         return 3;
-                    case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                    case MetricAppFeatureSection.BasketConfirmation:
                         return 4;
                     default:
                         return 1;
@@ -84,13 +85,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             {
                 switch (CurrentStage)
                 {
-                    case MetricAppFeatureSection.SendReceive_SendAddresses:
+                    case MetricAppFeatureSection.Addresses:
                         return "send_receive.send_receive.step_one.step_one_title";
-                    case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                    case MetricAppFeatureSection.Specification:
                         return "send_receive.send_receive.step_two.step_two_title";
-                    case MetricAppFeatureSection.SendReceive_OrderDetails:
+                    case MetricAppFeatureSection.OrderDetails:
                         return "send_receive.send_receive.step_three.step_three_title";
-                    case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                    case MetricAppFeatureSection.BasketConfirmation:
                         return "send_receive.send_receive.step_four.step_four_title";
                     default:
                         return null;
@@ -285,7 +286,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel()
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel();
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption));
             initialise();
@@ -293,7 +294,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel(FindPricesViewModel findPricesViewModel)
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel(findPricesViewModel);
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption),
                 findPricesViewModel);
@@ -302,7 +303,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel(Model.SendReceive.Address address)
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel(address);
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption));
             initialise();
@@ -310,7 +311,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel(ExistingSendReceiveOrder existingOrder)
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel(existingOrder);
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption),
                 existingOrder);
@@ -620,19 +621,19 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
         {
             switch (CurrentStage)
             {
-                case MetricAppFeatureSection.SendReceive_SendAddresses:
+                case MetricAppFeatureSection.Addresses:
                     Addresses.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                case MetricAppFeatureSection.Specification:
                     Specification.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_OrderDetails:
+                case MetricAppFeatureSection.OrderDetails:
                     OrderDetails.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                case MetricAppFeatureSection.BasketConfirmation:
                     BasketConfirmation.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_Confirmation:
+                case MetricAppFeatureSection.Payment:
                     return;
                 default:
                     return;
@@ -651,14 +652,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             var startStage = CurrentStage;
             switch (CurrentStage)
             {
-                case MetricAppFeatureSection.SendReceive_SendAddresses:
+                case MetricAppFeatureSection.Addresses:
                     if (Addresses.CanProceedToNextStep())
                     {
                         // The specification gets the addresses before its step is shown, so
                         // options and checks can depend on them.
                         Specification.OnAddressSet(Addresses);
                         ScrollToTopCommand?.Execute(null);
-                        CurrentStage = MetricAppFeatureSection.SendReceive_ParcelSpecification;
+                        CurrentStage = MetricAppFeatureSection.Specification;
                     }
                     else
                     {
@@ -669,10 +670,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                     }
 
                     break;
-                case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                case MetricAppFeatureSection.Specification:
                     Specification.Proceed(Addresses);
                     break;
-                case MetricAppFeatureSection.SendReceive_OrderDetails:
+                case MetricAppFeatureSection.OrderDetails:
                     if (OrderDetails.CanProceedToNextStep())
                     {
                         // The basket is rebuilt each time, so it always reflects the current
@@ -680,7 +681,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                         BasketConfirmation = new SendReceiveBasketConfirmationViewModel(Addresses, Specification, OrderDetails,
                             SelectedServiceOption);
                         ScrollToTopCommand?.Execute(null);
-                        CurrentStage = MetricAppFeatureSection.SendReceive_ConfirmOrder;
+                        CurrentStage = MetricAppFeatureSection.BasketConfirmation;
                     }
                     else
                     {
@@ -691,7 +692,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                     }
 
                     break;
-                case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                case MetricAppFeatureSection.BasketConfirmation:
                     if (BasketConfirmation.CanProceedToNextStep())
                     {
                         IsBusy = true;
@@ -757,7 +758,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                                 PaymentUrl = orderId;
                                 IsBusy = false;
                                 ScrollToTopCommand?.Execute(null);
-                                CurrentStage = MetricAppFeatureSection.SendReceive_Confirmation;
+                                CurrentStage = MetricAppFeatureSection.Payment;
                                 startPolling();
                             }
 
@@ -780,10 +781,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                                 case ProductType.Parcel:
                                     InstructionType = SendReceiveInstructionType.DomesticTransport;
                                     break;
-                                case ProductType.Sea:
+                                case ProductType.Sea_Freight:
                                     InstructionType = SendReceiveInstructionType.Seafreight;
                                     break;
-                                case ProductType.Air:
+                                case ProductType.Air_Freight:
                                 case ProductType.Express:
                                     InstructionType = SendReceiveInstructionType.Airfreight;
                                     break;
@@ -829,9 +830,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                     break;
                 // Moves from the payment page to Sent without checking payment, unlike the path
                 // taken by polling.
-                case MetricAppFeatureSection.SendReceive_Confirmation:
+                case MetricAppFeatureSection.Payment:
                     ScrollToTopCommand?.Execute(null);
-                    CurrentStage = MetricAppFeatureSection.SendReceive_Sent;
+                    CurrentStage = MetricAppFeatureSection.PaymentConfirmation;
                     break;
                 default:
                     return;
@@ -866,12 +867,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             ScrollToTopCommand?.Execute(null);
             if (OrderDetails.IsRequired())
             {
-                CurrentStage = MetricAppFeatureSection.SendReceive_OrderDetails;
+                CurrentStage = MetricAppFeatureSection.OrderDetails;
             } else
             {
                 BasketConfirmation =
                     new SendReceiveBasketConfirmationViewModel(Addresses, Specification, OrderDetails, SelectedServiceOption);
-                CurrentStage = MetricAppFeatureSection.SendReceive_ConfirmOrder;
+                CurrentStage = MetricAppFeatureSection.BasketConfirmation;
             }
             OnPropertyChanged(nameof(CurrentStage));
             OnPropertyChanged(nameof(CurrentStep));
@@ -962,7 +963,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                         LoggingHelper.LogError(e);
                     }
                 }
-                CurrentStage = MetricAppFeatureSection.SendReceive_Sent;
+                CurrentStage = MetricAppFeatureSection.PaymentConfirmation;
                 IsBusy = false;
             }
             else if (res.AttemptedPaymentYN)
@@ -989,35 +990,35 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             var startStage = CurrentStage;
             switch (CurrentStage)
             {
-                case MetricAppFeatureSection.SendReceive_SendAddresses:
+                case MetricAppFeatureSection.Addresses:
                     await MainViewModel.Navigation.NavigateBack();
                     return;
-                case MetricAppFeatureSection.SendReceive_ParcelSpecification:
-                    CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+                case MetricAppFeatureSection.Specification:
+                    CurrentStage = MetricAppFeatureSection.Addresses;
                     // Resetting ValuesSubmitted triggers onValuesSubmittedChange, which also shows
                     // the proceed button again.
                     Specification.ValuesSubmitted = false;
                     ShowProceedButton = true;
                     break;
-                case MetricAppFeatureSection.SendReceive_OrderDetails:
-                    CurrentStage = MetricAppFeatureSection.SendReceive_ParcelSpecification;
+                case MetricAppFeatureSection.OrderDetails:
+                    CurrentStage = MetricAppFeatureSection.Specification;
                     OrderDetails = null;
                     break;
-                case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                case MetricAppFeatureSection.BasketConfirmation:
                     // Returns to the details step only if it was used. An option that needs no
                     // details goes back to the specification.
                     if (OrderDetails?.IsRequired() ?? false)
                     {
-                        CurrentStage = MetricAppFeatureSection.SendReceive_OrderDetails;
+                        CurrentStage = MetricAppFeatureSection.OrderDetails;
                     }
                     else
                     {
-                        CurrentStage = MetricAppFeatureSection.SendReceive_ParcelSpecification;
+                        CurrentStage = MetricAppFeatureSection.Specification;
                     }
                     BasketConfirmation = null;
                     break;
-                case MetricAppFeatureSection.SendReceive_Confirmation:
-                case MetricAppFeatureSection.SendReceive_Sent:
+                case MetricAppFeatureSection.Payment:
+                case MetricAppFeatureSection.PaymentConfirmation:
                     await MainViewModel.Navigation.NavigateBack();
                     return;
                 default:

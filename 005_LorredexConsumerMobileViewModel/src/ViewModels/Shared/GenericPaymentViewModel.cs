@@ -80,8 +80,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared
         }
 
         public override ScreenType ScreenType => ScreenType.GenericPayment;
-        public override MetricAppFeature AppFeature => MetricAppFeature.MobileApp;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Undefined;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
+        public override MetricAppFeatureSection? AppFeatureSection => null;
         public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         public override void HandleLocaleChange()

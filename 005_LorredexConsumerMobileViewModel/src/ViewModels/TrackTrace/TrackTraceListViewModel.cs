@@ -33,7 +33,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace
 
 		public override MetricAppFeature AppFeature => MetricAppFeature.TrackTrace;
 
-		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.TrackTraceList;
+		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.List;
 
 		public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.NoRequirements;
 

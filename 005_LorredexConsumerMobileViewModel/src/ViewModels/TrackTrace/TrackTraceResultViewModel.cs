@@ -21,7 +21,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace
         private bool hasNoResults;
         public override ScreenType ScreenType => ScreenType.TrackTraceResults;
         public override MetricAppFeature AppFeature => MetricAppFeature.TrackTrace;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.TrackTraceListResult;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Detail;
         public override Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements ScreenRequirements => Lorredex.Consumer.Mobile.Model.Enum.ScreenRequirements.NoRequirements;
         public string TrackTraceCode
         {

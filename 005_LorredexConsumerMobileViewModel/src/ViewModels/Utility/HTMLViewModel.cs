@@ -12,8 +12,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
     public class HTMLViewModel : ScreenViewModel
     {
         public override ScreenType ScreenType => ScreenType.HtmlViewer;
-        public override MetricAppFeature AppFeature => MetricAppFeature.General;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.HTMLPage;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.StaticContentPage;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         public override void HandleLocaleChange() => handleLocaleChange();

@@ -9,8 +9,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
     public class ImageViewModel : ScreenViewModel
     {
         public override ScreenType ScreenType => ScreenType.ImageViewer;
-        public override MetricAppFeature AppFeature => MetricAppFeature.General;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ImagePage;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ImageViewer;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         private Command _shareCommand;

@@ -9,8 +9,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
     public class PDFViewModel : ScreenViewModel
     {
         public override ScreenType ScreenType => ScreenType.PdfViewer;
-        public override MetricAppFeature AppFeature => MetricAppFeature.General;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.PDFPage;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.PDFViewer;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         private Command _shareCommand;
         public Command ShareCommand

@@ -11,7 +11,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
     public class ScanViewModel : ScreenViewModel
     {
         public override ScreenType ScreenType => ScreenType.Scan;
-        public override MetricAppFeature AppFeature => MetricAppFeature.General;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Scan;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 

@@ -11,7 +11,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
     public class SubmitFeedbackViewModel : ScreenViewModel
     {
         public override ScreenType ScreenType => ScreenType.SubmitFeedback;
-        public override MetricAppFeature AppFeature => MetricAppFeature.SubmitFeedback;
+        public override MetricAppFeature AppFeature => MetricAppFeature.RaiseTicket;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.SubmitFeedback;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         private Command _contactUsCommand;

@@ -21,7 +21,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override MetricAppFeature AppFeature => MetricAppFeature.Velverel;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Catalogue;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Brochures;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         ObservableCollection<BrochureSummary> brochures = new ObservableCollection<BrochureSummary>();

@@ -22,7 +22,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override MetricAppFeature AppFeature => MetricAppFeature.Velverel;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.GroceryListCreate;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.AddShoppingList;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         string shoppingListName; // the title of the shopping list to be created

@@ -22,9 +22,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override ScreenType ScreenType => ScreenType.ShoppingListList;
 
-        public override MetricAppFeature AppFeature => MetricAppFeature.CommercialShoppingLists;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Velverel;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.EditLists;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ShoppingLists;
 
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 

@@ -23,9 +23,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override ScreenType ScreenType { get => ScreenType.ProductList; }
 
-        public override MetricAppFeature AppFeature { get => MetricAppFeature.BuyMedicines; }
+        public override MetricAppFeature AppFeature { get => MetricAppFeature.Velverel; }
 
-        public override MetricAppFeatureSection? AppFeatureSection { get => MetricAppFeatureSection.ProductList; }
+        public override MetricAppFeatureSection? AppFeatureSection { get => MetricAppFeatureSection.Products; }
 
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 

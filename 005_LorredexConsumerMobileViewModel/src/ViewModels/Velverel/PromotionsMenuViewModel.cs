@@ -15,9 +15,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override ScreenType ScreenType => ScreenType.PromotionsMenu;
 
-        public override MetricAppFeature AppFeature => MetricAppFeature.ShoppingList;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Velverel;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ShoppingListCatalogueMenu;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Menu;
 
         /// <summary>
         /// No sign-in or other precondition is required to open this screen.

@@ -28,9 +28,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override ScreenType ScreenType => ScreenType.ShoppingListDetails;
 
-        public override MetricAppFeature AppFeature => MetricAppFeature.ShoppingList;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Velverel;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ShoppingListDetail;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ViewShoppingList;
 
         public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 

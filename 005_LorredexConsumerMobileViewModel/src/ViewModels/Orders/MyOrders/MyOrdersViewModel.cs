@@ -41,7 +41,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         private int takeCount = 5;
 
         public override ScreenType ScreenType => ScreenType.MyOrders;
-        public override MetricAppFeature AppFeature => MetricAppFeature.MyAccount;
+        public override MetricAppFeature AppFeature => MetricAppFeature.MyLorredex;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.MyOrders;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
@@ -182,7 +182,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
                 this.IsBusy = true;
                 var ordersInput = new UserOrdersInput
                 {
-                    Status = this.IsActive ? OrderStatus.Inprogress : OrderStatus.Delivered,
+                    Status = this.IsActive ? OrderStatus.Active : OrderStatus.Completed,
                     SearchString = this.SearchKey,
                     FromDate = this.FilterStartDate,
                     ToDate = this.FilterEndDate,

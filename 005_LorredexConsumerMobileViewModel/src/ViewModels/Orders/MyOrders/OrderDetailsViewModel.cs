@@ -34,7 +34,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
     public class OrderDetailsViewModel : ScreenViewModel
     {
         public override ScreenType ScreenType => ScreenType.OrderDetail;
-        public override MetricAppFeature AppFeature => MetricAppFeature.OrdersCompleted;
+        public override MetricAppFeature AppFeature => MetricAppFeature.MyLorredex;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.OrderDetails;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
@@ -211,7 +211,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
 
             switch (order.ServiceTypeId)
             {
-                case (int)ServiceType.SendReceive:
+                case (int)ServiceType.SendAndReceive:
                 case (int)ServiceType.Plus:
                 case (int)ServiceType.LMD:
                     setupSendReceive(order.OrderReference);
@@ -245,7 +245,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
 
             switch (serviceTypeId)
             {
-                case (int)ServiceType.SendReceive:
+                case (int)ServiceType.SendAndReceive:
                 case (int)ServiceType.Plus:
                 case (int)ServiceType.LMD:
                     // Passes true because this constructor has no tracking code to start tracking
@@ -371,7 +371,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             {
                 switch (serviceTypeId)
                 {
-                    case (int)ServiceType.SendReceive:
+                    case (int)ServiceType.SendAndReceive:
                     case (int)ServiceType.Plus:
                     case (int)ServiceType.LMD:
                         paySendReceive();
@@ -390,7 +390,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         /// </summary>
         private async void paySendReceive()
         {
-            var url = await PaymentService.GetPaymentURL(Locale, (int)ServiceType.SendReceive, orderReference, AmountToPay, authToken: await MainViewModel.GetAuthToken(), platformDeviceID: await MainViewModel.GetScrambledDeviceID());
+            var url = await PaymentService.GetPaymentURL(Locale, (int)ServiceType.SendAndReceive, orderReference, AmountToPay, authToken: await MainViewModel.GetAuthToken(), platformDeviceID: await MainViewModel.GetScrambledDeviceID());
             var viewModel = new GenericPaymentViewModel("my_activity.my_activity.send_receive_payment_title", url, sendReceivePaymentPoll, sendReceivePaymentSuccess);
             await MainViewModel.Navigation.NavigateTo(viewModel);
         }
@@ -423,7 +423,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             else if (response.AttemptedPaymentYN)
             {
                 // If user has attempted payment, but still not paid update the status
-                await PaymentService.UpdatePaymentStatus(ServiceType.SendReceive, orderReference, await MainViewModel.GetAuthToken());
+                await PaymentService.UpdatePaymentStatus(ServiceType.SendAndReceive, orderReference, await MainViewModel.GetAuthToken());
                 return null;
             }
 

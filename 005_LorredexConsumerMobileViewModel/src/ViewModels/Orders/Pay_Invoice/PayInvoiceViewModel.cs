@@ -30,7 +30,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice
     public class PayCustomsViewModel : PayInvoiceCustomsViewModel
     {
         public override ScreenType ScreenType { get { return ScreenType.PayCustoms; } }
-        public override MetricAppFeature AppFeature => MetricAppFeature.PayCustoms;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Customs;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.PayCustoms;
     }
 

@@ -21,8 +21,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.UploadMissingDocu
     {
         private int currentStage;
         public override ScreenType ScreenType => ScreenType.UploadMissingDocuments;
-        public override MetricAppFeature AppFeature => MetricAppFeature.OrderTracking;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.UploadMissingDocs;
+        public override MetricAppFeature AppFeature => MetricAppFeature.TrackTrace;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.UploadMissingDocuments;
         public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         public int CurrentStage

@@ -23,8 +23,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills
         private TranslationString userCountry;
 
         public override ScreenType ScreenType => ScreenType.WaybillDetail;
-        public override MetricAppFeature AppFeature => MetricAppFeature.MailToMyAddress;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.WaybillDetail;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Waybill;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Detail;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         public WaybillDetail Waybill
         {

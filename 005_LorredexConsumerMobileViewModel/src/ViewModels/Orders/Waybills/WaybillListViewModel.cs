@@ -39,8 +39,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills
         private OrderListFilterRange filterRange;
 
         public override ScreenType ScreenType => ScreenType.WaybillList;
-        public override MetricAppFeature AppFeature => MetricAppFeature.NominatedDelivery;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.OrdersList;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Waybill;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.List;
         public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.UserLoggedIn;
 
         public ObservableCollection<Model.Order.Waybill.Waybill> Waybills

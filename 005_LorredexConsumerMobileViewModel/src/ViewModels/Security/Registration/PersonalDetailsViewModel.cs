@@ -431,6 +431,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration
             }
         }
 
+        internal override void OnResume()
+        {
+        }
+
         /// <summary>
         /// IsPersonal is not reset here, so the registration type survives a clear. The cached
         /// postcode list is also kept.

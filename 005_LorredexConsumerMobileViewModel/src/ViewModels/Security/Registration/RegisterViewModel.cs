@@ -23,9 +23,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration
         
         public override ScreenType ScreenType => ScreenType.Register;
 
-        public override MetricAppFeature AppFeature => MetricAppFeature.Register;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Security;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Authentication;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Register;
 
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 

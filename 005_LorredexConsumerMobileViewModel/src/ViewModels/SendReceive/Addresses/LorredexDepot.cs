@@ -54,16 +54,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
             }
         }
 
-        public override string CompanyName => ShowSenderName ? "Northwind Freight" : string.Empty;
-        public override string? Line1 => @"Harbour Road 12";
-        public override string? Line2 => default;
-        public override string? Postcode => "1234";
-        public override string? TownCity => "Sampleton";
-        public override string? Country => "Denmark";
-        public override string? CountryCode => "DK";
-        public override string? FirstName => string.Empty;
-        public override string? LastName => string.Empty;
-        public override string? Email => string.Empty;
+        public override string CompanyName { get => ShowSenderName ? "Northwind Freight" : string.Empty; set { } }
+        public override string? Line1 { get => @"Harbour Road 12"; set { } }
+        public override string? Line2 { get => default; set { } }
+        public override string? Postcode { get => "1234"; set { } }
+        public override string? TownCity { get => "Sampleton"; set { } }
+        public override string? Country { get => "Denmark"; set { } }
+        public override string? CountryCode { get => "DK"; set { } }
+        public override string? FirstName { get => string.Empty; set { } }
+        public override string? LastName { get => string.Empty; set { } }
+        public override string? Email { get => string.Empty; set { } }
         public override string? ContactNumber
         {
             get => this.contactNumber;

@@ -27,8 +27,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
         public SendReceiveAddressesViewModel()
         {
-            this.FromAddress = SendReceiveAddressType.None;
-            this.ToAddress = SendReceiveAddressType.None;
+            this.FromAddress = SendReceiveAddressType.Unselected;
+            this.ToAddress = SendReceiveAddressType.Unselected;
         }
 
         public SendReceiveAddressesViewModel(FindPricesViewModel findPricesViewModel)
@@ -43,7 +43,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
         public SendReceiveAddressesViewModel(Address address)
         {
-            this.FromAddress = SendReceiveAddressType.None;
+            this.FromAddress = SendReceiveAddressType.Unselected;
             // Sender stays unset; only the receiver is filled from the given address.
             this.ToAddress = SendReceiveAddressType.NewAddress;
             ((NewAddress)ToAddressDetails!).SetAddress(address);
@@ -71,10 +71,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
                 switch (value)
                 {
-                    case SendReceiveAddressType.None:
+                    case SendReceiveAddressType.Unselected:
                         this.FromAddressDetails = default;
                         break;
-                    case SendReceiveAddressType.YourAddress:
+                    case SendReceiveAddressType.AccountAddress:
                         // Each change of type builds a fresh option, so details typed under the
                         // earlier type are dropped.
                         this.FromAddressDetails = new ProfileAddress(this.GetUser());
@@ -82,7 +82,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                     case SendReceiveAddressType.NewAddress:
                         this.FromAddressDetails = new NewAddress(this.GetCountries, this.GetAddresses);
                         break;
-                    case SendReceiveAddressType.LorredexDepot:
+                    case SendReceiveAddressType.LorredexLogistics:
                         // True marks the depot as sender, which shows and requires the sender
                         // name.
                         this.FromAddressDetails = new LorredexDepot(true);
@@ -106,16 +106,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
                 switch (value)
                 {
-                    case SendReceiveAddressType.None:
+                    case SendReceiveAddressType.Unselected:
                         this.ToAddressDetails = default;
                         break;
-                    case SendReceiveAddressType.YourAddress:
+                    case SendReceiveAddressType.AccountAddress:
                         this.ToAddressDetails = new ProfileAddress(this.GetUser());
                         break;
                     case SendReceiveAddressType.NewAddress:
                         this.ToAddressDetails = new NewAddress(this.GetCountries, this.GetAddresses);
                         break;
-                    case SendReceiveAddressType.LorredexDepot:
+                    case SendReceiveAddressType.LorredexLogistics:
                         // False marks the depot as receiver, whose contact name is the fixed depot
                         // name.
                         this.ToAddressDetails = new LorredexDepot(false);
@@ -261,7 +261,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 return false;
             }
 
-            if (this.FromAddress == SendReceiveAddressType.None || this.ToAddress == SendReceiveAddressType.None)
+            if (this.FromAddress == SendReceiveAddressType.Unselected || this.ToAddress == SendReceiveAddressType.Unselected)
             {
                 return false;
             }
@@ -280,7 +280,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
         {
             // Personal and address fields are copied only for non-depot senders; a depot sender
             // gives just the sender name.
-            if (FromAddress != SendReceiveAddressType.LorredexDepot)
+            if (FromAddress != SendReceiveAddressType.LorredexLogistics)
             {
                 order.FromFirstName = FromAddressDetails!.FirstName;
                 order.FromLastName = FromAddressDetails!.LastName;
@@ -293,12 +293,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 order.FromSpecialInstructions = default;
                 order.FromContactEmail = FromAddressDetails!.Email;
             }
-            else if (FromAddress == SendReceiveAddressType.LorredexDepot)
+            else if (FromAddress == SendReceiveAddressType.LorredexLogistics)
             {
                 order.SenderNameLorredexDepot = ((LorredexDepot)FromAddressDetails!).ContactName;
             }
 
-            if (ToAddress != SendReceiveAddressType.LorredexDepot)
+            if (ToAddress != SendReceiveAddressType.LorredexLogistics)
             {
                 order.ToFirstName = ToAddressDetails!.FirstName;
                 order.ToLastName = ToAddressDetails!.LastName;
@@ -316,10 +316,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
             // one.
             order.FromCountryCode = FromAddressDetails!.CountryCode;
             order.ToCountryCode = ToAddressDetails!.CountryCode;
-            order.IsFromLorredexDepot = FromAddress == SendReceiveAddressType.LorredexDepot;
-            order.IsToLorredexDepot = ToAddress == SendReceiveAddressType.LorredexDepot;
-            order.IsFromAccountAddress = FromAddress == SendReceiveAddressType.YourAddress;
-            order.IsToAccountAddress = ToAddress == SendReceiveAddressType.YourAddress;
+            order.IsFromLorredexDepot = FromAddress == SendReceiveAddressType.LorredexLogistics;
+            order.IsToLorredexDepot = ToAddress == SendReceiveAddressType.LorredexLogistics;
+            order.IsFromAccountAddress = FromAddress == SendReceiveAddressType.AccountAddress;
+            order.IsToAccountAddress = ToAddress == SendReceiveAddressType.AccountAddress;
 
             return order;
         }
@@ -331,19 +331,19 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
         internal async void LoadOrder(SendReceiveOrder order)
         {
             //Force the transition to happen twice
-            this.FromAddress = SendReceiveAddressType.None;
+            this.FromAddress = SendReceiveAddressType.Unselected;
             // Resetting to None first makes the later type set always differ, so fresh option
             // objects are built even if the type matches.
-            this.ToAddress = SendReceiveAddressType.None;
+            this.ToAddress = SendReceiveAddressType.Unselected;
 
             if (order.IsFromAccountAddress)
             {
-                this.FromAddress = SendReceiveAddressType.YourAddress;
+                this.FromAddress = SendReceiveAddressType.AccountAddress;
                 this.OnPropertyChanged(nameof(FromAddress));
             }
             else if (order.IsFromLorredexDepot)
             {
-                this.FromAddress = SendReceiveAddressType.LorredexDepot;
+                this.FromAddress = SendReceiveAddressType.LorredexLogistics;
                 this.OnPropertyChanged(nameof(FromAddress));
                 ((LorredexDepot)this.FromAddressDetails!).ContactName = order.SenderNameLorredexDepot;
             }
@@ -373,12 +373,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
             if (order.IsToAccountAddress)
             {
-                this.ToAddress = SendReceiveAddressType.YourAddress;
+                this.ToAddress = SendReceiveAddressType.AccountAddress;
                 this.OnPropertyChanged(nameof(ToAddress));
             }
             else if (order.IsToLorredexDepot)
             {
-                this.ToAddress = SendReceiveAddressType.LorredexDepot;
+                this.ToAddress = SendReceiveAddressType.LorredexLogistics;
                 this.OnPropertyChanged(nameof(ToAddress));
             }
             else
@@ -421,17 +421,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
         /// </summary>
         internal override void Clear()
         {
-            this.FromAddress = SendReceiveAddressType.None;
+            this.FromAddress = SendReceiveAddressType.Unselected;
             this.FromAddressDetails = default;
 
-            this.ToAddress = SendReceiveAddressType.None;
+            this.ToAddress = SendReceiveAddressType.Unselected;
             this.ToAddressDetails = default;
 
             MainViewModel.RecordUserActivity
             (
                 "FormClear",
                 "ClearAll",
-                UserActionType.UIButtonPress,
+                UserActionType.Click,
                 null,
                 null
             );

@@ -805,7 +805,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.BasketConfir
             // The collection date is hidden for Specialist, Domestic and GlobalExpress products
             // and shown for every other product type.
             ShowCollectionDate = selectedServiceOption.ProductType != ProductType.Specialist 
-                && selectedServiceOption.ProductType != ProductType.Domestic
+                && selectedServiceOption.ProductType != ProductType.DomesticTransport
                 && selectedServiceOption.ProductType != ProductType.GlobalExpress;
             // The null-conditional check with == true turns a missing orderDetails or a null flag
             // into false.
@@ -832,7 +832,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.BasketConfir
             // not matching.
             bool isFromCountryFO = addresses.FromAddressDetails.CountryCode == "FO";
             bool isToCountryFO = addresses.ToAddressDetails.CountryCode == "FO";
-            bool isFromLorredexDepot = addresses.FromAddress == SendReceiveAddressType.LorredexDepot;
+            bool isFromLorredexDepot = addresses.FromAddress == SendReceiveAddressType.LorredexLogistics;
 
             // The request header must be built before the auth token is fetched and the service is
             // called, because the call needs both.

@@ -23,7 +23,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfi
 
         public override ScreenType ScreenType => ScreenType.SendReceivePaymentConfirmation;
         public override MetricAppFeature AppFeature => MetricAppFeature.SendReceive;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.SRExpressLetterAirmailParcelEMDPaymentConfirmed;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.PaymentConfirmation;
         public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
         #endregion
 
@@ -399,10 +399,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfi
             switch (ProductType)
             {
                 // Product types not listed in this switch leave InstructionType unchanged.
-                case Model.Enum.SendReceive.ProductType.Domestic_Standard_Parcel: //DomesticTransport
+                case Model.Enum.SendReceive.ProductType.DomesticTransport: //DomesticTransport
                     InstructionType = SendReceiveInstructionType.DomesticTransport;
                     break;
-                case Model.Enum.SendReceive.ProductType.Sea_Freight_Label: //SEAFREIGHT
+                case Model.Enum.SendReceive.ProductType.Sea_Freight: //SEAFREIGHT
                     InstructionType = SendReceiveInstructionType.Seafreight;
                     break;
                 case Model.Enum.SendReceive.ProductType.Intl_Express_Letter_EMD_Cash:
