@@ -3,7 +3,6 @@ using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Security;
 using Lorredex.Consumer.Mobile.Service.Service;
-using Lorredex.Consumer.Mobile.Service.Service.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
@@ -16,9 +15,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 
 		public override MetricAppFeature AppFeature => MetricAppFeature.Security;
 
-		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ForgottenPassword;
+		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ResetPassword;
 
-		public override ScreenRequirements ScreenRequirements => ScreenRequirements.Simple;
+		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
 		private bool isPrivateUser = false;
 		public bool IsPrivateUser

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Lorredex.Consumer.Mobile.Model.Enum;
-using Lorredex.Consumer.Mobile.Model.Manifest;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
@@ -12,9 +11,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
     public class ScanViewModel : ScreenViewModel
     {
         public override ScreenType ScreenType => ScreenType.Scan;
-        public override MetricAppFeature AppFeature => MetricAppFeature.General;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Application;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Scan;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         private Command<Result> _scanCommand;
         public Command<Result> ScanCommand

@@ -23,9 +23,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills
         private TranslationString userCountry;
 
         public override ScreenType ScreenType => ScreenType.WaybillDetail;
-        public override MetricAppFeature AppFeature => MetricAppFeature.MailToMyAddress;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.WaybillDetail;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.RequireActiveOrPendingUser;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Waybill;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Detail;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         public WaybillDetail Waybill
         {
             get => waybill;
