@@ -3,6 +3,8 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+
 namespace Lorredex.Consumer.Mobile.View
 {
     public partial class App : Application

@@ -2,8 +2,6 @@ using System;
 using FFImageLoading.Svg.Forms;
 using Lorredex.Consumer.Mobile.View.Controls;
 using Lorredex.Consumer.Mobile.ViewModel;
-using Lorredex.Consumer.Mobile.ViewModel.Commands;
-using Lorredex.Consumer.Mobile.ViewModel.Screens;
 using Xamarin.Forms;
 namespace Lorredex.Consumer.Mobile.View.Screens
 {
@@ -125,7 +123,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens
                 "BindingContext.MenuViewModel",
                 source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(MainPage))));
             menuItems.SetBinding(BindableLayout.ItemsSourceProperty, "MyLorredexMenu");
-            BindableLayout.SetItemTemplate(menuItems, new DataTemplate(this.LoadMenuItemTemplate));
+            BindableLayout.SetItemTemplate(menuItems, this.LoadDataTemplate());
             pageLayout.Children.Add(menuItems);
 
             pageLayout.Children.Add(new BoxView { Style = GetResource<Style>("Divider") });

@@ -1,12 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Svg.Forms;
-using Lorredex.Consumer.Mobile.View.Translator;
-using static Lorredex.Consumer.Mobile.Model.MyLorredexMenuList;
 using Lorredex.Consumer.Mobile.View.Controls;
-using Lorredex.Consumer.Mobile.Model.Common.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels;
-using Lorredex.Consumer.Mobile.View.Common.Utilities;
 
 namespace Lorredex.Consumer.Mobile.View.Screens
 {

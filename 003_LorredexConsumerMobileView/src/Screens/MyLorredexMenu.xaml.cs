@@ -1,10 +1,8 @@
 using System;
 using Lorredex.Consumer.Mobile.Model;
-using Lorredex.Consumer.Mobile.View.Popups;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
-using Lorredex.Consumer.Mobile.ViewModel.Widget;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,7 +1,3 @@
-using Lorredex.Consumer.Mobile.Base.View.Color;
-using Lorredex.Consumer.Mobile.Util;
-using Lorredex.Consumer.Mobile.View.Resources.Fonts;
-using Lorredex.Consumer.Mobile.View.Screens.Home;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
