@@ -34,7 +34,6 @@ using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility;
-using Lorredex.Consumer.Mobile.View.Screens.Orders.Waybills.Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;

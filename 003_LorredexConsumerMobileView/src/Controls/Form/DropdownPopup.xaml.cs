@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Entity;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

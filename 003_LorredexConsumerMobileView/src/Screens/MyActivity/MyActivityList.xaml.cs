@@ -22,6 +22,12 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
         /// Stored as a bindable property so the chosen category can be bound. The tap handlers
         /// below keep the frame and label styles in step with it.
         /// </summary>
+        /// <summary>
+        /// Two-way, so a tapped category reaches the list's view model, which filters by it.
+        /// </summary>
+        public static readonly BindableProperty ActivityFilterProperty =
+            BindableProperty.Create(nameof(ActivityFilter), typeof(MyActivityCardType), typeof(MyActivityList), MyActivityCardType.All, BindingMode.TwoWay);
+
         public MyActivityCardType ActivityFilter
         {
             get
@@ -38,12 +44,12 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
         void AllTapped(System.Object sender, System.EventArgs e)
         {
             // Tapping the category that is already active changes nothing.
-            if (this.ActivityFilter == MyActivityCardType.ALL)
+            if (this.ActivityFilter == MyActivityCardType.All)
             {
                 return;
             }
 
-            this.ActivityFilter = MyActivityCardType.ALL;
+            this.ActivityFilter = MyActivityCardType.All;
             this.AllFilter.Style = ActiveCategory;
             this.OrdersFilter.Style = InactiveCategory;
             this.PaymentsFilter.Style = InactiveCategory;
@@ -56,12 +62,12 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
 
         void OrdersTapped(System.Object sender, System.EventArgs e)
         {
-            if (this.ActivityFilter == MyActivityCardType.ORDER)
+            if (this.ActivityFilter == MyActivityCardType.Order)
             {
                 return;
             }
 
-            this.ActivityFilter = MyActivityCardType.ORDER;
+            this.ActivityFilter = MyActivityCardType.Order;
             this.AllFilter.Style = InactiveCategory;
             this.OrdersFilter.Style = ActiveCategory;
             this.PaymentsFilter.Style = InactiveCategory;
@@ -75,12 +81,12 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
         void PaymentsTapped(System.Object sender, System.EventArgs e)
         {
 
-            if (this.ActivityFilter == MyActivityCardType.PAYMENT)
+            if (this.ActivityFilter == MyActivityCardType.Payment)
             {
                 return;
             }
 
-            this.ActivityFilter = MyActivityCardType.PAYMENT;
+            this.ActivityFilter = MyActivityCardType.Payment;
             this.AllFilter.Style = InactiveCategory;
             this.OrdersFilter.Style = InactiveCategory;
             this.PaymentsFilter.Style = ActiveCategory;
@@ -94,12 +100,12 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
         void CustomsTapped(System.Object sender, System.EventArgs e)
         {
 
-            if (this.ActivityFilter == MyActivityCardType.CUSTOM)
+            if (this.ActivityFilter == MyActivityCardType.Customs)
             {
                 return;
             }
 
-            this.ActivityFilter = MyActivityCardType.CUSTOM;
+            this.ActivityFilter = MyActivityCardType.Customs;
             this.AllFilter.Style = InactiveCategory;
             this.OrdersFilter.Style = InactiveCategory;
             this.PaymentsFilter.Style = InactiveCategory;

@@ -1,5 +1,3 @@
-using Lorredex.Consumer.Mobile.ViewModel.UserActivity;
-using Lorredex.Consumer.Mobile.ViewModel.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

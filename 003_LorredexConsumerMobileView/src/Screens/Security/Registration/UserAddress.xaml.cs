@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.ViewModel.Security.Registration;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
