@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -31,13 +32,14 @@ using Xunit;
 namespace Lorredex.Consumer.Mobile.Tests
 {
     /// <summary>
-    /// The app built off a device: Xamarin.Forms gets the platform services Forms.Init would set
-    /// (this thread is the UI thread), the services point at a closed port so every call fails at
+    /// The app built off a device: Xamarin.Forms gets the platform services Forms.Init would set, the
+    /// test's thread runs a UI loop, the services point at a closed port so every call fails at
     /// once, and App builds MainPage with its merged resources.
     /// </summary>
     public class PagesTests
     {
         private static readonly object gate = new object();
+        private static readonly UiLoop ui = new UiLoop();
         private static App app;
 
         private static MainPage StartApp()
@@ -46,6 +48,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             {
                 if (app == null)
                 {
+                    ui.Enter();
                     foreach (var property in typeof(RestServices).GetProperties(BindingFlags.Public | BindingFlags.Static).Where(p => p.Name.EndsWith("Url")))
                         property.SetValue(null, "http://127.0.0.1:9");
                     Xamarin.Essentials.HostBridge.DataFolder = Path.Combine(Path.GetTempPath(), "lorredex-pages-tests");
@@ -55,6 +58,9 @@ namespace Lorredex.Consumer.Mobile.Tests
                     DependencyService.Register<ISystemResourcesProvider, TestSystemResources>();
                     DependencyService.RegisterSingleton<IFileService>(new FolderFileService());
                     app = new App();
+                    ui.Pump();
+                    // What Initialise would have loaded from the content host.
+                    Lorredex.Consumer.Mobile.ViewModel.MainViewModel.Instance.StaticContent = new StaticContentContainer { CDN = "http://127.0.0.1:9", GlobalCss = "", GlobalJs = "", Sections = new List<StaticContentSection>() };
                 }
 
                 return (MainPage)app.MainPage;
@@ -69,8 +75,8 @@ namespace Lorredex.Consumer.Mobile.Tests
             ScreenType.Loading => new LoadingViewModel(),
             ScreenType.TrackTraceResults => new TrackTraceResultViewModel("RR123456785FO"),
             ScreenType.PdfViewer => new PDFViewModel("pdf", "http://127.0.0.1:9/a.pdf"),
-            ScreenType.ImageViewer => new ImageViewModel("image", "http://127.0.0.1:9/a.png"),
-            ScreenType.HtmlViewer => new HTMLViewModel(new StaticContentPage()),
+            ScreenType.ImageViewer => new ImageViewModel("image", new FolderFileService().SaveFile(new byte[] { 1, 2, 3 }, "a.png")),
+            ScreenType.HtmlViewer => new HTMLViewModel(new StaticContentPage { Title = "page", Modules = new List<StaticContentModule> { new StaticContentModule { HTML = "&lt;p&gt;text&lt;/p&gt;" } } }),
             ScreenType.ForgottenPassword => new ForgottenPasswordViewModel(true),
             ScreenType.Scan => new ScanViewModel(new TaskCompletionSource<string>(), "scan"),
             ScreenType.GenericPayment => new GenericPaymentViewModel("pay", "http://127.0.0.1:9/pay", () => Task.FromResult<bool?>(false), () => Task.CompletedTask),
@@ -87,6 +93,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         [Fact]
         public void EveryScreenOpensItsPageBoundToItsViewModel()
         {
+            ui.Enter();
             MainPage mainPage = StartApp();
             var failures = new List<string>();
 
@@ -99,6 +106,7 @@ namespace Lorredex.Consumer.Mobile.Tests
                     Assert.Equal(screenType, viewModel.ScreenType);
 
                     Assert.True(mainPage.SetNavigationRoot(viewModel, false), "MainPage has no page for it");
+                    ui.Pump();
                     Assert.IsAssignableFrom<ContentPage>(mainPage.CurrentPage);
                     Assert.Same(viewModel, mainPage.CurrentPage.BindingContext);
                     Assert.Same(viewModel, mainPage.CurrentScreenViewModel);
@@ -109,30 +117,83 @@ namespace Lorredex.Consumer.Mobile.Tests
                 }
             }
 
+            failures.AddRange(ui.TakeErrors().Where(e => e.StackTrace?.Contains("Lorredex.Consumer.Mobile.View.") == true).Select(e => "UI loop: " + e));
             Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
         }
 
         [Fact]
         public void AScreenThatNeedsALoginOpensTheLoginPageFirst()
         {
+            ui.Enter();
             MainPage mainPage = StartApp();
             mainPage.SetNavigationRoot(ScreenType.Home, false);
+            ui.Pump();
 
             // My addresses asks for a logged-in user; nobody is logged in, so the login page comes
             // first and the navigation waits on it.
             Task<bool> navigation = mainPage.NavigateTo(ScreenType.MyAddresses);
+            ui.Pump();
 
             Assert.False(navigation.IsCompleted);
             Assert.IsType<Lorredex.Consumer.Mobile.View.Screens.Security.LoginPage>(mainPage.CurrentPage);
             Assert.IsType<Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.LoginViewModel>(mainPage.CurrentPage.BindingContext);
         }
 
+        /// <summary>
+        /// The UI thread's message loop: work posted to it (continuations of async view model code,
+        /// Device.BeginInvokeOnMainThread) runs when the test pumps; what such work throws, which
+        /// on a phone would end the app, is kept for the test to look at.
+        /// </summary>
+        private sealed class UiLoop : SynchronizationContext
+        {
+            private readonly BlockingCollection<(SendOrPostCallback callback, object state)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
+            private readonly ConcurrentQueue<Exception> errors = new ConcurrentQueue<Exception>();
+
+            public Thread Thread { get; private set; }
+
+            public void Enter()
+            {
+                Thread = Thread.CurrentThread;
+                SetSynchronizationContext(this);
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
+
+            public override void Send(SendOrPostCallback d, object state) => d(state);
+
+            /// <summary>
+            /// Runs posted work until none has come for a tenth of a second.
+            /// </summary>
+            public void Pump()
+            {
+                while (queue.TryTake(out var item, 100))
+                {
+                    try
+                    {
+                        item.callback(item.state);
+                    }
+                    catch (Exception e)
+                    {
+                        errors.Enqueue(e);
+                    }
+                }
+            }
+
+            public List<Exception> TakeErrors()
+            {
+                var taken = new List<Exception>();
+                while (errors.TryDequeue(out var e))
+                    taken.Add(e);
+                return taken;
+            }
+        }
+
         private sealed class TestPlatformServices : IPlatformServices
         {
-            public bool IsInvokeRequired => false;
+            public bool IsInvokeRequired => Thread.CurrentThread != ui.Thread;
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
             public string RuntimePlatform => Device.Android;
-            public void BeginInvokeOnMainThread(Action action) => action();
+            public void BeginInvokeOnMainThread(Action action) => ui.Post(_ => action(), null);
             public Ticker CreateTicker() => new TestTicker();
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
             public string GetHash(string input) => input.GetHashCode().ToString("x");
@@ -166,7 +227,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         /// </summary>
         private sealed class FolderFileService : IFileService
         {
-            private static string Full(string fileName) => Path.Combine(Xamarin.Essentials.HostBridge.DataFolder, "files", fileName);
+            private static string Full(string fileName) => Path.Combine(Xamarin.Essentials.HostBridge.DataFolder, "files", Path.GetFileName(fileName));
 
             public bool SaveAppData(string fileAsString, string fileName) { SaveFile(fileAsString, fileName); return true; }
             public string LoadAppData(string fileName) => File.Exists(Full(fileName)) ? File.ReadAllText(Full(fileName)) : null;
