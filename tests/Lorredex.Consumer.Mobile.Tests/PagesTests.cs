@@ -144,6 +144,33 @@ namespace Lorredex.Consumer.Mobile.Tests
         /// Device.BeginInvokeOnMainThread) runs when the test pumps; what such work throws, which
         /// on a phone would end the app, is kept for the test to look at.
         /// </summary>
+        [Fact]
+        public void ADropdownShowsItsItemsInThePopupAndTakesThePickedOne()
+        {
+            ui.Enter();
+            StartApp();
+            var items = new List<Lorredex.Consumer.Mobile.Model.UI.PickerItem>
+            {
+                new Lorredex.Consumer.Mobile.Model.UI.PickerItem("Tórshavn", "100"),
+                new Lorredex.Consumer.Mobile.Model.UI.PickerItem("Klaksvík", "700"),
+            };
+            var dropdown = new Lorredex.Consumer.Mobile.View.Controls.Form.Dropdown { Title = "Postcode", Items = items };
+
+            Task open = dropdown.Open();
+            ui.Pump();
+
+            var popup = Assert.IsType<Lorredex.Consumer.Mobile.View.Controls.Form.DropdownPopup>(Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Last());
+            var popupViewModel = Assert.IsType<Lorredex.Consumer.Mobile.ViewModel.ViewModels.Controls.DropdownPopupViewModel>(popup.BindingContext);
+            Assert.Equal("Postcode", popupViewModel.PickerTitle);
+            Assert.Contains(popupViewModel.PickerItems, i => i.Title == "Tórshavn");
+
+            popupViewModel.OnPickerSelectCommand.Execute(popupViewModel.PickerItems.Single(i => i.Title == "Klaksvík"));
+            ui.Pump();
+
+            Assert.True(open.IsCompleted);
+            Assert.Equal("700", dropdown.SelectedItem.ID);
+        }
+
         private sealed class UiLoop : SynchronizationContext
         {
             private readonly BlockingCollection<(SendOrPostCallback callback, object state)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
