@@ -23,6 +23,9 @@ using Xamarin.Forms.Platform.Android;
 
 namespace Lorredex.Consumer.Mobile.View.Droid
 {
+    // SingleTop: a notification tap or an app action reaches the running activity through OnNewIntent.
+    [Activity(Label = "@string/app_name", Icon = "@mipmap/icon", Theme = "@style/MainTheme", MainLauncher = true, Exported = true, LaunchMode = LaunchMode.SingleTop,
+        ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
     [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataScheme = "postaappin",
         DataHost = "urldata")]
     [IntentFilter(new string[] { "ACTION_XE_APP_ACTION" }, Categories = new string[] { Intent.CategoryDefault })]
@@ -42,6 +45,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid
             CachedImageRenderer.Init(true);
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
             Forms.Init(this, savedInstanceState);
+            ZXing.Net.Mobile.Forms.Android.Platform.Init();
             CachedImageRenderer.InitImageViewHandler();
             CryptoObjectHelper = new CryptoObjectHelper();
             FCMListenerService.ConfigureFirebase();
@@ -89,6 +93,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid
             // Both handlers receive the already rewritten grantResults, so Essentials and the base
             // activity see storage as granted.
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            ZXing.Net.Mobile.Android.PermissionsHandler.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
@@ -152,10 +157,10 @@ namespace Lorredex.Consumer.Mobile.View.Droid
                 // A user-resolvable status is only logged and the activity stays open; any other
                 // failure finishes the activity. Both cases return false.
                 if (GoogleApiAvailability.Instance.IsUserResolvableError(resultCode))
-                    LoggingHelper.LogError($"Error Fetching Google Play Service Status ({resultCode})");
+                    LoggingHelper.LogError($"Error Fetching Google Play Service Status ({resultCode})", "MainActivity.IsPlayServicesAvailable");
                 else
                 {
-                    LoggingHelper.LogError("This device is not supported for Google Play Services");
+                    LoggingHelper.LogError("This device is not supported for Google Play Services", "MainActivity.IsPlayServicesAvailable");
                     Finish();
                 }
                 return false;

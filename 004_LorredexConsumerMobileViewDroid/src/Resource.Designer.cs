@@ -8,6 +8,16 @@ namespace Lorredex.Consumer.Mobile.View.Droid {
         static Resource() {
             global::Android.Runtime.ResourceIdManager.UpdateIdValues();
         }
+        
+        public partial class Style {
+            
+            static Style() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Style() {
+            }
+        }
     }
 }
 #pragma warning restore 1591

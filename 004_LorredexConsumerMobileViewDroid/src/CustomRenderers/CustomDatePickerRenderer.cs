@@ -2,6 +2,8 @@ using Android.Content;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(DatePicker), typeof(Lorredex.Consumer.Mobile.View.Droid.CustomRenderers.CustomDatePickerRenderer))]
+
 namespace Lorredex.Consumer.Mobile.View.Droid.CustomRenderers
 {
     public class CustomDatePickerRenderer : DatePickerRenderer

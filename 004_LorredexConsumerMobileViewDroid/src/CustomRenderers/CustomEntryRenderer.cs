@@ -2,6 +2,9 @@ using Lorredex.Consumer.Mobile.View.Model.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(TrackedEntry), typeof(Lorredex.Consumer.Mobile.View.Droid.CustomRenderers.CustomEntryRenderer))]
+[assembly: ExportRenderer(typeof(TrackedEditor), typeof(Lorredex.Consumer.Mobile.View.Droid.CustomRenderers.CustomEditorRenderer))]
+
 namespace Lorredex.Consumer.Mobile.View.Droid.CustomRenderers
 {
     public class CustomEntryRenderer : EntryRenderer

@@ -8,6 +8,8 @@ using Android.Views;
 using System.Reflection;
 using AndroidX.DrawerLayout.Widget;
 
+[assembly: ExportRenderer(typeof(FlyoutPage), typeof(Lorredex.Consumer.Mobile.View.Droid.CustomRenderers.FlyoutPageCustomRenderer))]
+
 namespace Lorredex.Consumer.Mobile.View.Droid.CustomRenderers
 {
     class FlyoutPageCustomRenderer : FlyoutPageRenderer

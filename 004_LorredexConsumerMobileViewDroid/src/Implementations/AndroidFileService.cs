@@ -4,6 +4,8 @@ using System.IO;
 using Xamarin.Essentials;
 using Lorredex.Consumer.Mobile.View.Helpers;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Lorredex.Consumer.Mobile.View.Droid.Implementations.AndroidFileService))]
+
 namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 {
     class AndroidFileService : IFileService

@@ -9,6 +9,8 @@ using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Lorredex.Consumer.Mobile.View.Droid.Implementations.AndroidFingerprintManager))]
+
 namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 {
     public class AndroidFingerprintManager : IFingerprintManager
@@ -51,7 +53,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
                 // An error reports null, and GetValueOrDefault turns it into false.
                 var callback = new BiometricCallback((result) =>
                 {
-                    taskCompletionSource.SetResult(result.GetValueOrDefault());
+                    taskCompletionSource.TrySetResult(result.GetValueOrDefault());
                 });
 
                 var biometricPrompt = new BiometricPrompt.Builder(Application.Context)
@@ -67,7 +69,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
             }
             catch (Exception ex)
             {
-                LoggingHelper.LogError(ex);
+                LoggingHelper.LogError(ex, "AndroidFingerprintManager.Authenticate");
                 return false;
             }
         }

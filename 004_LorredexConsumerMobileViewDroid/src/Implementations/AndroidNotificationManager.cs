@@ -10,6 +10,8 @@ using Lorredex.Consumer.Mobile.View.Model;
 using Lorredex.Consumer.Mobile.ViewModel.Interface;
 using NotificationCompat = AndroidX.Core.App.NotificationCompat;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Lorredex.Consumer.Mobile.View.Droid.Implementations.AndroidNotificationManager))]
+
 namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 {
     /// <summary>
@@ -68,7 +70,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 
                 // Each alarm gets a new request code so earlier scheduled alarms are not replaced.
                 // CancelCurrent only affects an intent with the same code.
-                PendingIntent pendingIntent = PendingIntent.GetBroadcast(Android.App.Application.Context, pendingIntentId++, intent, PendingIntentFlags.CancelCurrent);
+                PendingIntent pendingIntent = PendingIntent.GetBroadcast(Android.App.Application.Context, pendingIntentId++, intent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable);
                 var triggerTime = GetNotifyTime(notifyTime.Value);
                 var alarmManager = Android.App.Application.Context.GetSystemService(Context.AlarmService) as AlarmManager;
                 alarmManager.Set(AlarmType.RtcWakeup, triggerTime, pendingIntent);
@@ -91,18 +93,27 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
             NotificationReceived?.Invoke(null, args);
         }
 
-        public void Show(string title, string message)
+        /// <summary>
+        /// The data, when given, is put on the tap intent as extras, so a pushed message's payload
+        /// reaches MainActivity when the notification is tapped.
+        /// </summary>
+        public void Show(string title, string message, IDictionary<string, string> data = null)
         {
             Intent intent = new Intent(Android.App.Application.Context, typeof(MainActivity));
             intent.PutExtra(TitleKey, title);
             intent.PutExtra(MessageKey, message);
+            foreach (var item in data ?? new Dictionary<string, string>())
+            {
+                intent.PutExtra(item.Key, item.Value);
+            }
 
             // A distinct request code keeps each notification's tap intent and extras separate
             // from the others.
-            PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntentId++, intent, PendingIntentFlags.UpdateCurrent);
+            PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntentId++, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
             NotificationCompat.Builder builder = new NotificationCompat.Builder(Android.App.Application.Context, channelId)
                 .SetContentIntent(pendingIntent)
+                .SetSmallIcon(Resource.Drawable.ic_notification)
                 .SetContentTitle(title)
                 .SetContentText(message)
                 .SetDefaults((int)NotificationDefaults.Sound | (int)NotificationDefaults.Vibrate);
@@ -116,6 +127,8 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 
         void CreateNotificationChannel()
         {
+            manager = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
+
             if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 //Notification channels are new in API 26 (and not a part of the support library). There is no need to create a notification channel on older versions of Android.
@@ -127,7 +140,6 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
                 Description = "Firebase Cloud Messages appear in this channel"
             };
 
-            manager = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
             manager.CreateNotificationChannel(channel);
         }
 

@@ -1,5 +1,8 @@
 using System.IO;
+using System.Linq;
 using Lorredex.Consumer.Mobile.View.Interface;
+
+[assembly: Xamarin.Forms.Dependency(typeof(Lorredex.Consumer.Mobile.View.Droid.Implementations.BaseUrl))]
 
 namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 {
@@ -7,11 +10,12 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
     {
         public string GetHTML()
         {
-            var pdfLocation = @"file:///android_asset/pdfjs/web/horizontalviewer.html";
+            var pdfLocation = @"pdfjs/web/horizontalviewer.html";
 
-            if (File.Exists(pdfLocation))
+            // Bundled assets are not files: they are listed and read through the AssetManager.
+            if (Android.App.Application.Context.Assets.List("pdfjs/web").Contains("horizontalviewer.html"))
             {
-                return File.ReadAllText(pdfLocation);
+                return new StreamReader(Android.App.Application.Context.Assets.Open(pdfLocation)).ReadToEnd();
             }
 
             return null;

@@ -6,6 +6,8 @@ using Lorredex.Consumer.Mobile.View.Controls.AugmentedReality;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ARMeasurementView), typeof(Lorredex.Consumer.Mobile.View.Droid.Implementations.AugmentedReality.ARMeasurementRenderer))]
+
 namespace Lorredex.Consumer.Mobile.View.Droid.Implementations.AugmentedReality
 {
     class ARMeasurementRenderer : ViewRenderer<ARMeasurementView, Android.Widget.TextView>
