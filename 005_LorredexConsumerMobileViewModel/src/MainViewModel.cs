@@ -631,7 +631,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel
             });
         }
 
-        public static async Task<AppRequestHeaderContainer<T>> GetAppRequestHeader<T>(T input)
+        public static async Task<AppRequestHeaderContainer<T>> GetAppRequestHeader<T>(T input = default)
         {
             var role = await GetRole();
             return new AppRequestHeaderContainer<T>(new AppRequestHeader

@@ -8,7 +8,7 @@ namespace Lorredex.Consumer.Mobile.Model.BuyPostage
         /// The only constructor, so Newtonsoft binds orderReference and creatorGuid by parameter
         /// name.
         /// </summary>
-        public BuyPostageGetInput(string orderReference, Guid creatorGuid)
+        public BuyPostageGetInput(string orderReference, Guid creatorGuid = default)
         {
             OrderReference = orderReference;
             CreatorGuid = creatorGuid;

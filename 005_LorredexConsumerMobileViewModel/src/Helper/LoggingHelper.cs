@@ -20,7 +20,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
         /// <param name="callerMember">The <see cref="string"/></param>
         /// <param name="callerFile">The <see cref="string"/></param>
         /// <param name="callerLine">The <see cref="int"/></param>
-        public static void LogError(Exception error, string source, [CallerMemberName] string callerMember = null, [CallerFilePath] string callerFile = null, [CallerLineNumber] int callerLine = -1)
+        public static void LogError(this Exception error, string source = null, [CallerMemberName] string callerMember = null, [CallerFilePath] string callerFile = null, [CallerLineNumber] int callerLine = -1)
         {
             // Only the message is forwarded. Caller details are passed on explicitly so they name
             // the original caller, not this overload.

@@ -131,7 +131,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
             return navigationHelper.ShowAlert(title, message, cancel);
         }
 
-        public Task ShowAlertTranslated(string titleTranslation, string messageTranslation, string cancelTranslation)
+        public Task ShowAlertTranslated(string titleTranslation, string messageTranslation, string cancelTranslation = "alert.ok")
         {
             return navigationHelper.ShowAlert(
                 MainViewModel.TranslationManager.GetTranslation(titleTranslation),

@@ -1039,7 +1039,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             switch (this.CurrentStage)
             {
                 case MetricAppFeatureSection.Specification:
-                    await this.MainViewModel.Navigation.NavigateBack();
+                    await MainViewModel.Navigation.NavigateBack();
                     return;
                 case MetricAppFeatureSection.BasketConfirmation:
                 case MetricAppFeatureSection.LoginPrompt:
@@ -1051,7 +1051,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                     break;
                 case MetricAppFeatureSection.Payment:
                 case MetricAppFeatureSection.PaymentConfirmation:
-                    await this.MainViewModel.Navigation.NavigateBack();
+                    await MainViewModel.Navigation.NavigateBack();
                     return;
                 default:
                     return;

@@ -191,7 +191,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 // which keeps a long load from using an expired token.
                 var token = await MainViewModel.GetAuthToken();
 
-                var submissionTask = Service.CustomsService.GetCCSSubmission(request, token);
+                var submissionTask = Service.Service.CustomsService.GetCCSSubmission(request, token);
                 var submission = await submissionTask;
 
                 // The invoice is requested by the id and PO number returned by the submission, not
@@ -205,7 +205,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                     });
 
                 token = await MainViewModel.GetAuthToken();
-                var invoice = await Service.CustomsService.GetCCSInvoice(invoiceRequest, token);
+                var invoice = await Service.Service.CustomsService.GetCCSInvoice(invoiceRequest, token);
                 
                 // The flag passed to the constructor can only be widened here, never cleared. If
                 // the caller asked for documents, the screen keeps asking even when the submission
@@ -273,14 +273,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                         });
 
                     var invoiceLocal = await MainViewModel.GetAuthToken();
-                    var invoiceRes = await Service.CustomsService.GetCCSInvoice(invoiceReq, invoiceLocal);
+                    var invoiceRes = await Service.Service.CustomsService.GetCCSInvoice(invoiceReq, invoiceLocal);
 
                     try
                     {
                         // The service type, the declaration id as a string and the invoice total
                         // identify what is being paid. The two null arguments are passed through
                         // unchanged.
-                        var paymentURLResponse = await Service.PaymentService.GetPaymentURL(Locale,
+                        var paymentURLResponse = await Service.Service.PaymentService.GetPaymentURL(Locale,
                             (int?) ServiceType.Customs, submission.CCSId.ToString(), (decimal) invoiceRes.TotalAmount,
                             null, null, await MainViewModel.GetAuthToken(), await MainViewModel.GetScrambledDeviceID());
 
@@ -339,7 +339,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
 
             var request = await MainViewModel.GetAppRequestHeader(input);
             var token = await MainViewModel.GetAuthToken();
-            var upload = await Service.CustomsService.UploadCCSDocument(request, token);
+            var upload = await Service.Service.CustomsService.UploadCCSDocument(request, token);
 
             // A null result is treated as a failed upload. On success the returned document is
             // appended locally, so the list updates without reloading the submission.
@@ -368,7 +368,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
         {
             var ccsId = CCSId.ToString();
             var token = await MainViewModel.GetAuthToken();
-            var paymentResult = await Service.CustomsService.GetReceipt(ccsId, token);
+            var paymentResult = await Service.Service.CustomsService.GetReceipt(ccsId, token);
 
             if (paymentResult == null)
             {
@@ -394,7 +394,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             {
                 var id = CCSId.ToString();
                 token = await MainViewModel.GetAuthToken();
-                await Service.PaymentService.UpdatePaymentStatus(ServiceType.Customs, id, token, false);
+                await Service.Service.PaymentService.UpdatePaymentStatus(ServiceType.Customs, id, token, false);
                 return null;
             }
 
@@ -422,7 +422,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 var locale = Locale;
                 var token = await MainViewModel.GetAuthToken();
                 // The single-space argument is passed to the service as it stands.
-                var receipt = await Service.CustomsService.DownloadReceiptWEB((int) ServiceType.Customs, ccsId, " ", locale, token);
+                var receipt = await Service.Service.CustomsService.DownloadReceiptWEB((int) ServiceType.Customs, ccsId, " ", locale, token);
                 // The receipt content arrives as Base64 and is decoded before saving. Content that
                 // is not valid Base64 throws and ends up in the catch.
                 var filePath = MainViewModel.StorageHelper.SaveFile(Convert.FromBase64String(receipt.Content), receipt.FileName);
@@ -452,7 +452,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 
                 var request = await MainViewModel.GetAppRequestHeader(requestData);
                 var token = await MainViewModel.GetAuthToken();
-                var download = await Service.CustomsService.DownloadInvoice(request, token);
+                var download = await Service.Service.CustomsService.DownloadInvoice(request, token);
                 var filePath = MainViewModel.StorageHelper.SaveFile(Convert.FromBase64String(download.Content),
                     download.FileName);
 
@@ -717,7 +717,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             {
                 var request = await MainViewModel.GetAppRequestHeader(downloadDocument);
                 var token = await MainViewModel.GetAuthToken();
-                var download = await Service.CustomsService.DownloadDocument(request, token);
+                var download = await Service.Service.CustomsService.DownloadDocument(request, token);
 
                 // An empty or null response is treated as nothing to show. The spinner is cleared
                 // and the screen stays as it is, with no message.

@@ -136,7 +136,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
         bool validateItem(MyActivityCardViewModel item)
         {
             // None shows all cards; otherwise a card must contain every flag of the selected type.
-            if (myActivityCardType != MyActivityCardType.None && !item.CardType.HasFlag(myActivityCardType))
+            if (myActivityCardType != MyActivityCardType.All && !item.CardType.HasFlag(myActivityCardType))
                 return false;
 
             // Both ends of the range are inclusive by calendar date. A missing timestamp counts as

@@ -750,8 +750,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                                 // reference.
                                 orderId = await Service.Service.PaymentService.GetPaymentURL(Locale, 6,
                                     OrderReferenceCallBackId,
-                                    BasketConfirmation.Total, auth: await MainViewModel.GetAuthToken(),
-                                    deviceId: await MainViewModel.GetScrambledDeviceID());
+                                    BasketConfirmation.Total, null, null, await MainViewModel.GetAuthToken(),
+                                    await MainViewModel.GetScrambledDeviceID());
                                 // IsBusy is cleared before polling starts, so the payment page can
                                 // be shown while polling runs in the background. For business
                                 // users it stays set until polling ends.
@@ -972,7 +972,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                 shouldPoll = false;
                 PaymentFailed = true;
                 await Service.Service.PaymentService.UpdatePaymentStatus(res.ProductTypeId, OrderReferenceCallBackId,
-                    auth: await MainViewModel.GetAuthToken());
+                    token: await MainViewModel.GetAuthToken());
                 await MainViewModel.Navigation.ShowAlert(
                     MainViewModel.TranslationManager.GetTranslation("send_receive.send_receive.confirmation.payment_failed") + ": " + OrderReferenceCallBackId,
                     MainViewModel.TranslationManager.GetTranslation("send_receive.send_receive.confirmation.payment_failed_body")

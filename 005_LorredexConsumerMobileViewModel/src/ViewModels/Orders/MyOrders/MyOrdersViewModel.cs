@@ -237,7 +237,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             }
             catch (Exception x)
             {
-                this.LogException(x);
+                LoggingHelper.LogError(x, "ViewOrders.Init");
                 this.IsBusy = false;
             }
 

@@ -390,7 +390,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         /// </summary>
         private async void paySendReceive()
         {
-            var url = await PaymentService.GetPaymentURL(Locale, (int)ServiceType.SendAndReceive, orderReference, AmountToPay, authToken: await MainViewModel.GetAuthToken(), platformDeviceID: await MainViewModel.GetScrambledDeviceID());
+            var url = await PaymentService.GetPaymentURL(Locale, (int)ServiceType.SendAndReceive, orderReference, AmountToPay, null, null, await MainViewModel.GetAuthToken(), await MainViewModel.GetScrambledDeviceID());
             var viewModel = new GenericPaymentViewModel("my_activity.my_activity.send_receive_payment_title", url, sendReceivePaymentPoll, sendReceivePaymentSuccess);
             await MainViewModel.Navigation.NavigateTo(viewModel);
         }
@@ -437,7 +437,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
 
         private async void payBuyPostage()
         {
-            var url = await PaymentService.GetPaymentURL(Locale, (int)ServiceType.BuyPostage, orderReference, AmountToPay, authToken: await MainViewModel.GetAuthToken(), platformDeviceID: await MainViewModel.GetScrambledDeviceID());
+            var url = await PaymentService.GetPaymentURL(Locale, (int)ServiceType.BuyPostage, orderReference, AmountToPay, null, null, await MainViewModel.GetAuthToken(), await MainViewModel.GetScrambledDeviceID());
             var viewModel = new GenericPaymentViewModel("my_activity.my_activity.buy_postage_payment_title", url, buyPostagePaymentPoll, buyPostagePaymentSuccess);
             await MainViewModel.Navigation.NavigateTo(viewModel);
         }

@@ -195,7 +195,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
             {
 
                 var input = await MainViewModel.GetAppRequestHeader(idInput);
-                var itemId = await Service.VelverelService.AddItemToShoppingList(input, await MainViewModel.GetAuthToken());
+                var itemId = await Service.Service.VelverelService.AddItemToShoppingList(input, await MainViewModel.GetAuthToken());
                 // The row is added only when the server returns an id. With a null id nothing is
                 // shown, but the entry field is still cleared below.
                 if (itemId != null)

@@ -326,7 +326,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
                 if (isLoggedIn)
                 {
                     var appRequestHeader = await MainViewModel.GetAppRequestHeader(input);
-                    var result = await Service.VelverelService.RemoveShoppingListItem(appRequestHeader, await MainViewModel.GetAuthToken());
+                    var result = await Service.Service.VelverelService.RemoveShoppingListItem(appRequestHeader, await MainViewModel.GetAuthToken());
                     // On false the row stays in the group, and the user sees no other change.
                     if (result)
                     {
@@ -380,7 +380,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
                 ShoppingListItemId = this.ShoppingListItemId,
             };
             var appRequestHeader = await MainViewModel.GetAppRequestHeader(input);
-            var result = await Service.VelverelService.SetShoppingListItemIsBought(appRequestHeader, await MainViewModel.GetAuthToken());
+            var result = await Service.Service.VelverelService.SetShoppingListItemIsBought(appRequestHeader, await MainViewModel.GetAuthToken());
             // On false, the field and the bound control keep the previous state.
             if (result) { this.isBought = newState; this.OnPropertyChanged(nameof(this.IsBought)); }
 
