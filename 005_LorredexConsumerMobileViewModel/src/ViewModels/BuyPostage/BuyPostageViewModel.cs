@@ -2,7 +2,6 @@ using Lorredex.Consumer.Mobile.Model.BuyPostage;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Platform;
-using Lorredex.Consumer.Mobile.Model.Requests.BuyPostage;
 using Lorredex.Consumer.Mobile.Model.StaticContent;
 using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
@@ -24,7 +23,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         public override ScreenType ScreenType => ScreenType.BuyPostage;
         public override MetricAppFeature AppFeature => MetricAppFeature.BuyPostage;
         public override MetricAppFeatureSection? AppFeatureSection => this.CurrentStage;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         public MetricAppFeatureSection CurrentStage
         {

@@ -20,7 +20,6 @@ using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.BasketConfirmati
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfirmation;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specification;
-using InvoiceLine = Lorredex.Consumer.Mobile.Model.SendReceive.InvoiceLine;
 using PaymentCode = Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfirmation.PaymentCode;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
@@ -59,7 +58,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public override MetricAppFeatureSection? AppFeatureSection => CurrentStage;
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.Authenticated;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         private MetricAppFeatureSection currentStage;
 
         public MetricAppFeatureSection CurrentStage

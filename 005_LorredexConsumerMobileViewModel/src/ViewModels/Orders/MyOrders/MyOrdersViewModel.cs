@@ -6,7 +6,6 @@ using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Order;
 using Lorredex.Consumer.Mobile.Model.SendReceive;
 using Lorredex.Consumer.Mobile.Service.Service;
-using Lorredex.Consumer.Mobile.Service.Settings;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
@@ -44,7 +43,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         public override ScreenType ScreenType => ScreenType.MyOrders;
         public override MetricAppFeature AppFeature => MetricAppFeature.MyAccount;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.MyOrders;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.LoggedInUser;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
         public bool IsActive
         {

@@ -1,4 +1,3 @@
-using Lorredex.Consumer.Mobile.Model.Config;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Payment;
@@ -50,7 +49,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice
 			8 			// pay invoice = 8
 			: 7;				// customs = 7
 
-		public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
 		private int currentStep;
         public int CurrentStep 					// current step on screem
