@@ -54,7 +54,7 @@ namespace Lorredex.Consumer.Mobile.Service.Service
         /// <param name="body"></param>
         /// <param name="authToken"></param>
         /// <returns></returns>
-        public static async Task<BrochurePDF> DownloadBrochurePDF(AppRequestHeaderContainer<System.Guid> body, string authToken)
+        public static async Task<BrochurePDF> DownloadBrochurePDF(AppRequestHeaderContainer<int> body, string authToken)
             => await RestServices.GetServiceData<BrochurePDF>($"{RestServices.VelverelUrl}/api/Velverel/m_brochurepdf", JsonConvert.SerializeObject(body), authToken);
 
         /// <summary>
