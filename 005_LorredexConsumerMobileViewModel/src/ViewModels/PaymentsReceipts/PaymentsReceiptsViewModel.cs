@@ -276,7 +276,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.PaymentsReceipts
                             {
                                 // DateTime.Parse uses the current culture and throws on an
                                 // unparseable InvoiceDate. Nothing here catches it.
-                                await MainViewModel.Navigation.NavigateTo(new OrderDetailsViewModel(DateTime.Parse(item.InvoiceDate), item.ServiceTypeId, item.LorredexId, true, item.IsPaid, item.Amount));
+                                await MainViewModel.Navigation.NavigateTo(new OrderDetailsViewModel(DateTime.Parse(item.InvoiceDate), (int)item.ServiceTypeId, item.LorredexId, true, item.IsPaid, item.Amount));
                             }
                             break;
                     }

@@ -1239,9 +1239,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             // The single invoice line takes its gross amount from the basket total, but its net
             // amount comes from the option's cost less VAT. The two only agree when the basket
             // adds nothing beyond the option cost.
-            order.InvoiceLines = new List<InvoiceLine>()
+            order.InvoiceLines = new List<Model.Payment.SendReceiveInvoiceLine>()
             {
-                new InvoiceLine()
+                new Model.Payment.SendReceiveInvoiceLine()
                 {
                     SequenceNo = 0,
                     Quantity = (decimal)Specification.Quantity,

@@ -356,7 +356,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 // unknown code leaves none selected.
                 var fromCountries = await ((NewAddress)FromAddressDetails!).CountriesAsync;
 
-                ((NewAddress)this.FromAddressDetails!).SelectedCountry = fromCountries.FirstOrDefault(c => Equals(c.ID, order.FromCountryCode));
+                ((NewAddress)this.FromAddressDetails!).SelectedCountry = fromCountries.FirstOrDefault(c => Equals(c.CountryCode, order.FromCountryCode));
                 // The sender side stores the raw country code in Country as well; the receiver
                 // side does not.
                 this.FromAddressDetails!.Country = order.FromCountryCode;
@@ -388,7 +388,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
                 var toCountries = await ((NewAddress)this.ToAddressDetails!).CountriesAsync;
 
-                ((NewAddress)this.ToAddressDetails!).SelectedCountry = toCountries.FirstOrDefault(c => Equals(c.ID, order.ToCountryCode));
+                ((NewAddress)this.ToAddressDetails!).SelectedCountry = toCountries.FirstOrDefault(c => Equals(c.CountryCode, order.ToCountryCode));
                 this.ToAddressDetails!.FirstName = order.ToFirstName;
                 this.ToAddressDetails!.LastName = order.ToLastName;
                 this.ToAddressDetails!.CompanyName = order.ToCompanyName;

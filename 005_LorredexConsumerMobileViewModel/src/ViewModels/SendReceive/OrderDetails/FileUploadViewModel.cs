@@ -158,7 +158,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
         /// </summary>
         public async Task<SendReceiveOrderInvoice> AddInvoice()
         {
-            File file = await MainViewModel.StorageHelper.PickFile();
+            Model.Platform.File file = await MainViewModel.StorageHelper.PickFile();
             // Cancelling the picker returns null and leaves both lists and HasUploads unchanged.
             if (file == null) return null;
 
