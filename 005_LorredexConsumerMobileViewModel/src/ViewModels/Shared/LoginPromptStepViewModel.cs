@@ -49,9 +49,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared
 
         public override bool CanProceedToNextStep()
         {
-            // The step continues when logged in or when the guest option is chosen and the
-            // validator returns false for the guest e-mail.
-            if (LoggedIn || (State == LoginPromptOption.Guest && !ValidationHelper.ValidateEmail(GuestEmail))) return true;
+            // The step continues when logged in or when the guest option is chosen with a valid
+            // guest e-mail.
+            if (LoggedIn || (State == LoginPromptOption.Guest && ValidationHelper.ValidateEmail(GuestEmail))) return true;
             // The alert is not awaited, so the step returns false while it is still being shown.
             MainViewModel.Navigation.ShowAlertTranslated("buy_postage.guest_email_required", "buy_postage.guest_email_required_body", "alert.ok");
             return false;

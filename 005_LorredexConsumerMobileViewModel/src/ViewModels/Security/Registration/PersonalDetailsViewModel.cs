@@ -490,9 +490,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration
                         return false;
                     }
 
-                    // Because of the &&, this only fails when the code is empty and the helper
-                    // also rejects that empty value.
-                    if (string.IsNullOrEmpty(CompanyPhoneCountryCode) && !ValidationHelper.ValidatePhoneCountryCode(CompanyPhoneCountryCode)) {
+                    // An empty code or one the helper rejects, for example "298" or "+2", fails.
+                    if (string.IsNullOrEmpty(CompanyPhoneCountryCode) || !ValidationHelper.ValidatePhoneCountryCode(CompanyPhoneCountryCode)) {
                         return false;
                     }
 
@@ -530,9 +529,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration
                 return false;
             }
 
-            // Same && combination as the company code check, so a non-empty country code is never
-            // rejected here.
-            if (string.IsNullOrEmpty(MobileCountryCode) && !ValidationHelper.ValidatePhoneCountryCode(MobileCountryCode)) {
+            // Same check as the company code.
+            if (string.IsNullOrEmpty(MobileCountryCode) || !ValidationHelper.ValidatePhoneCountryCode(MobileCountryCode)) {
                 return false;
             }
 
