@@ -1,0 +1,99 @@
+using System;
+using System.Runtime.CompilerServices;
+using Lorredex.Consumer.Mobile.Model.Enum;
+using Lorredex.Consumer.Mobile.ViewModel.Base;
+using Lorredex.Consumer.Mobile.ViewModel.Helper;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.PaymentsReceipts;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared;
+using Xunit;
+
+namespace Lorredex.Consumer.Mobile.Tests
+{
+    /// <summary>
+    /// Rules of the view models that navigation and the registration and buy postage steps rest on.
+    /// </summary>
+    public class ViewModelRulesTests
+    {
+        // MainPage.NavigateTo asks a logged-out user to log in for UserLoggedIn and refuses a
+        // logged-in user for UserLoggedOut. The screen's flags are read without running its
+        // constructor, which would start loading.
+        [Theory]
+        [InlineData(typeof(MyAddressesViewModel))]
+        [InlineData(typeof(MyOrdersViewModel))]
+        [InlineData(typeof(WaybillListViewModel))]
+        [InlineData(typeof(WaybillDetailViewModel))]
+        [InlineData(typeof(PaymentsReceiptsViewModel))]
+        [InlineData(typeof(AccountStatementViewModel))]
+        [InlineData(typeof(SendReceiveViewModel))]
+        public void AccountScreensAskALoggedOutUserToLogInAndOpenForALoggedInOne(Type screen)
+        {
+            var requirements = ((ScreenViewModel)RuntimeHelpers.GetUninitializedObject(screen)).ScreenRequirements;
+
+            Assert.True(requirements.HasFlag(ScreenRequirements.UserLoggedIn));
+            Assert.False(requirements.HasFlag(ScreenRequirements.UserLoggedOut));
+        }
+
+        [Theory]
+        [InlineData("+298", true)]
+        [InlineData("+45", true)]
+        [InlineData("298", false)]
+        [InlineData("+2", false)]
+        [InlineData("+2981", false)]
+        [InlineData("+2a", false)]
+        public void PhoneCountryCodeIsAPlusAndTwoOrThreeDigits(string code, bool valid)
+        {
+            Assert.Equal(valid, ValidationHelper.ValidatePhoneCountryCode(code));
+        }
+
+        [Fact]
+        public void PhoneNumberIsDigitGroupsAndEmptyIsNotJudged()
+        {
+            Assert.True(ValidationHelper.ValidatePhoneNumber(" 12 34 56 "));
+            Assert.False(ValidationHelper.ValidatePhoneNumber("12  34"));
+            Assert.False(ValidationHelper.ValidatePhoneNumber("12-34"));
+            Assert.Null(ValidationHelper.ValidatePhoneNumber(""));
+        }
+
+        [Fact]
+        public void EmailMustBeABareAddress()
+        {
+            Assert.True(ValidationHelper.ValidateEmail("anna@example.com"));
+            Assert.False(ValidationHelper.ValidateEmail("anna@example.com."));
+            Assert.False(ValidationHelper.ValidateEmail("Anna <anna@example.com>"));
+            Assert.False(ValidationHelper.ValidateEmail("anna"));
+        }
+
+        [Fact]
+        public void GuestWithAValidEmailMayContinueBuyingPostage()
+        {
+            var step = new LoginPromptStepViewModel { State = LoginPromptOption.Guest, GuestEmail = "anna@example.com" };
+
+            Assert.True(step.CanProceedToNextStep());
+        }
+
+        [Theory]
+        [InlineData("+298", true)]
+        [InlineData("298", false)]
+        [InlineData("", false)]
+        public void RegistrationStopsOnAMalformedMobileCountryCode(string code, bool proceeds)
+        {
+            var details = new PersonalDetailsViewModel(true)
+            {
+                FirstName = "Anna",
+                LastName = "Hansen",
+                Email = "anna@example.com",
+                MobileCountryCode = code,
+                MobileNumber = "123456",
+                Password = "secret",
+                PasswordConfirm = "secret",
+            };
+
+            Assert.Equal(proceeds, details.CanProceedToNextStep());
+        }
+    }
+}
