@@ -21,7 +21,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
         public override ScreenType ScreenType => ScreenType.ViewCCS;
 
         public override MetricAppFeature AppFeature => MetricAppFeature.Customs;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.CCSView;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Detail;
         public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         private bool _isShowingDetails = true;
@@ -191,7 +191,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 // which keeps a long load from using an expired token.
                 var token = await MainViewModel.GetAuthToken();
 
-                var submissionTask = Service.CustomsService.GetCCSSubmission(request, token);
+                var submissionTask = Service.Service.CustomsService.GetCCSSubmission(request, token);
                 var submission = await submissionTask;
 
                 // The invoice is requested by the id and PO number returned by the submission, not
@@ -205,7 +205,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                     });
 
                 token = await MainViewModel.GetAuthToken();
-                var invoice = await Service.CustomsService.GetCCSInvoice(invoiceRequest, token);
+                var invoice = await Service.Service.CustomsService.GetCCSInvoice(invoiceRequest, token);
                 
                 // The flag passed to the constructor can only be widened here, never cleared. If
                 // the caller asked for documents, the screen keeps asking even when the submission
@@ -273,15 +273,15 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                         });
 
                     var invoiceLocal = await MainViewModel.GetAuthToken();
-                    var invoiceRes = await Service.CustomsService.GetCCSInvoice(invoiceReq, invoiceLocal);
+                    var invoiceRes = await Service.Service.CustomsService.GetCCSInvoice(invoiceReq, invoiceLocal);
 
                     try
                     {
                         // The service type, the declaration id as a string and the invoice total
                         // identify what is being paid. The two null arguments are passed through
                         // unchanged.
-                        var paymentURLResponse = await Service.PaymentService.GetPaymentURL(Locale,
-                            (int?) ServiceType.CCS, submission.CCSId.ToString(), (decimal) invoiceRes.TotalAmount,
+                        var paymentURLResponse = await Service.Service.PaymentService.GetPaymentURL(Locale,
+                            (int?) ServiceType.Customs, submission.CCSId.ToString(), (decimal) invoiceRes.TotalAmount,
                             null, null, await MainViewModel.GetAuthToken(), await MainViewModel.GetScrambledDeviceID());
 
                         var paymentModel = new GenericPaymentViewModel("my_activity.my_activity.customs_payment_title",
@@ -334,12 +334,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 DocumentData = Convert.ToBase64String(data),
                 FileName = file.FileName,
                 OrderId = CCSId.ToString(),
-                ServiceType = ServiceType.CCS
+                ServiceType = ServiceType.Customs
             };
 
             var request = await MainViewModel.GetAppRequestHeader(input);
             var token = await MainViewModel.GetAuthToken();
-            var upload = await Service.CustomsService.UploadCCSDocument(request, token);
+            var upload = await Service.Service.CustomsService.UploadCCSDocument(request, token);
 
             // A null result is treated as a failed upload. On success the returned document is
             // appended locally, so the list updates without reloading the submission.
@@ -368,7 +368,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
         {
             var ccsId = CCSId.ToString();
             var token = await MainViewModel.GetAuthToken();
-            var paymentResult = await Service.CustomsService.GetReceipt(ccsId, token);
+            var paymentResult = await Service.Service.CustomsService.GetReceipt(ccsId, token);
 
             if (paymentResult == null)
             {
@@ -394,7 +394,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             {
                 var id = CCSId.ToString();
                 token = await MainViewModel.GetAuthToken();
-                await Service.PaymentService.UpdatePaymentStatus(ServiceType.CCS, id, token, false);
+                await Service.Service.PaymentService.UpdatePaymentStatus(ServiceType.Customs, id, token, false);
                 return null;
             }
 
@@ -422,7 +422,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 var locale = Locale;
                 var token = await MainViewModel.GetAuthToken();
                 // The single-space argument is passed to the service as it stands.
-                var receipt = await Service.CustomsService.DownloadReceiptWEB((int) ServiceType.CCS, ccsId, " ", locale, token);
+                var receipt = await Service.Service.CustomsService.DownloadReceiptWEB((int) ServiceType.Customs, ccsId, " ", locale, token);
                 // The receipt content arrives as Base64 and is decoded before saving. Content that
                 // is not valid Base64 throws and ends up in the catch.
                 var filePath = MainViewModel.StorageHelper.SaveFile(Convert.FromBase64String(receipt.Content), receipt.FileName);
@@ -447,12 +447,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
                 var requestData = new DownloadInvoiceInput
                 {
                     InvoiceOrPONumber = PONumber,
-                    PaymentType = (int)ServiceType.CCS
+                    PaymentType = (int)ServiceType.Customs
                 };
                 
                 var request = await MainViewModel.GetAppRequestHeader(requestData);
                 var token = await MainViewModel.GetAuthToken();
-                var download = await Service.CustomsService.DownloadInvoice(request, token);
+                var download = await Service.Service.CustomsService.DownloadInvoice(request, token);
                 var filePath = MainViewModel.StorageHelper.SaveFile(Convert.FromBase64String(download.Content),
                     download.FileName);
 
@@ -710,14 +710,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             var downloadDocument = new CCSDocumentDownload()
             {
                 DocumentId = document.DocumentId,
-                ServiceType = (int) ServiceType.CCS
+                ServiceType = (int) ServiceType.Customs
             };
             
             try
             {
                 var request = await MainViewModel.GetAppRequestHeader(downloadDocument);
                 var token = await MainViewModel.GetAuthToken();
-                var download = await Service.CustomsService.DownloadDocument(request, token);
+                var download = await Service.Service.CustomsService.DownloadDocument(request, token);
 
                 // An empty or null response is treated as nothing to show. The spinner is cleared
                 // and the screen stays as it is, with no message.
