@@ -39,7 +39,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.FindPrices
         public FindPricesViewModel()
         {
             SizeOption = FindPricesSizeOption.Parcel;
-            FindPricesCommand = new Command(findPrices);
+            GetPricesCommand = new Command(findPrices);
             SelectOptionCommand = new Command<ServiceOptionViewModel>(async option =>
                 await MainViewModel.Navigation.NavigateTo(new SendReceiveViewModel(this)));
 
@@ -192,7 +192,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.FindPrices
             }
         }
 
-        public Command FindPricesCommand { get; }
+        public Command GetPricesCommand { get; }
 
         public Command<ServiceOptionViewModel> SelectOptionCommand { get; }
 
