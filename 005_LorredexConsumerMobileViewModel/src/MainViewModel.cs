@@ -13,7 +13,6 @@ using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Business.Orders.Transactions;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace;
@@ -263,17 +262,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel
             // that flag to pick which stored credentials to retry.
             IsBusinessUser = userTypeId == 1;
 
-            if (loginResponse == null) return LoginResult.ServerError;
+            if (loginResponse == null) return LoginResult.Failed;
 
             if (!loginResponse.IsVerified)
-                return LoginResult.Unverified;
+                return LoginResult.NotVerified;
 
             if (!loginResponse.IsLorredexApproved && IsBusinessUser)
-                return LoginResult.IDCheck;
+                return LoginResult.NotApproved;
 
             // The verification and approval checks come before this one. An unverified or
             // unapproved user gets a specific result even when no token was issued.
-            if (string.IsNullOrEmpty(loginResponse.Token)) return LoginResult.ServerError;
+            if (string.IsNullOrEmpty(loginResponse.Token)) return LoginResult.Failed;
 
             // Store user token, username and password secure preference
             await StorageHelper.SetSecureValue("token", loginResponse.Token);
@@ -622,7 +621,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel
                 DeviceTypeId = SystemInfo.DeviceType,
                 GeoLocation = new GeoLocation{},
                 MessagingToken = await GetMessagingToken(),
-                Role = role == "personal" ? RoleType.Personal : RoleType.Business,
+                Role = role == "personal" ? RoleType.Private : RoleType.Business,
                 MobileAppRequestHeader = new MobileAppRequestHeader
                 {
                     DeviceId = (await StorageHelper.GetSecureValue("deviceId")),
@@ -632,7 +631,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel
             });
         }
 
-        public static async Task<AppRequestHeaderContainer<T>> GetAppRequestHeader<T>(T input)
+        public static async Task<AppRequestHeaderContainer<T>> GetAppRequestHeader<T>(T input = default)
         {
             var role = await GetRole();
             return new AppRequestHeaderContainer<T>(new AppRequestHeader
@@ -646,7 +645,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel
                 DeviceTypeId = SystemInfo.DeviceType,
                 GeoLocation = new GeoLocation { },
                 MessagingToken = await GetMessagingToken(),
-                Role = role == "personal" ? RoleType.Personal : RoleType.Business,
+                Role = role == "personal" ? RoleType.Private : RoleType.Business,
                 MobileAppRequestHeader = new MobileAppRequestHeader
                 {
                     DeviceId = (await StorageHelper.GetSecureValue("deviceId")),
@@ -820,8 +819,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel
         {
             try
             {
-                // The reminder flag is true only for the ReminderEmptyBox reason.
-                await Navigation.NavigateTo(new ViewCCSViewModel(ccsId, notificationReason == CustomsNotificationReason.ReminderEmptyBox));
+                // The documents flag is true only for the DocumentRequired reason.
+                await Navigation.NavigateTo(new ViewCCSViewModel(ccsId, notificationReason == CustomsNotificationReason.DocumentRequired));
             }
             catch (Exception e)
             {

@@ -3,8 +3,6 @@ using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Security;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
-using Lorredex.Consumer.Mobile.ViewModel.Fields;
-using Lorredex.Consumer.Mobile.ViewModel.Fields.Validation.ValidationRules;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 {
@@ -16,7 +14,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 
 		public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ResetPassword;
 
-		public override ScreenRequirements ScreenRequirements => ScreenRequirements.Base;
+		public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
 		private string currentPassword;
 		public string CurrentPassword

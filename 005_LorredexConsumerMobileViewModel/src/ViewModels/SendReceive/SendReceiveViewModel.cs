@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Enum.SendReceive;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Platform;
@@ -20,7 +21,6 @@ using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.BasketConfirmati
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfirmation;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specification;
-using InvoiceLine = Lorredex.Consumer.Mobile.Model.SendReceive.InvoiceLine;
 using PaymentCode = Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfirmation.PaymentCode;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
@@ -40,13 +40,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             {
                 switch (CurrentStage)
                 {
-                    case MetricAppFeatureSection.SendReceive_SendAddresses:
+                    case MetricAppFeatureSection.Addresses:
                         return 1;
-                    case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                    case MetricAppFeatureSection.Specification:
                         return 2;
-                    case MetricAppFeatureSection.SendReceive_OrderDetails:
+                    case MetricAppFeatureSection.OrderDetails:
                         return 3;
-                    case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                    case MetricAppFeatureSection.BasketConfirmation:
                         return 4;
                     default:
                         return 1;
@@ -59,7 +59,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public override MetricAppFeatureSection? AppFeatureSection => CurrentStage;
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.Authenticated;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         private MetricAppFeatureSection currentStage;
 
         public MetricAppFeatureSection CurrentStage
@@ -85,13 +85,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             {
                 switch (CurrentStage)
                 {
-                    case MetricAppFeatureSection.SendReceive_SendAddresses:
+                    case MetricAppFeatureSection.Addresses:
                         return "send_receive.send_receive.step_one.step_one_title";
-                    case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                    case MetricAppFeatureSection.Specification:
                         return "send_receive.send_receive.step_two.step_two_title";
-                    case MetricAppFeatureSection.SendReceive_OrderDetails:
+                    case MetricAppFeatureSection.OrderDetails:
                         return "send_receive.send_receive.step_three.step_three_title";
-                    case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                    case MetricAppFeatureSection.BasketConfirmation:
                         return "send_receive.send_receive.step_four.step_four_title";
                     default:
                         return null;
@@ -286,7 +286,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel()
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel();
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption));
             initialise();
@@ -294,7 +294,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel(FindPricesViewModel findPricesViewModel)
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel(findPricesViewModel);
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption),
                 findPricesViewModel);
@@ -303,7 +303,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel(Model.SendReceive.Address address)
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel(address);
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption));
             initialise();
@@ -311,7 +311,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
 
         public SendReceiveViewModel(ExistingSendReceiveOrder existingOrder)
         {
-            CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+            CurrentStage = MetricAppFeatureSection.Addresses;
             Addresses = new SendReceiveAddressesViewModel(existingOrder);
             Specification = new SendReceiveSpecificationViewModel(new Command<ServiceOptionViewModel>(selectServiceOption),
                 existingOrder);
@@ -621,19 +621,19 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
         {
             switch (CurrentStage)
             {
-                case MetricAppFeatureSection.SendReceive_SendAddresses:
+                case MetricAppFeatureSection.Addresses:
                     Addresses.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                case MetricAppFeatureSection.Specification:
                     Specification.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_OrderDetails:
+                case MetricAppFeatureSection.OrderDetails:
                     OrderDetails.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                case MetricAppFeatureSection.BasketConfirmation:
                     BasketConfirmation.Clear();
                     return;
-                case MetricAppFeatureSection.SendReceive_Confirmation:
+                case MetricAppFeatureSection.Payment:
                     return;
                 default:
                     return;
@@ -652,14 +652,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             var startStage = CurrentStage;
             switch (CurrentStage)
             {
-                case MetricAppFeatureSection.SendReceive_SendAddresses:
+                case MetricAppFeatureSection.Addresses:
                     if (Addresses.CanProceedToNextStep())
                     {
                         // The specification gets the addresses before its step is shown, so
                         // options and checks can depend on them.
                         Specification.OnAddressSet(Addresses);
                         ScrollToTopCommand?.Execute(null);
-                        CurrentStage = MetricAppFeatureSection.SendReceive_ParcelSpecification;
+                        CurrentStage = MetricAppFeatureSection.Specification;
                     }
                     else
                     {
@@ -670,10 +670,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                     }
 
                     break;
-                case MetricAppFeatureSection.SendReceive_ParcelSpecification:
+                case MetricAppFeatureSection.Specification:
                     Specification.Proceed(Addresses);
                     break;
-                case MetricAppFeatureSection.SendReceive_OrderDetails:
+                case MetricAppFeatureSection.OrderDetails:
                     if (OrderDetails.CanProceedToNextStep())
                     {
                         // The basket is rebuilt each time, so it always reflects the current
@@ -681,7 +681,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                         BasketConfirmation = new SendReceiveBasketConfirmationViewModel(Addresses, Specification, OrderDetails,
                             SelectedServiceOption);
                         ScrollToTopCommand?.Execute(null);
-                        CurrentStage = MetricAppFeatureSection.SendReceive_ConfirmOrder;
+                        CurrentStage = MetricAppFeatureSection.BasketConfirmation;
                     }
                     else
                     {
@@ -692,7 +692,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                     }
 
                     break;
-                case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                case MetricAppFeatureSection.BasketConfirmation:
                     if (BasketConfirmation.CanProceedToNextStep())
                     {
                         IsBusy = true;
@@ -750,15 +750,15 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                                 // reference.
                                 orderId = await Service.Service.PaymentService.GetPaymentURL(Locale, 6,
                                     OrderReferenceCallBackId,
-                                    BasketConfirmation.Total, auth: await MainViewModel.GetAuthToken(),
-                                    deviceId: await MainViewModel.GetScrambledDeviceID());
+                                    BasketConfirmation.Total, null, null, await MainViewModel.GetAuthToken(),
+                                    await MainViewModel.GetScrambledDeviceID());
                                 // IsBusy is cleared before polling starts, so the payment page can
                                 // be shown while polling runs in the background. For business
                                 // users it stays set until polling ends.
                                 PaymentUrl = orderId;
                                 IsBusy = false;
                                 ScrollToTopCommand?.Execute(null);
-                                CurrentStage = MetricAppFeatureSection.SendReceive_Confirmation;
+                                CurrentStage = MetricAppFeatureSection.Payment;
                                 startPolling();
                             }
 
@@ -781,10 +781,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                                 case ProductType.Parcel:
                                     InstructionType = SendReceiveInstructionType.DomesticTransport;
                                     break;
-                                case ProductType.Sea:
+                                case ProductType.Sea_Freight:
                                     InstructionType = SendReceiveInstructionType.Seafreight;
                                     break;
-                                case ProductType.Air:
+                                case ProductType.Air_Freight:
                                 case ProductType.Express:
                                     InstructionType = SendReceiveInstructionType.Airfreight;
                                     break;
@@ -830,9 +830,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                     break;
                 // Moves from the payment page to Sent without checking payment, unlike the path
                 // taken by polling.
-                case MetricAppFeatureSection.SendReceive_Confirmation:
+                case MetricAppFeatureSection.Payment:
                     ScrollToTopCommand?.Execute(null);
-                    CurrentStage = MetricAppFeatureSection.SendReceive_Sent;
+                    CurrentStage = MetricAppFeatureSection.PaymentConfirmation;
                     break;
                 default:
                     return;
@@ -867,12 +867,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             ScrollToTopCommand?.Execute(null);
             if (OrderDetails.IsRequired())
             {
-                CurrentStage = MetricAppFeatureSection.SendReceive_OrderDetails;
+                CurrentStage = MetricAppFeatureSection.OrderDetails;
             } else
             {
                 BasketConfirmation =
                     new SendReceiveBasketConfirmationViewModel(Addresses, Specification, OrderDetails, SelectedServiceOption);
-                CurrentStage = MetricAppFeatureSection.SendReceive_ConfirmOrder;
+                CurrentStage = MetricAppFeatureSection.BasketConfirmation;
             }
             OnPropertyChanged(nameof(CurrentStage));
             OnPropertyChanged(nameof(CurrentStep));
@@ -963,7 +963,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                         LoggingHelper.LogError(e);
                     }
                 }
-                CurrentStage = MetricAppFeatureSection.SendReceive_Sent;
+                CurrentStage = MetricAppFeatureSection.PaymentConfirmation;
                 IsBusy = false;
             }
             else if (res.AttemptedPaymentYN)
@@ -972,7 +972,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                 shouldPoll = false;
                 PaymentFailed = true;
                 await Service.Service.PaymentService.UpdatePaymentStatus(res.ProductTypeId, OrderReferenceCallBackId,
-                    auth: await MainViewModel.GetAuthToken());
+                    token: await MainViewModel.GetAuthToken());
                 await MainViewModel.Navigation.ShowAlert(
                     MainViewModel.TranslationManager.GetTranslation("send_receive.send_receive.confirmation.payment_failed") + ": " + OrderReferenceCallBackId,
                     MainViewModel.TranslationManager.GetTranslation("send_receive.send_receive.confirmation.payment_failed_body")
@@ -990,35 +990,35 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             var startStage = CurrentStage;
             switch (CurrentStage)
             {
-                case MetricAppFeatureSection.SendReceive_SendAddresses:
+                case MetricAppFeatureSection.Addresses:
                     await MainViewModel.Navigation.NavigateBack();
                     return;
-                case MetricAppFeatureSection.SendReceive_ParcelSpecification:
-                    CurrentStage = MetricAppFeatureSection.SendReceive_SendAddresses;
+                case MetricAppFeatureSection.Specification:
+                    CurrentStage = MetricAppFeatureSection.Addresses;
                     // Resetting ValuesSubmitted triggers onValuesSubmittedChange, which also shows
                     // the proceed button again.
                     Specification.ValuesSubmitted = false;
                     ShowProceedButton = true;
                     break;
-                case MetricAppFeatureSection.SendReceive_OrderDetails:
-                    CurrentStage = MetricAppFeatureSection.SendReceive_ParcelSpecification;
+                case MetricAppFeatureSection.OrderDetails:
+                    CurrentStage = MetricAppFeatureSection.Specification;
                     OrderDetails = null;
                     break;
-                case MetricAppFeatureSection.SendReceive_ConfirmOrder:
+                case MetricAppFeatureSection.BasketConfirmation:
                     // Returns to the details step only if it was used. An option that needs no
                     // details goes back to the specification.
                     if (OrderDetails?.IsRequired() ?? false)
                     {
-                        CurrentStage = MetricAppFeatureSection.SendReceive_OrderDetails;
+                        CurrentStage = MetricAppFeatureSection.OrderDetails;
                     }
                     else
                     {
-                        CurrentStage = MetricAppFeatureSection.SendReceive_ParcelSpecification;
+                        CurrentStage = MetricAppFeatureSection.Specification;
                     }
                     BasketConfirmation = null;
                     break;
-                case MetricAppFeatureSection.SendReceive_Confirmation:
-                case MetricAppFeatureSection.SendReceive_Sent:
+                case MetricAppFeatureSection.Payment:
+                case MetricAppFeatureSection.PaymentConfirmation:
                     await MainViewModel.Navigation.NavigateBack();
                     return;
                 default:
@@ -1239,9 +1239,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             // The single invoice line takes its gross amount from the basket total, but its net
             // amount comes from the option's cost less VAT. The two only agree when the basket
             // adds nothing beyond the option cost.
-            order.InvoiceLines = new List<InvoiceLine>()
+            order.InvoiceLines = new List<Model.Payment.SendReceiveInvoiceLine>()
             {
-                new InvoiceLine()
+                new Model.Payment.SendReceiveInvoiceLine()
                 {
                     SequenceNo = 0,
                     Quantity = (decimal)Specification.Quantity,

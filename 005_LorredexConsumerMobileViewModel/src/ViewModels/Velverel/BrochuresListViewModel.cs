@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Lorredex.Consumer.Mobile.Model.Base;
 using Lorredex.Consumer.Mobile.Model.Velverel;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
@@ -22,8 +21,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         public override MetricAppFeature AppFeature => MetricAppFeature.Velverel;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Catalogue;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.None;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.Brochures;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.NoRequirements;
 
         ObservableCollection<BrochureSummary> brochures = new ObservableCollection<BrochureSummary>();
 

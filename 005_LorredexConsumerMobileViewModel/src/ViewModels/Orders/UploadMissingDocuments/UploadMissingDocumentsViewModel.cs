@@ -21,9 +21,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.UploadMissingDocu
     {
         private int currentStage;
         public override ScreenType ScreenType => ScreenType.UploadMissingDocuments;
-        public override MetricAppFeature AppFeature => MetricAppFeature.OrderTracking;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.UploadMissingDocs;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override MetricAppFeature AppFeature => MetricAppFeature.TrackTrace;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.UploadMissingDocuments;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         public int CurrentStage
         {
