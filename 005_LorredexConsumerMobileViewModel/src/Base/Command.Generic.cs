@@ -1,11 +1,13 @@
 using System;
+using System.Globalization;
 using System.Windows.Input;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.Base;
 
 /// <summary>
-/// Command whose action takes a typed parameter. A parameter of another type is passed on as the
-/// type's default value.
+/// Command whose action takes a typed parameter. Text is converted to a simple type, so XAML's
+/// CommandParameter="True" reaches a Command&lt;bool&gt; as true; any other parameter of another
+/// type is passed on as the type's default value.
 /// </summary>
 public class Command<T> : ICommand
 {
@@ -33,8 +35,17 @@ public class Command<T> : ICommand
     }
 
     public bool CanExecute(object parameter)
-        => canExecute == null || canExecute(parameter is T value ? value : default);
+        => canExecute == null || canExecute(toParameter(parameter));
 
     public void Execute(object parameter)
-        => Action?.Invoke(parameter is T value ? value : default);
+        => Action?.Invoke(toParameter(parameter));
+
+    private static T toParameter(object parameter)
+    {
+        if (parameter is T value)
+            return value;
+        if (parameter is string text && typeof(T).IsPrimitive)
+            return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
+        return default;
+    }
 }
