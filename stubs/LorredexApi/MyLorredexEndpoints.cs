@@ -204,7 +204,7 @@ namespace LorredexApi
                 var p = c.Store.Payable(5, o.OrderReference);
                 yield return new UserOrder
                 {
-                    ItemId = (int)(o.OrderDetail.FirstOrDefault()?.StampsOrderDetailId ?? 0), OrderReference = o.OrderReference, CustomerReference = o.OrderDetail.FirstOrDefault()?.CustomerReference,
+                    ItemId = int.Parse(o.OrderReference.Substring(2)), OrderReference = o.OrderReference, CustomerReference = o.OrderDetail.FirstOrDefault()?.CustomerReference,
                     TrackingCode = o.Barcode, FromName = $"{o.FromFirstName} {o.FromLastName}".Trim(), ToName = $"{o.ToFirstName} {o.ToLastName}".Trim(),
                     ServiceTypeId = 5, IsPaid = p.IsPaid, IsCompleted = p.IsPaid, CreatedDateTime = o.CreatedDateTime, ExpiryDate = o.ExpiryDate
                 };
@@ -232,7 +232,7 @@ namespace LorredexApi
             foreach (var sr in c.Store.SrOrders.Where(o => o.UserId == c.User.Id))
             {
                 var p = c.Store.Payable(6, sr.Order.OrderReference);
-                var a = new SendReceiveActivity { OrderReference = sr.Order.OrderReference, BarCode = sr.Order.Barcode, RequestDate = sr.Created, RecipientName = p.Title, AmountOutstanding = p.IsPaid ? 0 : p.Amount, IsPaidButUpdateFailed = false };
+                var a = new SendReceiveActivity { OrderReference = sr.Order.OrderReference, BarCode = sr.Order.Barcode, RequestDate = sr.Created, RecipientName = p.Title, AmountOutstanding = p.IsPaid ? 0 : p.Amount, IsPaidButUpdateFailed = p.IsPaid ? false : null };
                 yield return (sr.Created, Card(ServiceType.SendAndReceive, sr.Order.OrderReference, p.Title, sr.Order.Barcode, a));
             }
             foreach (var bp in c.Store.BpOrders.Where(o => o.UserId == c.User.Id))
@@ -244,7 +244,7 @@ namespace LorredexApi
             foreach (var ccs in Customs(c))
             {
                 var p = c.Store.Payable(3, ccs.CCSId.ToString());
-                var a = new CustomsActivity { CCSId = ccs.CCSId, WisePONumber = ccs.WisePONumber, SenderName = ccs.SenderName, CreateDateTime = p.Created, CustomsAmount = p.IsPaid ? 0 : (double)p.Amount, IsPaidButUpdateFailed = false, IsDocumentMissing = ccs.IsDocumentMissing };
+                var a = new CustomsActivity { CCSId = ccs.CCSId, WisePONumber = ccs.WisePONumber, SenderName = ccs.SenderName, CreateDateTime = p.Created, CustomsAmount = (double)p.Amount, IsPaidButUpdateFailed = p.IsPaid ? false : null, IsDocumentMissing = ccs.IsDocumentMissing };
                 yield return (p.Created, Card(ServiceType.Customs, ccs.WisePONumber, ccs.SenderName, ccs.SenderCountry, a));
             }
             foreach (var w in Waybills(c))

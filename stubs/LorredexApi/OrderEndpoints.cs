@@ -18,13 +18,14 @@ namespace LorredexApi
                 var input = c.Input<SendReceiveOrder>();
                 if (input == null || string.IsNullOrWhiteSpace(input.ToCountryCode) && !input.IsToLorredexDepot) return Api.Bad();
                 var order = Copy<ExistingSendReceiveOrder>(input);
-                order.OrderReference = "SR" + c.Store.NextId();
                 order.OrderStateId = 2;
                 order.PaymentCodes = new List<string>();
-                var sr = new SrOrder { UserId = c.User.Id, Order = order };
-                c.Store.SrOrders.Add(sr);
-                c.Store.Payables.Add(new Payable { ServiceTypeId = 6, Reference = order.OrderReference, UserId = c.User.Id, Title = $"{order.ToFirstName} {order.ToLastName}".Trim() });
-                Price(c.Store, sr, c.User);
+                var payable = new Payable { ServiceTypeId = 6, UserId = c.User.Id, Title = $"{order.ToFirstName} {order.ToLastName}".Trim() };
+                Price(c.Store, order, payable, c.User);
+                // A reference starts with the two-digit product type, as the app reads it.
+                order.OrderReference = payable.Reference = order.ProductTypeId.ToString("D2") + c.Store.NextId().ToString("D6");
+                c.Store.SrOrders.Add(new SrOrder { UserId = c.User.Id, Order = order });
+                c.Store.Payables.Add(payable);
                 return order.OrderReference;
             });
 
@@ -38,9 +39,10 @@ namespace LorredexApi
                 order.OrderReference = sr.Order.OrderReference;
                 order.OrderStateId = 2;
                 order.PaymentCodes = new List<string>();
+                order.ProductTypeId = sr.Order.ProductTypeId;
                 sr.Order = order;
                 payable.Title = $"{order.ToFirstName} {order.ToLastName}".Trim();
-                Price(c.Store, sr, c.User);
+                Price(c.Store, order, payable, c.User);
                 return true;
             });
 
@@ -123,7 +125,7 @@ namespace LorredexApi
                     if (item.Quantity < 1) return Api.Bad();
                     item.NetAmount = item.GrossAmount = item.UnitPrice * item.Quantity;
                 }
-                order.OrderReference = "BP" + c.Store.NextId();
+                order.OrderReference = "ST" + c.Store.NextId().ToString("D6");
                 order.CreatedDateTime = DateTime.Now;
                 order.UserProfileId = c.User?.ProfileId;
                 order.CustomerNo = c.User?.Company?.AccountNumber;
@@ -189,12 +191,10 @@ namespace LorredexApi
         /// Prices the order from its chosen service: the option the price matrix gives for its
         /// countries, weight and volume; an order for no known service keeps the total it was sent with.
         /// </summary>
-        private static void Price(Store store, SrOrder sr, UserRec user)
+        private static void Price(Store store, ExistingSendReceiveOrder o, Payable p, UserRec user)
         {
-            var o = sr.Order;
             var details = new FindServiceOptionDetails { FromCountry = o.FromCountryCode ?? Prices.Home, ToCountry = o.ToCountryCode ?? Prices.Home, Weight = o.Weight, Volume = o.Volume ?? 0, Value = o.ValueOfGoods };
             var option = o.Service == null ? null : Prices.ServiceOptions(store, details, user).FirstOrDefault(t => t.Key == o.Service.TransportTypeId);
-            var p = store.Payable(6, o.OrderReference);
             if (option != null)
             {
                 var (cost, vat) = Prices.Cost(option, details.Weight, details.Volume);
