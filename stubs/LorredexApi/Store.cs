@@ -290,6 +290,9 @@ namespace LorredexApi
                 o.OrderStateId = 3;
                 o.Barcode = (o.BarcodePrefix ?? "RR") + NextId().ToString("D9") + "FO";
                 o.TrackingCode = o.Barcode;
+                bool domestic = string.Equals(o.FromCountryCode ?? "FO", o.ToCountryCode ?? "FO", StringComparison.OrdinalIgnoreCase);
+                o.OrderReferenceOther = domestic ? "DL" + NextId().ToString("D8") : null;
+                o.IsCDSFiled = !domestic && o.CustomsItemTypes?.Count > 0;
                 o.PaymentCodes = new List<string>();
                 int count = Math.Max(1, o.Parcels?.Count ?? 1);
                 for (int i = 0; i < count; i++)
