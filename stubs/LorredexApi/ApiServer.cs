@@ -1,6 +1,13 @@
 // Stand-in for the Lorredex back end, the Velverel API, the payment page (DibsUrl) and the content
 // and forms hosts: one local program on 127.0.0.1 answering every URL the app's services call,
 // with its state in memory, seeded from data.json.
+// Start: dotnet run --project stubs/LorredexApi -- --urls http://127.0.0.1:5080 (tests: ApiServer.StartAsync()).
+// The app points RestServices at it: ApiUrl = VelverelUrl = DibsUrl = base, ContentUrl = base + "/content",
+// FormsStorageUrl = base + "/forms-storage", FormsUrl = base + "/forms".
+// Seeded accounts (data.json): private anna@example.fo, business jonas@handil.fo, password Test1234!.
+// Test-only endpoints: POST /test/payments/{serviceTypeId}/{reference}/paid (the only way anything
+// becomes paid), GET /test/users/{email}/code (a password reset code), POST /test/users/{email}/approve
+// (Lorredex approves a business user). In-process tests can also read app.Services' Store.
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -130,13 +130,14 @@ namespace LorredexApi
             app.On("POST", "/api/Notification/topics", Auth.Required, c => c.User.Topics);
 
             app.On("POST", "/api/Notification/list", Auth.Required, c =>
-                c.Store.Notifications.Where(n => n.UserId == c.User.Id && !n.IsDeleted).OrderByDescending(n => n.NotificationDateTime).Select(n =>
+                c.Store.Notifications.Where(n => n.UserId == c.User.Id && !n.IsDeleted).OrderByDescending(n => n.NotificationDateTime).Select(n => JObject.FromObject(new
                 {
-                    var o = JObject.FromObject(n);
-                    o.Remove("UserId");
-                    o.Remove("IsDeleted");
-                    return o;
-                }).ToList());
+                    // The names a push notification's payload uses, and the list's own flags.
+                    n.NotificationLogId, NotificationType = n.NotificationTypeId, n.Title, Description = n.Body, n.EventTypeId, EventDescription = n.Title,
+                    n.TrackTraceCode, n.CCSId, ReasonType = n.ReasonTypeId, n.ReasonTypeId, n.ServiceTypeId, OrderReference = n.Reference, n.Reference,
+                    CreatedDate = n.NotificationDateTime, IsLiveOrder = !n.IsPaid, ProductType = n.ProductTypeId, n.ToPostcode, n.IsPaid, n.IsRead,
+                    IsTrackTrace = n.NotificationTypeId == 1, IsCustoms = n.NotificationTypeId == 2, IsViewOrder = n.NotificationTypeId == 3, n.NotificationDateTime
+                })).ToList());
 
             app.On("POST", "/api/Notification/read", Auth.Required, c => Mark(c, n => n.IsRead = true));
             app.On("POST", "/api/Notification/delete", Auth.Required, c => Mark(c, n => n.IsDeleted = true));
