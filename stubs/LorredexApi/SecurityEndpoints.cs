@@ -17,7 +17,7 @@ namespace LorredexApi
                 if (user == null || user.Password != login.Password) return Results.Unauthorized();
                 bool mayLogIn = user.IsVerified && (user.IsApproved || !user.IsBusiness);
                 string token = mayLogIn ? c.Store.NewSession(user) : null;
-                if (token != null && c.DeviceId != null) c.Store.Devices[token] = new Newtonsoft.Json.Linq.JObject { ["DeviceId"] = c.DeviceId };
+                if (token != null && c.DeviceId != null) c.Store.SessionDevices[token] = c.DeviceId;
                 return new LoginResponse
                 {
                     Token = token,
@@ -33,11 +33,11 @@ namespace LorredexApi
             app.On("POST", "/api/Authentication/m_logout", Auth.None, c =>
             {
                 var ended = c.Store.Sessions.Keys.Where(t => t == c.Token
-                    || (c.DeviceId != null && c.Store.Devices.TryGetValue(t, out var d) && (string)d["DeviceId"] == c.DeviceId)).ToList();
+                    || (c.DeviceId != null && c.Store.SessionDevices.TryGetValue(t, out var d) && d == c.DeviceId)).ToList();
                 foreach (var t in ended)
                 {
                     c.Store.Sessions.Remove(t);
-                    c.Store.Devices.Remove(t);
+                    c.Store.SessionDevices.Remove(t);
                 }
                 return true;
             });
@@ -97,7 +97,7 @@ namespace LorredexApi
             app.On("PUT", "/api/user/miu_updateprofile", Auth.Required, c =>
             {
                 var p = c.Input<IndividualUser>();
-                if (p == null || c.User.IsBusiness || EmailTaken(c, p.Email)) return false;
+                if (p == null || c.User.IsBusiness || string.IsNullOrWhiteSpace(p.Email) || EmailTaken(c, p.Email)) return false;
                 c.User.Person = p;
                 return true;
             });
@@ -105,7 +105,7 @@ namespace LorredexApi
             app.On("PUT", "/api/user/mbu_updateprofile", Auth.Required, c =>
             {
                 var p = c.Input<CompanyAndUser>();
-                if (p?.CompanyUser == null || !c.User.IsBusiness || EmailTaken(c, p.CompanyUser.Email)) return false;
+                if (p?.CompanyUser == null || !c.User.IsBusiness || string.IsNullOrWhiteSpace(p.CompanyUser.Email) || EmailTaken(c, p.CompanyUser.Email)) return false;
                 var person = c.User.Person;
                 person.FirstName = p.CompanyUser.FirstName;
                 person.LastName = p.CompanyUser.LastName;

@@ -184,6 +184,7 @@ namespace LorredexApi
         public SeedData Data { get; private set; }
         public List<UserRec> Users { get; } = new List<UserRec>();
         public Dictionary<string, Guid> Sessions { get; } = new Dictionary<string, Guid>();
+        public Dictionary<string, string> SessionDevices { get; } = new Dictionary<string, string>();
         public List<TrackReg> TrackRegs { get; } = new List<TrackReg>();
         public List<SrOrder> SrOrders { get; } = new List<SrOrder>();
         public List<BpOrder> BpOrders { get; } = new List<BpOrder>();
