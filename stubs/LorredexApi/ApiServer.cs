@@ -48,7 +48,13 @@ namespace LorredexApi
 
     public static class Program
     {
-        public static Task Main(string[] args) => ApiServer.Build(args).RunAsync();
+        public static async Task Main(string[] args)
+        {
+            var app = ApiServer.Build(args);
+            await app.StartAsync();
+            Console.WriteLine("Lorredex API listening on " + string.Join(", ", app.Urls));
+            await app.WaitForShutdownAsync();
+        }
     }
 
     /// <summary>Who may call an endpoint: no token read, a token read when sent, or a token required.</summary>
