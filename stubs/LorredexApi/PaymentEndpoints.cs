@@ -30,7 +30,8 @@ namespace LorredexApi
                         InvoiceNumber = ccs.WisePONumber,
                         InvoiceDate = DateTime.Parse(ccs.CreateDateTime, CultureInfo.InvariantCulture),
                         TotalAmountIncVAT = p.Amount,
-                        TotalAmountExcVAT = p.Amount,
+                        VATAmount = ccs.InvoiceLines.Sum(l => l.GrossAmount.GetValueOrDefault() - l.NetAmount.GetValueOrDefault()),
+                        TotalAmountExcVAT = ccs.InvoiceLines.Sum(l => l.NetAmount.GetValueOrDefault()),
                         OutstandingAmount = p.IsPaid ? 0 : p.Amount
                     };
                 }

@@ -212,7 +212,7 @@ namespace LorredexApi
             foreach (var c in store.Data.Customs)
             {
                 store.Customs.Add(c);
-                store.Payables.Add(new Payable { ServiceTypeId = 3, Reference = c.CCSId.ToString(), Amount = (decimal)c.CustomsAmount.GetValueOrDefault(), Title = c.WisePONumber, Created = DateTime.Parse(c.CreateDateTime, System.Globalization.CultureInfo.InvariantCulture) });
+                store.Payables.Add(new Payable { ServiceTypeId = 3, Reference = c.CCSId.ToString(), Amount = (decimal)c.CustomsAmount.GetValueOrDefault(), VAT = c.InvoiceLines.Sum(l => l.GrossAmount.GetValueOrDefault() - l.NetAmount.GetValueOrDefault()), Title = c.WisePONumber, Created = DateTime.Parse(c.CreateDateTime, System.Globalization.CultureInfo.InvariantCulture) });
                 var receiver = store.FindUser(c.ReceiverEmail, false);
                 if (receiver != null)
                     store.Notify(receiver, new Notification { NotificationTypeId = 2, Title = c.SenderName, Reference = c.WisePONumber, CCSId = c.CCSId, ReasonTypeId = c.IsDocumentMissing == true ? 2 : 1, ServiceTypeId = 3 });
