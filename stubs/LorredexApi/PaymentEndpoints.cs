@@ -108,7 +108,7 @@ namespace LorredexApi
                     .OrderByDescending(p => p.Created)
                     .Select(p => new PaymentAndReceiptItem
                     {
-                        ServiceTypeId = p.ServiceTypeId,
+                        ServiceTypeId = (Lorredex.Consumer.Mobile.Model.Enum.ServiceType)p.ServiceTypeId,
                         LorredexId = p.Reference,
                         InvoiceNo = p.ServiceTypeId == 3 ? c.Store.Customs.First(x => x.CCSId.ToString() == p.Reference).WisePONumber : p.Reference,
                         InvoiceDate = p.Created.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture),
