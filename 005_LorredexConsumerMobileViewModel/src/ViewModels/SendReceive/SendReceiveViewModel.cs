@@ -750,8 +750,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                                 // reference.
                                 orderId = await Service.Service.PaymentService.GetPaymentURL(Locale, 6,
                                     OrderReferenceCallBackId,
-                                    BasketConfirmation.Total, auth: await MainViewModel.GetAuthToken(),
-                                    deviceId: await MainViewModel.GetScrambledDeviceID());
+                                    BasketConfirmation.Total, null, null, await MainViewModel.GetAuthToken(),
+                                    await MainViewModel.GetScrambledDeviceID());
                                 // IsBusy is cleared before polling starts, so the payment page can
                                 // be shown while polling runs in the background. For business
                                 // users it stays set until polling ends.
@@ -972,7 +972,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                 shouldPoll = false;
                 PaymentFailed = true;
                 await Service.Service.PaymentService.UpdatePaymentStatus(res.ProductTypeId, OrderReferenceCallBackId,
-                    auth: await MainViewModel.GetAuthToken());
+                    token: await MainViewModel.GetAuthToken());
                 await MainViewModel.Navigation.ShowAlert(
                     MainViewModel.TranslationManager.GetTranslation("send_receive.send_receive.confirmation.payment_failed") + ": " + OrderReferenceCallBackId,
                     MainViewModel.TranslationManager.GetTranslation("send_receive.send_receive.confirmation.payment_failed_body")
@@ -1239,9 +1239,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             // The single invoice line takes its gross amount from the basket total, but its net
             // amount comes from the option's cost less VAT. The two only agree when the basket
             // adds nothing beyond the option cost.
-            order.InvoiceLines = new List<InvoiceLine>()
+            order.InvoiceLines = new List<Model.Payment.SendReceiveInvoiceLine>()
             {
-                new InvoiceLine()
+                new Model.Payment.SendReceiveInvoiceLine()
                 {
                     SequenceNo = 0,
                     Quantity = (decimal)Specification.Quantity,
