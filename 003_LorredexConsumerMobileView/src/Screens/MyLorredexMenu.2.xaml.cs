@@ -292,10 +292,8 @@ namespace Lorredex.Consumer.Mobile.View.Screens
 
         private static T GetResource<T>(string key)
         {
-            // Fails at runtime if the key is absent or the resource is of another type. TryGetValue
-            // also searches the merged dictionaries, where App.xaml puts every resource.
-            Application.Current.Resources.TryGetValue(key, out object value);
-            return (T)value;
+            // Fails at runtime if the key is absent or the resource is of another type.
+            return (T)Application.Current.Resources[key];
         }
     }
 }

@@ -45,19 +45,19 @@ namespace Lorredex.Consumer.Mobile.View.Screens
 
                 var label = new Label
                 {
-                    Style = GetResource<Style>("H3LorredexBlue1"),
+                    Style = (Style)Application.Current.Resources["H3LorredexBlue1"],
                     VerticalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center"),
                 };
                 // The title passes through the app's "Translator" converter, so items hold keys
                 // rather than display text.
-                label.SetBinding(Label.TextProperty, new Binding("Title", converter: GetResource<IValueConverter>("Translator")));
+                label.SetBinding(Label.TextProperty, new Binding("Title", converter: (IValueConverter)Application.Current.Resources["Translator"]));
                 stackLayout.Children.Add(label);
 
                 grid.Children.Add(stackLayout);
 
                 var boxView = new BoxView()
                 {
-                    Style = GetResource<Style>("Divider"),
+                    Style = (Style)Application.Current.Resources["Divider"],
                 };
 
                 // Row 1 places the divider under the 58 or 60 unit content row.
