@@ -14,22 +14,21 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
         public static readonly BindableProperty LabelProperty = BindableProperty.Create(nameof(Label), typeof(string), typeof(EditText), null);
         public static readonly BindableProperty IsValidProperty = BindableProperty.Create(nameof(IsValid), typeof(bool), typeof(EditText), true, propertyChanged: OnValidityChanged);
         public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(EditText), false);
-        public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(EditText), Keyboard.Default);
-        public static readonly BindableProperty StartWithCapitalProperty = BindableProperty.Create(nameof(StartWithCapital), typeof(bool), typeof(EditText), false);
+        public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(EditText), Keyboard.Default, propertyChanged: OnKeyboardChanged);
+        public static readonly BindableProperty StartWithCapitalProperty = BindableProperty.Create(nameof(StartWithCapital), typeof(bool), typeof(EditText), false, propertyChanged: OnKeyboardChanged);
         public static readonly BindableProperty TrackValueProperty = BindableProperty.Create(nameof(TrackValue), typeof(bool), typeof(EditText), true);
 
         private readonly Frame frame;
+        private readonly TrackedEntry entry;
 
         public EditText()
         {
-            var entry = new TrackedEntry { BackgroundColor = Color.Transparent };
+            entry = new TrackedEntry { BackgroundColor = Color.Transparent };
             entry.SetBinding(Entry.TextProperty, new Binding(nameof(Text), BindingMode.TwoWay, source: this));
             entry.SetBinding(Entry.PlaceholderProperty, new Binding(nameof(Placeholder), source: this));
             entry.SetBinding(Entry.IsPasswordProperty, new Binding(nameof(IsPassword), source: this));
             entry.SetBinding(TrackedEntry.LabelProperty, new Binding(nameof(Label), source: this));
             entry.SetBinding(TrackedEntry.TrackValueProperty, new Binding(nameof(TrackValue), source: this));
-            entry.SetBinding(InputView.KeyboardProperty, new Binding(nameof(Keyboard), source: this,
-                converter: new CapitalConverter(this)));
 
             frame = new Frame
             {
@@ -64,24 +63,12 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
         /// <summary>
         /// StartWithCapital swaps the default keyboard for one that capitalises sentences.
         /// </summary>
-        private class CapitalConverter : IValueConverter
+        private static void OnKeyboardChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            private readonly EditText owner;
-
-            public CapitalConverter(EditText owner) => this.owner = owner;
-
-            public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
-            {
-                if (owner.StartWithCapital && (value == null || value == Keyboard.Default))
-                {
-                    return Keyboard.Create(KeyboardFlags.CapitalizeSentence);
-                }
-
-                return value ?? Keyboard.Default;
-            }
-
-            public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
-                => throw new System.NotSupportedException();
+            var editText = (EditText)bindable;
+            editText.entry.Keyboard = editText.StartWithCapital && editText.Keyboard == Keyboard.Default
+                ? Keyboard.Create(KeyboardFlags.CapitalizeSentence)
+                : editText.Keyboard;
         }
     }
 }
