@@ -1,11 +1,9 @@
-using Lorredex.Consumer.Mobile.Model.Logging;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class BuyPostagePage : ContentPage
   {
     /// <summary>
