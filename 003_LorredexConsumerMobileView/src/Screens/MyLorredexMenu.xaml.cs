@@ -1,10 +1,8 @@
 using System;
 using Lorredex.Consumer.Mobile.Model;
-using Lorredex.Consumer.Mobile.View.Popups;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
-using Lorredex.Consumer.Mobile.ViewModel.Widget;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -56,7 +54,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens
 
         private async void OpenSendReceive(object sender, EventArgs e)
         {
-            await MainViewModel.Navigation.NavigateTo(ScreenType.SendAndReceive);
+            await MainViewModel.Navigation.NavigateTo(ScreenType.SendReceive);
             // The menu closes only after navigation finishes, and only if the binding context is a
             // ScreenViewModel.
             var viewModel = BindingContext as ScreenViewModel;

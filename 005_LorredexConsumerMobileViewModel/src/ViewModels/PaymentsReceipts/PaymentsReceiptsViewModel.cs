@@ -33,9 +33,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.PaymentsReceipts
         private string searchKey;
 
         public override ScreenType ScreenType => ScreenType.PaymentsReceipts;
-        public override MetricAppFeature AppFeature => MetricAppFeature.PaymentReceipts;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.SelectFilteringOptions;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.RequireActiveOrPendingUser;
+        public override MetricAppFeature AppFeature => MetricAppFeature.PaymentsReceipts;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.List;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
         public ObservableCollection<PaymentAndReceiptItem> Items
         {
             get => items;
@@ -276,7 +276,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.PaymentsReceipts
                             {
                                 // DateTime.Parse uses the current culture and throws on an
                                 // unparseable InvoiceDate. Nothing here catches it.
-                                await MainViewModel.Navigation.NavigateTo(new OrderDetailsViewModel(DateTime.Parse(item.InvoiceDate), item.ServiceTypeId, item.LorredexId, true, item.IsPaid, item.Amount));
+                                await MainViewModel.Navigation.NavigateTo(new OrderDetailsViewModel(DateTime.Parse(item.InvoiceDate), (int)item.ServiceTypeId, item.LorredexId, true, item.IsPaid, item.Amount));
                             }
                             break;
                     }

@@ -6,7 +6,6 @@ using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Order;
 using Lorredex.Consumer.Mobile.Model.SendReceive;
 using Lorredex.Consumer.Mobile.Service.Service;
-using Lorredex.Consumer.Mobile.Service.Settings;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
@@ -42,9 +41,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         private int takeCount = 5;
 
         public override ScreenType ScreenType => ScreenType.MyOrders;
-        public override MetricAppFeature AppFeature => MetricAppFeature.MyAccount;
+        public override MetricAppFeature AppFeature => MetricAppFeature.MyLorredex;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.MyOrders;
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.LoggedInUser;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
         public bool IsActive
         {
@@ -183,7 +182,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
                 this.IsBusy = true;
                 var ordersInput = new UserOrdersInput
                 {
-                    Status = this.IsActive ? OrderStatus.Inprogress : OrderStatus.Delivered,
+                    Status = this.IsActive ? OrderStatus.Active : OrderStatus.Completed,
                     SearchString = this.SearchKey,
                     FromDate = this.FilterStartDate,
                     ToDate = this.FilterEndDate,
@@ -238,7 +237,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             }
             catch (Exception x)
             {
-                this.LogException(x);
+                LoggingHelper.LogError(x, "ViewOrders.Init");
                 this.IsBusy = false;
             }
 
