@@ -13,9 +13,10 @@ namespace Lorredex.Consumer.Mobile.View.Screens.FindPrices
     {
         public FindPricesPage()
         {
+            // Set before the layout loads, because the XAML binds to it; Key is read when tapped.
+            OpenKeyCommand = new Command(() => Key.IsVisible = true);
             InitializeComponent();
 
-            OpenKeyCommand = new Command(() => Key.IsVisible = true);
             ShowServiceOptionsCommand = new Command(ScrollToServiceOptions);
         }
 
