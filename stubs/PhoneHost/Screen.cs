@@ -1,0 +1,489 @@
+// Stands in for Android's Xamarin.Forms renderers on the reading side: walks what the phone shows (a page
+// and its visible elements, list items realised from their templates) into lines of text, and keeps
+// each shown element with the text it shows, so that commands can find it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace PhoneHost
+{
+    /// <summary>
+    /// One shown element: the line it prints (or none) and the texts a command may name it by.
+    /// </summary>
+    internal sealed class Node
+    {
+        public object Element;
+        public Label SpanLabel;
+        public int Depth;
+        public string Line;
+        public bool Bullet;
+        public bool Interactive;
+        public List<string> Texts = new List<string>();
+        public List<string> Names = new List<string>();
+    }
+
+    internal sealed class Screen
+    {
+        private static readonly MethodInfo nameOf = typeof(NameScope).GetMethod("NameOf", BindingFlags.Instance | BindingFlags.NonPublic);
+        private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> realised = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+
+        public readonly List<Node> Nodes = new List<Node>();
+
+        public Screen(Page page)
+        {
+            Walk(page, 0, Nodes);
+        }
+
+        public string Text
+        {
+            get
+            {
+                var text = new StringBuilder();
+                foreach (var node in Nodes)
+                {
+                    if (node.Line == null)
+                        continue;
+                    var indent = node.Bullet ? new string(' ', Math.Max(0, node.Depth - 1) * 2) + "- " : new string(' ', node.Depth * 2);
+                    text.Append(indent).Append(node.Line.Replace("\n", "\n" + new string(' ', indent.Length))).Append('\n');
+                }
+                return text.ToString();
+            }
+        }
+
+        public static string Normalise(string text) => text == null ? null : Regex.Replace(text, @"\s+", " ").Trim();
+
+        /// <summary>
+        /// The element's x:Name (from its XAML name scope), else its StyleId or AutomationId.
+        /// </summary>
+        public static IEnumerable<string> NamesOf(object element)
+        {
+            if (element is Element e)
+            {
+                for (Element scoped = e; scoped != null; scoped = scoped.Parent)
+                {
+                    if (NameScope.GetNameScope(scoped) is NameScope scope)
+                    {
+                        var name = nameOf?.Invoke(scope, new object[] { e }) as string;
+                        if (name != null)
+                        {
+                            yield return name;
+                            break;
+                        }
+                    }
+                }
+                if (!string.IsNullOrEmpty(e.StyleId))
+                    yield return e.StyleId;
+                if (!string.IsNullOrEmpty(e.AutomationId))
+                    yield return e.AutomationId;
+            }
+        }
+
+        private static string NameOf(object element) => NamesOf(element).FirstOrDefault();
+
+        public static bool IsShown(VisualElement element)
+            => element.IsVisible && element.Opacity > 0 && element.HeightRequest != 0 && element.WidthRequest != 0;
+
+        public static bool HasTap(object element)
+            => element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+        private static string Transform(string text, TextTransform transform)
+        {
+            if (text == null)
+                return null;
+            switch (transform)
+            {
+                case TextTransform.Uppercase: return text.ToUpperInvariant();
+                case TextTransform.Lowercase: return text.ToLowerInvariant();
+                default: return text;
+            }
+        }
+
+        public static string LabelText(Label label)
+        {
+            string text;
+            if (label.FormattedText != null)
+                text = string.Concat(label.FormattedText.Spans.Select(s => Transform(s.Text, s.TextTransform)));
+            else
+                text = label.Text;
+            if (label.TextType == TextType.Html && text != null)
+                text = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, @"<br\s*/?>|</p>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", ""));
+            return Transform(text, label.TextTransform);
+        }
+
+        public static string ImageName(ImageSource source)
+        {
+            switch (source)
+            {
+                case null: return null;
+                case FileImageSource file: return file.File;
+                case UriImageSource uri: return uri.Uri?.ToString();
+                case FontImageSource font: return font.Glyph;
+                default:
+                    var named = source.GetType().GetProperty("File") ?? source.GetType().GetProperty("Uri") ?? source.GetType().GetProperty("Source");
+                    return named?.GetValue(source)?.ToString() ?? source.GetType().Name;
+            }
+        }
+
+        public static string WebUrl(WebView web)
+        {
+            switch (web.Source)
+            {
+                case UrlWebViewSource url: return url.Url;
+                case HtmlWebViewSource html: return html.BaseUrl ?? "about:blank (html)";
+                default: return null;
+            }
+        }
+
+        public static string PickerChoice(Picker picker)
+            => picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : null;
+
+        private static string RadioText(RadioButton radio)
+        {
+            if (radio.Content is View content)
+            {
+                var inner = new List<Node>();
+                Walk(content, 0, inner);
+                return string.Join(" ", inner.SelectMany(n => n.Texts.Take(1)));
+            }
+            return Transform(radio.Content?.ToString(), radio.TextTransform);
+        }
+
+        private static Node Add(List<Node> nodes, object element, int depth, string line, bool interactive, params string[] texts)
+        {
+            var node = new Node { Element = element, Depth = depth, Line = line, Interactive = interactive };
+            node.Names.AddRange(NamesOf(element));
+            foreach (var text in texts)
+                if (!string.IsNullOrWhiteSpace(text))
+                    node.Texts.Add(Normalise(text));
+            nodes.Add(node);
+            return node;
+        }
+
+        private static IEnumerable<Element> Children(Element element)
+        {
+            var children = ((IElementController)element).LogicalChildren;
+            if (element is Grid)
+                return children.OrderBy(c => c is BindableObject b ? Grid.GetRow(b) : 0).ThenBy(c => c is BindableObject b ? Grid.GetColumn(b) : 0);
+            return children;
+        }
+
+        public static void Walk(Element element, int depth, List<Node> nodes)
+        {
+            if (element is VisualElement visual && !IsShown(visual))
+                return;
+            var name = NameOf(element);
+            switch (element)
+            {
+                case Page page when !(element is ContentPage):
+                    return;
+                case Label label:
+                    {
+                        var text = LabelText(label);
+                        var tappableSpans = label.FormattedText?.Spans.Where(s => s.GestureRecognizers.OfType<TapGestureRecognizer>().Any()).ToList();
+                        if (string.IsNullOrWhiteSpace(text))
+                            return;
+                        var line = text;
+                        if (HasTap(label))
+                            line = "[" + text + "]";
+                        else if (tappableSpans?.Count > 0)
+                            line = string.Concat(label.FormattedText.Spans.Select(s => tappableSpans.Contains(s) ? "[" + Transform(s.Text, s.TextTransform) + "]" : Transform(s.Text, s.TextTransform)));
+                        Add(nodes, label, depth, line, HasTap(label) || tappableSpans?.Count > 0, text);
+                        foreach (var span in tappableSpans ?? new List<Span>())
+                            nodes.Add(new Node { Element = span, SpanLabel = label, Depth = depth, Interactive = true, Texts = { Normalise(span.Text) } });
+                        return;
+                    }
+                case Button button:
+                    {
+                        var text = Transform(button.Text, button.TextTransform);
+                        var shown = string.IsNullOrWhiteSpace(text) ? "img " + ImageName(button.ImageSource) : text;
+                        Add(nodes, button, depth, "[" + shown + "]" + (button.IsEnabled ? "" : " (disabled)"), true, text);
+                        return;
+                    }
+                case ImageButton imageButton:
+                    Add(nodes, imageButton, depth, "[img " + ImageName(imageButton.Source) + "]" + (imageButton.IsEnabled ? "" : " (disabled)"), true);
+                    return;
+                case Entry entry:
+                    {
+                        var text = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
+                        Add(nodes, entry, depth, "<" + (entry.Placeholder ?? name ?? "entry") + ": " + text + ">" + (entry.IsEnabled && !entry.IsReadOnly ? "" : " (read only)"), true, entry.Placeholder);
+                        return;
+                    }
+                case Editor editor:
+                    Add(nodes, editor, depth, "<" + (editor.Placeholder ?? name ?? "editor") + ": " + editor.Text + ">", true, editor.Placeholder);
+                    return;
+                case SearchBar search:
+                    Add(nodes, search, depth, "<" + (search.Placeholder ?? name ?? "search") + ": " + search.Text + ">", true, search.Placeholder);
+                    return;
+                case Picker picker:
+                    {
+                        var choice = PickerChoice(picker);
+                        Add(nodes, picker, depth, "<" + (picker.Title ?? name ?? "picker") + ": " + choice + " v>", true, picker.Title, choice);
+                        return;
+                    }
+                case DatePicker datePicker:
+                    Add(nodes, datePicker, depth, "<" + (name ?? "date") + ": " + datePicker.Date.ToString(string.IsNullOrEmpty(datePicker.Format) ? "d" : datePicker.Format) + " v>", true);
+                    return;
+                case TimePicker timePicker:
+                    Add(nodes, timePicker, depth, "<" + (name ?? "time") + ": " + DateTime.Today.Add(timePicker.Time).ToString(string.IsNullOrEmpty(timePicker.Format) ? "t" : timePicker.Format) + " v>", true);
+                    return;
+                case Switch toggle:
+                    Add(nodes, toggle, depth, "<switch " + (name ?? "") + ": " + (toggle.IsToggled ? "on" : "off") + ">", true);
+                    return;
+                case CheckBox checkBox:
+                    Add(nodes, checkBox, depth, (checkBox.IsChecked ? "[x] " : "[ ] ") + name, true);
+                    return;
+                case RadioButton radio:
+                    {
+                        var text = RadioText(radio);
+                        Add(nodes, radio, depth, (radio.IsChecked ? "(o) " : "( ) ") + text, true, text);
+                        return;
+                    }
+                case WebView web:
+                    Add(nodes, web, depth, "web " + WebUrl(web), true);
+                    return;
+                case Image image:
+                    {
+                        var source = ImageName(image.Source);
+                        if (HasTap(image))
+                            Add(nodes, image, depth, "[img " + source + "]", true, source);
+                        else if (source != null)
+                            Add(nodes, image, depth, "(img " + source + ")", false, source);
+                        return;
+                    }
+                case ActivityIndicator indicator:
+                    if (indicator.IsRunning)
+                        Add(nodes, indicator, depth, "(busy)", false);
+                    return;
+                case ListView list:
+                    WalkListView(list, depth, nodes);
+                    return;
+                case ItemsView items:
+                    WalkItemsView(items, depth, nodes);
+                    return;
+            }
+
+            if (element.GetType().Name == "ZXingScannerView")
+            {
+                Add(nodes, element, depth, "(scanner)", true);
+                return;
+            }
+
+            if (HasTap(element))
+            {
+                WalkTappable(element, depth, nodes, name, Children(element));
+                return;
+            }
+
+            foreach (var child in Children(element).ToList())
+                Walk(child, depth, nodes);
+        }
+
+        /// <summary>
+        /// A view that takes taps: one line with the texts inside it, or, when it holds controls of its
+        /// own, a line for it and its contents below it.
+        /// </summary>
+        private static void WalkTappable(object element, int depth, List<Node> nodes, string name, IEnumerable<Element> children, bool bullet = false)
+        {
+            var inner = new List<Node>();
+            foreach (var child in children.ToList())
+                Walk(child, bullet ? depth : depth + 1, inner);
+            var texts = inner.Where(n => n.Line != null && !n.Line.StartsWith("(img")).Select(n => n.Texts.FirstOrDefault()).Where(t => t != null).ToList();
+            var images = inner.Where(n => n.Line != null && n.Line.StartsWith("(img")).Select(n => n.Line.Substring(1, n.Line.Length - 2)).ToList();
+            var summary = texts.Count > 0 ? string.Join(" | ", texts) : images.Count > 0 ? string.Join(" ", images) : name ?? "tap";
+            var node = Add(nodes, element, depth, "[" + summary + "]", true, summary);
+            node.Bullet = bullet;
+            if (inner.Any(n => n.Interactive))
+            {
+                node.Line = "[" + (name ?? "tap") + "]";
+                if (bullet)
+                {
+                    node.Line = null;
+                    var first = inner.FirstOrDefault(n => n.Line != null);
+                    if (first != null)
+                        first.Bullet = true;
+                }
+            }
+            else
+            {
+                foreach (var n in inner)
+                    n.Line = null;
+            }
+            nodes.AddRange(inner);
+        }
+
+        private static void WalkItem(object owner, Element content, object tapTarget, int depth, List<Node> nodes, bool selectable)
+        {
+            if (content == null)
+                return;
+            if (selectable)
+            {
+                WalkTappable(tapTarget, depth + 1, nodes, null, new[] { content }, bullet: true);
+                return;
+            }
+            var inner = new List<Node>();
+            Walk(content, depth + 1, inner);
+            var first = inner.FirstOrDefault(n => n.Line != null);
+            if (first != null)
+                first.Bullet = true;
+            nodes.AddRange(inner);
+        }
+
+        private static void WalkHeader(Element owner, object header, int depth, List<Node> nodes)
+        {
+            if (header is Element element)
+                Walk(element, depth, nodes);
+            else if (header != null && !string.IsNullOrWhiteSpace(header.ToString()))
+                Add(nodes, owner, depth, header.ToString(), false, header.ToString());
+        }
+
+        private static void WalkListView(ListView list, int depth, List<Node> nodes)
+        {
+            var controller = (IListViewController)list;
+            WalkHeader(list, controller.HeaderElement, depth, nodes);
+            var templated = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            if (list.IsGroupingEnabled)
+            {
+                var groups = (IReadOnlyList<Cell>)templated;
+                for (var g = 0; g < groups.Count; g++)
+                {
+                    WalkCell(list, groups[g], depth, nodes, false);
+                    var group = (IReadOnlyList<Cell>)templated.GetGroup(g);
+                    for (var i = 0; i < group.Count; i++)
+                        WalkCell(list, group[i], depth, nodes, true);
+                }
+            }
+            else
+            {
+                var cells = (IReadOnlyList<Cell>)templated;
+                for (var i = 0; i < cells.Count; i++)
+                    WalkCell(list, cells[i], depth, nodes, true);
+            }
+            WalkHeader(list, controller.FooterElement, depth, nodes);
+        }
+
+        private static void WalkCell(ListView list, Cell cell, int depth, List<Node> nodes, bool selectable)
+        {
+            switch (cell)
+            {
+                case ViewCell viewCell:
+                    WalkItem(list, viewCell.View, cell, depth, nodes, selectable);
+                    return;
+                case TextCell textCell:
+                    {
+                        var text = string.IsNullOrEmpty(textCell.Detail) ? textCell.Text : textCell.Text + " | " + textCell.Detail;
+                        var node = Add(nodes, cell, depth + 1, selectable ? "[" + text + "]" : text, selectable, textCell.Text, textCell.Detail, text);
+                        node.Bullet = true;
+                        return;
+                    }
+                case SwitchCell switchCell:
+                    Add(nodes, cell, depth + 1, "<switch " + switchCell.Text + ": " + (switchCell.On ? "on" : "off") + ">", true, switchCell.Text).Bullet = true;
+                    return;
+                case EntryCell entryCell:
+                    Add(nodes, cell, depth + 1, "<" + (entryCell.Label ?? entryCell.Placeholder) + ": " + entryCell.Text + ">", true, entryCell.Label, entryCell.Placeholder).Bullet = true;
+                    return;
+            }
+        }
+
+        private static View Realise(ItemsView owner, Dictionary<object, View> cache, object item, DataTemplate template)
+        {
+            if (item != null && cache.TryGetValue(item, out var view))
+                return view;
+            if (template is DataTemplateSelector selector)
+                template = selector.SelectTemplate(item, owner);
+            if (template == null)
+            {
+                view = new Label { Text = item?.ToString() };
+            }
+            else
+            {
+                var content = template.CreateContent();
+                view = content as View ?? (content as ViewCell)?.View;
+            }
+            if (view == null)
+                return null;
+            owner.AddLogicalChild(view);
+            view.BindingContext = item;
+            if (item != null)
+                cache[item] = view;
+            return view;
+        }
+
+        private static void WalkItemsView(ItemsView items, int depth, List<Node> nodes)
+        {
+            var cache = realised.GetOrCreateValue(items);
+            var seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
+            var structured = items as StructuredItemsView;
+            var selectable = items is SelectableItemsView selectableView && selectableView.SelectionMode != SelectionMode.None;
+            var grouped = items is GroupableItemsView groupable && groupable.IsGrouped;
+
+            if (structured != null)
+                WalkHeader(items, structured.HeaderTemplate != null && structured.Header != null ? Realise(items, cache, structured.Header, structured.HeaderTemplate) : structured.Header, depth, nodes);
+
+            var list = (items.ItemsSource ?? Enumerable.Empty<object>()).Cast<object>().ToList();
+            if (list.Count == 0)
+            {
+                var empty = items.EmptyViewTemplate != null && items.EmptyView != null ? Realise(items, cache, items.EmptyView, items.EmptyViewTemplate) : items.EmptyView;
+                WalkHeader(items, empty, depth, nodes);
+                if (items.EmptyView != null)
+                    seen.Add(items.EmptyView);
+            }
+            foreach (var entry in list)
+            {
+                if (grouped && entry is IEnumerable group && !(entry is string))
+                {
+                    var groupable2 = (GroupableItemsView)items;
+                    if (groupable2.GroupHeaderTemplate != null)
+                    {
+                        var header = Realise(items, cache, entry, groupable2.GroupHeaderTemplate);
+                        seen.Add(entry);
+                        if (header != null)
+                            Walk(header, depth, nodes);
+                    }
+                    foreach (var item in group)
+                    {
+                        seen.Add(item);
+                        WalkItem(items, Realise(items, cache, item, items.ItemTemplate), new ItemTap(items, item), depth, nodes, selectable);
+                    }
+                    continue;
+                }
+                seen.Add(entry);
+                WalkItem(items, Realise(items, cache, entry, items.ItemTemplate), new ItemTap(items, entry), depth, nodes, selectable);
+            }
+
+            if (structured != null)
+                WalkHeader(items, structured.FooterTemplate != null && structured.Footer != null ? Realise(items, cache, structured.Footer, structured.FooterTemplate) : structured.Footer, depth, nodes);
+            if (structured?.Header != null)
+                seen.Add(structured.Header);
+            if (structured?.Footer != null)
+                seen.Add(structured.Footer);
+
+            foreach (var stale in cache.Keys.Where(k => !seen.Contains(k)).ToList())
+            {
+                items.RemoveLogicalChild(cache[stale]);
+                cache.Remove(stale);
+            }
+        }
+    }
+
+    /// <summary>
+    /// An item of a CollectionView or CarouselView, as a tap selects it.
+    /// </summary>
+    internal sealed class ItemTap
+    {
+        public readonly ItemsView Owner;
+        public readonly object Item;
+
+        public ItemTap(ItemsView owner, object item)
+        {
+            Owner = owner;
+            Item = item;
+        }
+    }
+}
