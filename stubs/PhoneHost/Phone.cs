@@ -94,9 +94,9 @@ namespace PhoneHost
                     Device.SetFlags(new List<string>());
                     DependencyService.Register<ISystemResourcesProvider, PhoneSystemResources>();
                     AppHead.Register(phone);
-                    MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (page, args) => phone.dialogs.Add(args));
-                    MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (page, args) => phone.dialogs.Add(args));
-                    MessagingCenter.Subscribe<Page, PromptArguments>(phone, Page.PromptSignalName, (page, args) => phone.dialogs.Add(args));
+                    MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (page, args) => phone.Open(args));
+                    MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (page, args) => phone.Open(args));
+                    MessagingCenter.Subscribe<Page, PromptArguments>(phone, Page.PromptSignalName, (page, args) => phone.Open(args));
 
                     // LoadApplication, then the activity's first OnStart.
                     phone.app = AppHead.CreateApp();
@@ -108,6 +108,15 @@ namespace PhoneHost
         }
 
         public void Report(string line) => reports.Enqueue(line);
+
+        // Android's dialogs open on the main thread, over whatever is shown.
+        private void Open(object dialog)
+        {
+            if (ui.IsCurrent)
+                dialogs.Add(dialog);
+            else
+                ui.Post(() => dialogs.Add(dialog));
+        }
 
         /// <summary>
         /// Does one command line and returns what the phone printed: a remark, what the phone
@@ -668,6 +677,8 @@ namespace PhoneHost
             var scanner = ui.Invoke(() => dialogs.Count > 0 ? null : ShownNodes().Select(n => n.Element).OfType<ZXing.Net.Mobile.Forms.ZXingScannerView>().FirstOrDefault());
             if (scanner == null)
                 return "no scanner on screen";
+            if (!scanner.IsScanning || !scanner.IsAnalyzing)
+                return "the scanner is not scanning";
             // The camera reports a reading from its own thread.
             Task.Run(() => scanner.RaiseScanResult(new ZXing.Result(text, null, null, ZXing.BarcodeFormat.QR_CODE))).GetAwaiter().GetResult();
             return null;
@@ -736,6 +747,9 @@ namespace PhoneHost
             {
                 ui?.Invoke(() =>
                 {
+                    // The app's process ends: its popups go with it.
+                    while (PopupNavigation.Instance.PopupStack.Count > 0)
+                        PopupNavigation.Instance.PopAsync(false);
                     MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
                     MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
                     MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
