@@ -37,6 +37,7 @@ namespace PhoneHost
         private Page shown;
         private Page belowShown;
         private string shownText;
+        private bool shownIsNew;
 
         /// <summary>
         /// The phone running now; the DependencyService stand-ins report through it.
@@ -131,6 +132,7 @@ namespace PhoneHost
         private string Settled(Func<string> action)
         {
             shownText = null;
+            shownIsNew = false;
             string remark;
             try
             {
@@ -288,6 +290,7 @@ namespace PhoneHost
                 if (shownText != null)
                     passed.Add(shownText);
                 shownText = null;
+                shownIsNew = true;
                 shown = page;
                 if (page != null)
                     page.IsPlatformEnabled = true;
@@ -306,15 +309,19 @@ namespace PhoneHost
                         }
                     }
                 }
-                // A page that comes and goes during one command, or that a dialog covers, is printed
-                // as it was last seen.
-                if (dialogs.Count > 0 && shownText != null)
+                // A page shown during this command that goes again, or that a dialog covers, is
+                // printed as it was last seen.
+                if (shownIsNew && !changed)
                 {
-                    passed.Add(shownText);
-                    shownText = null;
+                    if (dialogs.Count > 0)
+                    {
+                        passed.Add(shownText ?? PageText(page));
+                        shownText = null;
+                        shownIsNew = false;
+                    }
+                    else
+                        shownText = PageText(page);
                 }
-                else if (dialogs.Count == 0 && !changed)
-                    shownText = ScreenText();
             }
             return changed;
         }
@@ -360,7 +367,12 @@ namespace PhoneHost
                     text.Append(string.Join(" ", new[] { prompt.Accept, prompt.Cancel }.Where(b => b != null).Select(b => "[" + b + "]"))).Append('\n');
                     return text.ToString();
             }
-            var page = ShownPage();
+            return PageText(ShownPage());
+        }
+
+        private string PageText(Page page)
+        {
+            var text = new StringBuilder();
             if (page == null)
                 return "# (no page)\n";
             text.Append("# ").Append(page.GetType().Name);

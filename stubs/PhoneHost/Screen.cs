@@ -119,16 +119,27 @@ namespace PhoneHost
 
         public static string ImageName(ImageSource source)
         {
+            string name;
             switch (source)
             {
                 case null: return null;
-                case FileImageSource file: return file.File;
-                case UriImageSource uri: return uri.Uri?.ToString();
+                case FileImageSource file: name = file.File; break;
+                case UriImageSource uri: name = uri.Uri?.OriginalString; break;
                 case FontImageSource font: return font.Glyph;
                 default:
                     var named = source.GetType().GetProperty("File") ?? source.GetType().GetProperty("Uri") ?? source.GetType().GetProperty("Source");
-                    return named?.GetValue(source)?.ToString() ?? source.GetType().Name;
+                    var value = named?.GetValue(source);
+                    name = (value as Uri)?.OriginalString ?? value?.ToString() ?? source.GetType().Name;
+                    break;
             }
+            // An embedded resource by its file name: resource://Assembly.folder.name.svg gives name.svg.
+            if (name != null && name.StartsWith("resource://", StringComparison.OrdinalIgnoreCase))
+            {
+                var parts = name.TrimEnd('/').Split('.');
+                if (parts.Length >= 2)
+                    name = parts[parts.Length - 2] + "." + parts[parts.Length - 1];
+            }
+            return name;
         }
 
         public static string WebUrl(WebView web)
