@@ -7,7 +7,6 @@ using Lorredex.Consumer.Mobile.Model.UI;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Payment.Payloads;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Enum;
 
@@ -17,10 +16,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
     {
         public override ScreenType ScreenType => ScreenType.AccountStatement;
 
-        public override MetricAppFeature AppFeature => MetricAppFeature.UserAccount;
+        public override MetricAppFeature AppFeature => MetricAppFeature.UserProfile;
         public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.AccountStatement;
 
-        public override ScreenRequirements ScreenRequirements => ScreenRequirements.RequireAuth;
+        public override ScreenRequirements ScreenRequirements => ScreenRequirements.UserLoggedIn;
 
         private Command m_GetStatementCommand;
         public Command GetStatementCommand

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Lorredex.Consumer.Mobile.Model.Velverel;
-using Lorredex.Consumer.Mobile.Model.Backend;
 
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Metrics;
 using Lorredex.Consumer.Mobile.Model.Platform;
-using Lorredex.Consumer.Mobile.Model.QueryStringParameters;
 using Lorredex.Consumer.Mobile.Model.UI;
-using Lorredex.Consumer.Mobile.Service.Interface;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models;
@@ -29,13 +26,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 
         #region Public Properites
 
-        public override ScreenType ScreenType => ScreenType.EditShoppingList;
+        public override ScreenType ScreenType => ScreenType.ShoppingListDetails;
 
-        public override MetricAppFeature AppFeature => MetricAppFeature.ShoppingList;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Velverel;
 
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ShoppingListDetail;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.ViewShoppingList;
 
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.None;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.NoRequirements;
 
         private ObservableCollection<PickerItem> _shoppingLists;
         public ObservableCollection<PickerItem> ShoppingLists { get { return _shoppingLists; } set { if (Equals(_shoppingLists, value)) return; _shoppingLists = value; OnPropertyChanged(nameof(ShoppingLists)); } }

@@ -7,7 +7,6 @@ using Lorredex.Consumer.Mobile.Model.Order.Waybill;
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Lorredex.Consumer.Mobile.Service.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
-using Lorredex.Consumer.Mobile.ViewModel.Constants;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
 using Lorredex.Consumer.Mobile.ViewModel.Extensions;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
@@ -40,9 +39,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills
         private OrderListFilterRange filterRange;
 
         public override ScreenType ScreenType => ScreenType.WaybillList;
-        public override MetricAppFeature AppFeature => MetricAppFeature.NominatedDelivery;
-        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.OrdersList;
-        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.LoginSession;
+        public override MetricAppFeature AppFeature => MetricAppFeature.Waybill;
+        public override MetricAppFeatureSection? AppFeatureSection => MetricAppFeatureSection.List;
+        public override Model.Enum.ScreenRequirements ScreenRequirements => Model.Enum.ScreenRequirements.UserLoggedIn;
 
         public ObservableCollection<Model.Order.Waybill.Waybill> Waybills
         {
