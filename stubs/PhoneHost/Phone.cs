@@ -209,8 +209,8 @@ namespace PhoneHost
         }
 
         /// <summary>
-        /// Waits until the main thread has nothing to do, no HTTP request is in flight and nothing
-        /// changed for a short while, doing the renderers' part (appearing pages, loading web views)
+        /// Waits until the main thread has nothing to do, no HTTP request is in flight, no work waits
+        /// for a pool thread and nothing changed for a short while, doing the renderers' part (appearing pages, loading web views)
         /// whenever it is idle.
         /// </summary>
         private void Settle()
@@ -228,7 +228,7 @@ namespace PhoneHost
                     busy |= again;
                     seen = ui.Executed;
                 }
-                busy |= HttpWatch.InFlight > 0;
+                busy |= HttpWatch.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0;
                 if (busy)
                     quietSince = null;
                 else if (quietSince == null)
