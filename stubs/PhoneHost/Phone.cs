@@ -423,7 +423,16 @@ namespace PhoneHost
         {
             if (DialogOpen() is string open)
                 return open;
-            var node = Find(ShownNodes(), text);
+            var nodes = ShownNodes();
+            var node = Find(nodes, text);
+            // "TEXT #N": the N-th element that shows TEXT, as on a list with a button on each item.
+            var numbered = System.Text.RegularExpressions.Regex.Match(text, @"^(.*\S)\s+#(\d+)$");
+            if (node == null && numbered.Success)
+            {
+                var matches = nodes.Where(n => n.Texts.Any(t => Same(t, numbered.Groups[1].Value)) || n.Names.Any(t => Same(t, numbered.Groups[1].Value))).ToList();
+                var index = int.Parse(numbered.Groups[2].Value) - 1;
+                node = index >= 0 && index < matches.Count ? matches[index] : null;
+            }
             if (node == null)
                 return "nothing on screen shows \"" + text + "\"";
             if (node.Element is Span span)
