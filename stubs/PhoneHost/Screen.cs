@@ -147,7 +147,10 @@ namespace PhoneHost
             switch (web.Source)
             {
                 case UrlWebViewSource url: return url.Url;
-                case HtmlWebViewSource html: return html.BaseUrl ?? "about:blank (html)";
+                case HtmlWebViewSource html:
+                    // A page given as HTML shows its text.
+                    var text = Normalise(System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html.Html ?? "", @"<(script|style)[^>]*>.*?</\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase), "<[^>]*>", " ")));
+                    return "(html) " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text);
                 default: return null;
             }
         }
