@@ -408,13 +408,23 @@ namespace PhoneHost
         private static bool Same(string a, string b) => a != null && b != null && string.Equals(PhoneHost.Screen.Normalise(a), PhoneHost.Screen.Normalise(b), StringComparison.OrdinalIgnoreCase);
 
         /// <summary>
-        /// The first shown element whose text is the given one, else the first whose name is.
+        /// The first shown element whose text is the given one, else the first whose name is; "TEXT #N"
+        /// is the N-th element that shows TEXT or is named so (a button on each item of a list).
         /// </summary>
         private static Node Find(IEnumerable<Node> nodes, string text, Func<Node, bool> filter = null)
         {
             var candidates = nodes.Where(n => filter == null || filter(n)).ToList();
-            return candidates.FirstOrDefault(n => n.Texts.Any(t => Same(t, text)))
+            var node = candidates.FirstOrDefault(n => n.Texts.Any(t => Same(t, text)))
                 ?? candidates.FirstOrDefault(n => n.Names.Any(t => Same(t, text)));
+            var numbered = System.Text.RegularExpressions.Regex.Match(text, @"^(.*\S)\s+#(\d+)$");
+            if (node == null && numbered.Success)
+            {
+                var label = numbered.Groups[1].Value;
+                var matches = candidates.Where(n => n.Texts.Any(t => Same(t, label)) || n.Names.Any(t => Same(t, label))).ToList();
+                var index = int.Parse(numbered.Groups[2].Value) - 1;
+                node = index >= 0 && index < matches.Count ? matches[index] : null;
+            }
+            return node;
         }
 
         private string DialogOpen() => dialogs.Count > 0 ? "a dialog is open: answer it (or back)" : null;
@@ -423,16 +433,7 @@ namespace PhoneHost
         {
             if (DialogOpen() is string open)
                 return open;
-            var nodes = ShownNodes();
-            var node = Find(nodes, text);
-            // "TEXT #N": the N-th element that shows TEXT, as on a list with a button on each item.
-            var numbered = System.Text.RegularExpressions.Regex.Match(text, @"^(.*\S)\s+#(\d+)$");
-            if (node == null && numbered.Success)
-            {
-                var matches = nodes.Where(n => n.Texts.Any(t => Same(t, numbered.Groups[1].Value)) || n.Names.Any(t => Same(t, numbered.Groups[1].Value))).ToList();
-                var index = int.Parse(numbered.Groups[2].Value) - 1;
-                node = index >= 0 && index < matches.Count ? matches[index] : null;
-            }
+            var node = Find(ShownNodes(), text);
             if (node == null)
                 return "nothing on screen shows \"" + text + "\"";
             if (node.Element is Span span)

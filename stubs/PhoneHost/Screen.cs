@@ -226,26 +226,26 @@ namespace PhoneHost
                 case Entry entry:
                     {
                         var text = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
-                        Add(nodes, entry, depth, "<" + (entry.Placeholder ?? name ?? "entry") + ": " + text + ">" + (entry.IsEnabled && !entry.IsReadOnly ? "" : " (read only)"), true, entry.Placeholder);
+                        Add(nodes, entry, depth, "<" + (entry.Placeholder ?? name ?? "entry") + ": " + text + ">" + (entry.IsEnabled && !entry.IsReadOnly ? "" : " (read only)"), true, entry.Placeholder ?? name ?? "entry");
                         return;
                     }
                 case Editor editor:
-                    Add(nodes, editor, depth, "<" + (editor.Placeholder ?? name ?? "editor") + ": " + editor.Text + ">", true, editor.Placeholder);
+                    Add(nodes, editor, depth, "<" + (editor.Placeholder ?? name ?? "editor") + ": " + editor.Text + ">", true, editor.Placeholder ?? name ?? "editor");
                     return;
                 case SearchBar search:
-                    Add(nodes, search, depth, "<" + (search.Placeholder ?? name ?? "search") + ": " + search.Text + ">", true, search.Placeholder);
+                    Add(nodes, search, depth, "<" + (search.Placeholder ?? name ?? "search") + ": " + search.Text + ">", true, search.Placeholder ?? name ?? "search");
                     return;
                 case Picker picker:
                     {
                         var choice = PickerChoice(picker);
-                        Add(nodes, picker, depth, "<" + (picker.Title ?? name ?? "picker") + ": " + choice + " v>", true, picker.Title, choice);
+                        Add(nodes, picker, depth, "<" + (picker.Title ?? name ?? "picker") + ": " + choice + " v>", true, picker.Title ?? name ?? "picker", choice);
                         return;
                     }
                 case DatePicker datePicker:
-                    Add(nodes, datePicker, depth, "<" + (name ?? "date") + ": " + datePicker.Date.ToString(string.IsNullOrEmpty(datePicker.Format) ? "d" : datePicker.Format) + " v>", true);
+                    Add(nodes, datePicker, depth, "<" + (name ?? "date") + ": " + datePicker.Date.ToString(string.IsNullOrEmpty(datePicker.Format) ? "d" : datePicker.Format) + " v>", true, name ?? "date");
                     return;
                 case TimePicker timePicker:
-                    Add(nodes, timePicker, depth, "<" + (name ?? "time") + ": " + DateTime.Today.Add(timePicker.Time).ToString(string.IsNullOrEmpty(timePicker.Format) ? "t" : timePicker.Format) + " v>", true);
+                    Add(nodes, timePicker, depth, "<" + (name ?? "time") + ": " + DateTime.Today.Add(timePicker.Time).ToString(string.IsNullOrEmpty(timePicker.Format) ? "t" : timePicker.Format) + " v>", true, name ?? "time");
                     return;
                 case Switch toggle:
                     Add(nodes, toggle, depth, "<switch " + (name ?? "") + ": " + (toggle.IsToggled ? "on" : "off") + ">", true);
