@@ -221,9 +221,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
             this.OnPropertyChanged(nameof(SelectedCountryItem));
         }
 
+        /// <summary>
+        /// A typed-in address has no contact name of its own: it is the first and last name.
+        /// </summary>
         public override string? ContactName
         {
-            get => contactName;
+            get => string.IsNullOrEmpty(contactName) ? $"{FirstName} {LastName}".Trim() : contactName;
             set
             {
                 if (string.Equals(contactName, value, StringComparison.Ordinal))
