@@ -971,7 +971,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                 IsBusy = false;
                 shouldPoll = false;
                 PaymentFailed = true;
-                await Service.Service.PaymentService.UpdatePaymentStatus(res.ProductTypeId, OrderReferenceCallBackId,
+                await Service.Service.PaymentService.UpdatePaymentStatus(ServiceType.SendAndReceive, OrderReferenceCallBackId,
                     token: await MainViewModel.GetAuthToken());
                 await MainViewModel.Navigation.ShowAlert(
                     MainViewModel.TranslationManager.GetTranslation("send_receive.send_receive.confirmation.payment_failed") + ": " + OrderReferenceCallBackId,

@@ -1,0 +1,112 @@
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using LorredexApi;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Lorredex.Consumer.Mobile.Tests
+{
+    /// <summary>
+    /// The sending jobs: find prices (J11), book a send &amp; receive order (J12) and buy postage (J14).
+    /// </summary>
+    public class SendJobsTests
+    {
+        private static string Do(AppFixture app, params string[] commands)
+        {
+            string screen = null;
+            foreach (var command in commands)
+                screen = app.Run(command);
+            return screen;
+        }
+
+        private static Store StoreOf(AppFixture app) => app.Api.Services.GetRequiredService<Store>();
+
+        [Fact]
+        public async Task FindPricesShowsThePricedOptionsAndOrderOnlineAsksForALogin()
+        {
+            using var app = await AppFixture.StartAsync();
+            var screen = Do(app, "answer Agree", "tap Senda", "tap Find prices",
+                "tap select_country", "tap Føroyar", "tap select_country", "tap Danmark",
+                "tap select_weight", "tap 2.0 kg", "tap find_prices");
+
+            // Faroe Islands to Denmark (the Nordic group), 2 kg: each option's name and price from the price matrix.
+            Assert.Contains("Bræv\n95.00 Kr.", screen);
+            Assert.Contains("Pakki\n180.00 Kr.", screen);
+            Assert.Contains("Skundsending\n390.00 Kr.", screen);
+            Assert.Contains("Sporing", screen);
+
+            Assert.Contains("# LoginPage", app.Run("tap Order online #2"));
+        }
+
+        /// <summary>
+        /// Logs Anna in from the send popup and books a 2 kg domestic parcel from her account
+        /// address to a typed-in address, up to the payment page.
+        /// </summary>
+        private static (string screen, string reference) BookParcel(AppFixture app)
+        {
+            var screen = Do(app, "answer Agree", "tap Senda", "tap Send receive",
+                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
+                "tap Account address", "tap New or from address book #2",
+                "type first_name_placeholder Jens", "type last_name_placeholder Olsen",
+                "tap country_placeholder", "tap Føroyar", "type address_line1_placeholder Bakkavegur 3",
+                "tap postcode_placeholder", "tap 700 Klaksvík | Klaksvík",
+                "type contact_number_placeholder 298222222", "type email_placeholder jens@example.fo", "tap Proceed",
+                "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "tap Proceed",
+                "tap Order online #2");
+            Assert.Contains("Jens Olsen\nBakkavegur 3\n700 Klaksvík, Føroyar", screen);
+            Assert.Contains("Total 75.00 Kr.", screen);
+
+            // The terms must be agreed to before the order is booked.
+            Assert.Contains("Please accept the terms and conditions.", app.Run("tap Proceed"));
+            screen = Do(app, "answer OK", "tap AgreeToTerms", "tap Proceed");
+
+            var order = Assert.Single(StoreOf(app).SrOrders).Order;
+            Assert.Equal("Jens", order.ToFirstName);
+            Assert.Equal("700", order.ToPostcode);
+            Assert.Contains("/payment/page?serviceType=6&orderId=" + order.OrderReference, screen);
+            return (screen, order.OrderReference);
+        }
+
+        [Fact]
+        public async Task ASendAndReceiveOrderIsBookedAndConfirmedOncePaid()
+        {
+            using var app = await AppFixture.StartAsync();
+            var (_, reference) = BookParcel(app);
+            var payable = StoreOf(app).Payable(6, reference);
+            Assert.False(payable.IsPaid);
+            Assert.Equal(75m, payable.Amount);
+
+            using (var http = new HttpClient())
+                (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + reference + "/paid", null)).EnsureSuccessStatusCode();
+
+            // The app polls the order; once paid it shows the sent stage with the order's postage code.
+            var screen = app.WaitFor("Postage code 1");
+            Assert.Contains("Lorredex id: " + reference, screen);
+            Assert.DoesNotContain("/payment/page", screen);
+            var codes = Assert.Single(StoreOf(app).SrOrders).Codes;
+            Assert.Contains(Assert.Single(codes).Code, screen);
+        }
+
+        [Fact]
+        public async Task ACancelledPaymentLeavesTheOrderUnpaidAndSaysThePaymentFailed()
+        {
+            using var app = await AppFixture.StartAsync();
+            var (_, reference) = BookParcel(app);
+
+            // The payment page's cancel link: the app hides the page, and the page it loads tells the
+            // payment site that the attempt ended (the host's web view loads nothing, so the test does).
+            var cancel = app.ApiUrl + "/Payment/WebPaymentRedirected?serviceType=6&orderId=" + reference + "&responseCode=Cancel";
+            Assert.DoesNotContain("/payment/page", app.Run("web " + cancel));
+            using (var http = new HttpClient())
+                (await http.GetAsync(cancel)).EnsureSuccessStatusCode();
+
+            app.WaitFor("Payment failed: " + reference);
+            Assert.DoesNotContain("# SendReceivePage", app.Run("answer OK"));
+            // Still unpaid, and the app has reset the failed attempt so the order can be paid later.
+            var payable = StoreOf(app).Payable(6, reference);
+            Assert.False(payable.IsPaid);
+            Assert.False(payable.Attempted);
+        }
+    }
+}
