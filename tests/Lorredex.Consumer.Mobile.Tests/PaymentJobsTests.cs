@@ -97,5 +97,34 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.False(payable.IsPaid);
             Assert.False(payable.Attempted);
         }
+    
+        [Fact]
+        public async Task J17_ACustomsDeclarationTakesItsMissingDocumentThenIsPaid()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            app.Run("tap Payments & receipts");
+            Assert.Contains("# ViewCCSPage", app.Run("tap PO-2026-0502"));
+            Assert.Contains("[Upload documents]", app.Run("tap Documents"));
+
+            var file = System.IO.Path.Combine(app.DataFolder, "..", "invoice-502.pdf");
+            System.IO.File.WriteAllText(file, "%PDF-1.4 invoice");
+            app.Run("file " + file);
+            app.Run("tap Upload documents");
+            if (app.Screen.Contains("# alert"))
+                app.Run("answer OK");
+            app.WaitFor("[invoice-502.pdf]");
+            var store = StoreOf(app);
+            Assert.Contains(store.Documents, d => d.Owner == "ccs:502" && d.FileName == "invoice-502.pdf");
+            Assert.False(store.Customs.Single(c => c.CCSId == 502).IsDocumentMissing);
+
+            // Opened again, the declaration no longer asks for documents but for payment.
+            app.Run("back");
+            app.Run("tap PO-2026-0502");
+            app.WaitFor("[Pay]");
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=502", app.Run("tap Pay"));
+            await MarkPaid(app, 3, "502");
+            var confirmation = app.WaitFor("# CustomsPaymentConfirmationPage");
+            Assert.Contains("PO-2026-0502", confirmation);
+        }
     }
 }
