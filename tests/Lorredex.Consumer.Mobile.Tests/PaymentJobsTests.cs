@@ -1,8 +1,13 @@
+using System.IO;
 using System.Linq;
+using System.Net.Http.Headers;
+using System.Text;
 using System.Net.Http;
 using System.Threading.Tasks;
 using LorredexApi;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Lorredex.Consumer.Mobile.Tests
@@ -32,6 +37,32 @@ namespace Lorredex.Consumer.Mobile.Tests
             using var http = new HttpClient();
             (await http.GetAsync(app.ApiUrl + path)).EnsureSuccessStatusCode();
         }
+
+        /// <summary>
+        /// A paid domestic send &amp; receive order of the user's, made through the API as the
+        /// send &amp; receive screens make it; returns its reference.
+        /// </summary>
+        private static async Task<string> PaidOrder(AppFixture app, string email)
+        {
+            using var http = new HttpClient();
+            var login = await http.PostAsync(app.ApiUrl + "/api/Authentication/m_login",
+                Json(new { Input = new { Username = email, Password = "Test1234!", UserTypeId = 0 } }));
+            var token = JObject.Parse(await login.Content.ReadAsStringAsync())["Token"].ToString();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            var created = await http.PostAsync(app.ApiUrl + "/api/SendReceiveOrder/m_createorder", Json(new
+            {
+                Input = new
+                {
+                    ProductTypeId = 1, FromFirstName = "Anna", FromLastName = "Joensen", FromCountryCode = "FO", ToFirstName = "Óli", ToLastName = "Hansen",
+                    ToCountryCode = "FO", ToPostcode = "700", ToTownCity = "Klaksvík", ToAddressLine1 = "Bryggjubakki 1", Weight = 2, TotalCost = 60, IsDirectBooking = true
+                }
+            }));
+            var reference = JsonConvert.DeserializeObject<string>(await created.Content.ReadAsStringAsync());
+            await MarkPaid(app, 6, reference);
+            return reference;
+        }
+
+        private static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
         private static async Task<AppFixture> StartLoggedIn(string email)
         {
@@ -106,8 +137,8 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# ViewCCSPage", app.Run("tap PO-2026-0502"));
             Assert.Contains("[Upload documents]", app.Run("tap Documents"));
 
-            var file = System.IO.Path.Combine(app.DataFolder, "..", "invoice-502.pdf");
-            System.IO.File.WriteAllText(file, "%PDF-1.4 invoice");
+            var file = Path.Combine(app.DataFolder, "..", "invoice-502.pdf");
+            File.WriteAllText(file, "%PDF-1.4 invoice");
             app.Run("file " + file);
             app.Run("tap Upload documents");
             if (app.Screen.Contains("# alert"))
@@ -125,6 +156,29 @@ namespace Lorredex.Consumer.Mobile.Tests
             await MarkPaid(app, 3, "502");
             var confirmation = app.WaitFor("# CustomsPaymentConfirmationPage");
             Assert.Contains("PO-2026-0502", confirmation);
+        }
+    
+        [Fact]
+        public async Task J18_MyOrdersOpensAPaidOrderWithItsReceipt()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            var reference = await PaidOrder(app, "anna@example.fo");
+
+            var orders = app.Run("tap My orders");
+            Assert.Contains("# MyOrdersPage", orders);
+            Assert.Contains(reference, orders);
+            Assert.Contains("Nordic Books ApS", orders);
+
+            var detail = app.Run("tap View");
+            Assert.Contains("# OrderDetailPage", detail);
+            Assert.Contains(reference, detail);
+            Assert.Contains("700 Klaksvík", detail);
+
+            var receipt = app.Run("tap Download receipt");
+            Assert.Contains("# PDFViewerPage", receipt);
+            var file = Path.Combine(app.DataFolder, "Download", "Receipt_" + reference + ".pdf");
+            Assert.StartsWith("%PDF", File.ReadAllText(file));
+            Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
         }
     }
 }
