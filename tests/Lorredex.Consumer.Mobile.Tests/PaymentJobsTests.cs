@@ -39,10 +39,10 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         /// <summary>
-        /// A paid domestic send &amp; receive order of the user's, made through the API as the
-        /// send &amp; receive screens make it; returns its reference.
+        /// A paid send &amp; receive order of the user's, a parcel in the islands or by sea to Denmark,
+        /// made through the API as the send &amp; receive screens make it; returns its reference.
         /// </summary>
-        private static async Task<string> PaidOrder(AppFixture app, string email)
+        private static async Task<string> PaidOrder(AppFixture app, string email, bool toDenmark = false)
         {
             using var http = new HttpClient();
             var login = await http.PostAsync(app.ApiUrl + "/api/Authentication/m_login",
@@ -53,8 +53,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             {
                 Input = new
                 {
-                    ProductTypeId = 1, FromFirstName = "Anna", FromLastName = "Joensen", FromCountryCode = "FO", ToFirstName = "Óli", ToLastName = "Hansen",
-                    ToCountryCode = "FO", ToPostcode = "700", ToTownCity = "Klaksvík", ToAddressLine1 = "Bryggjubakki 1", Weight = 2, TotalCost = 60, IsDirectBooking = true
+                    ProductTypeId = toDenmark ? 6 : 1, FromFirstName = "Anna", FromLastName = "Joensen", FromCountryCode = "FO", ToFirstName = "Óli", ToLastName = "Hansen",
+                    ToCountryCode = toDenmark ? "DK" : "FO", ToPostcode = toDenmark ? "9850" : "700", ToTownCity = toDenmark ? "Hirtshals" : "Klaksvík",
+                    ToAddressLine1 = "Bryggjubakki 1", Weight = 2, TotalCost = 60, IsDirectBooking = true
                 }
             }));
             var reference = JsonConvert.DeserializeObject<string>(await created.Content.ReadAsStringAsync());
@@ -179,6 +180,34 @@ namespace Lorredex.Consumer.Mobile.Tests
             var file = Path.Combine(app.DataFolder, "Download", "Receipt_" + reference + ".pdf");
             Assert.StartsWith("%PDF", File.ReadAllText(file));
             Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
+        }
+    
+        [Fact]
+        public async Task J19_AnOrdersMissingInvoiceIsUploadedFromItsDetail()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            var reference = await PaidOrder(app, "anna@example.fo", toDenmark: true);
+            var barcode = StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Order.Barcode;
+            app.Run("tap My orders");
+            app.Run("tap View");
+
+            var upload = app.Run("tap Upload missing documents");
+            Assert.Contains("# UploadMissingDocumentsPage", upload);
+            Assert.Contains(barcode, upload);
+            var file = Path.Combine(app.DataFolder, "..", "invoice-" + reference + ".pdf");
+            File.WriteAllText(file, "%PDF-1.4 invoice");
+            app.Run("file " + file);
+            Assert.Contains("invoice-" + reference + ".pdf", app.Run("tap Add invoice"));
+            app.Run("type Company name Grossist A/S");
+
+            var done = app.Run("tap Proceed");
+            Assert.Contains("Lorredex po: " + barcode, done);
+            Assert.DoesNotContain("[Proceed]", done);
+            var store = StoreOf(app);
+            Assert.Contains(store.FormUploads.Keys, k => k.EndsWith("invoice-" + reference + ".pdf"));
+            var form = Assert.Single(store.FormSubmissions).ToString();
+            Assert.Contains(barcode, form);
+            Assert.Contains("Grossist A/S", form);
         }
     }
 }

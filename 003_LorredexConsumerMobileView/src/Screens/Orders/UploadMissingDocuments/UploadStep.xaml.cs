@@ -8,5 +8,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Orders.UploadMissingDocuments
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UploadStep : ContentView
     {
+        public UploadStep()
+        {
+            InitializeComponent();
+        }
     }
 }
