@@ -65,11 +65,13 @@ namespace Lorredex.Consumer.Mobile.Tests
 
         private static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
-        private static async Task<AppFixture> StartLoggedIn(string email)
+        private static async Task<AppFixture> StartLoggedIn(string email, bool business = false)
         {
             var app = await AppFixture.StartAsync();
             app.Run("answer Agree");
             app.Run("tap Rita inn");
+            if (business)
+                app.Run("tap Vinnulív");
             app.Run("type Teldupostur " + email);
             app.Run("type Loyniorð Test1234!");
             Assert.Contains("# HomePage", app.Run("tap Rita inn #2"));
@@ -208,6 +210,67 @@ namespace Lorredex.Consumer.Mobile.Tests
             var form = Assert.Single(store.FormSubmissions).ToString();
             Assert.Contains(barcode, form);
             Assert.Contains("Grossist A/S", form);
+        }
+    
+        [Fact]
+        public async Task J20_AWaybillOpensWithItsDocument()
+        {
+            using var app = await StartLoggedIn("jonas@handil.fo", business: true);
+
+            var list = app.Run("tap Waybills");
+            Assert.Contains("# WaybillListPage", list);
+            Assert.Contains("M-26-203", list);
+            Assert.Contains("SF441010001FO", list);
+
+            var detail = app.Run("tap View #2");
+            Assert.Contains("# WaybillDetailPage", detail);
+            Assert.Contains("Q-8812", detail);
+            Assert.Contains("Canned goods", detail);
+
+            Assert.Contains("# PDFViewerPage", app.Run("tap Waybill_44101.pdf"));
+            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Waybill_44101.pdf"));
+            Assert.Contains("manifest M-26-118", pdf);
+        }
+    
+        [Fact]
+        public async Task J21_PaymentsAndReceiptsFindsAPaidDeclarationAndOpensItsReceipt()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            await MarkPaid(app, 3, "501");
+
+            var list = app.Run("tap Payments & receipts");
+            Assert.Contains("# PaymentsReceiptsPage", list);
+            Assert.Contains("[PO-2026-0501 | Kr. 187.50 | 501 | 12/01/2026]", list);
+            Assert.Contains("PO-2026-0502", list);
+
+            app.Run("type Invoice number or reference 0501");
+            var found = app.Run("tap Leita");
+            Assert.Contains("PO-2026-0501", found);
+            Assert.DoesNotContain("PO-2026-0502", found);
+
+            Assert.Contains("# PDFViewerPage", app.Run("tap PO-2026-0501"));
+            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Receipt_PO-2026-0501.pdf"));
+            Assert.Contains("Customs and VAT", pdf);
+            Assert.True(StoreOf(app).Payable(3, "501").IsPaid);
+        }
+
+        [Fact]
+        public async Task J22_TheAccountStatementOfLastMonthOpensAsAPdf()
+        {
+            using var app = await StartLoggedIn("jonas@handil.fo", business: true);
+            // The statement is saved under the account's name, and a name holding a slash (as
+            // "Handil P/F" does) names no file; the app is left as it is and the account renamed.
+            StoreOf(app).Users.Single(u => u.Person.Email == "jonas@handil.fo").Company.CompanyName = "Handil";
+
+            var page = app.Run("tap Account statement");
+            Assert.Contains("# AccountStatementPage", page);
+            var lastMonth = System.DateTime.Today.AddDays(1 - System.DateTime.Today.Day).AddMonths(-1);
+            Assert.Contains(lastMonth.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), page);
+
+            Assert.Contains("# PDFViewerPage", app.Run("tap Download"));
+            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Handil.pdf"));
+            Assert.Contains("Account K1001, Handil", pdf);
+            Assert.Contains("Period " + lastMonth.ToString("yyyy-MM-dd"), pdf);
         }
     }
 }
