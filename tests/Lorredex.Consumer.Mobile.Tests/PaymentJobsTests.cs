@@ -272,5 +272,55 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Account K1001, Handil", pdf);
             Assert.Contains("Period " + lastMonth.ToString("yyyy-MM-dd"), pdf);
         }
+    
+        [Fact]
+        public async Task PayInvoiceStopsOnEmptyFieldsAnUnknownCodeAndAnInvoiceAlreadyPaid()
+        {
+            using var app = await AppFixture.StartAsync();
+            app.Run("answer Agree");
+            app.Run("tap Gjalda");
+            app.Run("tap Pay invoice");
+
+            // Empty fields: nothing is asked and the step stays.
+            var empty = app.Run("tap Continue");
+            Assert.Contains("<Invoice number: >", empty);
+            Assert.DoesNotContain("# alert", empty);
+
+            app.Run("type Invoice number INV-70001");
+            app.Run("type Payment code Q1W2E3");
+            Assert.Contains("Invoice not found", app.Run("tap Continue"));
+            Assert.Contains("<Invoice number: INV-70001>", app.Run("answer OK"));
+
+            await MarkPaid(app, 8, "INV-70001");
+            app.Run("type Payment code X7Y8Z9");
+            Assert.Contains("Nothing to pay", app.Run("tap Continue"));
+            Assert.DoesNotContain("Outstanding", app.Run("answer OK"));
+        }
+
+        [Fact]
+        public async Task ACustomsPaymentDeclinedOnThePaymentPageAlertsAndReturnsToTheDeclaration()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            app.Run("tap Payments & receipts");
+            app.Run("tap PO-2026-0501");
+            Assert.Contains("# WebViewPage", app.Run("tap Pay"));
+
+            await Browse(app, "/Payment/WebPaymentRedirected?serviceType=3&orderId=501&responseCode=Declined");
+            Assert.Contains("Payment failed", app.WaitFor("# alert"));
+            var back = app.Run("answer OK");
+            Assert.Contains("# ViewCCSPage", back);
+            Assert.Contains("[Pay]", back);
+            var payable = StoreOf(app).Payable(3, "501");
+            Assert.False(payable.IsPaid);
+            Assert.False(payable.Attempted);
+        }
+
+        [Fact]
+        public async Task AnAccountStatementWithoutAnAccountAsksForOne()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            app.Run("tap Account statement");
+            Assert.Contains("Select an account", app.Run("tap Download"));
+        }
     }
 }
