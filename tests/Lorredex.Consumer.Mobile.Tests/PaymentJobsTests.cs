@@ -322,5 +322,35 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("tap Account statement");
             Assert.Contains("Select an account", app.Run("tap Download"));
         }
+    
+        [Fact]
+        public async Task AGuestUploadingMissingDocumentsMustGiveANameAndAddress()
+        {
+            using var app = await AppFixture.StartAsync();
+            app.Run("answer Agree");
+            Assert.Contains("# UploadMissingDocumentsPage", app.Run("link postaappin://urldata?feature=41"));
+
+            // Without a number or an invoice, and then without a name and address, it stays.
+            Assert.Contains("[Proceed]", app.Run("tap Proceed"));
+            app.Run("type Lorredex po RR123456789FO");
+            var file = Path.Combine(app.DataFolder, "..", "guest-invoice.pdf");
+            File.WriteAllText(file, "%PDF-1.4 invoice");
+            app.Run("file " + file);
+            app.Run("tap Add invoice");
+            Assert.Contains("[Proceed]", app.Run("tap Proceed"));
+            Assert.Empty(StoreOf(app).FormSubmissions);
+
+            app.Run("type Fornavn Sára");
+            app.Run("type Eftirnavn Dam");
+            app.Run("tap Faroe islands");
+            app.Run("type Address line1 Heimavegur 2");
+            app.Run("tap Postcode #2");
+            app.Run("tap 100");
+            var done = app.Run("tap Proceed");
+            Assert.Contains("Lorredex po: RR123456789FO", done);
+            var form = Assert.Single(StoreOf(app).FormSubmissions).ToString();
+            Assert.Contains("Sára", form);
+            Assert.Contains("Tórshavn", form);
+        }
     }
 }
