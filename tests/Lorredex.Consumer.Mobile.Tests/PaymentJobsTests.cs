@@ -44,9 +44,16 @@ namespace Lorredex.Consumer.Mobile.Tests
         /// </summary>
         private static async Task<string> PaidOrder(AppFixture app, string email, bool toDenmark = false)
         {
+            var reference = await UnpaidOrder(app, email, false, toDenmark);
+            await MarkPaid(app, 6, reference);
+            return reference;
+        }
+
+        private static async Task<string> UnpaidOrder(AppFixture app, string email, bool business, bool toDenmark = false)
+        {
             using var http = new HttpClient();
             var login = await http.PostAsync(app.ApiUrl + "/api/Authentication/m_login",
-                Json(new { Input = new { Username = email, Password = "Test1234!", UserTypeId = 0 } }));
+                Json(new { Input = new { Username = email, Password = "Test1234!", UserTypeId = business ? 1 : 0 } }));
             var token = JObject.Parse(await login.Content.ReadAsStringAsync())["Token"].ToString();
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             var created = await http.PostAsync(app.ApiUrl + "/api/SendReceiveOrder/m_createorder", Json(new
@@ -58,9 +65,7 @@ namespace Lorredex.Consumer.Mobile.Tests
                     ToAddressLine1 = "Bryggjubakki 1", Weight = 2, TotalCost = 60, IsDirectBooking = true
                 }
             }));
-            var reference = JsonConvert.DeserializeObject<string>(await created.Content.ReadAsStringAsync());
-            await MarkPaid(app, 6, reference);
-            return reference;
+            return JsonConvert.DeserializeObject<string>(await created.Content.ReadAsStringAsync());
         }
 
         private static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
@@ -189,6 +194,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartLoggedIn("anna@example.fo");
             var reference = await PaidOrder(app, "anna@example.fo", toDenmark: true);
+            File.WriteAllText("/tmp/tpay-conf.txt", app.Run("show"));
             var barcode = StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Order.Barcode;
             app.Run("tap My orders");
             app.Run("tap View");
@@ -351,6 +357,22 @@ namespace Lorredex.Consumer.Mobile.Tests
             var form = Assert.Single(StoreOf(app).FormSubmissions).ToString();
             Assert.Contains("Sára", form);
             Assert.Contains("Tórshavn", form);
+        }
+    
+        [Fact]
+        public async Task ABusinessUsersUnpaidOrderIsPaidFromItsDetail()
+        {
+            using var app = await StartLoggedIn("jonas@handil.fo", business: true);
+            var reference = await UnpaidOrder(app, "jonas@handil.fo", true);
+            app.Run("tap My orders");
+            Assert.Contains("[Pay]", app.Run("tap View"));
+
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=6&orderId=" + reference, app.Run("tap Pay"));
+            await MarkPaid(app, 6, reference);
+            var confirmation = app.WaitFor("# SendReceivePaymentConfirmationPage");
+            Assert.Contains("Lorredex id: " + reference, confirmation);
+            Assert.Contains("[Print label]", confirmation);
+            Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
         }
     }
 }
