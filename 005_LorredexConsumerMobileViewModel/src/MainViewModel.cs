@@ -322,6 +322,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel
                     }
                 }
             }
+            // The shopping lists shown so far were the guest's; the user's own lists replace them.
+            await VelverelViewModel.RefreshShoppingLists();
 
 
             return LoginResult.Success;

@@ -31,11 +31,11 @@ namespace LorredexApi
                 return new BrochuresFilterable { ApplicableCategories = applicable, BrochureList = list };
             });
 
-            // A brochure's PDF is asked for by a Guid: the one whose last bytes hold its id.
+            // A brochure's PDF is asked for by the brochure's id.
             app.On("POST", "/api/Velverel/m_brochurepdf", Auth.Optional, c =>
             {
-                var guid = c.Input<Guid>();
-                var b = c.Store.Data.Brochures.FirstOrDefault(x => BrochureGuid(x.BrochureId) == guid);
+                var id = c.Input<int>();
+                var b = c.Store.Data.Brochures.FirstOrDefault(x => x.BrochureId == id);
                 if (b == null) return Api.NotFound();
                 var lines = c.Store.Data.Products.Where(p => p.BrochureId == b.BrochureId).OrderBy(p => p.PageIndex).Select(p => $"Page {p.PageIndex}: {p.Name}  {p.Price}").ToArray();
                 return new BrochurePDF { FileName = $"Brochure_{b.BrochureId}.pdf", Content = Pdf.Base64($"{b.PublisherName} offers {b.ValidStart:dd.MM} - {b.ValidEnd:dd.MM.yyyy}", lines) };
@@ -176,8 +176,6 @@ namespace LorredexApi
                 }
             });
         }
-
-        public static Guid BrochureGuid(int id) => new Guid(0, 0, 0, BitConverter.GetBytes((long)id).Reverse().ToArray());
 
         private static ShoppingList Own(Call c, int? id) => c.Store.ShoppingLists.FirstOrDefault(l => l.Id == id && l.UserId == c.User.Id);
 

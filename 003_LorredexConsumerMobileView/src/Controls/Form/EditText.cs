@@ -1,4 +1,5 @@
 using Lorredex.Consumer.Mobile.View.Model.Controls;
+using System.Windows.Input;
 using Xamarin.Forms;
 
 namespace Lorredex.Consumer.Mobile.View.Controls.Form
@@ -17,6 +18,7 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
         public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(EditText), Keyboard.Default, propertyChanged: OnKeyboardChanged);
         public static readonly BindableProperty StartWithCapitalProperty = BindableProperty.Create(nameof(StartWithCapital), typeof(bool), typeof(EditText), false, propertyChanged: OnKeyboardChanged);
         public static readonly BindableProperty TrackValueProperty = BindableProperty.Create(nameof(TrackValue), typeof(bool), typeof(EditText), true);
+        public static readonly BindableProperty SubmitCommandProperty = BindableProperty.Create(nameof(SubmitCommand), typeof(ICommand), typeof(EditText), null);
 
         private readonly Frame frame;
         private readonly TrackedEntry entry;
@@ -29,6 +31,7 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
             entry.SetBinding(Entry.IsPasswordProperty, new Binding(nameof(IsPassword), source: this));
             entry.SetBinding(TrackedEntry.LabelProperty, new Binding(nameof(Label), source: this));
             entry.SetBinding(TrackedEntry.TrackValueProperty, new Binding(nameof(TrackValue), source: this));
+            entry.SetBinding(Entry.ReturnCommandProperty, new Binding(nameof(SubmitCommand), source: this));
 
             frame = new Frame
             {
@@ -49,6 +52,10 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
         public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
         public bool StartWithCapital { get => (bool)GetValue(StartWithCapitalProperty); set => SetValue(StartWithCapitalProperty, value); }
         public bool TrackValue { get => (bool)GetValue(TrackValueProperty); set => SetValue(TrackValueProperty, value); }
+        /// <summary>
+        /// Run when the keyboard's return key is pressed in the field.
+        /// </summary>
+        public ICommand SubmitCommand { get => (ICommand)GetValue(SubmitCommandProperty); set => SetValue(SubmitCommandProperty, value); }
 
         /// <summary>
         /// An empty field is not marked, so a form does not open full of red frames.
