@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace Lorredex.Consumer.Mobile.View.Screens.MyLorredex
 {
     /// <summary>
-    /// One address of the address book, new or edited, with save and delete.
+    /// One address of the address book, new or edited, and saved.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddressDetailPage : ContentPage
