@@ -23,7 +23,8 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Converter
         }
 
         /// <summary>
-        /// The value is one tracked item or a list of them (one parcel's events, newest first).
+        /// The value is one tracked item or a list of them (one parcel's events, newest first),
+        /// an event type id, or an event type itself (a saved registration's).
         /// </summary>
         internal static TrackTraceEventType GetEventType(object value)
         {
@@ -35,6 +36,8 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Converter
                     return System.Linq.Enumerable.FirstOrDefault(items)?.EventType ?? TrackTraceEventType.Unknown;
                 case int eventTypeId:
                     return TrackTraceEventHelper.GetTrackTraceEventType(eventTypeId);
+                case TrackTraceEventType eventType:
+                    return eventType;
                 default:
                     return TrackTraceEventType.Unknown;
             }
