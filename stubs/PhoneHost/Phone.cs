@@ -447,6 +447,10 @@ namespace PhoneHost
                 return null;
             }
             object element = node.Element;
+            // A view that lets taps through (InputTransparent) hands them to the button beneath it in its cell.
+            if (element is View { InputTransparent: true } through && through.Parent is Layout<View> holder
+                && holder.Children.TakeWhile(c => c != through).LastOrDefault(c => c is Button) is Button beneath)
+                element = beneath;
             while (element != null)
             {
                 switch (element)
