@@ -1,6 +1,7 @@
 // Stand-in for the Lorredex back end's track & trace: traces answer with the events of the
 // parcels in data.json (and of paid orders), and every traced or registered code is kept on the
-// caller's list (the user's when a token is sent, else the device's).
+// caller's list (the user's when a token is sent, else the device's); a logged-in user's first trace
+// of a code leaves a notification with nothing to pay.
 using Lorredex.Consumer.Mobile.Model.TrackTrace;
 
 namespace LorredexApi
@@ -59,7 +60,7 @@ namespace LorredexApi
             c.Store.TrackRegs.Add(new TrackReg { Owner = owner, Code = code });
             var last = Events(c.Store, code).LastOrDefault();
             if (c.User != null && last != null)
-                c.Store.Notify(c.User, new Notification { NotificationTypeId = 1, Title = last.EventDescription, TrackTraceCode = code, Reference = code, EventTypeId = last.EventTypeId, ToPostcode = c.Store.Data.Parcels.FirstOrDefault(p => p.TrackTraceCode == code)?.ToPostcode, NotificationDateTime = last.EventDateTime });
+                c.Store.Notify(c.User, new Notification { NotificationTypeId = 1, IsPaid = true, Title = last.EventDescription, TrackTraceCode = code, Reference = code, EventTypeId = last.EventTypeId, ToPostcode = c.Store.Data.Parcels.FirstOrDefault(p => p.TrackTraceCode == code)?.ToPostcode, NotificationDateTime = last.EventDateTime });
         }
 
         /// <summary>A parcel's events in time order; a paid order's barcode has its booking as an event.</summary>

@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MyActivityList : ContentView
 	{
-		public MyActivityList ()
-		{
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// Looks in this view's resources first, then the application's; returns null when neither
 		/// has the key, so the casts below yield null for styles but throw for the Color.

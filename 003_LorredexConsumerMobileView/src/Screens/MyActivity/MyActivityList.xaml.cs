@@ -11,6 +11,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
         public MyActivityList()
         {
             InitializeComponent();
+            // Each activity card is laid out by CreateActivityItemTemplate (MyActivityList.2.xaml.cs).
+            var card = CreateActivityItemTemplate();
+            ActivityList.ItemTemplate = new DataTemplate(() => new ViewCell { View = (Xamarin.Forms.View)card.CreateContent() });
         }
 
         void FilterToggle(System.Object sender, System.EventArgs e)
