@@ -1,0 +1,201 @@
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Lorredex.Consumer.Mobile.Model.Enum.Customs;
+using Lorredex.Consumer.Mobile.ViewModel;
+using LorredexApi;
+using Microsoft.Extensions.DependencyInjection;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Lorredex.Consumer.Mobile.Tests
+{
+    /// <summary>
+    /// Track a parcel, the tracked list, the barcode scanner, notifications and my activity, and the
+    /// document viewer, done through the phone host against the API replacement.
+    /// </summary>
+    public class TrackingJobsTests
+    {
+        private static async Task<AppFixture> StartAsync(bool loggedIn = false)
+        {
+            var app = await AppFixture.StartAsync();
+            app.Run("answer Agree");
+            if (loggedIn)
+            {
+                app.Run("tap log_in");
+                app.Run("type Teldupostur anna@example.fo");
+                app.Run("type Loyniorð Test1234!");
+                Assert.Contains("# HomePage", app.Run("tap Rita inn"));
+            }
+            return app;
+        }
+
+        private static Store Store(AppFixture app) => app.Api.Services.GetRequiredService<Store>();
+
+        private static string Owner(AppFixture app, string email) => "user:" + Store(app).Users.Single(u => u.Person.Email == email).Id;
+
+        // J8: the first parcel's events show, the second parcel's open when tapped; the code is kept on the device's list.
+        [Fact]
+        public async Task TrackingACodeShowsEachParcelsEventsAndKeepsTheCode()
+        {
+            using var app = await StartAsync();
+
+            var result = app.Run("type enter_tracking_number LX555666777FO");
+            Assert.Contains("# TrackTraceResultsPage", result);
+            Assert.Contains("In transit (Runavík)", result);
+            Assert.DoesNotContain("Delivery attempted, nobody at home", result);
+            Assert.Contains("Delivery attempted, nobody at home (Runavík)", app.Run("tap Item 2"));
+
+            var registration = Assert.Single(Store(app).TrackRegs);
+            Assert.Equal("LX555666777FO", registration.Code);
+            Assert.StartsWith("device:", registration.Owner);
+        }
+
+        // J8 mistakes: a blank code is refused before any call, an unknown code has no results.
+        [Fact]
+        public async Task ABlankCodeIsRefusedAndAnUnknownCodeHasNoResults()
+        {
+            using var app = await StartAsync();
+
+            var alert = app.Run("tap search_arrow.svg");
+            Assert.Contains("# alert", alert);
+            Assert.Contains("No tracking number", alert);
+            Assert.Contains("# HomePage", app.Run("answer OK"));
+            Assert.Empty(Store(app).TrackRegs);
+
+            var unknown = app.Run("type enter_tracking_number NOPE123");
+            Assert.Contains("# TrackTraceResultsPage", unknown);
+            Assert.Contains("No results found for this tracking number.", unknown);
+            Assert.DoesNotContain("[Item 1]", unknown);
+        }
+
+        // J9: the user's tracked codes list with their latest status; Delete removes one here and in the API.
+        [Fact]
+        public async Task TheTrackedListShowsTheUsersCodesAndDeleteRemovesOne()
+        {
+            using var app = await StartAsync(loggedIn: true);
+            app.Run("type enter_tracking_number RR123456785FO");
+            app.Run("back");
+            app.Run("type enter_tracking_number LX555666777FO");
+            app.Run("back");
+
+            var list = app.Run("tap Spora");
+            Assert.Contains("# TrackTraceListPage", list);
+            Assert.Contains("LX555666777FO", list);
+            Assert.Contains("Status: Ready to collect", list);
+
+            // Newest first: the first Delete is LX555666777FO's.
+            var after = app.Run("tap Delete #1");
+            Assert.DoesNotContain("LX555666777FO", after);
+            Assert.Contains("RR123456785FO", after);
+            var owner = Owner(app, "anna@example.fo");
+            Assert.Equal(new[] { "RR123456785FO" }, Store(app).TrackRegs.Where(r => r.Owner == owner).Select(r => r.Code));
+        }
+
+        // J10: an empty reading leaves the scanner open; the first code read is tracked.
+        [Fact]
+        public async Task AScannedBarcodeIsTracked()
+        {
+            using var app = await StartAsync();
+
+            Assert.Contains("(scanner)", app.Run("tap m_track_b.svg"));
+            Assert.Contains("# ScanPage", app.Run("scan "));
+
+            var result = app.Run("scan CP987654321DK");
+            Assert.Contains("# TrackTraceResultsPage", result);
+            Assert.Contains("Arrived in the Faroe Islands (Tórshavn)", result);
+            Assert.Equal("CP987654321DK", Assert.Single(Store(app).TrackRegs).Code);
+        }
+
+        // J24: the notifications list; Mark all read marks them in the API; a track notification opens the trace; Delete all empties it.
+        [Fact]
+        public async Task NotificationsAreReadOpenedAndDeleted()
+        {
+            using var app = await StartAsync(loggedIn: true);
+            app.Run("type enter_tracking_number RR123456785FO");
+            app.Run("back");
+            app.Run("tap h_profile.svg");
+
+            var list = app.Run("tap Fráboðanir (0)");
+            Assert.Contains("# MyActivityPage", list);
+            Assert.Contains("Ready to collect", list);
+            Assert.Contains("PO-2026-0501", list);
+            var anna = Store(app).Users.Single(u => u.Person.Email == "anna@example.fo").Id;
+            var notifications = Store(app).Notifications.Where(n => n.UserId == anna).ToList();
+            Assert.Equal(3, notifications.Count);
+
+            app.Run("tap Mark all read");
+            Assert.All(notifications, n => Assert.True(n.IsRead));
+
+            Assert.Contains("# TrackTraceResultsPage", app.Run("tap menu_arrow_blue.svg"));
+            app.Run("back");
+            var empty = app.Run("tap Delete all");
+            Assert.DoesNotContain("RR123456785FO", empty);
+            Assert.All(notifications, n => Assert.True(n.IsDeleted));
+        }
+
+        // J24: my activity shows the user's cards, filtered by type and by date.
+        [Fact]
+        public async Task MyActivityFiltersItsCardsByTypeAndDate()
+        {
+            using var app = await StartAsync(loggedIn: true);
+            app.Run("type enter_tracking_number RR123456785FO");
+            app.Run("back");
+            app.Run("tap h_profile.svg");
+
+            var all = app.Run("tap My activity");
+            Assert.Contains("RR123456785FO", all);
+            Assert.Contains("PO-2026-0501", all);
+            Assert.Contains("PO-2026-0502", all);
+
+            var customs = app.Run("tap ic_tracking_customs.svg");
+            Assert.DoesNotContain("RR123456785FO", customs);
+            Assert.Contains("PO-2026-0502", customs);
+
+            app.Run("tap ic_tracking_all.svg");
+            app.Run("tap ic_tracking_filter_primary.svg");
+            var fromDate = app.Run("pick FromDatePicker 2026-12-02");
+            Assert.Contains("(o) Specific dates (below)", fromDate);
+            Assert.DoesNotContain("PO-2026-0501", fromDate);
+            Assert.Contains("RR123456785FO", fromDate);
+        }
+
+        // J24: a tapped push notification and an app link each open their screen.
+        [Fact]
+        public async Task APushNotificationTapAndAnAppLinkOpenTheirScreens()
+        {
+            using var app = await StartAsync();
+
+            Device.BeginInvokeOnMainThread(async () => await MainViewModel.OpenTrackTraceNotification("RR123456785FO"));
+            var trace = app.Run("show");
+            Assert.Contains("# TrackTraceResultsPage", trace);
+            Assert.Contains("Ready to collect at post office (Klaksvík)", trace);
+
+            Assert.Contains("# TrackTraceListPage", app.Run("link postaappin://urldata?feature=6"));
+            // A feature that is no number is ignored.
+            Assert.Contains("# TrackTraceListPage", app.Run("link postaappin://urldata?feature=track"));
+        }
+
+        // J28: a paid customs declaration's receipt opens in the PDF viewer, and Share hands the downloaded file to the phone.
+        [Fact]
+        public async Task ADownloadedReceiptOpensInThePdfViewerAndIsShared()
+        {
+            using var app = await StartAsync(loggedIn: true);
+            using (var http = new HttpClient())
+                (await http.PostAsync(app.ApiUrl + "/test/payments/3/501/paid", null)).EnsureSuccessStatusCode();
+
+            Device.BeginInvokeOnMainThread(async () => await MainViewModel.OpenCustomsNotification(501, CustomsNotificationReason.PaymentRequired));
+            Assert.Contains("[View receipt]", app.Run("show"));
+
+            var viewer = app.Run("tap View receipt");
+            Assert.Contains("# PDFViewerPage", viewer);
+            Assert.Contains("PO-2026-0501", viewer);
+            var shared = app.Run("tap Share");
+            var line = shared.Split('\n').Single(l => l.StartsWith("share "));
+            var file = line.Substring("share ".Length);
+            Assert.EndsWith("Receipt_PO-2026-0501.pdf", file);
+            Assert.StartsWith("%PDF", File.ReadAllText(file));
+        }
+    }
+}
