@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Lorredex.Consumer.Mobile.Model.Enum.Customs;
 using Lorredex.Consumer.Mobile.ViewModel;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specification;
 using LorredexApi;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Forms;
@@ -175,6 +176,21 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# TrackTraceListPage", app.Run("link postaappin://urldata?feature=6"));
             // A feature that is no number is ignored.
             Assert.Contains("# TrackTraceListPage", app.Run("link postaappin://urldata?feature=track"));
+        }
+
+        // J13: with no measurement from the platform, Finish hands back nothing: the parcel keeps its sizes and a cancel is recorded.
+        [Fact]
+        public async Task AnArMeasurementWithoutAReadingLeavesTheParcelsSizes()
+        {
+            using var app = await StartAsync();
+            var parcel = new SendRecieveItem(1, () => { }) { Length = 30, Width = 20, Height = 10 };
+
+            Device.BeginInvokeOnMainThread(() => parcel.ARMeasurementCommand.Execute(null));
+            Assert.Contains("# AugmentedRealityPage", app.Run("show"));
+
+            Assert.Contains("# HomePage", app.Run("tap " + MainViewModel.TranslationManager.GetTranslation("ar.finish")));
+            Assert.Equal((30, 20, 10), (parcel.Length, parcel.Width, parcel.Height));
+            Assert.Equal("Cancelled AR Measurement", MainViewModel.UserActivity.Last().UserActions.Last().Label);
         }
 
         // J28: a paid customs declaration's receipt opens in the PDF viewer, and Share hands the downloaded file to the phone.
