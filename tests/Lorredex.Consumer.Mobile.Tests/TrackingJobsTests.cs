@@ -92,6 +92,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("RR123456785FO", after);
             var owner = Owner(app, "anna@example.fo");
             Assert.Equal(new[] { "RR123456785FO" }, Store(app).TrackRegs.Where(r => r.Owner == owner).Select(r => r.Code));
+
+            // The row's arrow (the first arrow is the search box's) opens the code's trace.
+            Assert.Contains("Ready to collect at post office (Klaksvík)", app.Run("tap menu_arrow_blue.svg #2"));
         }
 
         // J10: an empty reading leaves the scanner open; the first code read is tracked.
