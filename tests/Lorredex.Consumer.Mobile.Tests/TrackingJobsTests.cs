@@ -21,16 +21,24 @@ namespace Lorredex.Consumer.Mobile.Tests
         private static async Task<AppFixture> StartAsync(bool loggedIn = false)
         {
             var app = await AppFixture.StartAsync();
-            app.Run("answer Agree");
+            app.Run("answer " + T("app_usage.agree"));
             if (loggedIn)
             {
-                app.Run("tap log_in");
-                app.Run("type Teldupostur anna@example.fo");
-                app.Run("type Loyniorð Test1234!");
-                Assert.Contains("# HomePage", app.Run("tap Rita inn"));
+                app.Run("tap " + T("homepage.log_in"));
+                app.Run("type " + T("login.email") + " anna@example.fo");
+                app.Run("type " + T("login.password") + " Test1234!");
+                var home = app.Run("tap " + T("login.submit"));
+                if (home.Contains("does not take taps"))
+                    home = app.Run("tap " + T("login.submit") + " #2");
+                Assert.Contains("# HomePage", home);
             }
             return app;
         }
+
+        // What the screen shows for a translation key (the dictionaries are not this test's).
+        private static string T(string key) => MainViewModel.TranslationManager.GetTranslation(key);
+
+        private static string Track(AppFixture app, string code) => app.Run("type " + T("homepage.enter_tracking_number") + " " + code);
 
         private static Store Store(AppFixture app) => app.Api.Services.GetRequiredService<Store>();
 
@@ -42,11 +50,11 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartAsync();
 
-            var result = app.Run("type enter_tracking_number LX555666777FO");
+            var result = Track(app, "LX555666777FO");
             Assert.Contains("# TrackTraceResultsPage", result);
             Assert.Contains("In transit (Runavík)", result);
             Assert.DoesNotContain("Delivery attempted, nobody at home", result);
-            Assert.Contains("Delivery attempted, nobody at home (Runavík)", app.Run("tap Item 2"));
+            Assert.Contains("Delivery attempted, nobody at home (Runavík)", app.Run("tap " + T("track_trace.item") + " 2"));
 
             var registration = Assert.Single(Store(app).TrackRegs);
             Assert.Equal("LX555666777FO", registration.Code);
@@ -61,14 +69,14 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             var alert = app.Run("tap search_arrow.svg");
             Assert.Contains("# alert", alert);
-            Assert.Contains("No tracking number", alert);
-            Assert.Contains("# HomePage", app.Run("answer OK"));
+            Assert.Contains(T("track_trace.no_code_given_error"), alert);
+            Assert.Contains("# HomePage", app.Run("answer " + T("alert.ok")));
             Assert.Empty(Store(app).TrackRegs);
 
-            var unknown = app.Run("type enter_tracking_number NOPE123");
+            var unknown = Track(app, "NOPE123");
             Assert.Contains("# TrackTraceResultsPage", unknown);
-            Assert.Contains("No results found for this tracking number.", unknown);
-            Assert.DoesNotContain("[Item 1]", unknown);
+            Assert.Contains(T("track_trace.id_not_found_error"), unknown);
+            Assert.DoesNotContain("[" + T("track_trace.item") + " 1]", unknown);
         }
 
         // J9: the user's tracked codes list with their latest status; Delete removes one here and in the API.
@@ -76,18 +84,18 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task TheTrackedListShowsTheUsersCodesAndDeleteRemovesOne()
         {
             using var app = await StartAsync(loggedIn: true);
-            app.Run("type enter_tracking_number RR123456785FO");
+            Track(app, "RR123456785FO");
             app.Run("back");
-            app.Run("type enter_tracking_number LX555666777FO");
+            Track(app, "LX555666777FO");
             app.Run("back");
 
-            var list = app.Run("tap Spora");
+            var list = app.Run("tap " + T("menu.track"));
             Assert.Contains("# TrackTraceListPage", list);
             Assert.Contains("LX555666777FO", list);
-            Assert.Contains("Status: Ready to collect", list);
+            Assert.Contains(T("track_trace.status") + ": " + T("track_trace.ready_to_collect"), list);
 
             // Newest first: the first Delete is LX555666777FO's.
-            var after = app.Run("tap Delete #1");
+            var after = app.Run("tap " + T("track_trace.delete") + " #1");
             Assert.DoesNotContain("LX555666777FO", after);
             Assert.Contains("RR123456785FO", after);
             var owner = Owner(app, "anna@example.fo");
@@ -117,24 +125,24 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task NotificationsAreReadOpenedAndDeleted()
         {
             using var app = await StartAsync(loggedIn: true);
-            app.Run("type enter_tracking_number RR123456785FO");
+            Track(app, "RR123456785FO");
             app.Run("back");
             app.Run("tap h_profile.svg");
 
-            var list = app.Run("tap Fráboðanir (0)");
+            var list = app.Run("tap " + T("homepage.notifications") + " (0)");
             Assert.Contains("# MyActivityPage", list);
-            Assert.Contains("Ready to collect", list);
+            Assert.Contains(T("track_trace.ready_to_collect"), list);
             Assert.Contains("PO-2026-0501", list);
             var anna = Store(app).Users.Single(u => u.Person.Email == "anna@example.fo").Id;
             var notifications = Store(app).Notifications.Where(n => n.UserId == anna).ToList();
             Assert.Equal(3, notifications.Count);
 
-            app.Run("tap Mark all read");
+            app.Run("tap " + T("my_activity.notifications.mark_all_read"));
             Assert.All(notifications, n => Assert.True(n.IsRead));
 
             Assert.Contains("# TrackTraceResultsPage", app.Run("tap menu_arrow_blue.svg"));
             app.Run("back");
-            var empty = app.Run("tap Delete all");
+            var empty = app.Run("tap " + T("my_activity.notifications.delete_all"));
             Assert.DoesNotContain("RR123456785FO", empty);
             Assert.All(notifications, n => Assert.True(n.IsDeleted));
         }
@@ -144,11 +152,11 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task MyActivityFiltersItsCardsByTypeAndDate()
         {
             using var app = await StartAsync(loggedIn: true);
-            app.Run("type enter_tracking_number RR123456785FO");
+            Track(app, "RR123456785FO");
             app.Run("back");
             app.Run("tap h_profile.svg");
 
-            var all = app.Run("tap My activity");
+            var all = app.Run("tap " + T("homepage.my_activity"));
             Assert.Contains("RR123456785FO", all);
             Assert.Contains("PO-2026-0501", all);
             Assert.Contains("PO-2026-0502", all);
@@ -191,7 +199,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Device.BeginInvokeOnMainThread(() => parcel.ARMeasurementCommand.Execute(null));
             Assert.Contains("# AugmentedRealityPage", app.Run("show"));
 
-            Assert.Contains("# HomePage", app.Run("tap " + MainViewModel.TranslationManager.GetTranslation("ar.finish")));
+            Assert.Contains("# HomePage", app.Run("tap " + T("ar.finish")));
             Assert.Equal((30, 20, 10), (parcel.Length, parcel.Width, parcel.Height));
             Assert.Equal("Cancelled AR Measurement", MainViewModel.UserActivity.Last().UserActions.Last().Label);
         }
@@ -205,12 +213,12 @@ namespace Lorredex.Consumer.Mobile.Tests
                 (await http.PostAsync(app.ApiUrl + "/test/payments/3/501/paid", null)).EnsureSuccessStatusCode();
 
             Device.BeginInvokeOnMainThread(async () => await MainViewModel.OpenCustomsNotification(501, CustomsNotificationReason.PaymentRequired));
-            Assert.Contains("[View receipt]", app.Run("show"));
+            Assert.Contains("[" + T("view_ccs_submission.view_receipt") + "]", app.Run("show"));
 
-            var viewer = app.Run("tap View receipt");
+            var viewer = app.Run("tap " + T("view_ccs_submission.view_receipt"));
             Assert.Contains("# PDFViewerPage", viewer);
             Assert.Contains("PO-2026-0501", viewer);
-            var shared = app.Run("tap Share");
+            var shared = app.Run("tap " + T("view_pdf.share"));
             var line = shared.Split('\n').Single(l => l.StartsWith("share "));
             var file = line.Substring("share ".Length);
             Assert.EndsWith("Receipt_PO-2026-0501.pdf", file);
