@@ -19,10 +19,13 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("answer Agree");
 
             // Logged out, in Faroese: the footer buttons, the menus, login and register.
+            var screens = "";
             foreach (var command in new[] { "tap Spora", "back", "tap Senda", "tap Find prices", "back", "tap Frímerki", "back",
                 "tap Gjalda", "tap Pay invoice", "back", "tap Tilboð", "back", "tap menu_icon2.svg", "back", "tap h_profile.svg",
                 "tap Skráset teg", "back", "tap h_profile.svg", "tap Rita inn" })
-                app.Run(command);
+                screens += app.Run(command);
+            foreach (var page in new[] { "TrackTraceListPage", "FindPricesPage", "BuyPostagePage", "PayInvoicePage", "BrochuresListPage", "RegisterPage", "LoginPage" })
+                Assert.Contains("# " + page, screens);
             app.Run("type Teldupostur anna@example.fo");
             app.Run("type Loyniorð Test1234!");
             app.Run("tap Rita inn");
