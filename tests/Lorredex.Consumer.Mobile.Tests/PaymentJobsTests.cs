@@ -73,15 +73,23 @@ namespace Lorredex.Consumer.Mobile.Tests
         private static async Task<AppFixture> StartLoggedIn(string email, bool business = false)
         {
             var app = await AppFixture.StartAsync();
-            app.Run("answer Agree");
-            app.Run("tap Rita inn");
-            if (business)
-                app.Run("tap Vinnulív");
-            app.Run("type Teldupostur " + email);
-            app.Run("type Loyniorð Test1234!");
-            Assert.Contains("# HomePage", app.Run("tap Rita inn #2"));
-            app.Run("tap h_profile.svg");
-            return app;
+            try
+            {
+                app.Run("answer Agree");
+                app.Run("tap Rita inn");
+                if (business)
+                    app.Run("tap Vinnulív");
+                app.Run("type Teldupostur " + email);
+                app.Run("type Loyniorð Test1234!");
+                Assert.Contains("# HomePage", app.Run("tap Rita inn"));
+                app.Run("tap h_profile.svg");
+                return app;
+            }
+            catch
+            {
+                app.Dispose();
+                throw;
+            }
         }
 
         private static string OpenPayScreen(AppFixture app, string which, string number, string code)
@@ -209,7 +217,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("type Company name Grossist A/S");
 
             var done = app.Run("tap Proceed");
-            Assert.Contains("Lorredex po: " + barcode, done);
+            Assert.Contains("Lorredex PO: " + barcode, done);
             Assert.DoesNotContain("[Proceed]", done);
             var store = StoreOf(app);
             Assert.Contains(store.FormUploads.Keys, k => k.EndsWith("invoice-" + reference + ".pdf"));
@@ -338,7 +346,7 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             // Without a number or an invoice, and then without a name and address, it stays.
             Assert.Contains("[Proceed]", app.Run("tap Proceed"));
-            app.Run("type Lorredex po RR123456789FO");
+            app.Run("type Lorredex PO RR123456789FO");
             var file = Path.Combine(app.DataFolder, "..", "guest-invoice.pdf");
             File.WriteAllText(file, "%PDF-1.4 invoice");
             app.Run("file " + file);
@@ -349,11 +357,12 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("type Fornavn Sára");
             app.Run("type Eftirnavn Dam");
             app.Run("tap Faroe islands");
-            app.Run("type Address line1 Heimavegur 2");
+            app.Run("type Street and house number Heimavegur 2");
             app.Run("tap Postcode #2");
             app.Run("tap 100");
             var done = app.Run("tap Proceed");
-            Assert.Contains("Lorredex po: RR123456789FO", done);
+            Assert.Contains("Lorredex PO: RR123456789FO", done);
+            Assert.DoesNotContain("[Proceed]", done);
             var form = Assert.Single(StoreOf(app).FormSubmissions).ToString();
             Assert.Contains("Sára", form);
             Assert.Contains("Tórshavn", form);
@@ -370,7 +379,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=6&orderId=" + reference, app.Run("tap Pay"));
             await MarkPaid(app, 6, reference);
             var confirmation = app.WaitFor("# SendReceivePaymentConfirmationPage");
-            Assert.Contains("Lorredex id: " + reference, confirmation);
+            Assert.Contains("Lorredex ID: " + reference, confirmation);
             Assert.Contains("[Print label]", confirmation);
             Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
         }
