@@ -1,8 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
-using System.Net.Http;
 using System.Threading.Tasks;
 using LorredexApi;
 using Microsoft.Extensions.DependencyInjection;
