@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace Lorredex.Consumer.Mobile.View.Controls.Form
 {
     /// <summary>
-    /// Two-way switch drawn as two buttons side by side: State false selects Label1, true selects
+    /// Two-way switch drawn as two buttons side by side: State true selects Label1, false selects
     /// Label2.
     /// </summary>
     public class ToggleButton : ContentView
@@ -19,11 +19,11 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
         {
             button1 = new Button();
             button1.SetBinding(Button.TextProperty, new Binding(nameof(Label1), source: this));
-            button1.Clicked += (s, e) => State = false;
+            button1.Clicked += (s, e) => State = true;
 
             button2 = new Button();
             button2.SetBinding(Button.TextProperty, new Binding(nameof(Label2), source: this));
-            button2.Clicked += (s, e) => State = true;
+            button2.Clicked += (s, e) => State = false;
 
             var grid = new Grid { ColumnSpacing = 0 };
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
@@ -41,8 +41,8 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
 
         private void Refresh()
         {
-            button1.SetDynamicResource(StyleProperty, State ? "SecondaryButton" : "PrimaryButton");
-            button2.SetDynamicResource(StyleProperty, State ? "PrimaryButton" : "SecondaryButton");
+            button1.SetDynamicResource(StyleProperty, State ? "PrimaryButton" : "SecondaryButton");
+            button2.SetDynamicResource(StyleProperty, State ? "SecondaryButton" : "PrimaryButton");
         }
     }
 }
