@@ -2,6 +2,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Lorredex.Consumer.Mobile.Model.Metrics;
+using Lorredex.Consumer.Mobile.Model.Security.Register;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility;
 using LorredexApi;
@@ -81,6 +82,21 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# LoginPage", app.Run("answer OK"));
             lock (store)
                 Assert.Empty(store.Sessions);
+        }
+
+        [Fact]
+        public async Task ResumingWithAPasswordTheServerNoLongerTakesLogsOutToTheLoginPage()
+        {
+            using var app = await StartAsync();
+            LogIn(app, "anna@example.fo", Password);
+            var store = StoreOf(app);
+            lock (store)
+                store.FindUser("anna@example.fo", false).Password = "Changed1!";
+
+            Assert.Contains("# LoginPage", app.Run("action none"));
+            lock (store)
+                Assert.Empty(store.Sessions);
+            Assert.Contains("[" + T(app, "menu.log_in") + "]", app.Run("tap h_profile.svg"));
         }
 
         // J3
@@ -238,7 +254,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# ProfilePage", profile);
             Assert.Contains(": Niels Finsens gøta 1>", profile);
             app.Run("type " + T(app, "profile.first_name") + " Annika");
-            app.Run("tap " + T(app, "profile.save"));
+            Assert.Contains(T(app, "profile.saved_body"), app.Run("tap " + T(app, "profile.save")));
             Assert.Contains("# HomePage", app.Run("answer OK"));
 
             var store = StoreOf(app);
@@ -269,6 +285,28 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Equal("Handil Sp/f", jonas.Company.CompanyName);
                 Assert.False(string.IsNullOrEmpty(jonas.Company.AccountNumber));
             }
+        }
+
+        [Fact]
+        public async Task TheProfileRefusesAnEmptyNameAndAnotherUsersEmail()
+        {
+            using var app = await StartAsync();
+            var store = StoreOf(app);
+            lock (store)
+                store.AddUser(new RegisterIndividualUser { Email = "eva@example.fo", Password = "Secret1!" }, false, null, null);
+            LogIn(app, "anna@example.fo", Password);
+            OpenMyLorredexItem(app, "menu.profile");
+
+            app.Run("type " + T(app, "profile.first_name"));
+            Assert.Contains(T(app, "alert.invalid_form_body"), app.Run("tap " + T(app, "profile.save")));
+            app.Run("answer OK");
+            app.Run("type " + T(app, "profile.first_name") + " Anna");
+            app.Run("type " + T(app, "profile.email") + " eva@example.fo");
+            Assert.Contains(T(app, "profile.save_failed_body"), app.Run("tap " + T(app, "profile.save")));
+            Assert.Contains("# ProfilePage", app.Run("answer OK"));
+
+            lock (store)
+                Assert.Equal("anna@example.fo", store.FindUser("anna@example.fo", false).Person.Email);
         }
 
         // J7
