@@ -63,6 +63,23 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
+        public async Task ShoppingListsMadeAsAGuestAreAddedToTheAccountOnLogin()
+        {
+            using var app = await StartAsync();
+            app.Run("tap " + T(app, "menu.offers"));
+            app.Run("tap " + T(app, "velverel.brochures.add_shopping_list"));
+            app.Run("type " + T(app, "velverel.create_list.enter_name_here_placeholder") + " Keyp");
+            app.Run("tap " + T(app, "velverel.create_list.save"));
+
+            Assert.Contains(T(app, "velverel.guest_login.add_lists_to_user_body"), LogIn(app, "anna@example.fo", Password));
+            Assert.DoesNotContain("# alert", app.Run("answer " + T(app, "velverel.guest_login.yes")));
+
+            var store = StoreOf(app);
+            lock (store)
+                Assert.Equal("Keyp", Assert.Single(store.ShoppingLists, l => l.UserId == store.FindUser("anna@example.fo", false).Id).Name);
+        }
+
+        [Fact]
         public async Task LoginIsRefusedForAWrongPasswordAnUnverifiedUserAndAnUnapprovedBusiness()
         {
             using var app = await StartAsync();
