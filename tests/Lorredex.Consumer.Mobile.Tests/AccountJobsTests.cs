@@ -91,12 +91,12 @@ namespace Lorredex.Consumer.Mobile.Tests
             }
 
             Assert.Contains(T(app, "error.invalid_username_password"), LogIn(app, "jonas@handil.fo", "wrong", business: true));
-            app.Run("answer OK");
+            app.Run("answer " + T(app, "alert.ok"));
             Assert.Contains(T(app, "awaiting_approval.body"), LogIn(app, "jonas@handil.fo", Password, business: true, open: false));
-            app.Run("answer OK");
+            app.Run("answer " + T(app, "alert.ok"));
             app.Run("tap " + T(app, "login.personal"));
             Assert.Contains(T(app, "awaiting_verification.body"), LogIn(app, "anna@example.fo", Password, open: false));
-            Assert.Contains("# LoginPage", app.Run("answer OK"));
+            Assert.Contains("# LoginPage", app.Run("answer " + T(app, "alert.ok")));
             lock (store)
                 Assert.Empty(store.Sessions);
         }
@@ -169,7 +169,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             }
 
             Assert.Contains(T(app, "awaiting_approval.body"), LogIn(app, "oli@firma.fo", "Secret1!", business: true));
-            app.Run("answer OK");
+            app.Run("answer " + T(app, "alert.ok"));
             using (var http = new HttpClient())
                 (await http.PostAsync(app.ApiUrl + "/test/users/oli@firma.fo/approve", null)).EnsureSuccessStatusCode();
             Assert.DoesNotContain("# alert", app.Run("tap " + T(app, "login.submit")));
@@ -191,7 +191,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("tap " + T(app, "register.proceed"));
             FillFaroeseAddress(app);
             Assert.Contains(T(app, "error.email_taken_body"), app.Run("tap " + T(app, "register.proceed")));
-            Assert.Contains(T(app, "register.personal_details"), app.Run("answer OK"));
+            Assert.Contains(T(app, "register.personal_details"), app.Run("answer " + T(app, "alert.ok")));
 
             var store = StoreOf(app);
             lock (store)
@@ -208,7 +208,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("tap " + T(app, "login.forgotten_password"));
             app.Run("type " + T(app, "reset_password.enter_email_placeholder") + " anna.example.fo");
             Assert.Contains(T(app, "reset_password.invalid_email_body"), app.Run("tap " + T(app, "reset_password.submit")));
-            app.Run("answer OK");
+            app.Run("answer " + T(app, "alert.ok"));
 
             app.Run("type " + T(app, "reset_password.enter_email_placeholder") + " anna@example.fo");
             Assert.Contains(T(app, "reset_password.reset_link_sent_to"), app.Run("tap " + T(app, "reset_password.submit")));
@@ -233,7 +233,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             OpenMyLorredexItem(app, "menu.change_password");
             FillPasswords(app, Password, "New5678!", "New5678!");
             Assert.Contains(T(app, "change_password.sucessfully_reset_body"), app.Run("tap " + T(app, "change_password.save")));
-            Assert.Contains("# HomePage", app.Run("answer OK"));
+            Assert.Contains("# HomePage", app.Run("answer " + T(app, "alert.ok")));
 
             var store = StoreOf(app);
             lock (store)
@@ -272,7 +272,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains(": Niels Finsens gøta 1>", profile);
             app.Run("type " + T(app, "profile.first_name") + " Annika");
             Assert.Contains(T(app, "profile.saved_body"), app.Run("tap " + T(app, "profile.save")));
-            Assert.Contains("# HomePage", app.Run("answer OK"));
+            Assert.Contains("# HomePage", app.Run("answer " + T(app, "alert.ok")));
 
             var store = StoreOf(app);
             lock (store)
@@ -293,7 +293,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains(": Handil P/F>", profile);
             app.Run("type " + T(app, "profile.company_name") + " Handil Sp/f");
             app.Run("tap " + T(app, "profile.save"));
-            app.Run("answer OK");
+            app.Run("answer " + T(app, "alert.ok"));
 
             var store = StoreOf(app);
             lock (store)
@@ -316,11 +316,11 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             app.Run("type " + T(app, "profile.first_name"));
             Assert.Contains(T(app, "alert.invalid_form_body"), app.Run("tap " + T(app, "profile.save")));
-            app.Run("answer OK");
+            app.Run("answer " + T(app, "alert.ok"));
             app.Run("type " + T(app, "profile.first_name") + " Anna");
             app.Run("type " + T(app, "profile.email") + " eva@example.fo");
             Assert.Contains(T(app, "profile.save_failed_body"), app.Run("tap " + T(app, "profile.save")));
-            Assert.Contains("# ProfilePage", app.Run("answer OK"));
+            Assert.Contains("# ProfilePage", app.Run("answer " + T(app, "alert.ok")));
 
             lock (store)
                 Assert.Equal("anna@example.fo", store.FindUser("anna@example.fo", false).Person.Email);
@@ -367,7 +367,7 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             app.Run("type " + T(app, "submit_feedback.feedback_placeholder") + " The app works well");
             Assert.Contains(T(app, "submit_feedback.success_body"), app.Run("tap " + T(app, "submit_feedback.submit")));
-            Assert.Contains("# HomePage", app.Run("answer OK"));
+            Assert.Contains("# HomePage", app.Run("answer " + T(app, "alert.ok")));
             lock (store)
             {
                 var ticket = Assert.Single(store.Tickets);
