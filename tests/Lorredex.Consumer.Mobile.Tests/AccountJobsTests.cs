@@ -200,7 +200,7 @@ namespace Lorredex.Consumer.Mobile.Tests
 
         // J4
         [Fact]
-        public async Task AForgottenPasswordRefusesABadEmailThenSendsAndResendsTheResetCode()
+        public async Task AForgottenPasswordRefusesABadEmailThenSendsAndResendsTheResetCodeForEitherUserType()
         {
             using var app = await StartAsync();
 
@@ -221,6 +221,12 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains(T(app, "reset_password.link_resent_to"), app.Run("tap " + T(app, "reset_password.submit")));
             lock (store)
                 Assert.NotNull(store.FindUser("anna@example.fo", false).ResetCode);
+
+            app.Run("tap " + T(app, "login.business"));
+            app.Run("type " + T(app, "reset_password.enter_email_placeholder") + " jonas@handil.fo");
+            Assert.Contains(T(app, "reset_password.reset_link_sent_to"), app.Run("tap " + T(app, "reset_password.submit")));
+            lock (store)
+                Assert.NotNull(store.FindUser("jonas@handil.fo", true).ResetCode);
         }
 
         // J5
