@@ -151,7 +151,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             FillPersonalDetails(app, "oli@firma.fo", "213456");
             app.Run("type " + T(app, "business_register.company_name_placeholder") + " Firma");
             app.Run("type " + T(app, "business_register.vtal_placeholder") + " 654321");
-            app.Run("type " + T(app, "business_register.company_phone_country_code_placeholder") + " +298");
+            app.Run("type " + T(app, "business_register.company_phone_country_code") + " +298");
             app.Run("type " + T(app, "business_register.company_phone_placeholder") + " 301234");
             app.Run("type " + T(app, "business_register.company_email_placeholder") + " info@firma.fo");
             TapDropdown(app, "business_register.postcode", "private_register.postcode_placeholder");
