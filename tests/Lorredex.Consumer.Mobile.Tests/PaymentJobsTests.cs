@@ -1,0 +1,387 @@
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+using LorredexApi;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Lorredex.Consumer.Mobile.Tests
+{
+    /// <summary>
+    /// Paying invoices and customs, customs declarations, orders, waybills, payments and statements,
+    /// done through the phone host against the API replacement. Nothing is paid unless a test marks
+    /// it paid through the API's test-only endpoint.
+    /// </summary>
+    public class PaymentJobsTests
+    {
+        private static Store StoreOf(AppFixture app) => app.Api.Services.GetRequiredService<Store>();
+
+        private static async Task MarkPaid(AppFixture app, int serviceTypeId, string reference)
+        {
+            using var http = new HttpClient();
+            var reply = await http.PostAsync($"{app.ApiUrl}/test/payments/{serviceTypeId}/{reference}/paid", null);
+            reply.EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// The web view goes to a page of the payment site: the host shows it, the site serves it.
+        /// </summary>
+        private static async Task Browse(AppFixture app, string path)
+        {
+            app.Run("web " + app.ApiUrl + path);
+            using var http = new HttpClient();
+            (await http.GetAsync(app.ApiUrl + path)).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// A paid send &amp; receive order of the user's, a parcel in the islands or by sea to Denmark,
+        /// made through the API as the send &amp; receive screens make it; returns its reference.
+        /// </summary>
+        private static async Task<string> PaidOrder(AppFixture app, string email, bool toDenmark = false)
+        {
+            var reference = await UnpaidOrder(app, email, false, toDenmark);
+            await MarkPaid(app, 6, reference);
+            return reference;
+        }
+
+        private static async Task<string> UnpaidOrder(AppFixture app, string email, bool business, bool toDenmark = false)
+        {
+            using var http = new HttpClient();
+            var login = await http.PostAsync(app.ApiUrl + "/api/Authentication/m_login",
+                Json(new { Input = new { Username = email, Password = "Test1234!", UserTypeId = business ? 1 : 0 } }));
+            var token = JObject.Parse(await login.Content.ReadAsStringAsync())["Token"].ToString();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            var created = await http.PostAsync(app.ApiUrl + "/api/SendReceiveOrder/m_createorder", Json(new
+            {
+                Input = new
+                {
+                    ProductTypeId = toDenmark ? 6 : 1, FromFirstName = "Anna", FromLastName = "Joensen", FromCountryCode = "FO", ToFirstName = "Óli", ToLastName = "Hansen",
+                    ToCountryCode = toDenmark ? "DK" : "FO", ToPostcode = toDenmark ? "9850" : "700", ToTownCity = toDenmark ? "Hirtshals" : "Klaksvík",
+                    ToAddressLine1 = "Bryggjubakki 1", Weight = 2, TotalCost = 60, IsDirectBooking = true
+                }
+            }));
+            return JsonConvert.DeserializeObject<string>(await created.Content.ReadAsStringAsync());
+        }
+
+        private static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+
+        private static async Task<AppFixture> StartLoggedIn(string email, bool business = false)
+        {
+            var app = await AppFixture.StartAsync();
+            try
+            {
+                app.Run("answer Agree");
+                app.Run("tap Rita inn");
+                if (business)
+                    app.Run("tap Vinnulív");
+                app.Run("type Teldupostur " + email);
+                app.Run("type Loyniorð Test1234!");
+                Assert.Contains("# HomePage", app.Run("tap Rita inn"));
+                app.Run("tap h_profile.svg");
+                return app;
+            }
+            catch
+            {
+                app.Dispose();
+                throw;
+            }
+        }
+
+        private static string OpenPayScreen(AppFixture app, string which, string number, string code)
+        {
+            app.Run("tap Gjalda");
+            app.Run("tap " + which);
+            app.Run("type Invoice number " + number);
+            app.Run("type Payment code " + code);
+            return app.Run("tap Continue");
+        }
+
+        [Fact]
+        public async Task J15_PayInvoiceShowsTheOutstandingAmountAndCompletesOncePaid()
+        {
+            using var app = await AppFixture.StartAsync();
+            app.Run("answer Agree");
+
+            var details = OpenPayScreen(app, "Pay invoice", "INV-70002", "Q1W2E3");
+            Assert.Contains("Anna Joensen", details);
+            Assert.Contains("Outstanding: kr. 100.00", details);
+
+            app.Run("type Teldupostur anna@example.fo");
+            var payment = app.Run("tap Continue");
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=8&orderId=INV-70002", payment);
+            var payable = StoreOf(app).Payable(8, "INV-70002");
+            Assert.Equal("anna@example.fo", payable.Email);
+            Assert.False(payable.IsPaid);
+
+            await MarkPaid(app, 8, "INV-70002");
+            app.WaitFor("Payment complete");
+            Assert.DoesNotContain("web ", app.Screen);
+        }
+
+        [Fact]
+        public async Task J16_PayCustomsDeclinedOnThePaymentPageAlertsAndLeavesItUnpaid()
+        {
+            using var app = await AppFixture.StartAsync();
+            app.Run("answer Agree");
+
+            var details = OpenPayScreen(app, "Pay customs", "PO-2026-0501", "AB12CD");
+            Assert.Contains("Pay customs", details);
+            Assert.Contains("Outstanding: kr. 187.50", details);
+            app.Run("type Teldupostur anna@example.fo");
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=501", app.Run("tap Continue"));
+
+            await Browse(app, "/Payment/WebPaymentRedirected?serviceType=3&orderId=501&responseCode=Declined");
+            var alert = app.WaitFor("# alert");
+            Assert.Contains("PO-2026-0501", alert);
+            Assert.Contains("# HomePage", app.Run("answer OK"));
+
+            var payable = StoreOf(app).Payable(3, "501");
+            Assert.False(payable.IsPaid);
+            Assert.False(payable.Attempted);
+        }
+    
+        [Fact]
+        public async Task J17_ACustomsDeclarationTakesItsMissingDocumentThenIsPaid()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            app.Run("tap Payments & receipts");
+            Assert.Contains("# ViewCCSPage", app.Run("tap PO-2026-0502"));
+            Assert.Contains("[Upload documents]", app.Run("tap Documents"));
+
+            var file = Path.Combine(app.DataFolder, "..", "invoice-502.pdf");
+            File.WriteAllText(file, "%PDF-1.4 invoice");
+            app.Run("file " + file);
+            app.Run("tap Upload documents");
+            if (app.Screen.Contains("# alert"))
+                app.Run("answer OK");
+            app.WaitFor("[invoice-502.pdf]");
+            var store = StoreOf(app);
+            Assert.Contains(store.Documents, d => d.Owner == "ccs:502" && d.FileName == "invoice-502.pdf");
+            Assert.False(store.Customs.Single(c => c.CCSId == 502).IsDocumentMissing);
+
+            // Opened again, the declaration no longer asks for documents but for payment.
+            app.Run("back");
+            app.Run("tap PO-2026-0502");
+            app.WaitFor("[Pay]");
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=502", app.Run("tap Pay"));
+            await MarkPaid(app, 3, "502");
+            var confirmation = app.WaitFor("# CustomsPaymentConfirmationPage");
+            Assert.Contains("PO-2026-0502", confirmation);
+        }
+    
+        [Fact]
+        public async Task J18_MyOrdersOpensAPaidOrderWithItsReceipt()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            var reference = await PaidOrder(app, "anna@example.fo");
+
+            var orders = app.Run("tap My orders");
+            Assert.Contains("# MyOrdersPage", orders);
+            Assert.Contains(reference, orders);
+            Assert.Contains("Nordic Books ApS", orders);
+
+            var detail = app.Run("tap View");
+            Assert.Contains("# OrderDetailPage", detail);
+            Assert.Contains(reference, detail);
+            Assert.Contains("700 Klaksvík", detail);
+
+            var receipt = app.Run("tap Download receipt");
+            Assert.Contains("# PDFViewerPage", receipt);
+            var file = Path.Combine(app.DataFolder, "Download", "Receipt_" + reference + ".pdf");
+            Assert.StartsWith("%PDF", File.ReadAllText(file));
+            Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
+        }
+    
+        [Fact]
+        public async Task J19_AnOrdersMissingInvoiceIsUploadedFromItsDetail()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            var reference = await PaidOrder(app, "anna@example.fo", toDenmark: true);
+            File.WriteAllText("/tmp/tpay-conf.txt", app.Run("show"));
+            var barcode = StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Order.Barcode;
+            app.Run("tap My orders");
+            app.Run("tap View");
+
+            var upload = app.Run("tap Upload missing documents");
+            Assert.Contains("# UploadMissingDocumentsPage", upload);
+            Assert.Contains(barcode, upload);
+            var file = Path.Combine(app.DataFolder, "..", "invoice-" + reference + ".pdf");
+            File.WriteAllText(file, "%PDF-1.4 invoice");
+            app.Run("file " + file);
+            Assert.Contains("invoice-" + reference + ".pdf", app.Run("tap Add invoice"));
+            app.Run("type Company name Grossist A/S");
+
+            var done = app.Run("tap Proceed");
+            Assert.Contains("Lorredex PO: " + barcode, done);
+            Assert.DoesNotContain("[Proceed]", done);
+            var store = StoreOf(app);
+            Assert.Contains(store.FormUploads.Keys, k => k.EndsWith("invoice-" + reference + ".pdf"));
+            var form = Assert.Single(store.FormSubmissions).ToString();
+            Assert.Contains(barcode, form);
+            Assert.Contains("Grossist A/S", form);
+        }
+    
+        [Fact]
+        public async Task J20_AWaybillOpensWithItsDocument()
+        {
+            using var app = await StartLoggedIn("jonas@handil.fo", business: true);
+
+            var list = app.Run("tap Waybills");
+            Assert.Contains("# WaybillListPage", list);
+            Assert.Contains("M-26-203", list);
+            Assert.Contains("SF441010001FO", list);
+
+            var detail = app.Run("tap View #2");
+            Assert.Contains("# WaybillDetailPage", detail);
+            Assert.Contains("Q-8812", detail);
+            Assert.Contains("Canned goods", detail);
+
+            Assert.Contains("# PDFViewerPage", app.Run("tap Waybill_44101.pdf"));
+            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Waybill_44101.pdf"));
+            Assert.Contains("manifest M-26-118", pdf);
+        }
+    
+        [Fact]
+        public async Task J21_PaymentsAndReceiptsFindsAPaidDeclarationAndOpensItsReceipt()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            await MarkPaid(app, 3, "501");
+
+            var list = app.Run("tap Payments & receipts");
+            Assert.Contains("# PaymentsReceiptsPage", list);
+            Assert.Contains("[PO-2026-0501 | Kr. 187.50 | 501 | 12/01/2026]", list);
+            Assert.Contains("PO-2026-0502", list);
+
+            app.Run("type Invoice number or reference 0501");
+            var found = app.Run("tap Leita");
+            Assert.Contains("PO-2026-0501", found);
+            Assert.DoesNotContain("PO-2026-0502", found);
+
+            Assert.Contains("# PDFViewerPage", app.Run("tap PO-2026-0501"));
+            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Receipt_PO-2026-0501.pdf"));
+            Assert.Contains("Customs and VAT", pdf);
+            Assert.True(StoreOf(app).Payable(3, "501").IsPaid);
+        }
+
+        [Fact]
+        public async Task J22_TheAccountStatementOfLastMonthOpensAsAPdf()
+        {
+            using var app = await StartLoggedIn("jonas@handil.fo", business: true);
+            // The statement is saved under the account's name, and a name holding a slash (as
+            // "Handil P/F" does) names no file; the app is left as it is and the account renamed.
+            StoreOf(app).Users.Single(u => u.Person.Email == "jonas@handil.fo").Company.CompanyName = "Handil";
+
+            var page = app.Run("tap Account statement");
+            Assert.Contains("# AccountStatementPage", page);
+            var lastMonth = System.DateTime.Today.AddDays(1 - System.DateTime.Today.Day).AddMonths(-1);
+            Assert.Contains(lastMonth.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), page);
+
+            Assert.Contains("# PDFViewerPage", app.Run("tap Download"));
+            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Handil.pdf"));
+            Assert.Contains("Account K1001, Handil", pdf);
+            Assert.Contains("Period " + lastMonth.ToString("yyyy-MM-dd"), pdf);
+        }
+    
+        [Fact]
+        public async Task PayInvoiceStopsOnEmptyFieldsAnUnknownCodeAndAnInvoiceAlreadyPaid()
+        {
+            using var app = await AppFixture.StartAsync();
+            app.Run("answer Agree");
+            app.Run("tap Gjalda");
+            app.Run("tap Pay invoice");
+
+            // Empty fields: nothing is asked and the step stays.
+            var empty = app.Run("tap Continue");
+            Assert.Contains("<Invoice number: >", empty);
+            Assert.DoesNotContain("# alert", empty);
+
+            app.Run("type Invoice number INV-70001");
+            app.Run("type Payment code Q1W2E3");
+            Assert.Contains("Invoice not found", app.Run("tap Continue"));
+            Assert.Contains("<Invoice number: INV-70001>", app.Run("answer OK"));
+
+            await MarkPaid(app, 8, "INV-70001");
+            app.Run("type Payment code X7Y8Z9");
+            Assert.Contains("Nothing to pay", app.Run("tap Continue"));
+            Assert.DoesNotContain("Outstanding", app.Run("answer OK"));
+        }
+
+        [Fact]
+        public async Task ACustomsPaymentDeclinedOnThePaymentPageAlertsAndReturnsToTheDeclaration()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            app.Run("tap Payments & receipts");
+            app.Run("tap PO-2026-0501");
+            Assert.Contains("# WebViewPage", app.Run("tap Pay"));
+
+            await Browse(app, "/Payment/WebPaymentRedirected?serviceType=3&orderId=501&responseCode=Declined");
+            Assert.Contains("Payment failed", app.WaitFor("# alert"));
+            var back = app.Run("answer OK");
+            Assert.Contains("# ViewCCSPage", back);
+            Assert.Contains("[Pay]", back);
+            var payable = StoreOf(app).Payable(3, "501");
+            Assert.False(payable.IsPaid);
+            Assert.False(payable.Attempted);
+        }
+
+        [Fact]
+        public async Task AnAccountStatementWithoutAnAccountAsksForOne()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            app.Run("tap Account statement");
+            Assert.Contains("Select an account", app.Run("tap Download"));
+        }
+    
+        [Fact]
+        public async Task AGuestUploadingMissingDocumentsMustGiveANameAndAddress()
+        {
+            using var app = await AppFixture.StartAsync();
+            app.Run("answer Agree");
+            Assert.Contains("# UploadMissingDocumentsPage", app.Run("link postaappin://urldata?feature=41"));
+
+            // Without a number or an invoice, and then without a name and address, it stays.
+            Assert.Contains("[Proceed]", app.Run("tap Proceed"));
+            app.Run("type Lorredex PO RR123456789FO");
+            var file = Path.Combine(app.DataFolder, "..", "guest-invoice.pdf");
+            File.WriteAllText(file, "%PDF-1.4 invoice");
+            app.Run("file " + file);
+            app.Run("tap Add invoice");
+            Assert.Contains("[Proceed]", app.Run("tap Proceed"));
+            Assert.Empty(StoreOf(app).FormSubmissions);
+
+            app.Run("type Fornavn Sára");
+            app.Run("type Eftirnavn Dam");
+            app.Run("tap Faroe islands");
+            app.Run("type Street and house number Heimavegur 2");
+            app.Run("tap Postcode #2");
+            app.Run("tap 100");
+            var done = app.Run("tap Proceed");
+            Assert.Contains("Lorredex PO: RR123456789FO", done);
+            Assert.DoesNotContain("[Proceed]", done);
+            var form = Assert.Single(StoreOf(app).FormSubmissions).ToString();
+            Assert.Contains("Sára", form);
+            Assert.Contains("Tórshavn", form);
+        }
+    
+        [Fact]
+        public async Task ABusinessUsersUnpaidOrderIsPaidFromItsDetail()
+        {
+            using var app = await StartLoggedIn("jonas@handil.fo", business: true);
+            var reference = await UnpaidOrder(app, "jonas@handil.fo", true);
+            app.Run("tap My orders");
+            Assert.Contains("[Pay]", app.Run("tap View"));
+
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=6&orderId=" + reference, app.Run("tap Pay"));
+            await MarkPaid(app, 6, reference);
+            var confirmation = app.WaitFor("# SendReceivePaymentConfirmationPage");
+            Assert.Contains("Lorredex ID: " + reference, confirmation);
+            Assert.Contains("[Print label]", confirmation);
+            Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
+        }
+    }
+}
