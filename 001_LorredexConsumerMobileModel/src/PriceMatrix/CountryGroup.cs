@@ -13,5 +13,11 @@ namespace Lorredex.Consumer.Mobile.Model.PriceMatrix
         public Platform.TranslationString Name { get; set; }
         public int Key { get; set; }
         public List<string> CountryCodes { get; set; }
+
+        /// <summary>
+        /// A radio button group matches a radio's value to the selected one by its text, so each
+        /// group is told apart by its Key.
+        /// </summary>
+        public override string ToString() => Key.ToString();
     }
 }

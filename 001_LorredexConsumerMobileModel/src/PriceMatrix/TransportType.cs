@@ -45,5 +45,11 @@ namespace Lorredex.Consumer.Mobile.Model.PriceMatrix
 
         public decimal VATPercentage { get; set; }
         public PriceMatrixRole? Role { get; set; }
+
+        /// <summary>
+        /// A radio button group matches a radio's value to the selected one by its text, so each
+        /// transport type is told apart by its Key.
+        /// </summary>
+        public override string ToString() => Key.ToString();
     }
 }

@@ -29,5 +29,11 @@ namespace Lorredex.Consumer.Mobile.Model.SendReceive
 		/// Customs shipment type name in Icelandic.
 		/// </summary>
 		public string CustomsShipmentTypeNameIS { get; set; }
+
+		/// <summary>
+		/// A radio button group matches a radio's value to the selected one by its text, so each
+		/// shipment type is told apart by its id.
+		/// </summary>
+		public override string ToString() => CustomsShipmentTypeId.ToString();
 	}
 }

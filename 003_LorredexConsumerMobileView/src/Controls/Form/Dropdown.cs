@@ -8,12 +8,12 @@ using Xamarin.Forms;
 namespace Lorredex.Consumer.Mobile.View.Controls.Form
 {
     /// <summary>
-    /// Shows the selected item's title (or the placeholder); a tap opens the app's dropdown popup
+    /// Shows the selected item's title (or the placeholder, else the dropdown's title); a tap opens the app's dropdown popup
     /// with Items, or with the list ItemsAsync loads, and the chosen item becomes SelectedItem.
     /// </summary>
     public class Dropdown : ContentView
     {
-        public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Dropdown), null);
+        public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Dropdown), null, propertyChanged: (b, o, n) => ((Dropdown)b).Refresh());
         public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(Dropdown), null, propertyChanged: (b, o, n) => ((Dropdown)b).Refresh());
         public static readonly BindableProperty ItemsProperty = BindableProperty.Create(nameof(Items), typeof(IEnumerable<PickerItem>), typeof(Dropdown), null);
         public static readonly BindableProperty ItemsAsyncProperty = BindableProperty.Create(nameof(ItemsAsync), typeof(Task<ObservableCollection<PickerItem>>), typeof(Dropdown), null);
@@ -75,7 +75,7 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
 
         private void Refresh()
         {
-            text.Text = SelectedItem?.Title ?? Placeholder;
+            text.Text = SelectedItem?.Title ?? Placeholder ?? Title;
             text.Opacity = SelectedItem == null ? 0.5 : 1;
         }
     }
