@@ -108,5 +108,34 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.False(payable.IsPaid);
             Assert.False(payable.Attempted);
         }
+
+        [Fact]
+        public async Task AGuestBuysPostageWithAValidEmailAndGetsItsPostageCodeOncePaid()
+        {
+            using var app = await AppFixture.StartAsync();
+            var screen = Do(app, "answer Agree", "tap Frímerki", "tap Føroyar", "tap Weight #2", "tap 51-100g", "tap M",
+                "tap Continue", "tap Continue as guest", "type Email gestur@", "tap Continue");
+
+            // A guest needs a valid e-mail address for the postage codes.
+            Assert.Contains("Please enter a valid e-mail address.", screen);
+            screen = Do(app, "answer OK", "type Email gestur@example.fo", "tap Continue");
+            Assert.Contains("Total 24.00 DKK", screen);
+
+            screen = app.Run("tap Continue");
+            var order = Assert.Single(StoreOf(app).BpOrders);
+            var reference = order.Order.OrderReference;
+            Assert.Null(order.UserId);
+            Assert.Contains("/payment/page?serviceType=5&orderId=" + reference, screen);
+            var payable = StoreOf(app).Payable(5, reference);
+            Assert.False(payable.IsPaid);
+            Assert.Equal("gestur@example.fo", payable.Email);
+
+            using (var http = new HttpClient())
+                (await http.PostAsync(app.ApiUrl + "/test/payments/5/" + reference + "/paid", null)).EnsureSuccessStatusCode();
+
+            screen = app.WaitFor("Postage code 1");
+            Assert.Contains("Lorredex ID: " + reference, screen);
+            Assert.Contains("Max weight 100.0g", screen);
+        }
     }
 }
