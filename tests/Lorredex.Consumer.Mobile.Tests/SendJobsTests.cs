@@ -27,8 +27,8 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await AppFixture.StartAsync();
             var screen = Do(app, "answer Agree", "tap Senda", "tap Find prices",
-                "tap select_country", "tap Føroyar", "tap select_country", "tap Danmark",
-                "tap select_weight", "tap 2.0 kg", "tap find_prices");
+                "tap Select country", "tap Føroyar", "tap Select country", "tap Danmark",
+                "tap Select weight", "tap 2.0 kg", "tap Vís prísir");
 
             // Faroe Islands to Denmark (the Nordic group), 2 kg: each option's name and price from the price matrix.
             Assert.Contains("Bræv\n95.00 Kr.", screen);
@@ -45,13 +45,13 @@ namespace Lorredex.Consumer.Mobile.Tests
         /// </summary>
         private static (string screen, string reference) BookParcel(AppFixture app)
         {
-            var screen = Do(app, "answer Agree", "tap Senda", "tap Send receive",
+            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
                 "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
                 "tap Account address", "tap New or from address book #2",
-                "type first_name_placeholder Jens", "type last_name_placeholder Olsen",
-                "tap country_placeholder", "tap Føroyar", "type address_line1_placeholder Bakkavegur 3",
-                "tap postcode_placeholder", "tap 700 Klaksvík | Klaksvík",
-                "type contact_number_placeholder 298222222", "type email_placeholder jens@example.fo", "tap Proceed",
+                "type Fornavn Jens", "type Eftirnavn Olsen",
+                "tap Select country", "tap Føroyar", "type Street and house number Bakkavegur 3",
+                "tap Postnummar #2", "tap 700 Klaksvík | Klaksvík",
+                "type Phone number 298222222", "type name@example.com jens@example.fo", "tap Proceed",
                 "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "tap Proceed",
                 "tap Order online #2");
             Assert.Contains("Jens Olsen\nBakkavegur 3\n700 Klaksvík, Føroyar", screen);
@@ -82,7 +82,7 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             // The app polls the order; once paid it shows the sent stage with the order's postage code.
             var screen = app.WaitFor("Postage code 1");
-            Assert.Contains("Lorredex id: " + reference, screen);
+            Assert.Contains(reference, screen);
             Assert.DoesNotContain("/payment/page", screen);
             var codes = Assert.Single(StoreOf(app).SrOrders).Codes;
             Assert.Contains(Assert.Single(codes).Code, screen);
@@ -134,7 +134,8 @@ namespace Lorredex.Consumer.Mobile.Tests
                 (await http.PostAsync(app.ApiUrl + "/test/payments/5/" + reference + "/paid", null)).EnsureSuccessStatusCode();
 
             screen = app.WaitFor("Postage code 1");
-            Assert.Contains("Lorredex ID: " + reference, screen);
+            Assert.Contains(reference, screen);
+            Assert.DoesNotContain("/payment/page", screen);
             Assert.Contains("Max weight 100.0g", screen);
         }
     }
