@@ -110,6 +110,33 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
+        public async Task AnOrderAbroadFromFindPricesKeepsItsCountriesAndNeedsItsOrderDetails()
+        {
+            using var app = await AppFixture.StartAsync();
+            Do(app, "answer Agree", "tap Senda", "tap Find prices", "tap Select country", "tap Føroyar", "tap Select country", "tap Danmark",
+                "tap Select weight", "tap 2.0 kg", "tap Vís prísir", "tap Order online #2",
+                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
+                "tap Account address", "type Fornavn Mette", "type Eftirnavn Hansen", "type Street and house number Nørregade 5",
+                "type Postnummar 1165", "type Town / city København", "type Phone number 12345678",
+                "type name@example.com mette@example.dk", "tap Proceed");
+
+            // Abroad the declared value is asked for too; the weight came from find prices.
+            var screen = Do(app, "type 0 #5 500", "tap Proceed", "tap Order online #2");
+            Assert.Contains("3. Order details", screen);
+
+            // Collection must be answered, and the invoice uploaded or promised for later.
+            Assert.Contains("Some fields are missing or not valid.", app.Run("tap Proceed"));
+            screen = Do(app, "answer OK", "tap Ja", "tap UploadLater", "tap Proceed");
+            Assert.Contains("Mette Hansen\nNørregade 5\n1165 København, Danmark", screen);
+            Assert.Contains("Total 180.00 Kr.", screen);
+
+            Do(app, "tap AgreeToTerms", "tap Proceed");
+            var order = Assert.Single(StoreOf(app).SrOrders).Order;
+            Assert.Equal("DK", order.ToCountryCode);
+            Assert.Equal(500m, order.ValueOfGoods);
+        }
+
+        [Fact]
         public async Task AGuestBuysPostageWithAValidEmailAndGetsItsPostageCodeOncePaid()
         {
             using var app = await AppFixture.StartAsync();
