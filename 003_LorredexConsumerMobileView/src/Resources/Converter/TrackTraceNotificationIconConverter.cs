@@ -1,25 +1,10 @@
-using System;
-using System.Globalization;
-using Lorredex.Consumer.Mobile.ViewModel;
-using Lorredex.Consumer.Mobile.ViewModel.Helper;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace;
-using Xamarin.Forms;
-
 namespace Lorredex.Consumer.Mobile.View.Resources.Converter
 {
     /// <summary>
-    /// Icon of a track and trace notification, from its event type id.
+    /// Icon of a track and trace notification, from its event type id: the same icon a tracked
+    /// parcel's event shows.
     /// </summary>
-    public class TrackTraceNotificationIconConverter : IValueConverter
+    public class TrackTraceNotificationIconConverter : TrackTraceIconConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return TrackTraceTitleConverter.GetIcon(TrackTraceTitleConverter.GetEventType(value));
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
-        }
     }
 }

@@ -1,25 +1,10 @@
-using System;
-using System.Globalization;
-using Lorredex.Consumer.Mobile.ViewModel;
-using Lorredex.Consumer.Mobile.ViewModel.Helper;
-using Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace;
-using Xamarin.Forms;
-
 namespace Lorredex.Consumer.Mobile.View.Resources.Converter
 {
     /// <summary>
-    /// Title of a track and trace notification, from its event type id.
+    /// Title of a track and trace notification, from its event type id: the same title a tracked
+    /// parcel's event shows.
     /// </summary>
-    public class TrackTraceNotificationTitleConverter : IValueConverter
+    public class TrackTraceNotificationTitleConverter : TrackTraceTitleConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return TrackTraceTitleConverter.GetTitle(TrackTraceTitleConverter.GetEventType(value));
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
-        }
     }
 }
