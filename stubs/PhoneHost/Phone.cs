@@ -133,6 +133,7 @@ namespace PhoneHost
         {
             shownText = null;
             shownIsNew = false;
+            var idleWorkers = ActiveWorkers();
             string remark;
             try
             {
@@ -143,16 +144,21 @@ namespace PhoneHost
                 remark = "crash " + e.GetType().Name + ": " + e.Message;
                 Console.Error.WriteLine(e);
             }
-            Settle();
+            Settle(idleWorkers);
             var text = new StringBuilder();
             if (!string.IsNullOrEmpty(remark))
                 text.Append(remark).Append('\n');
             while (reports.TryDequeue(out var report))
                 text.Append(report).Append('\n');
+            // One more pass with the screen, so that a dialog that opened late still prints the page below.
+            Screen = ui.Invoke(() =>
+            {
+                RenderPass();
+                return ScreenText();
+            });
             foreach (var page in passed)
                 text.Append(page);
             passed.Clear();
-            Screen = ui.Invoke(ScreenText);
             text.Append(Screen);
             return text.ToString();
         }
@@ -208,12 +214,20 @@ namespace PhoneHost
             app.SendResume();
         }
 
+        // Pool threads busy with work now.
+        private static int ActiveWorkers()
+        {
+            ThreadPool.GetMaxThreads(out var most, out _);
+            ThreadPool.GetAvailableThreads(out var free, out _);
+            return most - free;
+        }
+
         /// <summary>
         /// Waits until the main thread has nothing to do, no HTTP request is in flight, no work waits
-        /// for a pool thread and nothing changed for a short while, doing the renderers' part (appearing pages, loading web views)
+        /// for a pool thread or runs on one beyond those busy before the command, and nothing changed for a short while, doing the renderers' part (appearing pages, loading web views)
         /// whenever it is idle.
         /// </summary>
-        private void Settle()
+        private void Settle(int idleWorkers)
         {
             var clock = Stopwatch.StartNew();
             TimeSpan? quietSince = null;
@@ -228,7 +242,7 @@ namespace PhoneHost
                     busy |= again;
                     seen = ui.Executed;
                 }
-                busy |= HttpWatch.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0;
+                busy |= HttpWatch.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0 || ActiveWorkers() > idleWorkers;
                 if (busy)
                     quietSince = null;
                 else if (quietSince == null)
