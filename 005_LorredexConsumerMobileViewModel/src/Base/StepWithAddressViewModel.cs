@@ -123,7 +123,7 @@ public abstract class StepWithAddressViewModel : StepViewModel
             if (string.Equals(postcode, value, StringComparison.Ordinal)) return;
             postcode = value;
             OnPropertyChanged(nameof(Postcode));
-        OnPropertyChanged(nameof(PostcodeText));
+            OnPropertyChanged(nameof(PostcodeText));
         }
     }
 
