@@ -144,18 +144,25 @@ namespace PhoneHost
                 remark = "crash " + e.GetType().Name + ": " + e.Message;
                 Console.Error.WriteLine(e);
             }
-            Settle(idleWorkers);
+            // What the app shows after it went quiet (an alert opened when a reply came) settles too. The
+            // screen is read in the pass that finds nothing new, so a late alert still prints the page below it.
+            string screen = null;
+            bool readIfUnchanged()
+            {
+                if (RenderPass())
+                    return false;
+                screen = ScreenText();
+                return true;
+            }
+            var settled = Settle(idleWorkers);
+            while (!ui.Invoke(readIfUnchanged) && settled)
+                settled = Settle(idleWorkers);
+            Screen = screen ?? ui.Invoke(ScreenText);
             var text = new StringBuilder();
             if (!string.IsNullOrEmpty(remark))
                 text.Append(remark).Append('\n');
             while (reports.TryDequeue(out var report))
                 text.Append(report).Append('\n');
-            // One more pass with the screen, so that a dialog that opened late still prints the page below.
-            Screen = ui.Invoke(() =>
-            {
-                RenderPass();
-                return ScreenText();
-            });
             foreach (var page in passed)
                 text.Append(page);
             passed.Clear();
@@ -224,10 +231,11 @@ namespace PhoneHost
 
         /// <summary>
         /// Waits until the main thread has nothing to do, no HTTP request is in flight, no work waits
-        /// for a pool thread or runs on one beyond those busy before the command, and nothing changed for a short while, doing the renderers' part (appearing pages, loading web views)
-        /// whenever it is idle.
+        /// for a pool thread or runs on one beyond those busy before the command, and nothing changed
+        /// for a short while, doing the renderers' part (appearing pages, loading web views) whenever
+        /// it is idle; false when it is still busy after the longest wait.
         /// </summary>
-        private void Settle(int idleWorkers)
+        private bool Settle(int idleWorkers)
         {
             var clock = Stopwatch.StartNew();
             TimeSpan? quietSince = null;
@@ -248,9 +256,10 @@ namespace PhoneHost
                 else if (quietSince == null)
                     quietSince = clock.Elapsed;
                 else if (clock.Elapsed - quietSince >= quiet)
-                    return;
+                    return true;
                 Thread.Sleep(10);
             }
+            return false;
         }
 
         private Page ShownPage(bool withPopups = true)
@@ -470,38 +479,29 @@ namespace PhoneHost
             {
                 switch (element)
                 {
+                    case View { IsEnabled: false } control when control is Button || control is ImageButton || control is CheckBox
+                        || control is RadioButton || control is Switch || PhoneHost.Screen.HasTap(control):
+                        return "\"" + text + "\" is disabled";
                     case Button button:
-                        if (!button.IsEnabled)
-                            return "\"" + text + "\" is disabled";
                         button.SendPressed();
                         button.SendReleased();
                         button.SendClicked();
                         return null;
                     case ImageButton imageButton:
-                        if (!imageButton.IsEnabled)
-                            return "\"" + text + "\" is disabled";
                         imageButton.SendPressed();
                         imageButton.SendReleased();
                         imageButton.SendClicked();
                         return null;
                     case CheckBox checkBox:
-                        if (!checkBox.IsEnabled)
-                            return "\"" + text + "\" is disabled";
                         ((IElementController)checkBox).SetValueFromRenderer(CheckBox.IsCheckedProperty, !checkBox.IsChecked);
                         return null;
                     case RadioButton radio:
-                        if (!radio.IsEnabled)
-                            return "\"" + text + "\" is disabled";
                         ((IElementController)radio).SetValueFromRenderer(RadioButton.IsCheckedProperty, true);
                         return null;
                     case Switch toggle:
-                        if (!toggle.IsEnabled)
-                            return "\"" + text + "\" is disabled";
                         ((IElementController)toggle).SetValueFromRenderer(Switch.IsToggledProperty, !toggle.IsToggled);
                         return null;
                     case View view when PhoneHost.Screen.HasTap(view):
-                        if (!view.IsEnabled)
-                            return "\"" + text + "\" is disabled";
                         foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                             tap.SendTapped(view);
                         return null;
@@ -557,7 +557,13 @@ namespace PhoneHost
             return null;
         }
 
-        private void SetFocused(VisualElement element, bool focused) => ((IElementController)element).SetValueFromRenderer(isFocusedKey, focused);
+        // As a renderer does when the user edits a view: it takes focus, the value is set, it loses focus.
+        private static void Edit(VisualElement view, BindableProperty property, object value)
+        {
+            ((IElementController)view).SetValueFromRenderer(isFocusedKey, true);
+            ((IElementController)view).SetValueFromRenderer(property, value);
+            ((IElementController)view).SetValueFromRenderer(isFocusedKey, false);
+        }
 
         // Splits "FIELD VALUE" at each space from the right until FIELD names something.
         private static IEnumerable<(string field, string value)> Splits(string rest)
@@ -599,9 +605,7 @@ namespace PhoneHost
                         var text = value;
                         if (input.MaxLength >= 0 && text.Length > input.MaxLength)
                             text = text.Substring(0, input.MaxLength);
-                        SetFocused(input, true);
-                        ((IElementController)input).SetValueFromRenderer(InputView.TextProperty, text);
-                        SetFocused(input, false);
+                        Edit(input, InputView.TextProperty, text);
                         switch (input)
                         {
                             case Entry entry:
@@ -639,23 +643,17 @@ namespace PhoneHost
                         var index = picker.Items.ToList().FindIndex(i => Same(i, value));
                         if (index < 0)
                             return "\"" + field + "\" has no item \"" + value + "\"; it has: " + string.Join(", ", picker.Items);
-                        SetFocused(picker, true);
-                        ((IElementController)picker).SetValueFromRenderer(Picker.SelectedIndexProperty, index);
-                        SetFocused(picker, false);
+                        Edit(picker, Picker.SelectedIndexProperty, index);
                         return null;
                     case DatePicker datePicker:
                         if (!DateTime.TryParse(value, out var date))
                             return "not a date: " + value;
-                        SetFocused(datePicker, true);
-                        ((IElementController)datePicker).SetValueFromRenderer(DatePicker.DateProperty, date.Date);
-                        SetFocused(datePicker, false);
+                        Edit(datePicker, DatePicker.DateProperty, date.Date);
                         return null;
                     case TimePicker timePicker:
                         if (!TimeSpan.TryParse(value, out var time))
                             return "not a time: " + value;
-                        SetFocused(timePicker, true);
-                        ((IElementController)timePicker).SetValueFromRenderer(TimePicker.TimeProperty, time);
-                        SetFocused(timePicker, false);
+                        Edit(timePicker, TimePicker.TimeProperty, time);
                         return null;
                 }
             }

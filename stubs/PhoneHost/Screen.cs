@@ -332,7 +332,7 @@ namespace PhoneHost
             nodes.AddRange(inner);
         }
 
-        private static void WalkItem(object owner, Element content, object tapTarget, int depth, List<Node> nodes, bool selectable)
+        private static void WalkItem(Element content, object tapTarget, int depth, List<Node> nodes, bool selectable)
         {
             if (content == null)
                 return;
@@ -387,7 +387,7 @@ namespace PhoneHost
             switch (cell)
             {
                 case ViewCell viewCell:
-                    WalkItem(list, viewCell.View, cell, depth, nodes, selectable);
+                    WalkItem(viewCell.View, cell, depth, nodes, selectable);
                     return;
                 case TextCell textCell:
                     {
@@ -435,16 +435,18 @@ namespace PhoneHost
             var seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
             var structured = items as StructuredItemsView;
             var selectable = items is SelectableItemsView selectableView && selectableView.SelectionMode != SelectionMode.None;
-            var grouped = items is GroupableItemsView groupable && groupable.IsGrouped;
+            var groupable = items as GroupableItemsView;
+            var grouped = groupable?.IsGrouped == true;
+            // A header, footer or empty view given as data shows through its template.
+            object shown(object value, DataTemplate template) => template != null && value != null ? Realise(items, cache, value, template) : value;
 
             if (structured != null)
-                WalkHeader(items, structured.HeaderTemplate != null && structured.Header != null ? Realise(items, cache, structured.Header, structured.HeaderTemplate) : structured.Header, depth, nodes);
+                WalkHeader(items, shown(structured.Header, structured.HeaderTemplate), depth, nodes);
 
             var list = (items.ItemsSource ?? Enumerable.Empty<object>()).Cast<object>().ToList();
             if (list.Count == 0)
             {
-                var empty = items.EmptyViewTemplate != null && items.EmptyView != null ? Realise(items, cache, items.EmptyView, items.EmptyViewTemplate) : items.EmptyView;
-                WalkHeader(items, empty, depth, nodes);
+                WalkHeader(items, shown(items.EmptyView, items.EmptyViewTemplate), depth, nodes);
                 if (items.EmptyView != null)
                     seen.Add(items.EmptyView);
             }
@@ -452,10 +454,9 @@ namespace PhoneHost
             {
                 if (grouped && entry is IEnumerable group && !(entry is string))
                 {
-                    var groupable2 = (GroupableItemsView)items;
-                    if (groupable2.GroupHeaderTemplate != null)
+                    if (groupable.GroupHeaderTemplate != null)
                     {
-                        var header = Realise(items, cache, entry, groupable2.GroupHeaderTemplate);
+                        var header = Realise(items, cache, entry, groupable.GroupHeaderTemplate);
                         seen.Add(entry);
                         if (header != null)
                             Walk(header, depth, nodes);
@@ -463,16 +464,16 @@ namespace PhoneHost
                     foreach (var item in group)
                     {
                         seen.Add(item);
-                        WalkItem(items, Realise(items, cache, item, items.ItemTemplate), new ItemTap(items, item), depth, nodes, selectable);
+                        WalkItem(Realise(items, cache, item, items.ItemTemplate), new ItemTap(items, item), depth, nodes, selectable);
                     }
                     continue;
                 }
                 seen.Add(entry);
-                WalkItem(items, Realise(items, cache, entry, items.ItemTemplate), new ItemTap(items, entry), depth, nodes, selectable);
+                WalkItem(Realise(items, cache, entry, items.ItemTemplate), new ItemTap(items, entry), depth, nodes, selectable);
             }
 
             if (structured != null)
-                WalkHeader(items, structured.FooterTemplate != null && structured.Footer != null ? Realise(items, cache, structured.Footer, structured.FooterTemplate) : structured.Footer, depth, nodes);
+                WalkHeader(items, shown(structured.Footer, structured.FooterTemplate), depth, nodes);
             if (structured?.Header != null)
                 seen.Add(structured.Header);
             if (structured?.Footer != null)
