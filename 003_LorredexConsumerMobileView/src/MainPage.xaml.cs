@@ -354,7 +354,7 @@ namespace Lorredex.Consumer.Mobile.View
                     return false;
                 }
 
-                return await NavigateTo(screenViewModel);
+                return await NavigateTo(screenViewModel, () => ViewModelHelper.GetScreenViewModel(screenType));
             }
             catch (Exception ex)
             {
@@ -364,7 +364,13 @@ namespace Lorredex.Consumer.Mobile.View
             return false;
         }
 
-        public async Task<bool> NavigateTo(ScreenViewModel screenViewModel)
+        public Task<bool> NavigateTo(ScreenViewModel screenViewModel) => NavigateTo(screenViewModel, null);
+
+        /// <summary>
+        /// A view model loads as it is built, so one built before the login gate (build given) is
+        /// built again once the user has logged in.
+        /// </summary>
+        private async Task<bool> NavigateTo(ScreenViewModel screenViewModel, Func<ScreenViewModel> build)
         {
             if (isNavigating)
             {
@@ -418,6 +424,7 @@ namespace Lorredex.Consumer.Mobile.View
                             isNavigating = false;
                             return false;
                         }
+                        screenViewModel = build?.Invoke() ?? screenViewModel;
                     }
 
                     ContentPage pageToView = GetPageFromScreenType(screenViewModel.ScreenType);

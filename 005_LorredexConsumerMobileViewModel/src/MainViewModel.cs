@@ -140,9 +140,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel
                         queryParameters.Add(values[0], values[1]);
                     }
                 }
-                // After handling an app link the method does not return. It falls through to
-                // OpenWebPage with the same link.
                 HandleAppLink(queryParameters);
+                return;
             }
             if (link.StartsWith("/"))
                 link = "http://www.lorredex.example" + link;

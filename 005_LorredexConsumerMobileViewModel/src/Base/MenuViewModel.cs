@@ -148,6 +148,7 @@ public class MenuViewModel : BaseViewModel
     {
         RefreshMenu();
         OnPropertyChanged(nameof(MenuTitle));
+        OnPropertyChanged(nameof(Locale));
         foreach (var item in MyLorredexMenu)
         {
             item.HandleLocaleChange();

@@ -61,8 +61,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Helper
         /// <returns>Whether the email is valid</returns>
         public static bool ValidateEmail(object value)
         {
-            // A null value throws here rather than returning false, since this line is outside the
-            // try block.
+            if (value == null) return false;
             string val = value.ToString().Trim();
 
             // A trailing dot is rejected up front.

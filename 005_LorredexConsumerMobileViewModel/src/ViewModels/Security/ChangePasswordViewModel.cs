@@ -108,6 +108,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 			IsBusy = false;
 			if (changedPassword)
 			{
+				// The silent login on resume reads the stored password, so it becomes the new one.
+				await MainViewModel.StorageHelper.SetSecureValue(IsBusinessUser ? "b_password" : "p_password", NewPassword);
 				await MainViewModel.Navigation.ShowAlertTranslated("change_password.successfully_reset_title", "change_password.sucessfully_reset_body", "alert.ok");
 				// Navigates back only after the success alert is dismissed, since the alert is
 				// awaited.
