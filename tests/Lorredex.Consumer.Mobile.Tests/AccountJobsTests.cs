@@ -63,6 +63,18 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
+        public async Task AScreenReachedThroughTheLoginGateShowsTheUsersDataAfterTheLogin()
+        {
+            using var app = await StartAsync();
+
+            Assert.Contains("# LoginPage", app.Run("link postaappin://urldata?feature=24"));
+            var orders = LogIn(app, "anna@example.fo", Password, open: false);
+            Assert.Contains("# MyOrdersPage", orders);
+            Assert.Contains("Shop Online Ltd", orders);
+            Assert.Contains("Nordic Books ApS", orders);
+        }
+
+        [Fact]
         public async Task ShoppingListsMadeAsAGuestAreAddedToTheAccountOnLogin()
         {
             using var app = await StartAsync();
@@ -206,6 +218,8 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             app.Run("tap " + T(app, "homepage.log_in"));
             app.Run("tap " + T(app, "login.forgotten_password"));
+            Assert.Contains(T(app, "reset_password.invalid_email_body"), app.Run("tap " + T(app, "reset_password.submit")));
+            app.Run("answer " + T(app, "alert.ok"));
             app.Run("type " + T(app, "reset_password.enter_email_placeholder") + " anna.example.fo");
             Assert.Contains(T(app, "reset_password.invalid_email_body"), app.Run("tap " + T(app, "reset_password.submit")));
             app.Run("answer " + T(app, "alert.ok"));
@@ -244,6 +258,10 @@ namespace Lorredex.Consumer.Mobile.Tests
             var store = StoreOf(app);
             lock (store)
                 Assert.Equal("New5678!", store.FindUser("anna@example.fo", false).Password);
+            // On resume the app logs in again with the stored password, now the new one.
+            Assert.Contains("# HomePage", app.Run("action none"));
+            lock (store)
+                Assert.Contains(store.Sessions.Values, id => id == store.FindUser("anna@example.fo", false).Id);
         }
 
         [Fact]
