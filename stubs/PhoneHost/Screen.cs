@@ -251,7 +251,7 @@ namespace PhoneHost
                     Add(nodes, toggle, depth, "<switch " + (name ?? "") + ": " + (toggle.IsToggled ? "on" : "off") + ">", true);
                     return;
                 case CheckBox checkBox:
-                    Add(nodes, checkBox, depth, (checkBox.IsChecked ? "[x] " : "[ ] ") + name, true);
+                    Add(nodes, checkBox, depth, (checkBox.IsChecked ? "[x] " : "[ ] ") + (name ?? "checkbox"), true, name ?? "checkbox");
                     return;
                 case RadioButton radio:
                     {

@@ -129,7 +129,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# ShoppingListDetailsPage", details);
             Assert.Contains("Rye bread", details);
             Assert.True(list.IsActive);
-            Assert.Contains("[x] BoughtCheckBox", app.Run("tap BoughtCheckBox"));
+            Assert.Contains("[x] checkbox", app.Run("tap checkbox"));
             Assert.True(list.Items.Single(i => i.ProductId == 101).IsBought);
             app.Run("type Enter manual item Sápa");
             Assert.Contains("Sápa", app.Run("tap Submit"));

@@ -9,7 +9,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel {
         private sealed partial class du {
     
             internal sealed partial class dv {
-    
+                internal object[] parentValues;
+                internal ShoppingListDetailsPage root;
+
                 /// <summary>
                 /// Builds one list row, 100 units high. On a phone the columns split 6:3, so the
                 /// text gets two thirds of the width. On a tablet they split 9:3, so it gets three

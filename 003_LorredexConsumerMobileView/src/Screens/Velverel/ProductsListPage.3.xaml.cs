@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Screens\\Velverel\\ProductsListPage.xaml")]
     public partial class ProductsListPage : ContentPage
     {

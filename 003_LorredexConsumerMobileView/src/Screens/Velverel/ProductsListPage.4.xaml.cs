@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductsListPage : ContentPage
     {
-        public ProductsListPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Page resources take precedence; on a miss, the application dictionary indexer throws for
         /// an unknown key rather than returning null.

@@ -15,6 +15,19 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
         /// Loading starts this many units before the true bottom.
         /// </summary>
         const double scrollTolerance = 40.0;
+        ContentPage PageRoot;
+
+        /// <summary>
+        /// Loads the product template that the page builds for each item of the products layout.
+        /// </summary>
+        private sealed class ProductTemplateLoader
+        {
+            internal object[] parentValues;
+            internal ProductsListPage root;
+
+            internal object LoadDataTemplate() => root.CreateProductTemplate();
+        }
+
         public ProductsListPage()
         {
             InitializeComponent();

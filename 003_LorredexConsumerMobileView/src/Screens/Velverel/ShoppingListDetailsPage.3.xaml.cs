@@ -6,6 +6,9 @@ using Xamarin.Forms.Internals;
 namespace Lorredex.Consumer.Mobile.View.Screens.Velverel {
     public partial class ShoppingListDetailsPage : ContentPage {
         private sealed partial class du {
+            internal object[] parentValues;
+            internal ShoppingListDetailsPage root;
+
             /// <summary>
             /// Builds the item template for one retailer section: a three-row grid with the name,
             /// the product list, and a last row shared by the divider and the custom-item row.

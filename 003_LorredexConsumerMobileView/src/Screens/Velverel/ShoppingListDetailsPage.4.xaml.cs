@@ -4,7 +4,6 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
     using Xamarin.Forms.Xaml;
 
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShoppingListDetailsPage : Xamarin.Forms.ContentPage
     {
     }

@@ -14,6 +14,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShoppingListDetailsPage : ContentPage
     {
+        ContentPage PageRoot;
+        ScrollView Scroll;
+
         public ShoppingListDetailsPage()
         {
             InitializeComponent();
