@@ -1,4 +1,5 @@
 using Lorredex.Consumer.Mobile.View.Model.Controls;
+using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -19,6 +20,8 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
         public static readonly BindableProperty StartWithCapitalProperty = BindableProperty.Create(nameof(StartWithCapital), typeof(bool), typeof(EditText), false, propertyChanged: OnKeyboardChanged);
         public static readonly BindableProperty TrackValueProperty = BindableProperty.Create(nameof(TrackValue), typeof(bool), typeof(EditText), true);
         public static readonly BindableProperty SubmitCommandProperty = BindableProperty.Create(nameof(SubmitCommand), typeof(ICommand), typeof(EditText), null);
+        public static readonly BindableProperty SelectOnFocusProperty = BindableProperty.Create(nameof(SelectOnFocus), typeof(bool), typeof(EditText), false);
+        public static readonly BindableProperty AllowedCharactersProperty = BindableProperty.Create(nameof(AllowedCharacters), typeof(string), typeof(EditText), null);
 
         private readonly Frame frame;
         private readonly TrackedEntry entry;
@@ -32,6 +35,8 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
             entry.SetBinding(TrackedEntry.LabelProperty, new Binding(nameof(Label), source: this));
             entry.SetBinding(TrackedEntry.TrackValueProperty, new Binding(nameof(TrackValue), source: this));
             entry.SetBinding(Entry.ReturnCommandProperty, new Binding(nameof(SubmitCommand), source: this));
+            entry.Focused += OnEntryFocused;
+            entry.TextChanged += OnEntryTextChanged;
 
             frame = new Frame
             {
@@ -56,6 +61,31 @@ namespace Lorredex.Consumer.Mobile.View.Controls.Form
         /// Run when the keyboard's return key is pressed in the field.
         /// </summary>
         public ICommand SubmitCommand { get => (ICommand)GetValue(SubmitCommandProperty); set => SetValue(SubmitCommandProperty, value); }
+        /// <summary>
+        /// Selects the whole text when the field gets focus, so typing replaces it.
+        /// </summary>
+        public bool SelectOnFocus { get => (bool)GetValue(SelectOnFocusProperty); set => SetValue(SelectOnFocusProperty, value); }
+        /// <summary>
+        /// The characters the field takes; any other is dropped as it is typed. Null takes every character.
+        /// </summary>
+        public string AllowedCharacters { get => (string)GetValue(AllowedCharactersProperty); set => SetValue(AllowedCharactersProperty, value); }
+
+        private void OnEntryFocused(object sender, FocusEventArgs e)
+        {
+            if (SelectOnFocus)
+            {
+                entry.CursorPosition = 0;
+                entry.SelectionLength = entry.Text?.Length ?? 0;
+            }
+        }
+
+        private void OnEntryTextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (AllowedCharacters != null && e.NewTextValue != null && !e.NewTextValue.All(AllowedCharacters.Contains))
+            {
+                entry.Text = new string(e.NewTextValue.Where(AllowedCharacters.Contains).ToArray());
+            }
+        }
 
         /// <summary>
         /// An empty field is not marked, so a form does not open full of red frames.

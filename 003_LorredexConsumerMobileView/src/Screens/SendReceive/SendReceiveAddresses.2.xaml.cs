@@ -8,9 +8,11 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SendReceiveAddresses : ContentView
     {
+        RadioButton FromLogisticsRadio;
+        RadioButton ToLogisticsRadio;
+
         /// <summary>
         /// Order matters: the sender section comes first, then the middle separator, which stays
         /// hidden until a sender type other than None is chosen, then the recipient section.
@@ -138,7 +140,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
             var iosPadding = new OnPlatform<Thickness>();
             iosPadding.Platforms.Add(new On { Platform = new List<string> { Device.iOS }, Value = new Thickness(0, 0, -6, 0) });
             var logisticsStyle = CreateRadioStyle(otherAddressPath, SendReceiveAddressType.LorredexLogistics);
-            logisticsStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = iosPadding });
+            logisticsStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = iosPadding });
             logisticsRadio.Value = SendReceiveAddressType.LorredexLogistics;
             logisticsRadio.Style = logisticsStyle;
             logisticsRow.Children.Add(logisticsRadio);

@@ -1,7 +1,7 @@
 using System;
 using FFImageLoading.Svg.Forms;
 using Lorredex.Consumer.Mobile.View.Resources.TemplateSelector;
-using Lorredex.Consumer.Mobile.ViewModel.SendReceive;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
 using Xamarin.Forms;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive {
@@ -9,11 +9,6 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive {
 		Xamarin.Forms.WebView WebView;
 		ScrollView Scroll;
 		Specification.SpecificationKey Key;
-
-		public SendReceivePage ()
-		{
-			InitializeComponent ();
-		}
 
 		/// <summary>
 		/// This builds the page in code rather than through generated XAML. Grid rows are 0 for the
@@ -375,7 +370,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive {
 				// This cast throws if the page is bound to anything other than a
 				// SendReceiveViewModel.
 				var viewModel = (SendReceiveViewModel) BindingContext;
-				viewModel.PaymentCompleteCommand.Execute (e);
+				viewModel.ProceedCommand.Execute (e);
 
 				e.Cancel = true;
 			}

@@ -8,7 +8,6 @@ using Lorredex.Consumer.Mobile.Model;
 using Lorredex.Consumer.Mobile.View.Controls.Form;
 namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SendReceiveSpecification : ContentView, INotifyPropertyChanged
     {
         /// <summary>

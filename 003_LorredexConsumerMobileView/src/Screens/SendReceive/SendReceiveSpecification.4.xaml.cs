@@ -1,4 +1,4 @@
-using Lorredex.Consumer.Mobile.ViewModel.Screens.SendReceive;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive;
 using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -18,7 +18,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
                 // apart.
                 Grid grid = new Grid { Padding = Device.Idiom == TargetIdiom.Tablet ? new Thickness(0, 0, 0, 20) : new Thickness(0, 0, 0, 20) };
 
-                var itemsView = new Specification.SendReceiveServiceOptionView();
+                var itemsView = new FindPrices.FindPricesOption();
                 grid.Children.Add(itemsView);
 
                 return grid;

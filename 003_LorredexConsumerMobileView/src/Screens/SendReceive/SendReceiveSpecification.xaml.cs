@@ -12,6 +12,8 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
         public SendReceiveSpecification()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(ItemsList, new DataTemplate(CreateItemView));
+            BindableLayout.SetItemTemplate(ServiceOptionsList, LoadDataTemplate());
             ShowServiceOptionsCommand = new Command(() => ScrollToServiceOptions());
         }
 
