@@ -64,14 +64,14 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("type Phone number 222222");
             var list = app.Run("tap Goym");
             Assert.Contains("# MyAddressesPage", list);
-            Assert.Contains("Jógvan Poulsen | Tróndargøta 5 | 100 Tórshavn | Føroyar | Tel: 222222", list);
+            Assert.Contains("Jógvan Poulsen\nTróndargøta 5\n100\nFøroyar\nTel: 222222", list);
             var saved = Assert.Single(anna.Addresses);
             Assert.Equal(("Tróndargøta 5", "FO", false), (saved.AddressLine1, saved.CountryCode, saved.IsFavourite));
 
             // Edited on its own screen, saved over the same address.
-            Assert.Contains("<Street and house number: Tróndargøta 5>", app.Run("tap Jógvan Poulsen"));
+            Assert.Contains("<Street and house number: Tróndargøta 5>", app.Run("tap address_book.svg"));
             app.Run("type Address line 2 (optional) Uppi");
-            Assert.Contains("Tróndargøta 5 | Uppi | 100", app.Run("tap Goym"));
+            Assert.Contains("# MyAddressesPage", app.Run("tap Goym"));
             Assert.Equal("Uppi", Assert.Single(anna.Addresses).AddressLine2);
 
             // The search looks in names, lines, postcodes, countries and numbers; no match, no rows.

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.MyLorredex
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyAddressesPage : ContentPage
     {
         /// <summary>

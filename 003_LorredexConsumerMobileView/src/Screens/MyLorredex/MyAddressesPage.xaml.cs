@@ -11,6 +11,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyLorredex
         public MyAddressesPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(AddressList, new DataTemplate(LoadDataTemplate));
         }
 
         /// <summary>

@@ -1,20 +1,14 @@
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using Lorredex.Consumer.Mobile.ViewModel.Models;
-using Lorredex.Consumer.Mobile.ViewModel.Screens.TrackTrace;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.TrackTrace
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TrackTraceResultsPage : ContentPage
     {
-        public TrackTraceResultsPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateResultGroupTemplate()
         {
             // The factory runs once per group, so every group gets its own views, trigger and
@@ -57,7 +51,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.TrackTrace
                 arrowStyle.Triggers.Add(arrowTrigger);
 
                 var arrow = new SvgCachedImage();
-                arrow.SetValue(CachedImage.SourceProperty, new ImageSourceConverter().ConvertFromInvariantString("resource://Lorredex.Consumer.Mobile.View.assets.icons.form.dropdown_arrow.svg"));
+                arrow.SetValue(CachedImage.SourceProperty, new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("resource://Lorredex.Consumer.Mobile.View.assets.icons.form.dropdown_arrow.svg"));
                 arrow.VerticalOptions = LayoutOptions.Center;
                 arrow.Style = arrowStyle;
                 headerGrid.Children.Add(arrow);

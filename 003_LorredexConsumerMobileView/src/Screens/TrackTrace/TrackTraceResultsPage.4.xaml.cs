@@ -4,8 +4,6 @@ using System.Runtime.CompilerServices;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using Lorredex.Consumer.Mobile.View.Model.Controls;
-using Lorredex.Consumer.Mobile.View.Screens.CustomerFeedback;
-using Lorredex.Consumer.Mobile.ViewModel.Customer;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,6 +11,17 @@ namespace Lorredex.Consumer.Mobile.View.Screens.TrackTrace
 {
     public partial class TrackTraceResultsPage : ContentPage
     {
+        /// <summary>
+        /// The template of a group's Items (CreateResultGroupTemplate): one run of events.
+        /// </summary>
+        private DataTemplate CreateResultItemTemplate()
+        {
+            var loader = new ResultTemplates.ResultTemplateLoader { root = this };
+            var template = new DataTemplate(loader.LoadDataTemplate);
+            loader.parentValues = new object[] { template, this };
+            return template;
+        }
+
         private sealed partial class ResultTemplates
         {
             internal sealed partial class ResultTemplateLoader
@@ -133,6 +142,11 @@ namespace Lorredex.Consumer.Mobile.View.Screens.TrackTrace
                 {
                     internal object[] parentValues;
                     internal TrackTraceResultsPage root;
+
+                    /// <summary>
+                    /// One event: the page's TrackTraceEvent template.
+                    /// </summary>
+                    internal object LoadDataTemplate() => ((DataTemplate)root.Resources["TrackTraceEvent"]).CreateContent();
                 }
             }
         }

@@ -10,7 +10,11 @@ namespace Lorredex.Consumer.Mobile.View.Screens.TrackTrace
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TrackTraceResultsPage : ContentPage
     {
-        public TrackTraceResultsPage() => InitializeComponent();
+        public TrackTraceResultsPage()
+        {
+            InitializeComponent();
+            BindableLayout.SetItemTemplate(ResultGroups, CreateResultGroupTemplate());
+        }
 
         private async void NavigateBack_Tapped(object sender, EventArgs e)
             => await MainViewModel.Navigation.NavigateBack();

@@ -1,32 +1,14 @@
 using FFImageLoading.Svg.Forms;
 using Lorredex.Consumer.Mobile.View.Controls;
 using Lorredex.Consumer.Mobile.View.Controls.Form;
-using Lorredex.Consumer.Mobile.ViewModel.Velverel;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class BrochuresListPage : ContentPage
 	{
-		public BrochuresListPage()
-		{
-			InitializeComponent();
-		}
-
-        public void OnScrolled(object sender, ScrolledEventArgs e) 
-        {
-			// Throws InvalidCastException if the page is bound to another view model type, and
-			// NullReferenceException before a context is set.
-			var list = (BrochuresListPageViewModel)BindingContext;
-			// Any horizontal scroll hides the products view and with it the bound shopping list
-			// toolbar.
-			if (list.ShowProductsView)
-				list.ShowProductsView = false;
-
-		}
-
 		private void InitializeComponent()
 		{
 			var isTablet = Device.Idiom == TargetIdiom.Tablet;
@@ -214,7 +196,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
 			emptyGrid.Children.Add(emptyLabel);
 			emptyFrame.Content = emptyGrid;
 			BindableLayout.SetEmptyView(brochuresLayout, emptyFrame);
-			BindableLayout.SetItemTemplate(brochuresLayout, new DataTemplate(LoadBrochureTemplate));
+			BindableLayout.SetItemTemplate(brochuresLayout, new DataTemplate(new BrochureItemTemplate(this).LoadDataTemplate));
 
 			brochuresScroll.Content = brochuresLayout;
 			contentGrid.Children.Add(brochuresScroll);
