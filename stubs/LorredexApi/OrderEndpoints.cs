@@ -46,9 +46,16 @@ namespace LorredexApi
                 return true;
             });
 
+            // My orders looks every unpaid order up here: a postage order answers as one booked direct.
             app.On("POST", "/api/SendReceiveOrder/m_getorder", Auth.Required, c =>
             {
-                var sr = OwnSr(c, c.Input<OrderGetInput>()?.OrderReference);
+                var reference = c.Input<OrderGetInput>()?.OrderReference;
+                var sr = OwnSr(c, reference);
+                if (sr == null && OwnBp(c, new BuyPostageGetInput(reference)) is BpOrder bp)
+                {
+                    var paid = c.Store.Payable(5, bp.Order.OrderReference);
+                    return new ExistingSendReceiveOrder { OrderReference = bp.Order.OrderReference, ServiceTypeId = 5, IsDirectBooking = true, IsPaid = paid.IsPaid, AttemptedPaymentYN = paid.Attempted, TotalCost = paid.Amount, Barcode = bp.Order.Barcode };
+                }
                 if (sr == null) return Api.NotFound();
                 var p = c.Store.Payable(6, sr.Order.OrderReference);
                 sr.Order.IsPaid = p.IsPaid;

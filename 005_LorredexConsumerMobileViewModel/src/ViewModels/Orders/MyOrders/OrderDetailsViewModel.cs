@@ -670,6 +670,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             }
 
             OrderTotal = order.TotalCost;
+            // An unpaid order opened without the amount owed (as from My orders) asks for its total.
+            if (!IsPaid && AmountToPay == 0)
+                AmountToPay = order.TotalCost ?? 0;
 
             // Command to download copy of receipt
             DownloadCommand = new Command(async () =>
@@ -841,6 +844,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             // The total is the sum of the lines' net amounts; for example, lines of 200 and 350
             // give 550. Sum runs on OrderDetail directly, not behind the null check above.
             OrderTotal = order.OrderDetail.Sum(item => item.NetAmount);
+            if (!IsPaid && AmountToPay == 0)
+                AmountToPay = OrderTotal.Value;
 
             // Command to download copy of receipt
             DownloadCommand = new Command(async () =>
