@@ -108,7 +108,8 @@ namespace LorredexApi
                     .OrderByDescending(p => p.Created)
                     .Select(p => new PaymentAndReceiptItem
                     {
-                        ServiceTypeId = (Lorredex.Consumer.Mobile.Model.Enum.ServiceType)p.ServiceTypeId,
+                        // The app opens a send & receive receipt under the domestic consignment type.
+                        ServiceTypeId = (Lorredex.Consumer.Mobile.Model.Enum.ServiceType)(p.ServiceTypeId == 6 ? 11 : p.ServiceTypeId),
                         LorredexId = p.Reference,
                         InvoiceNo = p.ServiceTypeId == 3 ? c.Store.Customs.First(x => x.CCSId.ToString() == p.Reference).WisePONumber : p.Reference,
                         InvoiceDate = p.Created.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture),
