@@ -213,9 +213,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
             // valid Base64, or Convert.FromBase64String throws.
             if (!string.IsNullOrEmpty(result))
             {
-                // The file name comes from the account title, so two accounts with the same title
-                // write to the same file.
-                var filename = SelectedAccount.Title + ".pdf";
+                // The file name comes from the account title, less what can't stand in a file name
+                // (the "/" of "P/F").
+                var filename = string.Join("_", SelectedAccount.Title.Split(System.IO.Path.GetInvalidFileNameChars())) + ".pdf";
                 var uri = MainViewModel.StorageHelper.SaveFile(Convert.FromBase64String(result), filename);
                 await MainViewModel.Navigation.NavigateTo(FileViewerHelper.OpenFile(SelectedAccount.Title, uri, true));
             }

@@ -194,9 +194,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
 
             ClearSearchCommand = new Command(() =>
             {
-                // The list is reset to every address before the key is cleared. This ignores
-                // ShowOnlyFavourites, so favourites-only mode can show non-favourites after a
-                // clear.
+                // The favourites filter is switched off and the list reset to every address before
+                // the key is cleared.
+                ShowOnlyFavourites = false;
                 Addresses = new ObservableCollection<AddressVM>(_addresses);
                 AddressSearchKey = string.Empty;
             });
@@ -308,7 +308,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
             }
 
             if (countryName.ToLower().Contains(searchKey)) return true;
-            if (address.ContactNumber.ToLower().Contains(searchKey)) return true;
+            if (address.ContactNumber?.ToLower().Contains(searchKey) == true) return true;
 
             return false;
         }
