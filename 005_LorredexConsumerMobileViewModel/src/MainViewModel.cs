@@ -896,7 +896,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel
         /// The count is kept both in memory and in storage, so Initialise restores it on the next
         /// launch.
         /// </summary>
-        internal async void ResetNotificationCount(int count = 0)
+        public async void ResetNotificationCount(int count = 0)
         {
             UnreadNotificationCount = count;
             await StorageHelper.SetSecureValue("unreadNotifications", count.ToString());

@@ -317,8 +317,13 @@ namespace LorredexApi
                 }
             }
             if (p.ServiceTypeId == 3 && Customs.FirstOrDefault(c => c.CCSId.ToString() == p.Reference) is SeedCustoms ccs)
+            {
+                // A paid declaration's notice is a customs notice, which opens the declaration.
                 user ??= FindUser(ccs.ReceiverEmail, false) ?? FindUser(ccs.ReceiverEmail, true);
-            if (user != null)
+                if (user != null)
+                    Notify(user, new Notification { NotificationTypeId = 2, Title = ccs.SenderName, Reference = ccs.WisePONumber, CCSId = ccs.CCSId, ServiceTypeId = 3, IsPaid = true });
+            }
+            else if (user != null)
                 Notify(user, new Notification { NotificationTypeId = 3, Title = p.Title, Reference = p.Reference, ServiceTypeId = p.ServiceTypeId, IsPaid = true });
         }
 

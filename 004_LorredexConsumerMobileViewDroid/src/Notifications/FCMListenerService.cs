@@ -14,6 +14,7 @@ using Lorredex.Consumer.Mobile.View.Droid.Implementations;
 using Lorredex.Consumer.Mobile.View.Helpers;
 using Lorredex.Consumer.Mobile.ViewModel;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
+using Xamarin.Essentials;
 
 namespace Lorredex.Consumer.Mobile.View.Droid.Notifications
 {
@@ -100,6 +101,14 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Notifications
 
             var manager = AndroidNotificationManager.Instance ?? new AndroidNotificationManager();
             manager.Show(message.GetNotification()?.Title ?? title, message.GetNotification()?.Body ?? body, message.Data);
+
+            // The unread count rises by one: stored where MainViewModel reads it at start, and shown
+            // in the header at once when the app is loaded.
+            int.TryParse(SecureStorage.GetAsync("unreadNotifications").Result, out var unread);
+            if (MainViewModel.Instance != null)
+                MainThread.BeginInvokeOnMainThread(() => MainViewModel.Instance.ResetNotificationCount(unread + 1));
+            else
+                SecureStorage.SetAsync("unreadNotifications", (unread + 1).ToString()).Wait();
         }
     }
 }

@@ -97,9 +97,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
             // Opening straight on notifications means the back action goes to the My menu.
             ShouldReturnToMyLorredexMenu = !isActivityOpenFirst;
 
-            // Opening on notifications marks them read by storing the unread count as "0".
+            // Opening on notifications clears the unread count, shown and stored.
             if (!isMyActivity)
-                resetNotificationCount();
+                MainViewModel.Instance.ResetNotificationCount();
 
             ToggleCommand = new Command<bool>(state =>
             {
@@ -112,11 +112,6 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
                 // Raised a second time; the setter has already raised it when the value changed.
                 OnPropertyChanged(nameof(IsMyActivity));
             });
-        }
-
-        async void resetNotificationCount()
-        {
-            await MainViewModel.StorageHelper.SetSecureValue("unreadNotifications", "0");
         }
 
         public override void HandleLocaleChange()
