@@ -251,11 +251,17 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartLoggedIn("anna@example.fo");
             await MarkPaid(app, 3, "501");
+            var reference = await PaidOrder(app, "anna@example.fo");
 
             var list = app.Run("tap Payments & receipts");
             Assert.Contains("# PaymentsReceiptsPage", list);
             Assert.Contains("[PO-2026-0501 | Kr. 187.50 | 501 | 12/01/2026]", list);
             Assert.Contains("PO-2026-0502", list);
+
+            // A paid send & receive order opens its receipt too.
+            Assert.Contains("# PDFViewerPage", app.Run("tap " + reference));
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Receipt_" + reference + ".pdf")));
+            app.Run("back");
 
             app.Run("type Invoice number or reference 0501");
             var found = app.Run("tap Leita");
@@ -272,9 +278,6 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task J22_TheAccountStatementOfLastMonthOpensAsAPdf()
         {
             using var app = await StartLoggedIn("jonas@handil.fo", business: true);
-            // The statement is saved under the account's name, and a name holding a slash (as
-            // "Handil P/F" does) names no file; the app is left as it is and the account renamed.
-            StoreOf(app).Users.Single(u => u.Person.Email == "jonas@handil.fo").Company.CompanyName = "Handil";
 
             var page = app.Run("tap Account statement");
             Assert.Contains("# AccountStatementPage", page);
@@ -282,8 +285,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains(lastMonth.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), page);
 
             Assert.Contains("# PDFViewerPage", app.Run("tap Download"));
-            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Handil.pdf"));
-            Assert.Contains("Account K1001, Handil", pdf);
+            // Saved under the account's name, less the "/" no file name can hold.
+            var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Handil P_F.pdf"));
+            Assert.Contains("Account K1001, Handil P/F", pdf);
             Assert.Contains("Period " + lastMonth.ToString("yyyy-MM-dd"), pdf);
         }
     
@@ -374,14 +378,32 @@ namespace Lorredex.Consumer.Mobile.Tests
             using var app = await StartLoggedIn("jonas@handil.fo", business: true);
             var reference = await UnpaidOrder(app, "jonas@handil.fo", true);
             app.Run("tap My orders");
-            Assert.Contains("[Pay]", app.Run("tap View"));
+            var detail = app.Run("tap View");
+            Assert.Contains("kr. 60.00\n[Pay]", detail);
 
-            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=6&orderId=" + reference, app.Run("tap Pay"));
+            // The payment asks for the order's total.
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=6&orderId=" + reference + "&amount=60", app.Run("tap Pay"));
             await MarkPaid(app, 6, reference);
             var confirmation = app.WaitFor("# SendReceivePaymentConfirmationPage");
             Assert.Contains("Lorredex ID: " + reference, confirmation);
             Assert.Contains("[Print label]", confirmation);
             Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
+        }
+
+        [Fact]
+        public async Task AnUnpaidPostageOrderOpensFromMyOrders()
+        {
+            using var app = await StartLoggedIn("anna@example.fo");
+            foreach (var command in new[] { "tap Frímerki", "tap Føroyar", "tap Weight #2", "tap 51-100g", "tap M", "tap Continue", "tap Continue", "back" })
+                app.Run(command);
+            var reference = Assert.Single(StoreOf(app).BpOrders).Order.OrderReference;
+            app.Run("tap h_profile.svg");
+            app.Run("tap My orders");
+
+            var detail = app.Run("tap View");
+            Assert.Contains("# OrderDetailPage", detail);
+            Assert.Contains(reference, detail);
+            Assert.Contains("kr. 24.00\n[Pay]", detail);
         }
     }
 }
