@@ -23,7 +23,7 @@ using Xamarin.Forms.Platform.Android;
 
 namespace Lorredex.Consumer.Mobile.View.Droid
 {
-    // SingleTop: a notification tap or an app action reaches the running activity through OnNewIntent.
+    // SingleTop: a notification tap, an app action or a link reaches the running activity through OnNewIntent.
     [Activity(Label = "@string/app_name", Icon = "@mipmap/icon", Theme = "@style/MainTheme", MainLauncher = true, Exported = true, LaunchMode = LaunchMode.SingleTop,
         ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
     [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataScheme = "postaappin",
@@ -50,14 +50,19 @@ namespace Lorredex.Consumer.Mobile.View.Droid
             CryptoObjectHelper = new CryptoObjectHelper();
             FCMListenerService.ConfigureFirebase();
             LoadApplication(new App());
+            HandleAppLink();
+        }
 
+        // A postaappin://urldata?... link hands its query to the app, at the start and through OnNewIntent.
+        private void HandleAppLink()
+        {
             if (Intent?.Data?.QueryParameterNames?.Any() == true)
             {
                 var paramDictionary = new Dictionary<string, string>();
                 foreach (var key in Intent.Data.QueryParameterNames)
                 {
                     // Dictionary.Add throws on a repeated key, so a link that repeats a query
-                    // parameter name stops OnCreate here.
+                    // parameter name stops OnCreate or OnNewIntent here.
                     paramDictionary.Add(key, Intent.Data.GetQueryParameter(key));
                 }
 
@@ -103,6 +108,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid
             // than the one that first created the activity.
             Intent = intent;
             Xamarin.Essentials.Platform.OnNewIntent(intent);
+            HandleAppLink();
             CreateNotificationFromIntent(intent);
         }
 

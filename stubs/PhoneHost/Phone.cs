@@ -190,8 +190,14 @@ namespace PhoneHost
                     return ui.Invoke(() => Answer(rest));
                 case "web":
                     return ui.Invoke(() => Web(rest));
+                case "tick":
+                    return ui.Invoke(() => Tick(rest));
+                case "scroll":
+                    return ui.Invoke(() => Scroll(rest));
                 case "scan":
                     return Scan(rest);
+                case "measure":
+                    return ui.Invoke(() => Measure(rest));
                 case "file":
                     if (!File.Exists(rest))
                         return "no file " + rest;
@@ -210,7 +216,7 @@ namespace PhoneHost
                         return (string)null;
                     });
                 default:
-                    return "unknown command: " + line + " (tap, type, pick, answer, web, scan, file, back, link, action, show, quit)";
+                    return "unknown command: " + line + " (tap, type, pick, answer, web, tick, scroll, scan, measure, file, back, link, action, show, quit)";
             }
         }
 
@@ -710,6 +716,42 @@ namespace PhoneHost
             return Navigate(web, url) ? null : "the app stopped the navigation to " + url;
         }
 
+        // A check box with no text or name of its own, by its place among the check boxes shown (1 is the first).
+        private string Tick(string number)
+        {
+            if (DialogOpen() is string open)
+                return open;
+            var boxes = ShownNodes().Select(n => n.Element).OfType<CheckBox>().ToList();
+            if (!int.TryParse(number, out var index) || index < 1 || index > boxes.Count)
+                return "no check box " + number + " on screen (it shows " + boxes.Count + ")";
+            if (!boxes[index - 1].IsEnabled)
+                return "check box " + number + " is disabled";
+            ((IElementController)boxes[index - 1]).SetValueFromRenderer(CheckBox.IsCheckedProperty, !boxes[index - 1].IsChecked);
+            return null;
+        }
+
+        // The finger takes the scroll view that shows TEXT to its end, and the renderer reports the position.
+        private string Scroll(string text)
+        {
+            if (DialogOpen() is string open)
+                return open;
+            var node = Find(ShownNodes(), text);
+            if (node == null)
+                return "nothing on screen shows \"" + text + "\"";
+            var element = node.SpanLabel ?? node.Element as Element ?? (node.Element as ItemTap)?.Owner;
+            while (element != null && !(element is ScrollView))
+                element = element.Parent;
+            if (!(element is ScrollView scroll))
+                return "\"" + text + "\" is in no scroll view";
+            var x = scroll.Orientation == ScrollOrientation.Vertical ? scroll.ScrollX : Math.Max(0, scroll.ContentSize.Width - scroll.Width);
+            var y = scroll.Orientation == ScrollOrientation.Horizontal ? scroll.ScrollY : Math.Max(0, scroll.ContentSize.Height - scroll.Height);
+            // At its end already, the finger pulls it back a step first, so that it moves.
+            if (scroll.ScrollX == x && scroll.ScrollY == y)
+                ((IScrollViewController)scroll).SetScrolledPosition(Math.Max(0, x - 1), Math.Max(0, y - 1));
+            ((IScrollViewController)scroll).SetScrolledPosition(x, y);
+            return null;
+        }
+
         private string Scan(string text)
         {
             var scanner = ui.Invoke(() => dialogs.Count > 0 ? null : ShownNodes().Select(n => n.Element).OfType<ZXing.Net.Mobile.Forms.ZXingScannerView>().FirstOrDefault());
@@ -719,6 +761,26 @@ namespace PhoneHost
                 return "the scanner is not scanning";
             // The camera reports a reading from its own thread.
             Task.Run(() => scanner.RaiseScanResult(new ZXing.Result(text, null, null, ZXing.BarcodeFormat.QR_CODE))).GetAwaiter().GetResult();
+            return null;
+        }
+
+        // As a measuring renderer does (004's ARMeasurementRenderer finishes the view): the camera reports
+        // the size on the view, WIDTH DEPTH HEIGHT as the page shows them, and the view finishes.
+        private string Measure(string size)
+        {
+            if (DialogOpen() is string open)
+                return open;
+            var view = ShownNodes().Select(n => n.Element).OfType<Lorredex.Consumer.Mobile.View.Controls.AugmentedReality.ARMeasurementView>().FirstOrDefault();
+            if (view == null)
+                return "no AR camera on screen";
+            var numbers = size.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+                .Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var value) ? value : (float?)null).ToList();
+            if (numbers.Count != 3 || numbers.Contains(null))
+                return "measure takes three numbers: WIDTH DEPTH HEIGHT";
+            view.ObjectWidth = numbers[0].Value;
+            view.ObjectDepth = numbers[1].Value;
+            view.ObjectHeight = numbers[2].Value;
+            view.Finish();
             return null;
         }
 
@@ -756,7 +818,7 @@ namespace PhoneHost
             return remark;
         }
 
-        // MainActivity.OnCreate with a postaappin://urldata?... link: the query goes to the app.
+        // MainActivity.OnNewIntent with a postaappin://urldata?... link: the query goes to the app, as at OnCreate.
         private string Link(string link)
         {
             if (!Uri.TryCreate(link, UriKind.Absolute, out var uri))

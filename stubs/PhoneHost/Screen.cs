@@ -289,6 +289,12 @@ namespace PhoneHost
                 return;
             }
 
+            if (element is Lorredex.Consumer.Mobile.View.Controls.AugmentedReality.ARMeasurementView)
+            {
+                Add(nodes, element, depth, "(AR camera)", true);
+                return;
+            }
+
             if (HasTap(element))
             {
                 WalkTappable(element, depth, nodes, name, Children(element));

@@ -8,7 +8,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Testing
     {
         public TestPage()
         {
-            // Loads the compiled XAML, which declares no content, so the page stays blank.
+            // Loads the compiled XAML: TestViewModel's values and its language and fingerprint buttons.
             InitializeComponent();
         }
     }

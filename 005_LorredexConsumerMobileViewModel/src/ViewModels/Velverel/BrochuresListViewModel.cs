@@ -262,7 +262,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                     TakeCount = takeCount,
                     FilterParameters = new FilterParameters
                     {
-                        Categories = categoryFilter?.ID?.ToString() ?? "",
+                        Categories = Equals(categoryFilter?.ID, -1) ? "" : categoryFilter?.ID?.ToString() ?? "",
                         Keyword = SearchText ?? ""
                     }
                 };

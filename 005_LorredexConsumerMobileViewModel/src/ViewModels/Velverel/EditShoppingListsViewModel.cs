@@ -155,8 +155,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
         }
 
         /// <summary>
-        /// Runs from the constructor as async void, so ShoppingLists stays null until the refresh
-        /// completes and exceptions here are not observed by the caller.
+        /// Runs from the constructor and on resume as async void, so ShoppingLists stays null until
+        /// the first refresh completes and exceptions here are not observed by the caller.
         /// </summary>
         private async void initialise()
         {
@@ -195,6 +195,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
         public override void OnResume()
         {
             onResume();
+            // Back from a list's details, where a list may have been deleted: the rows are built again.
+            initialise();
         }
 
         public override void OnStart()

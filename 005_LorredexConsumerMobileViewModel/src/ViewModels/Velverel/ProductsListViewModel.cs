@@ -102,7 +102,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                 OnPropertyChanged(nameof(CategoryFilter));
 
                 // Changing the category resets paging and reloads from the first page. Clearing
-                // the filter (null) searches across all categories.
+                // the filter (null, or the dropdown's blank item -1) searches across all categories.
                 initialise(false);
             }
         }
@@ -317,7 +317,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                 TakeCount = takeCount,
                 FilterParameters = new FilterParameters
                 {
-                    Categories = categoryFilter?.ID.ToString() ?? "",
+                    Categories = Equals(categoryFilter?.ID, -1) ? "" : categoryFilter?.ID.ToString() ?? "",
                     Keyword = SearchText ?? ""
                 }
             };

@@ -415,6 +415,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                     Price = product.Price,
                     ImageData = product.ImageData,
                     ProductId = product.ProductId,
+                    ValidUntil = product.OfferUntilDate,
                     ProductItemName = product.Name,
                     ProductName = product.Name,
                     RetailerName = product.RetailerName
@@ -607,6 +608,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
             {
                 ActiveGuestShoppingList.Items.Remove(itemToRemove);
                 OnPropertyChanged(nameof(ShoppingListCount));
+            }
+        }
+
+        internal void SetGuestItemIsBought(ShoppingListItemViewModel shoppingListItemViewModel, bool isBought)
+        {
+            // Matched as RemoveGuestItem matches; the change is saved straight away.
+            var item = ActiveGuestShoppingList.Items.FirstOrDefault((i) => i.ProductItemName == shoppingListItemViewModel.ProductItemName);
+            if (item != null)
+            {
+                item.IsBought = isBought;
+                UpdateGuestLists();
             }
         }
     }

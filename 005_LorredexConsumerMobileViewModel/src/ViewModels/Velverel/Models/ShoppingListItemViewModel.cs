@@ -6,8 +6,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
     using Lorredex.Consumer.Mobile.ViewModel.Base;
     using System.Collections.Generic;
     /// <summary>
-    /// One row of a shopping list. Removal goes to the server for signed-in users and to the local
-    /// guest store otherwise. The bought state always goes to the server.
+    /// One row of a shopping list. Removal and the bought state go to the server for signed-in
+    /// users and to the local guest store otherwise.
     /// </summary>
     public class ShoppingListItemViewModel : BaseViewModel
     {
@@ -64,7 +64,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
         private DateTime addedOn;
 
         /// <summary>
-        /// Changed only after the server accepts the new bought state. See updateBoughtState.
+        /// Changed only after the server (or, for a guest, the local store) takes the new bought
+        /// state. See updateBoughtState.
         /// </summary>
         private bool isBought;
 
@@ -361,7 +362,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
                 }
 
                 // The field is left unchanged here. The notification below therefore reports the
-                // old value until the server confirms and updateBoughtState raises it again.
+                // old value until the state is stored and updateBoughtState raises it again.
                 this.updateBoughtState(value);
                 this.OnPropertyChanged();
             }
@@ -373,7 +374,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
         /// <param name="newState">The <see cref="bool"/></param>
         private async void updateBoughtState(bool newState)
         {
-            // This request is sent whether or not the user is signed in.
+            // Guests have no server call: the state is kept in the local store, as a removal is.
+            if (!await MainViewModel.GetIsLoggedIn())
+            {
+                MainViewModel.Instance.VelverelViewModel.SetGuestItemIsBought(this, newState);
+                this.isBought = newState;
+                this.OnPropertyChanged(nameof(this.IsBought));
+                return;
+            }
             var input = new ShoppingListItemIsBought
             {
                 IsBought = newState,
