@@ -372,13 +372,16 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Empty(store.Tickets);
 
             app.Run("type " + T(app, "submit_feedback.feedback_placeholder") + " The app works well");
+            // The usage-data box has no text of its own: it is the page's only check box.
+            Assert.Contains("[x] ", app.Run("tick 1"));
+            var usage = Newtonsoft.Json.JsonConvert.SerializeObject(MainViewModel.UserActivity);
             Assert.Contains(T(app, "submit_feedback.success_body"), app.Run("tap " + T(app, "submit_feedback.submit")));
             Assert.Contains("# HomePage", app.Run("answer " + T(app, "alert.ok")));
             lock (store)
             {
                 var ticket = Assert.Single(store.Tickets);
                 Assert.Equal(("Anna", "anna@example.fo", "The app works well"), (ticket.Name, ticket.Email, ticket.Content));
-                Assert.Null(ticket.Json);
+                Assert.Equal(usage, ticket.Json);
             }
         }
 
@@ -411,7 +414,10 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartAsync();
 
-            Assert.Contains("# TestPage", app.Run("link postaappin://urldata?feature=1"));
+            var test = app.Run("link postaappin://urldata?feature=1");
+            Assert.Contains("# TestPage", test);
+            Assert.Contains("TestKey: TestValue", test);
+            Assert.Contains("[Language: en]", app.Run("tap Language: fo"));
             app.Run("back");
             Assert.Contains("# UserActivityTest", app.Run("link postaappin://urldata?feature=2"));
             app.Run("tap Test");

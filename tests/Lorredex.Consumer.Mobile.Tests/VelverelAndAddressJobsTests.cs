@@ -94,8 +94,14 @@ namespace Lorredex.Consumer.Mobile.Tests
             using var app = await AppFixture.StartAsync();
             app.Run("answer Agree");
 
-            // A brochure without a link opens in the app's PDF viewer, its products under it.
+            // A category narrows the brochures; the dropdown's blank item (shown as [tap]) takes the filter off.
             Assert.Contains("Bónus", app.Run("tap Tilboð"));
+            app.Run("tap View all categories");
+            Assert.DoesNotContain("Bónus", app.Run("tap Household"));
+            app.Run("tap Household");
+            Assert.Contains("Bónus", app.Run("tap tap"));
+
+            // A brochure without a link opens in the app's PDF viewer, its products under it.
             Assert.Contains("Brochure_1.pdf", app.Run("tap Bónus"));
             Assert.Contains("Milk 1 l", app.Run("tap View products"));
 
@@ -105,6 +111,11 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# ViewBrochurePage", app.Run("tap Save"));
             Assert.Contains("(1)", app.Run("tap +"));
             Assert.Contains("Milk 1 l", File.ReadAllText(Path.Combine(app.DataFolder, "guestLists.txt")));
+            // On the guest's list the product keeps its offer date, and a tick is kept on the phone.
+            Assert.Contains($"Offer until {new System.DateTime(2030, 12, 31):d}", app.Run("tap (1)"));
+            Assert.Contains("[x] BoughtCheckBox", app.Run("tap BoughtCheckBox"));
+            Assert.Contains("\"IsBought\":true", File.ReadAllText(Path.Combine(app.DataFolder, "guestLists.txt")));
+            app.Run("back");
 
             // At login (here from Home) the guest's lists become the user's own.
             app.Run("back");
@@ -124,8 +135,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("(2)", app.Run("tap +"));
             Assert.Equal(new int?[] { 101, 102 }, list.Items.Select(i => i.ProductId));
 
-            // The list: a product ticked, an item of the user's own added, shared, one removed.
-            var details = app.Run("tap (2)");
+            // The list, opened from Edit lists: a product ticked, an item of the user's own added, shared, one removed.
+            app.Run("tap Edit lists");
+            var details = app.Run("tap Vikuinnkeyp");
             Assert.Contains("# ShoppingListDetailsPage", details);
             Assert.Contains("Rye bread", details);
             Assert.True(list.IsActive);
@@ -140,6 +152,9 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             app.Run("tap Delete list");
             Assert.Empty(ListsOf(app, "anna@example.fo"));
+            var lists = app.Run("back");
+            Assert.Contains("# EditShoppingListsPage", lists);
+            Assert.DoesNotContain("Vikuinnkeyp", lists);
         }
 
         [Fact]
