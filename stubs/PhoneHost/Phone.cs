@@ -190,8 +190,6 @@ namespace PhoneHost
                     return ui.Invoke(() => Answer(rest));
                 case "web":
                     return ui.Invoke(() => Web(rest));
-                case "tick":
-                    return ui.Invoke(() => Tick(rest));
                 case "scroll":
                     return ui.Invoke(() => Scroll(rest));
                 case "scan":
@@ -216,7 +214,7 @@ namespace PhoneHost
                         return (string)null;
                     });
                 default:
-                    return "unknown command: " + line + " (tap, type, pick, answer, web, tick, scroll, scan, measure, file, back, link, action, show, quit)";
+                    return "unknown command: " + line + " (tap, type, pick, answer, web, scroll, scan, measure, file, back, link, action, show, quit)";
             }
         }
 
@@ -714,20 +712,6 @@ namespace PhoneHost
             if (web == null)
                 return "no web view on screen";
             return Navigate(web, url) ? null : "the app stopped the navigation to " + url;
-        }
-
-        // A check box with no text or name of its own, by its place among the check boxes shown (1 is the first).
-        private string Tick(string number)
-        {
-            if (DialogOpen() is string open)
-                return open;
-            var boxes = ShownNodes().Select(n => n.Element).OfType<CheckBox>().ToList();
-            if (!int.TryParse(number, out var index) || index < 1 || index > boxes.Count)
-                return "no check box " + number + " on screen (it shows " + boxes.Count + ")";
-            if (!boxes[index - 1].IsEnabled)
-                return "check box " + number + " is disabled";
-            ((IElementController)boxes[index - 1]).SetValueFromRenderer(CheckBox.IsCheckedProperty, !boxes[index - 1].IsChecked);
-            return null;
         }
 
         // The finger takes the scroll view that shows TEXT to its end, and the renderer reports the position.

@@ -390,8 +390,8 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Empty(store.Tickets);
 
             app.Run("type " + T(app, "submit_feedback.feedback_placeholder") + " The app works well");
-            // The usage-data box has no text of its own: it is the page's only check box.
-            Assert.Contains("[x] ", app.Run("tick 1"));
+            // The usage-data box has no text of its own: the host names it by its kind.
+            Assert.Contains("[x] checkbox", app.Run("tap checkbox"));
             var usage = Newtonsoft.Json.JsonConvert.SerializeObject(MainViewModel.UserActivity);
             Assert.Contains(T(app, "submit_feedback.success_body"), app.Run("tap " + T(app, "submit_feedback.submit")));
             Assert.Contains("# HomePage", app.Run("answer " + T(app, "alert.ok")));
