@@ -90,7 +90,7 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Style
                 Xamarin.Forms.Frame frame;
                 Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo((object)(frame = new Xamarin.Forms.Frame()),
                 new global::System.Uri("Resources\\Style\\ControlStyles.xaml;assembly=Lorredex.Consumer.Mobile.View", global::System.UriKind.RelativeOrAbsolute), 185, 10);
-                var nameScope = new global::Xamarin.Forms.Internals.NameScope();
+                global::Xamarin.Forms.Internals.INameScope nameScope = new global::Xamarin.Forms.Internals.NameScope();
                 // The names "border" and "check" belong to this frame's scope. The setters below
                 // find their targets through these names, so the names must stay in step with each
                 // TargetName.
@@ -190,7 +190,7 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Style
                 objarr[2] = layoutGrid;
                 objarr[3] = frame;
                 var nsvtarg = new global::Xamarin.Forms.Xaml.Internals.SimpleValueTargetProvider(objarr, global::Xamarin.Forms.Shapes.Shape.FillProperty, nameScope);
-                global::System.IServiceProvider nsprov = nsvtarg;
+                global::Xamarin.Forms.Xaml.IReferenceProvider nsprov = nsvtarg;
                 service1.Add(xvtarg, nsvtarg);
                 service.Add(typeof(global::Xamarin.Forms.Xaml.IReferenceProvider), nsprov);
                 var service2 = service;

@@ -12,6 +12,11 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Style
 			// Without this call the dictionary holds none of its XAML styles.
 			InitializeComponent();
 
+			// Radio buttons: the ring with a dot that shows when checked, one copy a button from dy.
+			Add(new Xamarin.Forms.Style(typeof(RadioButton))
+			{
+				Setters = { new Setter { Property = RadioButton.ControlTemplateProperty, Value = new ControlTemplate(() => new dy { root = this, parentValues = new object[] { this } }.LoadDataTemplate()) } }
+			});
 		}
 
 	}

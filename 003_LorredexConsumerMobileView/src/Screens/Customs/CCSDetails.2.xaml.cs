@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.Customs
 {
-    [XamlCompilationAttribute(XamlCompilationOptions.Compile)]
     [XamlFilePathAttribute("Screens\\Customs\\CCSDetails.xaml")]
     public partial class CCSDetails : global::Xamarin.Forms.ContentView {
 
@@ -86,7 +85,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Customs
 {
     public partial class CCSDetails : global::Xamarin.Forms.ContentView {
         
-        private void __InitComponentRuntime() {
+        private void InitializeComponent() {
             global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::Lorredex.Consumer.Mobile.View.Screens.Customs.CCSDetails));
         }
     }

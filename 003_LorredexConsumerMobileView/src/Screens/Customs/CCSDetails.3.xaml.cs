@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.Customs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CCSDetails : ContentView
     {
         private object CreateCustomsLineTemplate()

@@ -10,6 +10,8 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Customs
         {
             // Builds the XAML layout; named elements stay null until this runs.
             InitializeComponent();
+            BindableLayout.SetItemTemplate(this.FindByName<StackLayout>("InvoiceLinesLayout"), CreateDetailLineTemplate());
+            BindableLayout.SetItemTemplate(this.FindByName<StackLayout>("TariffsLayout"), new DataTemplate(CreateCustomsLineTemplate));
         }
     }
 }

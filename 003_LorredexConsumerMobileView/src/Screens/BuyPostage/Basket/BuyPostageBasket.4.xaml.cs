@@ -1,36 +1,12 @@
 using System;
 using Lorredex.Consumer.Mobile.View.Controls.Form;
-using Lorredex.Consumer.Mobile.ViewModel.Screens.BuyPostage.Basket;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Basket
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BuyPostageBasket : ContentView
     {
-        public BuyPostageBasket()
-        {
-            InitializeComponent();
-            // The view creates its own view model, which OnParentSet later casts back from
-            // BindingContext.
-            BindingContext = new BuyPostageBasketViewModel();
-        }
-
-        /// <summary>
-        /// The basket is initialised each time this view is attached to a parent, including a
-        /// re-attach. Detaching sets Parent to null and skips the call.
-        /// </summary>
-        protected override void OnParentSet()
-        {
-            base.OnParentSet();
-
-            if (Parent != null)
-            {
-                ((BuyPostageBasketViewModel)BindingContext).InitializeCommand.Execute(null);
-            }
-        }
-
         /// <summary>
         /// Builds one basket item. Every binding here resolves against that item's own data, except
         /// Locale, which must also exist on the item for the translated captions.

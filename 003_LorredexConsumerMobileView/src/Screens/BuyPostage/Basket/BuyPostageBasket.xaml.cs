@@ -10,6 +10,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Basket
         {
             // Builds the compiled XAML layout; named elements stay null until then.
             InitializeComponent();
+            BindableLayout.SetItemTemplate(ItemsLayout, new DataTemplate(LoadItemTemplate));
         }
     }
 }

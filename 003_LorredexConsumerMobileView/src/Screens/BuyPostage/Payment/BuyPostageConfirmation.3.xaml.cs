@@ -8,6 +8,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Payment
 	{
 		private sealed partial class dh
 		{
+			internal object[] parentValues;
+			internal BuyPostageConfirmation root;
+
 			internal object LoadDataTemplate()
 			{
 				// On tablets the card is centered at a fixed width of 280; on phones a width of -1
@@ -134,10 +137,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Payment
 				{
 					foreach (var parent in parentValues)
 					{
-						// Parents whose resources have not been created yet are skipped, so that
-						// reading Resources does not create an empty dictionary just for this
-						// lookup.
-						if (parent is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var resource))
+						// Only elements hold resources; reading Resources gives an element that has
+						// none an empty dictionary.
+						if (parent is VisualElement element && element.Resources.TryGetValue(key, out var resource))
 							return resource;
 					}
 				}
