@@ -147,11 +147,15 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Please enter a valid e-mail address.", screen);
             screen = Do(app, "answer OK", "type Email gestur@example.fo", "tap Continue");
             Assert.Contains("Total 24.00 DKK", screen);
+            // Each basket line shows its item, and the reference typed on it goes with the order.
+            Assert.Contains("Item 1\nFrom / to\nFøroyar", screen);
+            app.Run("type entry Gift-A");
 
             screen = app.Run("tap Continue");
             var order = Assert.Single(StoreOf(app).BpOrders);
             var reference = order.Order.OrderReference;
             Assert.Null(order.UserId);
+            Assert.Equal("Gift-A", Assert.Single(order.Order.OrderDetail).CustomerReference);
             Assert.Contains("/payment/page?serviceType=5&orderId=" + reference, screen);
             var payable = StoreOf(app).Payable(5, reference);
             Assert.False(payable.IsPaid);
