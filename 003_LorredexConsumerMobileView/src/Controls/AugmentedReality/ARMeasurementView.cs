@@ -38,12 +38,13 @@ namespace Lorredex.Consumer.Mobile.View.Controls.AugmentedReality
         public ICommand PreviewCommand { get; set; }
 
         /// <summary>
-        /// Nothing measured (all sizes zero) finishes with null.
+        /// Nothing measured (all sizes zero) finishes with null; else the size shown in centimetres
+        /// goes out in metres, X the width, Y the height and Z the depth (the parcel's length).
         /// </summary>
         public void Finish()
         {
             Vector3? size = ObjectWidth > 0 || ObjectDepth > 0 || ObjectHeight > 0
-                ? new Vector3(ObjectWidth, ObjectDepth, ObjectHeight)
+                ? new Vector3(ObjectWidth, ObjectHeight, ObjectDepth) / 100
                 : (Vector3?)null;
             FinishCommand?.Execute(size);
         }

@@ -38,12 +38,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
                 // measurement changes nothing.
                 if (measure != null)
                 {
-                    // Each axis is rounded to a whole number before scaling, so a reading of 0.42
-                    // becomes 0 and then 0, and 1.6 becomes 2 and then 200. Z maps to length, X to
-                    // width and Y to height.
-                    Length = Convert.ToInt32(measure.Value.Z) * 100;
-                    Width = Convert.ToInt32(measure.Value.X) * 100;
-                    Height = Convert.ToInt32(measure.Value.Y) * 100;
+                    // The reading is in metres, scaled to whole centimetres, so 0.42 becomes 42. Z maps
+                    // to length, X to width and Y to height.
+                    Length = Convert.ToInt32(measure.Value.Z * 100);
+                    Width = Convert.ToInt32(measure.Value.X * 100);
+                    Height = Convert.ToInt32(measure.Value.Y * 100);
                 }
             });
         }
@@ -195,12 +194,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
             if (IsUnknownDimensions)
                 return Volume;
 
-            // Dimensions are divided by 1000 per axis, so 500 × 400 × 300 gives 0.5 × 0.4 × 0.3 =
-            // 0.06. Any null dimension makes the result null.
-            var lengthInM = (decimal?)Length / 1000;
-            var widthInM = (decimal?)Width / 1000;
+            // Dimensions are centimetres, divided by 100 per axis, so 50 × 40 × 30 gives
+            // 0.5 × 0.4 × 0.3 = 0.06. Any null dimension makes the result null.
+            var lengthInM = (decimal?)Length / 100;
+            var widthInM = (decimal?)Width / 100;
             var volumeInM = lengthInM * widthInM;
-            var heightInM = (decimal?)Height / 1000;
+            var heightInM = (decimal?)Height / 100;
 
             return volumeInM * heightInM;
         }
