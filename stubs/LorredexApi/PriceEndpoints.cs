@@ -73,7 +73,8 @@ namespace LorredexApi
         /// <summary>
         /// Send &amp; receive options: transport types with a priced group for the foreign country
         /// (the destination when sending from the Faroe Islands, else the origin), allowed for the
-        /// caller's role, whose parcel ranges take the weight and volume. Each carries only that group.
+        /// caller's role, whose parcel ranges take the weight and volume; for a letter size
+        /// (LetterSizeTransportTypeId) that size alone. Each carries only that group.
         /// </summary>
         public static List<TransportType> ServiceOptions(Store store, FindServiceOptionDetails d, UserRec user)
         {
@@ -83,7 +84,8 @@ namespace LorredexApi
             bool business = user?.IsBusiness ?? string.Equals(d.Role, "business", StringComparison.OrdinalIgnoreCase);
             var result = new List<TransportType>();
             if (group == null) return result;
-            foreach (var t in store.Data.Prices.TransportTypes)
+            var letterSize = d.LetterSizeTransportTypeId == null ? (int?)null : Convert.ToInt32(d.LetterSizeTransportTypeId);
+            foreach (var t in letterSize == null ? store.Data.Prices.TransportTypes : store.Data.Prices.LetterSizes.Where(l => l.Key == letterSize))
             {
                 if (domestic && !t.AllowedForDomestic) continue;
                 if (d.ProductType != 0 && (int)t.ProductTypeId != (int)d.ProductType) continue;
