@@ -107,7 +107,7 @@ namespace LorredexApi
                 if (sr == null && bp == null || items == null || items.Count == 0) return Api.NotFound();
                 string barcode = sr?.Order.Barcode ?? bp.Order.Barcode;
                 var lines = new List<string> { $"Barcode: {barcode}", sr != null ? $"Sender: {sr.Order.FromFirstName} {sr.Order.FromLastName}, {sr.Order.FromCountryCode}" : $"Sender: {bp.Order.FromFirstName} {bp.Order.FromLastName}, {bp.Order.FromCountryCode}" };
-                lines.AddRange(items.Select(i => $"{i.Quantity} x {i.Description}  {i.NetWeight.ToString(CultureInfo.InvariantCulture)}{(i.IsKg ? " kg" : " g")}  value {i.Value.ToString(CultureInfo.InvariantCulture)}  HS {i.HsTariffNo}  origin {i.CountryOfOrigin}"));
+                lines.AddRange(items.Select(i => $"{i.Quantity} x {i.Description}  {i.NetWeight.ToString(CultureInfo.InvariantCulture)} kg  value {i.Value.ToString(CultureInfo.InvariantCulture)}  HS {i.HsTariffNo}  origin {i.CountryOfOrigin}"));
                 return new DownloadOutput { FileName = $"CN22_{barcode}.pdf", Content = Convert.ToBase64String(Pdf.Make("CN22 Customs declaration", lines)) };
             });
 

@@ -169,7 +169,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
 
         internal override void Clear()
         {
-            // The basket is reset to a single item, but Total is not recalculated here.
+            // The basket is reset to a single item, and Total with it.
             Items = new ObservableCollection<BuyPostageItemViewModel>
             {
                 new BuyPostageItemViewModel
@@ -183,6 +183,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                 }
             };
             OnPropertyChanged(nameof(Quantity));
+            Total = pricePerItem * Quantity;
         }
 
         internal override void OnResume()
