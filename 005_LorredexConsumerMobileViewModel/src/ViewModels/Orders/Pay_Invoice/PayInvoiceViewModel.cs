@@ -219,13 +219,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice
                     goToPayment();
                     break;
 
-                // page with vPOS iframe page
+                // page with vPOS iframe page: the receipt's polling alone completes it
                 case 2:
-                    // On the payment page, Proceed marks the payment successful without checking
-                    // the receipt.
-                    onPaymentSuccessful();
-                    break;
-
                 // page with vPOS confirmation
                 case 3:
                     break;
