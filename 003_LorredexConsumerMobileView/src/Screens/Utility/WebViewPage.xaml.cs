@@ -27,19 +27,19 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Utility
             Console.WriteLine("Navigation Success: " + e.Url);
         }
 
-        private async void WebView_Navigating(object sender, WebNavigatingEventArgs e)
+        private void WebView_Navigating(object sender, WebNavigatingEventArgs e)
         {
             Console.WriteLine("Navigation Started: " + e.Url);
 
             // check if url contain data for filter
             if (e.Url.Contains("/Payment/WebPaymentRedirected") && e.Url.EndsWith("&responseCode=Cancel"))
             {
+                // Hidden, as the send & receive and buy postage pages hide theirs: the redirect page
+                // still loads and ends the attempt, and the payment's polling then tells the user it
+                // failed and goes back. Both conditions must hold: the URL must contain the redirect
+                // path and end exactly with the cancel response code, so other redirect outcomes
+                // keep showing.
                 WebView.IsVisible = false;
-                // Hiding the web view first keeps the cancel redirect page from showing while the
-                // back navigation runs. Both conditions must hold: the URL must contain the
-                // redirect path and end exactly with the cancel response code, so other redirect
-                // outcomes keep loading.
-                await MainViewModel.Navigation.NavigateBack();
             }
         }
 
