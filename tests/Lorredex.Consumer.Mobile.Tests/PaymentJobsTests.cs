@@ -114,6 +114,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("type Teldupostur anna@example.fo");
             var payment = app.Run("tap Continue");
             Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=8&orderId=INV-70002", payment);
+            // The payment page alone is on screen: no Clear or Continue that could skip it.
+            Assert.DoesNotContain("[Clear]", payment);
+            Assert.DoesNotContain("[Continue]", payment);
             var payable = StoreOf(app).Payable(8, "INV-70002");
             Assert.Equal("anna@example.fo", payable.Email);
             Assert.False(payable.IsPaid);
@@ -168,6 +171,13 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("back");
             app.Run("tap PO-2026-0502");
             app.WaitFor("[Pay]");
+            Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=502", app.Run("tap Pay"));
+
+            // Cancelled on the payment page: the app says so, ends the attempt and goes back; the next Pay pays.
+            await Browse(app, "/Payment/WebPaymentRedirected?serviceType=3&orderId=502&responseCode=Cancel");
+            Assert.Contains("Payment failed", app.WaitFor("# alert"));
+            Assert.Contains("[Pay]", app.Run("answer OK"));
+            Assert.False(store.Payable(3, "502").Attempted);
             Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=502", app.Run("tap Pay"));
             await MarkPaid(app, 3, "502");
             var confirmation = app.WaitFor("# CustomsPaymentConfirmationPage");

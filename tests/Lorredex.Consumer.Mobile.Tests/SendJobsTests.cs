@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -36,7 +37,12 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Skundsending\n390.00 Kr.", screen);
             Assert.Contains("Sporing", screen);
 
-            Assert.Contains("# LoginPage", app.Run("tap Order online #2"));
+            // A letter of a chosen size lists that size's letter price alone.
+            screen = Do(app, "tap Letter", "tap Select size", "tap Maxi bræv", "tap Vís prísir");
+            Assert.Contains("Maxi bræv\n95.00 Kr.", screen);
+            Assert.DoesNotContain("Pakki", screen);
+
+            Assert.Contains("# LoginPage", app.Run("tap Order online"));
         }
 
         /// <summary>
@@ -120,9 +126,12 @@ namespace Lorredex.Consumer.Mobile.Tests
                 "type Postnummar 1165", "type Town / city København", "type Phone number 12345678",
                 "type name@example.com mette@example.dk", "tap Proceed");
 
-            // Abroad the declared value is asked for too; the weight came from find prices.
-            var screen = Do(app, "type 0 #5 500", "tap Proceed", "tap Order online #2");
+            // Abroad the declared value is asked for too; the weight and size came from find prices.
+            // Sea freight goes by volume: 60 x 40 x 40 cm is 0.096 m³.
+            Assert.Contains("Skipsfrakt\n407.88 Kr.", Do(app, "type 0 #5 500", "tap Proceed"));
+            var screen = app.Run("tap Order online #2");
             Assert.Contains("3. Order details", screen);
+            Assert.DoesNotContain("[+]", screen);
 
             // Collection must be answered, and the invoice uploaded or promised for later.
             Assert.Contains("Some fields are missing or not valid.", app.Run("tap Proceed"));
@@ -134,6 +143,34 @@ namespace Lorredex.Consumer.Mobile.Tests
             var order = Assert.Single(StoreOf(app).SrOrders).Order;
             Assert.Equal("DK", order.ToCountryCode);
             Assert.Equal(500m, order.ValueOfGoods);
+        }
+
+        [Fact]
+        public async Task AParcelFromAbroadTakesItsCustomsItemsToTheOrderAndItsCN22()
+        {
+            using var app = await AppFixture.StartAsync();
+            Do(app, "answer Agree", "tap Senda", "tap Send & receive",
+                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
+                "tap New or from address book", "tap Account address #2", "type Fornavn Lars", "type Eftirnavn Berg",
+                "tap Select country", "tap Svøríki", "type Street and house number Storgatan 1", "type Postnummar 11122",
+                "type Town / city Stockholm", "type Phone number 12345678", "type name@example.com lars@example.se", "tap Proceed",
+                "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "type 0 #5 500", "tap Proceed", "tap Order online #2");
+
+            // Into the islands from abroad, the items are declared: description, quantity, net weight (2 kg
+            // from the specification), value, origin and HS number.
+            Do(app, "tap Ja", "type Describe the goods Books", "tap Gáva", "type entry Books", "type entry #2 3",
+                "type entry #4 500", "tap Country of origin", "tap Svøríki", "type entry #5 4901", "tap UploadLater",
+                "tap Proceed", "tap AgreeToTerms", "tap Proceed");
+            var order = Assert.Single(StoreOf(app).SrOrders).Order;
+            var item = Assert.Single(order.CustomsItemTypes);
+            Assert.Equal(("Books", 3, 2m, 500m, "SE", "4901"), (item.Description, item.Quantity, item.NetWeight, item.Value, item.CountryOfOrigin, item.HsTariffNo));
+
+            using (var http = new HttpClient())
+                (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + order.OrderReference + "/paid", null)).EnsureSuccessStatusCode();
+            app.WaitFor("[Download CN22]");
+            Assert.Contains("# PDFViewerPage", app.Run("tap Download CN22"));
+            var cn22 = File.ReadAllText(Directory.GetFiles(Path.Combine(app.DataFolder, "Download"), "CN22_*.pdf").Single());
+            Assert.Contains("3 x Books  2.0 kg  value 500.0  HS 4901  origin SE", cn22);
         }
 
         [Fact]

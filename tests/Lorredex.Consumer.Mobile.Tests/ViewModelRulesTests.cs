@@ -5,6 +5,7 @@ using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders;
+using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.PaymentsReceipts;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration;
@@ -66,6 +67,17 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.False(ValidationHelper.ValidateEmail("anna@example.com."));
             Assert.False(ValidationHelper.ValidateEmail("Anna <anna@example.com>"));
             Assert.False(ValidationHelper.ValidateEmail("anna"));
+        }
+
+        // Only the receipt's polling completes a payment: Proceed on the payment step leaves it there.
+        [Fact]
+        public void ProceedOnThePaymentStepDoesNotCompleteAnInvoicePayment()
+        {
+            var payInvoice = new PayInvoiceViewModel { CurrentStep = 2 };
+
+            payInvoice.ProceedCommand.Execute(null);
+
+            Assert.Equal(2, payInvoice.CurrentStep);
         }
 
         [Fact]
