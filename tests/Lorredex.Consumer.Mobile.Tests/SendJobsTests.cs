@@ -46,19 +46,25 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         /// <summary>
-        /// Logs Anna in from the send popup and books a 2 kg domestic parcel from her account
-        /// address to a typed-in address, up to the payment page.
+        /// Logs Anna in from the send popup and fills the addresses step, from her account address to
+        /// a typed-in domestic address: the specification step shows.
+        /// </summary>
+        private static string ToSpecification(AppFixture app) => Do(app, "answer Agree", "tap Senda", "tap Send & receive",
+            "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
+            "tap Account address", "tap New or from address book #2",
+            "type Fornavn Jens", "type Eftirnavn Olsen",
+            "tap Select country", "tap Føroyar", "type Street and house number Bakkavegur 3",
+            "tap Postnummar #2", "tap 700 Klaksvík | Klaksvík",
+            "type Phone number 298222222", "type name@example.com jens@example.fo", "tap Proceed");
+
+        /// <summary>
+        /// Books a 2 kg domestic parcel from Anna's account address to a typed-in address, up to the
+        /// payment page.
         /// </summary>
         private static (string screen, string reference) BookParcel(AppFixture app)
         {
-            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
-                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
-                "tap Account address", "tap New or from address book #2",
-                "type Fornavn Jens", "type Eftirnavn Olsen",
-                "tap Select country", "tap Føroyar", "type Street and house number Bakkavegur 3",
-                "tap Postnummar #2", "tap 700 Klaksvík | Klaksvík",
-                "type Phone number 298222222", "type name@example.com jens@example.fo", "tap Proceed",
-                "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "tap Proceed",
+            ToSpecification(app);
+            var screen = Do(app, "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "tap Proceed",
                 "tap Order online #2");
             Assert.Contains("Jens Olsen\nBakkavegur 3\n700 Klaksvík, Føroyar", screen);
             Assert.Contains("Total 75.00 Kr.", screen);
@@ -72,6 +78,20 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Equal("700", order.ToPostcode);
             Assert.Contains("/payment/page?serviceType=6&orderId=" + order.OrderReference, screen);
             return (screen, order.OrderReference);
+        }
+
+        // J13: a parcel's measure button opens the AR page; the size the camera measures (width, depth, height
+        // in centimetres) comes back into the parcel's length, width and height.
+        [Fact]
+        public async Task AParcelMeasuredByTheArCameraGetsItsSizeInCentimetres()
+        {
+            using var app = await AppFixture.StartAsync();
+            Assert.Contains("2. Specification", ToSpecification(app));
+            Assert.Contains("# AugmentedRealityPage", app.Run("tap Measure"));
+
+            var screen = app.Run("measure 42.4 60 30");
+            Assert.Contains("# SendReceivePage", screen);
+            Assert.Contains("Length*\n<0: 60>\n[cm]\nWidth*\n<0: 42>\n[cm]\nHeight*\n<0: 30>", screen);
         }
 
         [Fact]

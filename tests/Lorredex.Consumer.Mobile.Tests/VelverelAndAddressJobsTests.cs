@@ -113,7 +113,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Milk 1 l", File.ReadAllText(Path.Combine(app.DataFolder, "guestLists.txt")));
             // On the guest's list the product keeps its offer date, and a tick is kept on the phone.
             Assert.Contains($"Offer until {new System.DateTime(2030, 12, 31):d}", app.Run("tap (1)"));
-            Assert.Contains("[x] BoughtCheckBox", app.Run("tap BoughtCheckBox"));
+            Assert.Contains("[x] checkbox", app.Run("tap checkbox"));
             Assert.Contains("\"IsBought\":true", File.ReadAllText(Path.Combine(app.DataFolder, "guestLists.txt")));
             app.Run("back");
 
