@@ -541,18 +541,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         /// </summary>
         internal BuyPostageOrder PopulateOrder(BuyPostageOrder order)
         {
-            order.CustomsItemTypes = CustomsItemTypesViewModel.CustomsItemTypes.Select(itemTypeVM => new CustomsItemType
-            {
-                CountryOfOrigin = itemTypeVM.CountryOfOrigin,
-                Description = itemTypeVM.Description,
-                HsTariffNo = itemTypeVM.HsTariffNo,
-                IsKg = itemTypeVM.IsKg,
-                ItemId = itemTypeVM.ItemId,
-                ItemTypeId = itemTypeVM.ItemId,
-                NetWeight = itemTypeVM.IsKg ? itemTypeVM.NetWeight.Value : itemTypeVM.NetWeight.Value / 1000,
-                Quantity = itemTypeVM.Quantity.Value,
-                Value = itemTypeVM.Value.Value
-            }).ToList();
+            order.CustomsItemTypes = CustomsItemTypesViewModel.ToCustomsItemTypes();
 
             order.CustomsShipmentTypeId = SelectedShipmentType.CustomsShipmentTypeId;
             // Copied even when the selected type is not 999, so any leftover text goes into the

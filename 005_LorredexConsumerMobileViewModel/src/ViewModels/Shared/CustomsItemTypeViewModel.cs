@@ -180,6 +180,26 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared
                 new CustomsItemTypeViewModel(1, refreshWeight, refreshValue)
             };
         }
+
+        /// <summary>
+        /// The rows as an order carries them, the net weight in kilograms. Expects the rows to have
+        /// passed IsValid: Quantity, Value and NetWeight are read with .Value.
+        /// </summary>
+        internal List<CustomsItemType> ToCustomsItemTypes()
+        {
+            return CustomsItemTypes.Select(itemTypeVM => new CustomsItemType
+            {
+                CountryOfOrigin = itemTypeVM.CountryOfOrigin,
+                Description = itemTypeVM.Description,
+                HsTariffNo = itemTypeVM.HsTariffNo,
+                IsKg = itemTypeVM.IsKg,
+                ItemId = itemTypeVM.ItemId,
+                ItemTypeId = itemTypeVM.ItemId,
+                NetWeight = itemTypeVM.IsKg ? itemTypeVM.NetWeight.Value : itemTypeVM.NetWeight.Value / 1000,
+                Quantity = itemTypeVM.Quantity.Value,
+                Value = itemTypeVM.Value.Value
+            }).ToList();
+        }
     }
 
     /// <summary>

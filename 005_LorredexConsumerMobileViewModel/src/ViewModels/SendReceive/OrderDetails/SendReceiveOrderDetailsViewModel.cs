@@ -654,19 +654,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
 
             if (ShowCustomsItemTypes)
             {
-                // As buy postage's customs step hands them on: the net weight in kilograms.
-                order.CustomsItemTypes = CustomsItemTypesViewModel.CustomsItemTypes.Select(itemTypeVM => new CustomsItemType
-                {
-                    CountryOfOrigin = itemTypeVM.CountryOfOrigin,
-                    Description = itemTypeVM.Description,
-                    HsTariffNo = itemTypeVM.HsTariffNo,
-                    IsKg = itemTypeVM.IsKg,
-                    ItemId = itemTypeVM.ItemId,
-                    ItemTypeId = itemTypeVM.ItemId,
-                    NetWeight = itemTypeVM.IsKg ? itemTypeVM.NetWeight.Value : itemTypeVM.NetWeight.Value / 1000,
-                    Quantity = itemTypeVM.Quantity.Value,
-                    Value = itemTypeVM.Value.Value
-                }).ToList();
+                // As buy postage's customs step hands them on.
+                order.CustomsItemTypes = CustomsItemTypesViewModel.ToCustomsItemTypes();
             }
 
             if (ShowUploadInvoice)
