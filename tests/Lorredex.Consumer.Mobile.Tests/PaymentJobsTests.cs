@@ -199,6 +199,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# OrderDetailPage", detail);
             Assert.Contains(reference, detail);
             Assert.Contains("700 Klaksvík", detail);
+            // The order's postage code shows on its card.
+            var code = Assert.Single(StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Codes).Code;
+            Assert.Contains(code, detail);
 
             var receipt = app.Run("tap Download receipt");
             Assert.Contains("# PDFViewerPage", receipt);
@@ -212,7 +215,6 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartLoggedIn("anna@example.fo");
             var reference = await PaidOrder(app, "anna@example.fo", toDenmark: true);
-            File.WriteAllText("/tmp/tpay-conf.txt", app.Run("show"));
             var barcode = StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Order.Barcode;
             app.Run("tap My orders");
             app.Run("tap View");

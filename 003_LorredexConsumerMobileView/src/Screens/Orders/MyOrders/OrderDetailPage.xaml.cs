@@ -7,6 +7,8 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Orders.MyOrders
         public OrderDetailPage()
         {
             InitializeComponent();
+            var postageCodeTemplate = new DataTemplate(() => new cj { parentValues = new object[] { PostageCodesLayout, this } }.LoadDataTemplate());
+            BindableLayout.SetItemTemplate(PostageCodesLayout, postageCodeTemplate);
         }
 
         private sealed partial class cj
