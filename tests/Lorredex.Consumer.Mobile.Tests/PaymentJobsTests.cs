@@ -251,7 +251,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             var detail = app.Run("tap View #2");
             Assert.Contains("# WaybillDetailPage", detail);
             Assert.Contains("Q-8812", detail);
-            Assert.Contains("Canned goods", detail);
+            Assert.Contains("2.4m³", detail);
 
             Assert.Contains("# PDFViewerPage", app.Run("tap Waybill_44101.pdf"));
             var pdf = File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Waybill_44101.pdf"));

@@ -9,6 +9,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Orders.Waybills
         public WaybillDetailPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(ShipmentLinesLayout, new DataTemplate(LoadMeasuresTemplate));
         }
 
         /// <summary>
