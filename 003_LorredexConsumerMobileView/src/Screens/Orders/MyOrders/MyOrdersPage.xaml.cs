@@ -11,6 +11,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Orders.MyOrders
         public MyOrdersPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(OrdersLayout, new DataTemplate(LoadOrderItemTemplate));
         }
 
         /// <summary>
