@@ -16,6 +16,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.FindPrices
             // Set before the layout loads, because the XAML binds to it; Key is read when tapped.
             OpenKeyCommand = new Command(() => Key.IsVisible = true);
             InitializeComponent();
+            BindableLayout.SetItemTemplate(ServiceOptionsList, CreateOptionTemplate());
 
             ShowServiceOptionsCommand = new Command(ScrollToServiceOptions);
         }
