@@ -68,6 +68,7 @@ namespace Lorredex.Consumer.Mobile.Tests
                 "tap Order online #2");
             Assert.Contains("Jens Olsen\nBakkavegur 3\n700 Klaksvík, Føroyar", screen);
             Assert.Contains("Total 75.00 Kr.", screen);
+            Assert.Contains("L30cm W20cm H10cm", screen);
 
             // The terms must be agreed to before the order is booked.
             Assert.Contains("Please accept the terms and conditions.", app.Run("tap Proceed"));

@@ -10,6 +10,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
         {
             // Builds the XAML layout; named elements stay null until this runs.
             InitializeComponent();
+            BindableLayout.SetItemTemplate(DimensionsLayout, CreateDimensionsTemplate());
         }
     }
 }
