@@ -30,6 +30,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             var screen = Do(app, "answer Agree", "tap Senda", "tap Find prices",
                 "tap Select country", "tap Føroyar", "tap Select country", "tap Danmark",
                 "tap Select weight", "tap 2.0 kg", "tap Vís prísir");
+            Assert.Contains("Frá\n[Føroyar]\nTil\n[Danmark]", screen);
 
             // Faroe Islands to Denmark (the Nordic group), 2 kg: each option's name and price from the price matrix.
             Assert.Contains("Bræv\n95.00 Kr.", screen);
@@ -170,21 +171,28 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task AParcelFromAbroadTakesItsCustomsItemsToTheOrderAndItsCN22()
         {
             using var app = await AppFixture.StartAsync();
-            Do(app, "answer Agree", "tap Senda", "tap Send & receive",
+            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
                 "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
                 "tap New or from address book", "tap Account address #2", "type Fornavn Lars", "type Eftirnavn Berg",
                 "tap Select country", "tap Svøríki", "type Street and house number Storgatan 1", "type Postnummar 11122",
-                "type Town / city Stockholm", "type Phone number 12345678", "type name@example.com lars@example.se", "tap Proceed",
-                "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "type 0 #5 500", "tap Proceed", "tap Order online #2");
+                "type Town / city Stockholm", "type Phone number 12345678", "type name@example.com lars@example.se", "tap Proceed");
+            Assert.Contains("Your reference\n<Your reference: >", screen);
+            Do(app, "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "type 0 #5 500", "tap Proceed", "tap Order online #2");
 
             // Into the islands from abroad, the items are declared: description, quantity, net weight (2 kg
-            // from the specification), value, origin and HS number.
-            Do(app, "tap Ja", "type Describe the goods Books", "tap Gáva", "type entry Books", "type entry #2 3",
-                "type entry #4 500", "tap Country of origin", "tap Svøríki", "type entry #5 4901", "tap UploadLater",
-                "tap Proceed", "tap AgreeToTerms", "tap Proceed");
+            // from the specification), value, origin and HS number, each beside its caption. A second item
+            // starts in grams; its unit is switched to kilograms.
+            screen = Do(app, "tap Ja", "type Describe the goods Books", "tap Gáva", "type Description Books", "type 0 3",
+                "type 0 #3 500", "tap Country of origin #2", "tap Svøríki", "type HS tariff number 4901",
+                "tap +", "type Description #2 Maps", "type 0 #4 2", "type 0 #5 1.5", "tap kg #2", "type 0 #6 100", "tap UploadLater");
+            Assert.Contains("Description\n<Description: Books>\nQuantity\n<0: 3>\nNet weight\n<0: 2>", screen);
+            Assert.Contains("Country of origin\n[Svøríki]\nHS tariff number\n<HS tariff number: 4901>", screen);
+            Do(app, "tap Proceed", "tap AgreeToTerms", "tap Proceed");
             var order = Assert.Single(StoreOf(app).SrOrders).Order;
-            var item = Assert.Single(order.CustomsItemTypes);
+            Assert.Equal(2, order.CustomsItemTypes.Count);
+            var item = order.CustomsItemTypes[0];
             Assert.Equal(("Books", 3, 2m, 500m, "SE", "4901"), (item.Description, item.Quantity, item.NetWeight, item.Value, item.CountryOfOrigin, item.HsTariffNo));
+            Assert.Equal(("Maps", 2, 1.5m, 100m), (order.CustomsItemTypes[1].Description, order.CustomsItemTypes[1].Quantity, order.CustomsItemTypes[1].NetWeight, order.CustomsItemTypes[1].Value));
 
             using (var http = new HttpClient())
                 (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + order.OrderReference + "/paid", null)).EnsureSuccessStatusCode();
