@@ -519,9 +519,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             if (!CustomsItemTypesViewModel.IsValid())
                 return false;
 
-            // maxWeight is compared with TotalWeight in whatever unit TotalWeight currently uses,
-            // kilograms when any line is in kilograms and grams otherwise.
-            if (TotalWeight > maxWeight)
+            // maxWeight is in grams; TotalWeight is in kilograms when any line is (IsKg).
+            if (TotalWeight * (IsKg ? 1000 : 1) > maxWeight)
                 return false;
 
             if (SelectedShipmentType == null)
