@@ -24,6 +24,7 @@ namespace PhoneHost
             .GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
         private static readonly TimeSpan quiet = TimeSpan.FromMilliseconds(300);
         private static readonly TimeSpan longest = TimeSpan.FromSeconds(30);
+        private static readonly System.Net.Http.HttpClient browser = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 
         private readonly object sync = new object();
         private readonly ConcurrentQueue<string> reports = new ConcurrentQueue<string>();
@@ -353,8 +354,8 @@ namespace PhoneHost
             return changed;
         }
 
-        // As Android's WebViewClient: Navigating (the app may cancel), then the page loads, Source
-        // follows it, and Navigated.
+        // As Android's WebViewClient: Navigating (the app may cancel), then the page loads (an http(s)
+        // page is fetched, its text and links shown), Source follows it, and Navigated.
         private bool Navigate(WebView web, string url)
         {
             loaded.AddOrUpdate(web, url);
@@ -362,9 +363,28 @@ namespace PhoneHost
             web.SendNavigating(navigating);
             if (navigating.Cancel)
                 return false;
+            var result = WebNavigationResult.Success;
+            if (Uri.TryCreate(url, UriKind.Absolute, out var address) && (address.Scheme == Uri.UriSchemeHttp || address.Scheme == Uri.UriSchemeHttps))
+            {
+                List<(string Text, string Link)> lines;
+                try
+                {
+                    using var reply = browser.GetAsync(address).GetAwaiter().GetResult();
+                    var type = reply.Content.Headers.ContentType?.MediaType;
+                    lines = type == null || type == "text/html" ? PhoneHost.Screen.WebPageLines(address, reply.Content.ReadAsStringAsync().GetAwaiter().GetResult()) : new List<(string, string)> { ("(" + type + ")", null) };
+                    if (!reply.IsSuccessStatusCode)
+                        result = WebNavigationResult.Failure;
+                }
+                catch (Exception e) when (e is System.Net.Http.HttpRequestException || e is TaskCanceledException)
+                {
+                    lines = new List<(string, string)> { ("(not loaded: " + e.Message + ")", null) };
+                    result = e is TaskCanceledException ? WebNavigationResult.Timeout : WebNavigationResult.Failure;
+                }
+                PhoneHost.Screen.WebPages.AddOrUpdate(web, Tuple.Create(url, lines));
+            }
             var source = new UrlWebViewSource { Url = url };
             ((IElementController)web).SetValueFromRenderer(WebView.SourceProperty, source);
-            web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success));
+            web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, result));
             return true;
         }
 
@@ -435,13 +455,16 @@ namespace PhoneHost
         private static bool Same(string a, string b) => a != null && b != null && string.Equals(PhoneHost.Screen.Normalise(a), PhoneHost.Screen.Normalise(b), StringComparison.OrdinalIgnoreCase);
 
         /// <summary>
-        /// The first shown element whose text is the given one, else the first whose name is; "TEXT #N"
-        /// is the N-th element that shows TEXT or is named so (a button on each item of a list).
+        /// The first shown element whose text is the given one, else the first whose name is, each
+        /// first among the preferred ones; "TEXT #N" is the N-th element that shows TEXT or is named so
+        /// (a button on each item of a list).
         /// </summary>
-        private static Node Find(IEnumerable<Node> nodes, string text, Func<Node, bool> filter = null)
+        private static Node Find(IEnumerable<Node> nodes, string text, Func<Node, bool> filter = null, Func<Node, bool> preferred = null)
         {
             var candidates = nodes.Where(n => filter == null || filter(n)).ToList();
-            var node = candidates.FirstOrDefault(n => n.Texts.Any(t => Same(t, text)))
+            var node = candidates.Where(n => preferred == null || preferred(n)).FirstOrDefault(n => n.Texts.Any(t => Same(t, text)))
+                ?? candidates.Where(n => preferred == null || preferred(n)).FirstOrDefault(n => n.Names.Any(t => Same(t, text)))
+                ?? candidates.FirstOrDefault(n => n.Texts.Any(t => Same(t, text)))
                 ?? candidates.FirstOrDefault(n => n.Names.Any(t => Same(t, text)));
             var numbered = System.Text.RegularExpressions.Regex.Match(text, @"^(.*\S)\s+#(\d+)$");
             if (node == null && numbered.Success)
@@ -460,82 +483,104 @@ namespace PhoneHost
         {
             if (DialogOpen() is string open)
                 return open;
-            var node = Find(ShownNodes(), text);
+            // A tap goes to the first match that takes taps, else to the first match.
+            var node = Find(ShownNodes(), text, preferred: n => !(TapTarget(n) is null or InputView or Picker or DatePicker or TimePicker));
             if (node == null)
                 return "nothing on screen shows \"" + text + "\"";
-            if (node.Element is Span span)
+            switch (TapTarget(node))
             {
-                foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
-                    tap.SendTapped(node.SpanLabel);
-                return null;
+                case Span span:
+                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
+                        tap.SendTapped(node.SpanLabel);
+                    return null;
+                case ToolbarItem toolbarItem:
+                    ((IMenuItemController)toolbarItem).Activate();
+                    return null;
+                case WebLink link:
+                    return Navigate(link.View, link.Url) ? null : "the app stopped the navigation to " + link.Url;
+                case View { IsEnabled: false } control when control is Button || control is ImageButton || control is CheckBox
+                    || control is RadioButton || control is Switch || PhoneHost.Screen.HasTap(control):
+                    return "\"" + text + "\" is disabled";
+                case Button button:
+                    button.SendPressed();
+                    button.SendReleased();
+                    button.SendClicked();
+                    return null;
+                case ImageButton imageButton:
+                    imageButton.SendPressed();
+                    imageButton.SendReleased();
+                    imageButton.SendClicked();
+                    return null;
+                case CheckBox checkBox:
+                    ((IElementController)checkBox).SetValueFromRenderer(CheckBox.IsCheckedProperty, !checkBox.IsChecked);
+                    return null;
+                case RadioButton radio:
+                    ((IElementController)radio).SetValueFromRenderer(RadioButton.IsCheckedProperty, true);
+                    return null;
+                case Switch toggle:
+                    ((IElementController)toggle).SetValueFromRenderer(Switch.IsToggledProperty, !toggle.IsToggled);
+                    return null;
+                case View view when PhoneHost.Screen.HasTap(view):
+                    foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                        tap.SendTapped(view);
+                    return null;
+                case ItemTap itemTap:
+                    return Select(itemTap.Owner, itemTap.Item);
+                case Cell cell when cell.Parent is ListView list:
+                    var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                    if (list.IsGroupingEnabled)
+                    {
+                        var place = cells.GetGroupAndIndexOfItem(cell.BindingContext);
+                        list.NotifyRowTapped(place.Item1, place.Item2, cell);
+                    }
+                    else
+                    {
+                        list.NotifyRowTapped(cells.GetGlobalIndexOfItem(cell.BindingContext), cell);
+                    }
+                    return null;
+                case Element child when child.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None:
+                    return Select(items, child.BindingContext);
+                case InputView _:
+                case Picker _:
+                case DatePicker _:
+                case TimePicker _:
+                    return "\"" + text + "\" takes typing or picking, not taps (type / pick)";
             }
-            if (node.Element is ToolbarItem toolbarItem)
-            {
-                ((IMenuItemController)toolbarItem).Activate();
-                return null;
-            }
+            return "\"" + text + "\" does not take taps";
+        }
+
+        // What a tap on the node lands on: its element or the nearest one around it that takes taps,
+        // typing or picking; null when none does.
+        private static object TapTarget(Node node)
+        {
+            if (node.Element is Span || node.Element is ToolbarItem || node.Element is WebLink)
+                return node.Element;
             object element = node.Element;
             // A view that lets taps through (InputTransparent) hands them to the button beneath it in its cell.
             if (element is View { InputTransparent: true } through && through.Parent is Layout<View> holder
                 && holder.Children.TakeWhile(c => c != through).LastOrDefault(c => c is Button) is Button beneath)
                 element = beneath;
-            while (element != null)
+            for (; element != null && !(element is Page); element = (element as Element)?.Parent)
             {
                 switch (element)
                 {
-                    case View { IsEnabled: false } control when control is Button || control is ImageButton || control is CheckBox
-                        || control is RadioButton || control is Switch || PhoneHost.Screen.HasTap(control):
-                        return "\"" + text + "\" is disabled";
-                    case Button button:
-                        button.SendPressed();
-                        button.SendReleased();
-                        button.SendClicked();
-                        return null;
-                    case ImageButton imageButton:
-                        imageButton.SendPressed();
-                        imageButton.SendReleased();
-                        imageButton.SendClicked();
-                        return null;
-                    case CheckBox checkBox:
-                        ((IElementController)checkBox).SetValueFromRenderer(CheckBox.IsCheckedProperty, !checkBox.IsChecked);
-                        return null;
-                    case RadioButton radio:
-                        ((IElementController)radio).SetValueFromRenderer(RadioButton.IsCheckedProperty, true);
-                        return null;
-                    case Switch toggle:
-                        ((IElementController)toggle).SetValueFromRenderer(Switch.IsToggledProperty, !toggle.IsToggled);
-                        return null;
+                    case Button _:
+                    case ImageButton _:
+                    case CheckBox _:
+                    case RadioButton _:
+                    case Switch _:
                     case View view when PhoneHost.Screen.HasTap(view):
-                        foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
-                            tap.SendTapped(view);
-                        return null;
-                    case ItemTap itemTap:
-                        return Select(itemTap.Owner, itemTap.Item);
-                    case Cell cell when cell.Parent is ListView list:
-                        var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
-                        if (list.IsGroupingEnabled)
-                        {
-                            var place = cells.GetGroupAndIndexOfItem(cell.BindingContext);
-                            list.NotifyRowTapped(place.Item1, place.Item2, cell);
-                        }
-                        else
-                        {
-                            list.NotifyRowTapped(cells.GetGlobalIndexOfItem(cell.BindingContext), cell);
-                        }
-                        return null;
+                    case ItemTap _:
+                    case Cell cell when cell.Parent is ListView:
                     case Element child when child.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None:
-                        return Select(items, child.BindingContext);
                     case InputView _:
                     case Picker _:
                     case DatePicker _:
                     case TimePicker _:
-                        return "\"" + text + "\" takes typing or picking, not taps (type / pick)";
+                        return element;
                 }
-                element = (element as Element)?.Parent;
-                if (element is Page)
-                    break;
             }
-            return "\"" + text + "\" does not take taps";
+            return null;
         }
 
         private static string Select(ItemsView owner, object item)

@@ -34,6 +34,11 @@ namespace PhoneHost
         private static readonly MethodInfo nameOf = typeof(NameScope).GetMethod("NameOf", BindingFlags.Instance | BindingFlags.NonPublic);
         private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> realised = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
 
+        /// <summary>
+        /// The page each web view loaded: its address, and its lines of text, a link's with where it goes.
+        /// </summary>
+        public static readonly ConditionalWeakTable<WebView, Tuple<string, List<(string Text, string Link)>>> WebPages = new ConditionalWeakTable<WebView, Tuple<string, List<(string Text, string Link)>>>();
+
         public readonly List<Node> Nodes = new List<Node>();
 
         public Screen(Page page)
@@ -155,6 +160,24 @@ namespace PhoneHost
             }
         }
 
+        /// <summary>
+        /// A loaded HTML page as the phone shows it: its text a line a block, each link on a line of its own.
+        /// </summary>
+        public static List<(string Text, string Link)> WebPageLines(Uri url, string html)
+        {
+            html = Regex.Replace(html, @"<(head|script|style)\b[^>]*>.*?</\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"<a\b[^>]*?href\s*=\s*[""']([^""']*)[""'][^>]*>(.*?)</a>", m => "\n\u0001" + m.Groups[1].Value + "\u0001" + m.Groups[2].Value + "\n", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"<(br|/?(p|div|h\d|li|tr|table|ul|ol|form))\b[^>]*>", "\n", RegexOptions.IgnoreCase);
+            var lines = new List<(string, string)>();
+            foreach (var parts in html.Split('\n').Select(l => l.Split('\u0001')))
+            {
+                var text = Normalise(System.Net.WebUtility.HtmlDecode(Regex.Replace(parts[parts.Length - 1], "<[^>]*>", " ")));
+                if (text.Length > 0)
+                    lines.Add((text, parts.Length == 3 ? new Uri(url, System.Net.WebUtility.HtmlDecode(parts[1])).AbsoluteUri : null));
+            }
+            return lines;
+        }
+
         public static string PickerChoice(Picker picker)
             => picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : null;
 
@@ -261,6 +284,9 @@ namespace PhoneHost
                     }
                 case WebView web:
                     Add(nodes, web, depth, "web " + WebUrl(web), true);
+                    if (WebPages.TryGetValue(web, out var loaded) && loaded.Item1 == WebUrl(web))
+                        foreach (var (text, link) in loaded.Item2)
+                            Add(nodes, link == null ? (object)web : new WebLink(web, link), depth + 1, link == null ? text : "[" + text + "]", link != null, text);
                     return;
                 case Image image:
                     {
@@ -295,6 +321,31 @@ namespace PhoneHost
                 return;
             }
 
+            // The two sides of a ToggleButton, the selected one marked as its colours show it.
+            if (element is Lorredex.Consumer.Mobile.View.Controls.Form.ToggleButton toggleButton)
+            {
+                var sides = new List<Node>();
+                foreach (var child in Children(element).ToList())
+                    Walk(child, depth, sides);
+                var selected = sides.FirstOrDefault(n => n.Element is Button b && b.Text == (toggleButton.State ? toggleButton.Label1 : toggleButton.Label2));
+                if (selected != null)
+                    selected.Line += " (selected)";
+                nodes.AddRange(sides);
+                return;
+            }
+
+            // An EditText whose frame is drawn red marks its field invalid.
+            if (element is Lorredex.Consumer.Mobile.View.Controls.Form.EditText editText && editText.Content is Frame frame && frame.BorderColor == Color.FromHex("#BF0000"))
+            {
+                var field = new List<Node>();
+                foreach (var child in Children(element).ToList())
+                    Walk(child, depth, field);
+                foreach (var node in field.Where(n => n.Element is Entry))
+                    node.Line += " (invalid)";
+                nodes.AddRange(field);
+                return;
+            }
+
             if (HasTap(element))
             {
                 WalkTappable(element, depth, nodes, name, Children(element));
@@ -322,6 +373,9 @@ namespace PhoneHost
             if (inner.Any(n => n.Interactive))
             {
                 node.Line = "[" + (name ?? "tap") + "]";
+                // Its one text is shown by the control inside, which alone answers to it.
+                if (texts.Count == 1)
+                    node.Texts.Clear();
                 if (bullet)
                 {
                     node.Line = null;
@@ -332,8 +386,12 @@ namespace PhoneHost
             }
             else
             {
+                // The texts inside are this view's; the one it shows as its own answers only through it.
                 foreach (var n in inner)
+                {
                     n.Line = null;
+                    n.Texts.Remove(summary);
+                }
             }
             nodes.AddRange(inner);
         }
@@ -490,6 +548,21 @@ namespace PhoneHost
                 items.RemoveLogicalChild(cache[stale]);
                 cache.Remove(stale);
             }
+        }
+    }
+
+    /// <summary>
+    /// A link on the page a web view shows, as a tap follows it.
+    /// </summary>
+    internal sealed class WebLink
+    {
+        public readonly WebView View;
+        public readonly string Url;
+
+        public WebLink(WebView view, string url)
+        {
+            View = view;
+            Url = url;
         }
     }
 

@@ -29,16 +29,6 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         /// <summary>
-        /// The web view goes to a page of the payment site: the host shows it, the site serves it.
-        /// </summary>
-        private static async Task Browse(AppFixture app, string path)
-        {
-            app.Run("web " + app.ApiUrl + path);
-            using var http = new HttpClient();
-            (await http.GetAsync(app.ApiUrl + path)).EnsureSuccessStatusCode();
-        }
-
-        /// <summary>
         /// A paid send &amp; receive order of the user's, a parcel in the islands or by sea to Denmark,
         /// made through the API as the send &amp; receive screens make it; returns its reference.
         /// </summary>
@@ -138,7 +128,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("type Teldupostur anna@example.fo");
             Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=501", app.Run("tap Continue"));
 
-            await Browse(app, "/Payment/WebPaymentRedirected?serviceType=3&orderId=501&responseCode=Declined");
+            app.Run("tap Pay by card");
             var alert = app.WaitFor("# alert");
             Assert.Contains("PO-2026-0501", alert);
             Assert.Contains("# HomePage", app.Run("answer OK"));
@@ -174,7 +164,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=502", app.Run("tap Pay"));
 
             // Cancelled on the payment page: the app says so, ends the attempt and goes back; the next Pay pays.
-            await Browse(app, "/Payment/WebPaymentRedirected?serviceType=3&orderId=502&responseCode=Cancel");
+            app.Run("tap Cancel");
             Assert.Contains("Payment failed", app.WaitFor("# alert"));
             Assert.Contains("[Pay]", app.Run("answer OK"));
             Assert.False(store.Payable(3, "502").Attempted);
@@ -335,7 +325,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("tap PO-2026-0501");
             Assert.Contains("# WebViewPage", app.Run("tap Pay"));
 
-            await Browse(app, "/Payment/WebPaymentRedirected?serviceType=3&orderId=501&responseCode=Declined");
+            app.Run("tap Pay by card");
             Assert.Contains("Payment failed", app.WaitFor("# alert"));
             var back = app.Run("answer OK");
             Assert.Contains("# ViewCCSPage", back);

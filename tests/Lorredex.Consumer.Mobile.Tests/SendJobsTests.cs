@@ -122,11 +122,8 @@ namespace Lorredex.Consumer.Mobile.Tests
             var (_, reference) = BookParcel(app);
 
             // The payment page's cancel link: the app hides the page, and the page it loads tells the
-            // payment site that the attempt ended (the host's web view loads nothing, so the test does).
-            var cancel = app.ApiUrl + "/Payment/WebPaymentRedirected?serviceType=6&orderId=" + reference + "&responseCode=Cancel";
-            Assert.DoesNotContain("/payment/page", app.Run("web " + cancel));
-            using (var http = new HttpClient())
-                (await http.GetAsync(cancel)).EnsureSuccessStatusCode();
+            // payment site that the attempt ended.
+            Assert.DoesNotContain("/payment/page", app.Run("tap Cancel"));
 
             app.WaitFor("Payment failed: " + reference);
             Assert.DoesNotContain("# SendReceivePage", app.Run("answer OK"));
