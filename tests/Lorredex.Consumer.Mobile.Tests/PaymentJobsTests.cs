@@ -62,6 +62,7 @@ namespace Lorredex.Consumer.Mobile.Tests
                 {
                     ProductTypeId = toDenmark ? 6 : 1, FromFirstName = "Anna", FromLastName = "Joensen", FromCountryCode = "FO", ToFirstName = "Óli", ToLastName = "Hansen",
                     ToCountryCode = toDenmark ? "DK" : "FO", ToPostcode = toDenmark ? "9850" : "700", ToTownCity = toDenmark ? "Hirtshals" : "Klaksvík",
+                    Parcels = new[] { new { Length = 30, Width = 20, Height = 10 } },
                     ToAddressLine1 = "Bryggjubakki 1", Weight = 2, TotalCost = 60, IsDirectBooking = true
                 }
             }));
@@ -199,9 +200,10 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# OrderDetailPage", detail);
             Assert.Contains(reference, detail);
             Assert.Contains("700 Klaksvík", detail);
-            // The order's postage code shows on its card.
+            // The order's postage code shows on its card, with the parcel's size and the order's weight.
             var code = Assert.Single(StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Codes).Code;
             Assert.Contains(code, detail);
+            Assert.Contains("Max size\n30cm x 20cm x 10cm\nMax weight\n2kg", detail);
 
             var receipt = app.Run("tap Download receipt");
             Assert.Contains("# PDFViewerPage", receipt);
@@ -416,6 +418,19 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# OrderDetailPage", detail);
             Assert.Contains(reference, detail);
             Assert.Contains("kr. 24.00\n[Pay]", detail);
+            // A postage order holds no weight, and with goods abroad no shipment type or origin: none shows.
+            Assert.DoesNotContain("Vekt", detail);
+            using var http = new HttpClient();
+            var login = await http.PostAsync(app.ApiUrl + "/api/Authentication/m_login", Json(new { Input = new { Username = "anna@example.fo", Password = "Test1234!" } }));
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", JObject.Parse(await login.Content.ReadAsStringAsync())["Token"].ToString());
+            await http.PostAsync(app.ApiUrl + "/api/BuyPostage/m_upsert", Json(new { Input = new { IsGoodsInternational = true, FromCountryCode = "FO", ToCountryCode = "DE",
+                CustomsShipmentTypeId = 1, OrderDetail = new[] { new { SizeCategoryText = "M", WeightText = "101-250g", Quantity = 1, UnitPrice = 75 } } } }));
+            app.Run("back");
+            app.Run("tap Leita");
+            detail = app.Run("tap View");
+            Assert.Contains("Týskland\n[View instructions]", detail);
+            Assert.DoesNotContain("Vekt", detail);
+            Assert.DoesNotContain("Shipment type", detail);
         }
     }
 }

@@ -623,8 +623,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
                 HasPostageCodes = true;
                 PaymentCodes = new ObservableCollection<PaymentCode>();
                 // Index is 1-based for display: the first code shows as 1. Every code carries the
-                // whole order weight in kilograms as its maximum. For example, a 3 kg order with
-                // two codes shows each with MaxWeight 3.
+                // whole order weight in kilograms as its maximum, and the first parcel's size (else
+                // the letter's), as on the payment confirmation. For example, a 3 kg order with two
+                // codes shows each with 3kg.
+                var parcel = order.Parcels?.FirstOrDefault();
+                var size = parcel != null ? $"{parcel.Length}cm x {parcel.Width}cm x {parcel.Height}cm" : order.Letters?.FirstOrDefault()?.TransportTypeName;
                 for (int i = 0; i < paymentCodeResponse.Count; i++)
                 {
                     PaymentCodes.Add(
@@ -633,8 +636,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
                             Code = paymentCodeResponse[i].Code,
                             ExpiryDate = paymentCodeResponse[i].ExpiryDate,
                             Index = i + 1,
-                            WeightUnit = "kg",
-                            MaxWeight = order.Weight
+                            SizeDescription = size,
+                            WeightDescription = $"{order.Weight:0.##}kg"
                         });
                 }
             }
