@@ -295,13 +295,17 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# ProfilePage", profile);
             Assert.Contains(": Niels Finsens gøta 1>", profile);
             app.Run("type " + T(app, "profile.first_name") + " Annika");
+            app.Run("type " + T(app, "profile.email") + " annika@example.fo");
             Assert.Contains(T(app, "profile.saved_body"), app.Run("tap " + T(app, "profile.save")));
             Assert.Contains("# HomePage", app.Run("answer " + T(app, "alert.ok")));
+            // The new e-mail is the user name My Lorredex shows and the login on resume uses.
+            Assert.Contains("annika@example.fo", app.Run("tap h_profile.svg"));
+            Assert.Contains("# HomePage", app.Run("action none"));
 
             var store = StoreOf(app);
             lock (store)
             {
-                var anna = store.FindUser("anna@example.fo", false);
+                var anna = store.FindUser("annika@example.fo", false);
                 Assert.Equal(("Annika", "Joensen"), (anna.Person.FirstName, anna.Person.LastName));
             }
         }

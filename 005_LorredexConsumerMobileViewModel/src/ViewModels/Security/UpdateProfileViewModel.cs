@@ -130,6 +130,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 
             if (saved)
             {
+                // My Lorredex and the silent login on resume read the stored user name, so it becomes
+                // the e-mail just saved.
+                MainViewModel.Instance.UserName = IsBusinessUser ? BusinessUser.CompanyUser.Email : PrivateUser.Email;
+                await MainViewModel.StorageHelper.SetSecureValue(IsBusinessUser ? "b_username" : "p_username", UserName);
                 await MainViewModel.Navigation.ShowAlertTranslated("profile.saved_title", "profile.saved_body", "alert.ok");
                 await MainViewModel.Navigation.NavigateBack();
             }
