@@ -141,6 +141,13 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# ShoppingListDetailsPage", details);
             Assert.Contains("Rye bread", details);
             Assert.True(list.IsActive);
+            // Logged out on it, an item of one's own asks for a list, as a product does (a guest has none).
+            app.Run("tap h_profile.svg");
+            app.Run("tap Rita út");
+            app.Run("type Enter manual item Te");
+            Assert.Contains("Please choose or create a shopping list first.", app.Run("tap Submit"));
+            app.Run("answer OK");
+            LogIn(app, "anna@example.fo");
             Assert.Contains("[x] checkbox", app.Run("tap checkbox"));
             Assert.True(list.Items.Single(i => i.ProductId == 101).IsBought);
             app.Run("type Enter manual item Sápa");
@@ -182,6 +189,9 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             app.Run("tap (1)");
             Assert.Contains("Please enter the item name.", app.Run("tap Submit"));
+            // The list deleted, the page shows none of its rows: nothing to add an item to.
+            app.Run("answer OK");
+            Assert.DoesNotContain("[Submit]", app.Run("tap Delete list"));
         }
     }
 }

@@ -191,6 +191,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
             IsBusy = true;
             if (!CurrentListId.HasValue)
             {
+                // No list (none left, or a guest's with none active): no rows, not the last list's.
+                Retailers = null;
+                HasContents = false;
                 IsBusy = false;
                 return;
             }

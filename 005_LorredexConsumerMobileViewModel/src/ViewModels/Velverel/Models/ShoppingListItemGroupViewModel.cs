@@ -209,6 +209,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel.Models
                     }, this.shoppingListId, this.removeItem));
                 }
             }
+            else if (MainViewModel.Instance.VelverelViewModel.ActiveGuestShoppingList == null)
+            {
+                // A guest with no active list (as after logging out on a user's list) is asked
+                // for one, as for a product.
+                await MainViewModel.Navigation.ShowAlertTranslated("velverel.error.no_list_selected", "velverel.error.no_list_selected_body", "alert.ok");
+                return;
+            }
             else
             {
                 // The guest copy sets ProductName as well as ProductItemName. The row added below
