@@ -13,7 +13,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive.Addresses
     public partial class NewAddress : ContentView
     {
         public static readonly BindableProperty PrivacyPolicyCommandProperty = BindableProperty.Create(nameof(PrivacyPolicyCommand), typeof(ICommand), typeof(NewAddress), null);
-        public static readonly BindableProperty ShowActionsProperty = BindableProperty.Create(nameof(ShowActions), typeof(bool), typeof(NewAddress), true);
+        public static readonly BindableProperty ShowActionsProperty = BindableProperty.Create(nameof(ShowActions), typeof(bool), typeof(NewAddress), false);
         public static readonly BindableProperty ShowAddressBookProperty = BindableProperty.Create(nameof(ShowAddressBook), typeof(bool), typeof(NewAddress), true);
         public static readonly BindableProperty ShowCountryFieldProperty = BindableProperty.Create(nameof(ShowCountryField), typeof(bool), typeof(NewAddress), true);
         public static readonly BindableProperty ShowFaroesOptionProperty = BindableProperty.Create(nameof(ShowFaroesOption), typeof(bool), typeof(NewAddress), true);
