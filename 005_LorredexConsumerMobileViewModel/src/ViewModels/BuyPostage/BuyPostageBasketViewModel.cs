@@ -20,16 +20,19 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         private Command lowerQuantity;
         private Command raiseQuantity;
 
-        public BuyPostageBasketViewModel(CountryGroup countryGroup, PickerItem weight, TransportType transportType, decimal pricePerItem)
+        public BuyPostageBasketViewModel(CountryGroup countryGroup, PickerItem weight, TransportType transportType, decimal pricePerItem, bool? isGoods)
         {
             CountryGroup = countryGroup;
             Weight = weight;
             TransportType = transportType;
+            // The documents/goods choice is asked abroad only; a domestic line has no contents.
+            ContentsName = isGoods.HasValue ? MainViewModel.TranslationManager.GetTranslation(isGoods.Value ? "buy_postage.goods" : "buy_postage.documents") : null;
             Items = new ObservableCollection<BuyPostageItemViewModel>
             {
                 new BuyPostageItemViewModel
                 {
                     DestinationName = CountryGroup.Name.GetTranslation(),
+                    ContentsName = ContentsName,
                     WeightRange = Weight.Title,
                     SizeName = TransportType.Name.GetTranslation(),
                     SizeDesc = TransportType.Description.GetTranslation(),
@@ -52,6 +55,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         private CountryGroup CountryGroup { get; }
         private PickerItem Weight { get; }
         private TransportType TransportType { get; }
+        private string ContentsName { get; }
 
         public int Quantity
         {
@@ -73,6 +77,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                         Items.Add(new BuyPostageItemViewModel
                         {
                             DestinationName = CountryGroup.Name.GetTranslation(),
+                            ContentsName = ContentsName,
                             WeightRange = Weight.Title,
                             SizeName = TransportType.Name.GetTranslation(),
                             SizeDesc = TransportType.Description.GetTranslation(),
@@ -175,6 +180,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                 new BuyPostageItemViewModel
                 {
                     DestinationName = CountryGroup.Name.GetTranslation(),
+                    ContentsName = ContentsName,
                     WeightRange = Weight.Title,
                     SizeName = TransportType.Name.GetTranslation(),
                     SizeDesc = TransportType.Description.GetTranslation(),

@@ -879,7 +879,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                             {
                                 // The basket is rebuilt each time from the current specification,
                                 // so earlier basket entries are discarded.
-                                Basket = new BuyPostageBasketViewModel(Specification.SelectedCountryGroup, Specification.SelectedWeightBoundary, Specification.SelectedTransportType, GetPricePerItem());
+                                Basket = new BuyPostageBasketViewModel(Specification.SelectedCountryGroup, Specification.SelectedWeightBoundary, Specification.SelectedTransportType, GetPricePerItem(), Specification.IsGoods);
                                 this.CurrentStage = MetricAppFeatureSection.BasketConfirmation;
                             }
                             else
@@ -922,7 +922,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                             var isLoggedIn = await MainViewModel.GetIsLoggedIn();
                             if (isLoggedIn || (LoginPrompt?.CanProceedToNextStep() ?? false))
                             {
-                                Basket = new BuyPostageBasketViewModel(Specification.SelectedCountryGroup, Specification.SelectedWeightBoundary, Specification.SelectedTransportType, GetPricePerItem());
+                                Basket = new BuyPostageBasketViewModel(Specification.SelectedCountryGroup, Specification.SelectedWeightBoundary, Specification.SelectedTransportType, GetPricePerItem(), Specification.IsGoods);
                                 this.CurrentStage = MetricAppFeatureSection.BasketConfirmation;
                             }
                             else

@@ -52,10 +52,14 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Basket
             details.Children.Add(destinationRow);
             details.Children.Add(CreateSeparator(new Thickness(0, 15)));
 
+            // A domestic line has no documents/goods choice, so its contents row is hidden.
             var contentsRow = CreateRow("buy_postage.contents");
             AddValue(contentsRow, 0, new Binding("ContentsName"));
+            var contentsSeparator = CreateSeparator(new Thickness(0, 15));
+            contentsRow.SetBinding(IsVisibleProperty, new Binding("ContentsName", converter: (IValueConverter)FindResource("HasValue")));
+            contentsSeparator.SetBinding(IsVisibleProperty, new Binding("ContentsName", converter: (IValueConverter)FindResource("HasValue")));
             details.Children.Add(contentsRow);
-            details.Children.Add(CreateSeparator(new Thickness(0, 15)));
+            details.Children.Add(contentsSeparator);
 
             var weightRow = CreateRow("buy_postage.secondary_page.weight");
             AddValue(weightRow, 0, new Binding("WeightRange"));
