@@ -389,6 +389,10 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartLoggedIn("jonas@handil.fo", business: true);
             var reference = await UnpaidOrder(app, "jonas@handil.fo", true);
+            // A parcel with postage codes (product type 10), as the app books one; the order holds its weight in kg.
+            var order = StoreOf(app).SrOrders.Single().Order;
+            order.ProductTypeId = 10;
+            order.Parcels = new() { new() { Length = 30, Width = 20, Height = 10 } };
             app.Run("tap My orders");
             var detail = app.Run("tap View");
             Assert.Contains("kr. 60.00\n[Pay]", detail);
@@ -399,6 +403,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             var confirmation = app.WaitFor("# SendReceivePaymentConfirmationPage");
             Assert.Contains("Lorredex ID: " + reference, confirmation);
             Assert.Contains("[Print label]", confirmation);
+            Assert.Contains("Max weight 2.0kg", app.WaitFor("Max weight"));
             Assert.True(StoreOf(app).Payable(6, reference).IsPaid);
         }
 

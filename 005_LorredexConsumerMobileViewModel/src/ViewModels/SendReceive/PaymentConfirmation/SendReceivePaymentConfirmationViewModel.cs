@@ -358,8 +358,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfi
                                 ExpiryDate = codes[i].ExpiryDate,
                                 Index = i + 1,
                                 SizeDescription = CreatedOrder.Letters.First().TransportTypeName,
-                                WeightUnit = CreatedOrder.Weight > 1000 ? "kg" : "g",
-                                MaxWeight = CreatedOrder.Weight > 1000 ? (CreatedOrder.Weight / 1000) : CreatedOrder.Weight,
+                                WeightUnit = "kg",
+                                MaxWeight = CreatedOrder.Weight,
                             });
                         }
                         else
@@ -372,8 +372,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfi
                                 MaxLength = (decimal)CreatedOrder.Parcels.First().Length,
                                 MaxHeight = (decimal)CreatedOrder.Parcels.First().Height,
                                 MaxWidth = (decimal)CreatedOrder.Parcels.First().Width,
-                                WeightUnit = CreatedOrder.Weight > 1000 ? "kg" : "g",
-                                MaxWeight = CreatedOrder.Weight > 1000 ? (CreatedOrder.Weight / 1000) : CreatedOrder.Weight
+                                WeightUnit = "kg",
+                                MaxWeight = CreatedOrder.Weight
                             });
                         }
                     }
