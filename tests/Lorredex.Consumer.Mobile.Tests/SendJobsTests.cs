@@ -49,13 +49,19 @@ namespace Lorredex.Consumer.Mobile.Tests
         /// Logs Anna in from the send popup and fills the addresses step, from her account address to
         /// a typed-in domestic address: the specification step shows.
         /// </summary>
-        private static string ToSpecification(AppFixture app) => Do(app, "answer Agree", "tap Senda", "tap Send & receive",
-            "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
-            "tap Account address", "tap New or from address book #2",
-            "type Fornavn Jens", "type Eftirnavn Olsen",
-            "tap Select country", "tap Føroyar", "type Street and house number Bakkavegur 3",
-            "tap Postnummar #2", "tap 700 Klaksvík | Klaksvík",
-            "type Phone number 298222222", "type name@example.com jens@example.fo", "tap Proceed");
+        private static string ToSpecification(AppFixture app)
+        {
+            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
+                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
+                "tap Account address", "tap New or from address book #2",
+                "type Fornavn Jens", "type Eftirnavn Olsen",
+                "tap Select country", "tap Føroyar", "type Street and house number Bakkavegur 3",
+                "tap Postnummar #2", "tap 700 Klaksvík | Klaksvík",
+                "type Phone number 298222222", "type name@example.com jens@example.fo");
+            // The typed-in address has no save or delete button of its own: nothing would answer them.
+            Assert.DoesNotContain("[Goym]", screen);
+            return app.Run("tap Proceed");
+        }
 
         /// <summary>
         /// Books a 2 kg domestic parcel from Anna's account address to a typed-in address, up to the
@@ -198,15 +204,15 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task AGuestBuysPostageWithAValidEmailAndGetsItsPostageCodeOncePaid()
         {
             using var app = await AppFixture.StartAsync();
-            var screen = Do(app, "answer Agree", "tap Frímerki", "tap Føroyar", "tap Weight #2", "tap 51-100g", "tap M",
+            var screen = Do(app, "answer Agree", "tap Frímerki", "tap Norðurlond", "tap Documents", "tap Weight #2", "tap 51-100g", "tap M",
                 "tap Continue", "tap Continue as guest", "type Email gestur@", "tap Continue");
 
             // A guest needs a valid e-mail address for the postage codes.
             Assert.Contains("Please enter a valid e-mail address.", screen);
             screen = Do(app, "answer OK", "type Email gestur@example.fo", "tap Continue");
-            Assert.Contains("Total 24.00 DKK", screen);
-            // Each basket line shows its item, and the reference typed on it goes with the order.
-            Assert.Contains("Item 1\nFrom / to\nFøroyar", screen);
+            Assert.Contains("Total 45.00 DKK", screen);
+            // Each basket line shows its item and the contents chosen, and the reference typed on it goes with the order.
+            Assert.Contains("Item 1\nFrom / to\nNorðurlond\nContents\nDocuments", screen);
             app.Run("type entry Gift-A");
 
             screen = app.Run("tap Continue");
