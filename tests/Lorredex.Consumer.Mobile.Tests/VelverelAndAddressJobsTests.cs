@@ -141,9 +141,12 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# ShoppingListDetailsPage", details);
             Assert.Contains("Rye bread", details);
             Assert.True(list.IsActive);
-            // Logged out on it, an item of one's own asks for a list, as a product does (a guest has none).
+            // Logged out on it, a tick touches no list (ticked and unticked here), and an item of one's own
+            // asks for a list, as a product does (a guest has none).
             app.Run("tap h_profile.svg");
             app.Run("tap Rita út");
+            Assert.DoesNotContain("crash", app.Run("tap checkbox"));
+            app.Run("tap checkbox");
             app.Run("type Enter manual item Te");
             Assert.Contains("Please choose or create a shopping list first.", app.Run("tap Submit"));
             app.Run("answer OK");

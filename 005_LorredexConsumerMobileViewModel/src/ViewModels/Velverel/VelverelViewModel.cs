@@ -603,7 +603,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
         {
             // Items are matched by ProductItemName, and only the first match is removed. The
             // removal is not saved to the file here.
-            var itemToRemove = ActiveGuestShoppingList.Items.FirstOrDefault((i) => i.ProductItemName == shoppingListItemViewModel.ProductItemName);
+            var itemToRemove = ActiveGuestShoppingList?.Items.FirstOrDefault((i) => i.ProductItemName == shoppingListItemViewModel.ProductItemName);
             if(itemToRemove != null)
             {
                 ActiveGuestShoppingList.Items.Remove(itemToRemove);
@@ -614,7 +614,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
         internal void SetGuestItemIsBought(ShoppingListItemViewModel shoppingListItemViewModel, bool isBought)
         {
             // Matched as RemoveGuestItem matches; the change is saved straight away.
-            var item = ActiveGuestShoppingList.Items.FirstOrDefault((i) => i.ProductItemName == shoppingListItemViewModel.ProductItemName);
+            var item = ActiveGuestShoppingList?.Items.FirstOrDefault((i) => i.ProductItemName == shoppingListItemViewModel.ProductItemName);
             if (item != null)
             {
                 item.IsBought = isBought;
