@@ -462,10 +462,8 @@ namespace PhoneHost
         private static Node Find(IEnumerable<Node> nodes, string text, Func<Node, bool> filter = null, Func<Node, bool> preferred = null)
         {
             var candidates = nodes.Where(n => filter == null || filter(n)).ToList();
-            var node = candidates.Where(n => preferred == null || preferred(n)).FirstOrDefault(n => n.Texts.Any(t => Same(t, text)))
-                ?? candidates.Where(n => preferred == null || preferred(n)).FirstOrDefault(n => n.Names.Any(t => Same(t, text)))
-                ?? candidates.FirstOrDefault(n => n.Texts.Any(t => Same(t, text)))
-                ?? candidates.FirstOrDefault(n => n.Names.Any(t => Same(t, text)));
+            Node First(IEnumerable<Node> among) => among.FirstOrDefault(n => n.Texts.Any(t => Same(t, text))) ?? among.FirstOrDefault(n => n.Names.Any(t => Same(t, text)));
+            var node = (preferred == null ? null : First(candidates.Where(preferred))) ?? First(candidates);
             var numbered = System.Text.RegularExpressions.Regex.Match(text, @"^(.*\S)\s+#(\d+)$");
             if (node == null && numbered.Success)
             {
@@ -484,7 +482,7 @@ namespace PhoneHost
             if (DialogOpen() is string open)
                 return open;
             // A tap goes to the first match that takes taps, else to the first match.
-            var node = Find(ShownNodes(), text, preferred: n => !(TapTarget(n) is null or InputView or Picker or DatePicker or TimePicker));
+            var node = Find(ShownNodes(), text, preferred: n => TapTarget(n) is object target && !TakesTyping(target));
             if (node == null)
                 return "nothing on screen shows \"" + text + "\"";
             switch (TapTarget(node))
@@ -540,14 +538,13 @@ namespace PhoneHost
                     return null;
                 case Element child when child.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None:
                     return Select(items, child.BindingContext);
-                case InputView _:
-                case Picker _:
-                case DatePicker _:
-                case TimePicker _:
+                case object typed when TakesTyping(typed):
                     return "\"" + text + "\" takes typing or picking, not taps (type / pick)";
             }
             return "\"" + text + "\" does not take taps";
         }
+
+        private static bool TakesTyping(object element) => element is InputView or Picker or DatePicker or TimePicker;
 
         // What a tap on the node lands on: its element or the nearest one around it that takes taps,
         // typing or picking; null when none does.
@@ -573,10 +570,7 @@ namespace PhoneHost
                     case ItemTap _:
                     case Cell cell when cell.Parent is ListView:
                     case Element child when child.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None:
-                    case InputView _:
-                    case Picker _:
-                    case DatePicker _:
-                    case TimePicker _:
+                    case object typed when TakesTyping(typed):
                         return element;
                 }
             }

@@ -324,25 +324,14 @@ namespace PhoneHost
             // The two sides of a ToggleButton, the selected one marked as its colours show it.
             if (element is Lorredex.Consumer.Mobile.View.Controls.Form.ToggleButton toggleButton)
             {
-                var sides = new List<Node>();
-                foreach (var child in Children(element).ToList())
-                    Walk(child, depth, sides);
-                var selected = sides.FirstOrDefault(n => n.Element is Button b && b.Text == (toggleButton.State ? toggleButton.Label1 : toggleButton.Label2));
-                if (selected != null)
-                    selected.Line += " (selected)";
-                nodes.AddRange(sides);
+                WalkMarking(element, depth, nodes, n => n.Element is Button b && b.Text == (toggleButton.State ? toggleButton.Label1 : toggleButton.Label2), " (selected)");
                 return;
             }
 
             // An EditText whose frame is drawn red marks its field invalid.
             if (element is Lorredex.Consumer.Mobile.View.Controls.Form.EditText editText && editText.Content is Frame frame && frame.BorderColor == Color.FromHex("#BF0000"))
             {
-                var field = new List<Node>();
-                foreach (var child in Children(element).ToList())
-                    Walk(child, depth, field);
-                foreach (var node in field.Where(n => n.Element is Entry))
-                    node.Line += " (invalid)";
-                nodes.AddRange(field);
+                WalkMarking(element, depth, nodes, n => n.Element is Entry, " (invalid)");
                 return;
             }
 
@@ -354,6 +343,16 @@ namespace PhoneHost
 
             foreach (var child in Children(element).ToList())
                 Walk(child, depth, nodes);
+        }
+
+        // The element's contents as Walk shows them, the lines of those that match marked.
+        private static void WalkMarking(Element element, int depth, List<Node> nodes, Func<Node, bool> marked, string mark)
+        {
+            var start = nodes.Count;
+            foreach (var child in Children(element).ToList())
+                Walk(child, depth, nodes);
+            foreach (var node in nodes.Skip(start).Where(marked))
+                node.Line += mark;
         }
 
         /// <summary>

@@ -39,13 +39,22 @@ namespace Lorredex.Consumer.Mobile.Tests
             return reference;
         }
 
-        private static async Task<string> UnpaidOrder(AppFixture app, string email, bool business, bool toDenmark = false)
+        /// <summary>
+        /// A client of the API logged in as the user, as the app logs in.
+        /// </summary>
+        private static async Task<HttpClient> LoggedIn(AppFixture app, string email, bool business)
         {
-            using var http = new HttpClient();
+            var http = new HttpClient();
             var login = await http.PostAsync(app.ApiUrl + "/api/Authentication/m_login",
                 Json(new { Input = new { Username = email, Password = "Test1234!", UserTypeId = business ? 1 : 0 } }));
             var token = JObject.Parse(await login.Content.ReadAsStringAsync())["Token"].ToString();
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            return http;
+        }
+
+        private static async Task<string> UnpaidOrder(AppFixture app, string email, bool business, bool toDenmark = false)
+        {
+            using var http = await LoggedIn(app, email, business);
             var created = await http.PostAsync(app.ApiUrl + "/api/SendReceiveOrder/m_createorder", Json(new
             {
                 Input = new
@@ -382,9 +391,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             using var app = await StartLoggedIn("jonas@handil.fo", business: true);
             var reference = await UnpaidOrder(app, "jonas@handil.fo", true);
             // A parcel with postage codes (product type 10), as the app books one; the order holds its weight in kg.
-            var order = StoreOf(app).SrOrders.Single().Order;
-            order.ProductTypeId = 10;
-            order.Parcels = new() { new() { Length = 30, Width = 20, Height = 10 } };
+            StoreOf(app).SrOrders.Single().Order.ProductTypeId = 10;
             app.Run("tap My orders");
             var detail = app.Run("tap View");
             Assert.Contains("kr. 60.00\n[Pay]", detail);
@@ -415,9 +422,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("kr. 24.00\n[Pay]", detail);
             // A postage order holds no weight, and with goods abroad no shipment type or origin: none shows.
             Assert.DoesNotContain("Vekt", detail);
-            using var http = new HttpClient();
-            var login = await http.PostAsync(app.ApiUrl + "/api/Authentication/m_login", Json(new { Input = new { Username = "anna@example.fo", Password = "Test1234!" } }));
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", JObject.Parse(await login.Content.ReadAsStringAsync())["Token"].ToString());
+            using var http = await LoggedIn(app, "anna@example.fo", false);
             await http.PostAsync(app.ApiUrl + "/api/BuyPostage/m_upsert", Json(new { Input = new { IsGoodsInternational = true, FromCountryCode = "FO", ToCountryCode = "DE",
                 CustomsShipmentTypeId = 1, OrderDetail = new[] { new { SizeCategoryText = "M", WeightText = "101-250g", Quantity = 1, UnitPrice = 75 } } } }));
             app.Run("back");

@@ -485,6 +485,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         }
 
         /// <summary>
+        /// The lines' net weights summed in grams, the unit of the weight boundaries.
+        /// </summary>
+        internal decimal TotalWeightInGrams => CustomsItemTypesViewModel.CustomsItemTypes.Sum(i =>
+                                        i.NetWeight.GetValueOrDefault() * (i.IsKg ? 1000 : 1)
+                                    );
+
+        /// <summary>
         /// Sums declared values of all lines; empty values count as zero.
         /// </summary>
         public decimal Total => CustomsItemTypesViewModel.CustomsItemTypes.Sum(i =>
@@ -519,8 +526,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             if (!CustomsItemTypesViewModel.IsValid())
                 return false;
 
-            // maxWeight is in grams; TotalWeight is in kilograms when any line is (IsKg).
-            if (TotalWeight * (IsKg ? 1000 : 1) > maxWeight)
+            // maxWeight is in grams.
+            if (TotalWeightInGrams > maxWeight)
                 return false;
 
             if (SelectedShipmentType == null)

@@ -993,7 +993,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                     {
                         // A total customs weight above the chosen weight boundary gets its own
                         // alert; any other validation failure gets the generic one.
-                        if (this.Specification.SelectedWeightBoundary.ID is decimal weightBoundara && this.Customs.TotalWeight * (this.Customs.IsKg ? 1000 : 1) > weightBoundara)
+                        if (this.Specification.SelectedWeightBoundary.ID is decimal weightBoundara && this.Customs.TotalWeightInGrams > weightBoundara)
                         {
                             await MainViewModel.Navigation.ShowAlert(
                                 MainViewModel.TranslationManager.GetTranslation("buy_postage.exceeded_weight"),
