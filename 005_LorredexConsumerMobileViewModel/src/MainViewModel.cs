@@ -663,10 +663,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel
         public static async Task LogOut()
         {
             await SecurityService.Logout(await GetAppRequestHeader());
+            Instance.IsLoggedIn = false;
             // A new guest lists instance replaces the user's lists after logout.
             Instance.VelverelViewModel = new VelverelViewModel();
             StorageHelper.RemoveSecureValue("token");
-            Instance.IsLoggedIn = false;
             Navigation.CurrentScreenViewModel.OnPropertyChanged("IsLoggedIn");
             // Refresh the homeviewmodel tracklog
             if (Navigation.CurrentScreenViewModel is HomeViewModel hvm)

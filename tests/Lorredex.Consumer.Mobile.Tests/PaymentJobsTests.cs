@@ -61,7 +61,7 @@ namespace Lorredex.Consumer.Mobile.Tests
                 {
                     ProductTypeId = toDenmark ? 6 : 1, FromFirstName = "Anna", FromLastName = "Joensen", FromCountryCode = "FO", ToFirstName = "Óli", ToLastName = "Hansen",
                     ToCountryCode = toDenmark ? "DK" : "FO", ToPostcode = toDenmark ? "9850" : "700", ToTownCity = toDenmark ? "Hirtshals" : "Klaksvík",
-                    Parcels = new[] { new { Length = 30, Width = 20, Height = 10 } },
+                    Parcels = new[] { new { Length = 30, Width = 20, Height = 10 } }, Volume = 0.006,
                     ToAddressLine1 = "Bryggjubakki 1", Weight = 2, TotalCost = 60, IsDirectBooking = true
                 }
             }));
@@ -203,6 +203,8 @@ namespace Lorredex.Consumer.Mobile.Tests
             var code = Assert.Single(StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Codes).Code;
             Assert.Contains(code, detail);
             Assert.Contains("Max size\n30cm x 20cm x 10cm\nMax weight\n2kg", detail);
+            // A small volume shows all its decimals.
+            Assert.Contains("0.006m³", detail);
 
             var receipt = app.Run("tap Download receipt");
             Assert.Contains("# PDFViewerPage", receipt);
@@ -216,9 +218,12 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartLoggedIn("anna@example.fo");
             var reference = await PaidOrder(app, "anna@example.fo", toDenmark: true);
-            var barcode = StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Order.Barcode;
+            var order = StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Order;
+            var barcode = order.Barcode;
+            // By sea freight (product type 2), with its shipment type filed: the customs part shows.
+            (order.ProductTypeId, order.CustomsShipmentTypeId) = (2, 1);
             app.Run("tap My orders");
-            app.Run("tap View");
+            Assert.Contains("Shipment type", app.Run("tap View"));
 
             var upload = app.Run("tap Upload missing documents");
             Assert.Contains("# UploadMissingDocumentsPage", upload);

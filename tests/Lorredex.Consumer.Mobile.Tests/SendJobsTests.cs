@@ -56,7 +56,7 @@ namespace Lorredex.Consumer.Mobile.Tests
                 "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
                 "tap Account address", "tap New or from address book #2",
                 "type Fornavn Jens", "type Eftirnavn Olsen",
-                "tap Select country", "tap Føroyar", "type Street and house number Bakkavegur 3",
+                "tap Select country", "tap Týskland", "tap Faroe islands", "type Street and house number Bakkavegur 3",
                 "tap Postnummar #2", "tap 700 Klaksvík | Klaksvík",
                 "type Phone number 298222222", "type name@example.com jens@example.fo");
             // The typed-in address has no save or delete button of its own: nothing would answer them.
@@ -237,6 +237,23 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains(reference, screen);
             Assert.DoesNotContain("/payment/page", screen);
             Assert.Contains("Max weight 100.0g", screen);
+        }
+
+        [Fact]
+        public async Task AGuestBuyingPostageForGoodsAbroadGivesTheirEmailOnTheAddressesStep()
+        {
+            using var app = await AppFixture.StartAsync();
+            var screen = Do(app, "answer Agree", "tap Frímerki", "tap Norðurlond", "tap Goods", "tap Weight #2", "tap 51-100g", "tap M",
+                "tap Continue", "tap Continue as guest", "type Email gestur@example.fo",
+                "type Fornavn Jógvan", "type Eftirnavn Poulsen", "type Street and house number Tróndargøta 5", "tap Postnummar", "tap 100 Tórshavn",
+                "type Phone number 222222", "type Fornavn #2 Mette", "type Eftirnavn #2 Hansen", "tap Select country", "tap Danmark",
+                "type Street and house number #2 Nørregade 5", "type Postnummar 1165", "type Town / city #2 København", "type Phone number #2 12345678",
+                "tap Continue", "tap Gáva", "type Description Books", "type 0 1", "type 0 #3 50", "tap Country of origin #2", "tap Danmark", "tap Continue");
+
+            // The postage codes go to the e-mail the guest gave on the addresses step.
+            var reference = Assert.Single(StoreOf(app).BpOrders).Order.OrderReference;
+            Assert.Contains("/payment/page?serviceType=5&orderId=" + reference, screen);
+            Assert.Equal("gestur@example.fo", StoreOf(app).Payable(5, reference).Email);
         }
     }
 }

@@ -61,7 +61,8 @@ namespace Lorredex.Consumer.Mobile.Tests
             app.Run("type Street and house number Tróndargøta 5");
             app.Run("type Postnummar 100");
             app.Run("type Town / city Tórshavn");
-            app.Run("type Phone number 222222");
+            // A filled required field is not drawn as invalid.
+            Assert.DoesNotContain("(invalid)", app.Run("type Phone number 222222"));
             var list = app.Run("tap Goym");
             Assert.Contains("# MyAddressesPage", list);
             Assert.Contains("Jógvan Poulsen\nTróndargøta 5\n100\nFøroyar\nTel: 222222", list);
@@ -86,6 +87,13 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Jógvan Poulsen", app.Run("tap Favourites"));
             Assert.DoesNotContain("Jógvan Poulsen", app.Run("tap favourites_onclick.svg"));
             Assert.False(anna.Addresses[0].IsFavourite);
+
+            // Picked from the address book for a send & receive address, its Faroese postcode shows as chosen.
+            app.Run("tap Senda");
+            app.Run("tap Send & receive");
+            app.Run("tap New or from address book #2");
+            app.Run("tap Choose from address book");
+            Assert.Contains("Postnummar\n[100 Tórshavn]", app.Run("tap Jógvan Poulsen"));
         }
 
         [Fact]
@@ -165,6 +173,15 @@ namespace Lorredex.Consumer.Mobile.Tests
             var lists = app.Run("back");
             Assert.Contains("# EditShoppingListsPage", lists);
             Assert.DoesNotContain("Vikuinnkeyp", lists);
+
+            // Logged out, the lists are a guest's again: a new one is kept on the phone.
+            app.Run("tap h_profile.svg");
+            app.Run("tap Rita út");
+            app.Run("tap Tilboð");
+            app.Run("tap Add shopping list");
+            app.Run("type Enter name here Heim");
+            app.Run("tap Save");
+            Assert.Contains("Heim", File.ReadAllText(Path.Combine(app.DataFolder, "guestLists.txt")));
         }
 
         [Fact]

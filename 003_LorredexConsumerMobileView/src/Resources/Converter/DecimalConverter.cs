@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Lorredex.Consumer.Mobile.View.Resources.Converter
 {
     /// <summary>
-    /// Shows a number with two decimals; with ConverterParameter true the decimals are always shown (12.50), else only when there are any (12). Text typed back is read as a decimal.
+    /// Shows a number; with ConverterParameter true always with two decimals (12.50), else with the decimals it has (12, 0.0018). Text typed back is read as a decimal.
     /// </summary>
     public class DecimalConverter : IValueConverter
     {
@@ -18,7 +18,7 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Converter
 
             decimal number = System.Convert.ToDecimal(value, CultureInfo.InvariantCulture);
             bool fixedDecimals = parameter != null && bool.TryParse(parameter.ToString(), out bool b) && b;
-            return number.ToString(fixedDecimals ? "0.00" : "0.##", CultureInfo.InvariantCulture);
+            return number.ToString(fixedDecimals ? "0.00" : "0.############################", CultureInfo.InvariantCulture);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -354,7 +354,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                     price *= Basket.Quantity;
                 }
                 string guestEmail = null;
-                if (LoginPrompt?.State == LoginPromptOption.Guest)
+                // International goods ask for the guest's e-mail on the addresses step, the
+                // other routes on the login prompt.
+                if (!Specification.IsDomestic && Specification.IsGoods == true)
+                {
+                    if (Addresses?.State == LoginPromptOption.Guest)
+                    {
+                        guestEmail = Addresses.GuestEmail;
+                    }
+                }
+                else if (LoginPrompt?.State == LoginPromptOption.Guest)
                 {
                     guestEmail = LoginPrompt.GuestEmail;
                 }

@@ -84,7 +84,20 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
             set => selectCountry(value?.ID as string);
         }
 
-        public bool IsFaroeIslands => CountryCode == "FO";
+        /// <summary>
+        /// Choosing the Faroe Islands picks them as the country.
+        /// </summary>
+        public bool IsFaroeIslands
+        {
+            get => CountryCode == "FO";
+            set
+            {
+                if (value)
+                {
+                    selectCountry("FO");
+                }
+            }
+        }
 
         /// <summary>
         /// Faroese postcodes with their towns: id is the postcode.
@@ -137,7 +150,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
         /// <summary>
         /// Copies a saved address in; its country is matched to the country list once that has
-        /// loaded.
+        /// loaded, a Faroese postcode to its entry in the postcode list.
         /// </summary>
         public void SetAddress(Address address)
         {
@@ -152,6 +165,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
             CountryCode = address.CountryCode;
             ContactNumber = address.ContactNumber;
             selectCountry(address.CountryCode);
+            _ = SetPostcodeCity(address.Postcode, address.TownCity);
         }
 
         private async void selectCountry(string? countryCode)
