@@ -196,7 +196,8 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             app.Run("tap " + T(app, "homepage.register"));
             FillPersonalDetails(app, "anna@example.fo", "299999");
-            app.Run("type " + T(app, "register.password_confirm_placeholder") + " Other1!");
+            // A confirmation that differs from the password is marked.
+            Assert.Contains("(invalid)", app.Run("type " + T(app, "register.password_confirm_placeholder") + " Other1!"));
             Assert.Contains(T(app, "register.personal_details"), app.Run("tap " + T(app, "register.proceed")));
 
             app.Run("type " + T(app, "register.password_confirm_placeholder") + " Secret1!");

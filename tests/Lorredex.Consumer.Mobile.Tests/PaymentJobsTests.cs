@@ -189,6 +189,8 @@ namespace Lorredex.Consumer.Mobile.Tests
         {
             using var app = await StartLoggedIn("anna@example.fo");
             var reference = await PaidOrder(app, "anna@example.fo");
+            // Its parcel is one that track & trace knows.
+            StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Order.Barcode = "123456789012";
 
             var orders = app.Run("tap My orders");
             Assert.Contains("# MyOrdersPage", orders);
@@ -199,6 +201,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# OrderDetailPage", detail);
             Assert.Contains(reference, detail);
             Assert.Contains("700 Klaksvík", detail);
+            // A paid order shows its total, and the parcel's latest tracking event.
+            Assert.Contains("Tilsamans: kr. 60.00", detail);
+            Assert.Contains("Status: Delivered", detail);
             // The order's postage code shows on its card, with the parcel's size and the order's weight.
             var code = Assert.Single(StoreOf(app).SrOrders.Single(o => o.Order.OrderReference == reference).Codes).Code;
             Assert.Contains(code, detail);

@@ -47,43 +47,47 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         /// <summary>
-        /// Logs Anna in from the send popup and fills the addresses step, from her account address to
-        /// a typed-in domestic address: the specification step shows.
+        /// Logs Anna in from the send popup and fills the addresses step, from a typed-in domestic
+        /// address to her account address: the specification step shows.
         /// </summary>
         private static string ToSpecification(AppFixture app)
         {
             var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
                 "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
-                "tap Account address", "tap New or from address book #2",
+                "tap New or from address book", "tap Account address #2",
                 "type Fornavn Jens", "type Eftirnavn Olsen",
-                "tap Select country", "tap Týskland", "tap Faroe islands", "type Street and house number Bakkavegur 3",
-                "tap Postnummar #2", "tap 700 Klaksvík | Klaksvík",
-                "type Phone number 298222222", "type name@example.com jens@example.fo");
+                "tap Select country", "tap Týskland", "type Postnummar 20457", "type Town / city Hamburg", "tap Faroe islands",
+                "type Street and house number Bakkavegur 3", "type Phone number 298222222", "type name@example.com jens@example.fo");
             // The typed-in address has no save or delete button of its own: nothing would answer them.
             Assert.DoesNotContain("[Goym]", screen);
+            // A Faroese address takes its postcode from the list, which has none chosen for the German one.
+            Assert.Contains("Postnummar\n[Postnummar]", screen);
+            Assert.Contains("Some fields are missing or not valid.", app.Run("tap Proceed"));
+            Do(app, "answer OK", "tap Postnummar", "tap 700 Klaksvík | Klaksvík");
             return app.Run("tap Proceed");
         }
 
         /// <summary>
-        /// Books a 2 kg domestic parcel from Anna's account address to a typed-in address, up to the
+        /// Books a 300 g domestic parcel from a typed-in address to Anna's account address, up to the
         /// payment page.
         /// </summary>
         private static (string screen, string reference) BookParcel(AppFixture app)
         {
             ToSpecification(app);
-            var screen = Do(app, "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "tap Proceed",
+            var screen = Do(app, "tap g", "type 0 300", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "tap Proceed",
                 "tap Order online #2");
-            Assert.Contains("Jens Olsen\nBakkavegur 3\n700 Klaksvík, Føroyar", screen);
+            Assert.Contains("Jens Olsen\nBakkavegur 3\n700 Klaksvík, Føroyar\n298222222", screen);
             Assert.Contains("Total 75.00 Kr.", screen);
-            Assert.Contains("L30cm W20cm H10cm", screen);
+            Assert.Contains("L30cm W20cm H10cm\nVolume: 0.006m³", screen);
+            Assert.Contains("[Service instructions]\n[Key terms]", screen);
 
             // The terms must be agreed to before the order is booked.
             Assert.Contains("Please accept the terms and conditions.", app.Run("tap Proceed"));
             screen = Do(app, "answer OK", "tap AgreeToTerms", "tap Proceed");
 
             var order = Assert.Single(StoreOf(app).SrOrders).Order;
-            Assert.Equal("Jens", order.ToFirstName);
-            Assert.Equal("700", order.ToPostcode);
+            Assert.Equal("Jens", order.FromFirstName);
+            Assert.Equal("700", order.FromPostcode);
             Assert.Contains("/payment/page?serviceType=6&orderId=" + order.OrderReference, screen);
             return (screen, order.OrderReference);
         }
@@ -138,6 +142,11 @@ namespace Lorredex.Consumer.Mobile.Tests
             var payable = StoreOf(app).Payable(6, reference);
             Assert.False(payable.IsPaid);
             Assert.False(payable.Attempted);
+
+            // From My orders the unpaid order opens where it was left: its typed-in sender, and its weight in grams.
+            var screen = Do(app, "tap h_profile.svg", "tap My orders", "tap View");
+            Assert.Contains("<Fornavn: Jens>", screen);
+            Assert.Contains("<0: 300>\n[kg]\n[g] (selected)", app.Run("tap Proceed"));
         }
 
         [Fact]
@@ -190,7 +199,12 @@ namespace Lorredex.Consumer.Mobile.Tests
                 "tap +", "type Description #2 Maps", "type 0 #4 2", "type 0 #5 1.5", "tap kg #2", "type 0 #6 100", "tap UploadLater");
             Assert.Contains("Description\n<Description: Books>\nQuantity\n<0: 3>\nNet weight\n<0: 2>", screen);
             Assert.Contains("Country of origin\n[Svøríki]\nHS tariff number\n<HS tariff number: 4901>", screen);
-            Do(app, "tap Proceed", "tap AgreeToTerms", "tap Proceed");
+            Assert.Contains("Tilsamans 180.00 Kr.", screen);
+            // The basket shows what the order details asked for.
+            screen = app.Run("tap Proceed");
+            Assert.Contains("Goods: Books\nShipment type: Gáva", screen);
+            Assert.Contains("[Customs FAQ]", screen);
+            Do(app, "tap AgreeToTerms", "tap Proceed");
             var order = Assert.Single(StoreOf(app).SrOrders).Order;
             Assert.Equal(2, order.CustomsItemTypes.Count);
             var item = order.CustomsItemTypes[0];
@@ -203,6 +217,24 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# PDFViewerPage", app.Run("tap Download CN22"));
             var cn22 = File.ReadAllText(Directory.GetFiles(Path.Combine(app.DataFolder, "Download"), "CN22_*.pdf").Single());
             Assert.Contains("3 x Books  2.0 kg  value 500.0  HS 4901  origin SE", cn22);
+        }
+
+        [Fact]
+        public async Task AParcelFromDenmarkTakesManagedCustomsClearanceIntoItsTotal()
+        {
+            using var app = await AppFixture.StartAsync();
+            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
+                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
+                "tap New or from address book", "tap Account address #2", "type Fornavn Mette", "type Eftirnavn Hansen",
+                "tap Select country", "tap Danmark", "type Street and house number Nørregade 5", "type Postnummar 1165",
+                "type Town / city København", "type Phone number 12345678", "tap Proceed",
+                "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "type 0 #5 500", "tap Proceed", "tap Order online #2");
+            Assert.Contains("Tilsamans 180.00 Kr.", screen);
+
+            // Ticking the clearance adds its cost to the total, and the basket shows it.
+            Assert.Contains("Tilsamans 230.00 Kr.", app.Run("tap MCCRadio"));
+            screen = Do(app, "tap Ja", "type Describe the goods Books", "tap UploadLater", "tap Proceed");
+            Assert.Contains("Managed customs clearance: kr. 50.00\nTotal 230.00 Kr.", screen);
         }
 
         [Fact]
@@ -226,6 +258,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Null(order.UserId);
             Assert.Equal("Gift-A", Assert.Single(order.Order.OrderDetail).CustomerReference);
             Assert.Contains("/payment/page?serviceType=5&orderId=" + reference, screen);
+            Assert.DoesNotContain("[View order]", screen);
             var payable = StoreOf(app).Payable(5, reference);
             Assert.False(payable.IsPaid);
             Assert.Equal("gestur@example.fo", payable.Email);
@@ -237,6 +270,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains(reference, screen);
             Assert.DoesNotContain("/payment/page", screen);
             Assert.Contains("Max weight 100.0g", screen);
+            Assert.Contains("[FAQ]\n[View order]", screen);
         }
 
         [Fact]
@@ -248,12 +282,33 @@ namespace Lorredex.Consumer.Mobile.Tests
                 "type Fornavn Jógvan", "type Eftirnavn Poulsen", "type Street and house number Tróndargøta 5", "tap Postnummar", "tap 100 Tórshavn",
                 "type Phone number 222222", "type Fornavn #2 Mette", "type Eftirnavn #2 Hansen", "tap Select country", "tap Danmark",
                 "type Street and house number #2 Nørregade 5", "type Postnummar 1165", "type Town / city #2 København", "type Phone number #2 12345678",
-                "tap Continue", "tap Gáva", "type Description Books", "type 0 1", "type 0 #3 50", "tap Country of origin #2", "tap Danmark", "tap Continue");
+                "tap Continue", "tap Gáva", "type Description Books", "type 0 1", "type 0 #3 50", "tap Country of origin #2", "tap Danmark");
+            // The rows' net weight so far, in the unit of the rows.
+            Assert.Contains("Weight: 100 g", screen);
+            screen = app.Run("tap Continue");
 
             // The postage codes go to the e-mail the guest gave on the addresses step.
             var reference = Assert.Single(StoreOf(app).BpOrders).Order.OrderReference;
             Assert.Contains("/payment/page?serviceType=5&orderId=" + reference, screen);
             Assert.Equal("gestur@example.fo", StoreOf(app).Payable(5, reference).Email);
+        }
+    
+        [Fact]
+        public async Task AGuestWhoLogsInMidwayPaysAsThemself()
+        {
+            using var app = await AppFixture.StartAsync();
+            Do(app, "answer Agree", "tap Frímerki", "tap Norðurlond", "tap Goods", "tap Weight #2", "tap 51-100g", "tap M",
+                "tap Continue", "tap Continue as guest", "type Email gestur@", "tap h_profile.svg", "tap Rita inn",
+                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn");
+
+            // Logged in, the guest e-mail is neither asked for nor sent with the payment.
+            var screen = Do(app, "type Fornavn Mette", "type Eftirnavn Hansen", "tap Select country", "tap Danmark",
+                "type Street and house number Nørregade 5", "type Postnummar 1165", "type Town / city København", "type Phone number 12345678",
+                "tap Continue", "tap Gáva", "type Description Books", "type 0 1", "type 0 #3 50", "tap Country of origin #2", "tap Danmark", "tap Continue");
+            var order = Assert.Single(StoreOf(app).BpOrders);
+            Assert.Contains("/payment/page?serviceType=5&orderId=" + order.Order.OrderReference, screen);
+            Assert.NotNull(order.UserId);
+            Assert.Null(StoreOf(app).Payable(5, order.Order.OrderReference).Email);
         }
     }
 }

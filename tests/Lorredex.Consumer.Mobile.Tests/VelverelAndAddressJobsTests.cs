@@ -88,12 +88,18 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.DoesNotContain("Jógvan Poulsen", app.Run("tap favourites_onclick.svg"));
             Assert.False(anna.Addresses[0].IsFavourite);
 
+            // A German address in the book too.
+            anna.Addresses.Add(new() { FirstName = "Hans", LastName = "Meier", AddressLine1 = "Hafenstraße 1", Postcode = "20457", TownCity = "Hamburg", CountryCode = "DE" });
             // Picked from the address book for a send & receive address, its Faroese postcode shows as chosen.
             app.Run("tap Senda");
             app.Run("tap Send & receive");
             app.Run("tap New or from address book #2");
             app.Run("tap Choose from address book");
             Assert.Contains("Postnummar\n[100 Tórshavn]", app.Run("tap Jógvan Poulsen"));
+            // Another address's postcode replaces it; the German one, made Faroese, has none from the list.
+            app.Run("tap Choose from address book");
+            app.Run("tap Hans Meier");
+            Assert.Contains("Postnummar\n[Postnummar]", app.Run("tap Faroe islands"));
         }
 
         [Fact]

@@ -272,7 +272,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             }
 
             // If guest, make sure we have an email
-            if (State == LoginPromptOption.Guest && !ValidationHelper.ValidateEmail(GuestEmail))
+            if (!IsLoggedIn && State == LoginPromptOption.Guest && !ValidationHelper.ValidateEmail(GuestEmail))
             {
                 return false;
             }

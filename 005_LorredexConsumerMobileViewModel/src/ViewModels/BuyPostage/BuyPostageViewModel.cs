@@ -370,7 +370,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                 // The auth token is fetched again here rather than reused from the order request.
                 authToken = await MainViewModel.GetAuthToken();
                 var deviceId = await MainViewModel.GetScrambledDeviceID();
-                PaymentUrl = await Service.Service.PaymentService.GetPaymentURL(Locale, (int)ServiceType.BuyPostage, OrderReferenceCallbackId, price, guestEmail, null, authToken, deviceId);
+                // A user who logged in after choosing the guest option pays as himself.
+                PaymentUrl = await Service.Service.PaymentService.GetPaymentURL(Locale, (int)ServiceType.BuyPostage, OrderReferenceCallbackId, price, IsLoggedIn ? null : guestEmail, null, authToken, deviceId);
                 IsBusy = false;
                 // Switching to the payment stage before polling begins lets the view show the
                 // payment page while payment is awaited.

@@ -321,9 +321,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             if (existingOrder.Service.TransportTypeJson != null)
             {
                 SelectedServiceOption = new ServiceOptionViewModel(existingOrder, Specification.SelectOptionCommand, Specification.TermsCommand);
-                OrderDetails = new SendReceiveOrderDetailsViewModel(existingOrder, Addresses, Specification, SelectedServiceOption);
-                BasketConfirmation =
-                    new SendReceiveBasketConfirmationViewModel(Addresses, Specification, OrderDetails, SelectedServiceOption);
+                loadOrderDetails(existingOrder);
             }
 
             // IsExisting makes Proceed update this order reference instead of creating a new
@@ -331,6 +329,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             IsExisting = true;
             ExistingOrderReference = existingOrder.OrderReference;
             initialise();
+        }
+
+        /// <summary>
+        /// The order details and basket read the addresses, so they are built once those have loaded.
+        /// </summary>
+        private async void loadOrderDetails(ExistingSendReceiveOrder existingOrder)
+        {
+            await Addresses.Loaded;
+            OrderDetails = new SendReceiveOrderDetailsViewModel(existingOrder, Addresses, Specification, SelectedServiceOption);
+            BasketConfirmation =
+                new SendReceiveBasketConfirmationViewModel(Addresses, Specification, OrderDetails, SelectedServiceOption);
         }
 
         /// <summary>

@@ -75,6 +75,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 this.OnPropertyChanged(nameof(SelectedCountryItem));
                 Country = value?.GetTranslation();
                 CountryCode = value?.CountryCode;
+                // A Faroese address keeps only a postcode that the postcode list has.
+                if (IsFaroeIslands)
+                {
+                    _ = SetPostcodeCity(Postcode, TownCity);
+                }
             }
         }
 
@@ -175,8 +180,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
         }
 
         /// <summary>
-        /// Sets postcode and town together; a Faroese postcode also selects its entry in the
-        /// postcode list.
+        /// Sets postcode and town together; a Faroese address takes its postcode's entry in the
+        /// postcode list, or no postcode where the list has none.
         /// </summary>
         public async Task SetPostcodeCity(string postcode, string town)
         {
@@ -189,8 +194,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                     SelectedPostcode = match;
                     return;
                 }
+                postcode = null;
             }
 
+            SelectedPostcode = null;
             Postcode = postcode;
             TownCity = town;
         }

@@ -52,8 +52,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
 
         public SendReceiveAddressesViewModel(ExistingSendReceiveOrder order)
         {
-            this.LoadOrder(order);
+            this.Loaded = this.LoadOrder(order);
         }
+
+        /// <summary>
+        /// Completes once an existing order's addresses are loaded.
+        /// </summary>
+        internal Task Loaded { get; } = Task.CompletedTask;
 
         public SendReceiveAddressType FromAddress
         {
@@ -325,10 +330,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
         }
 
         /// <summary>
-        /// Async void: the caller cannot await it, so the order may still be loading when the
-        /// constructor returns.
+        /// The order may still be loading when the constructor returns; Loaded tells when it is done.
         /// </summary>
-        internal async void LoadOrder(SendReceiveOrder order)
+        internal async Task LoadOrder(SendReceiveOrder order)
         {
             //Force the transition to happen twice
             this.FromAddress = SendReceiveAddressType.Unselected;

@@ -54,7 +54,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
                 // Picks the first interval whose upper bound covers the weight in kg, so the list
                 // is expected in ascending order of To; a null weight matches nothing and leaves
                 // item sizes untouched.
-                var defaultWeightInterval = DefaultWeightIntervals.FirstOrDefault(i => GetWeightInKg() <= i.To);
+                var defaultWeightInterval = DefaultWeightIntervals?.FirstOrDefault(i => GetWeightInKg() <= i.To);
                 if (defaultWeightInterval != null)
                 {
                     // Every item is overwritten with the interval's default dimensions, so sizes
@@ -85,7 +85,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
 
                 // Switching unit changes the kg value of the same number (500 g vs 500 kg), so
                 // default dimensions are recomputed.
-                var defaultWeightInterval = DefaultWeightIntervals.FirstOrDefault(i => GetWeightInKg() <= i.To);
+                var defaultWeightInterval = DefaultWeightIntervals?.FirstOrDefault(i => GetWeightInKg() <= i.To);
                 if (defaultWeightInterval != null)
                 {
                     foreach (var item in Items)
@@ -300,7 +300,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
         /// </summary>
         async void initialise()
         {
-            // Until this completes, the Weight and IsKg setters dereference a null list.
+            // Until this completes, the Weight and IsKg setters find no default interval and leave item
+            // sizes as they are.
             DefaultWeightIntervals = await Service.Service.SendReceiveService.GetDefaultWeightIntervals();
             var linksForPage = MainViewModel.GetLinksForPage(StaticContentLinkType.SendReceive);
             var termsLink = linksForPage?.GetLink(StaticContentExtensions.Item1Link);
