@@ -179,17 +179,26 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Equal(500m, order.ValueOfGoods);
         }
 
+        /// <summary>
+        /// Logs Anna in and orders a 2 kg parcel worth 500 from a typed-in sender abroad to her account
+        /// address, up to the order details; returns the specification and the order details screens.
+        /// </summary>
+        private static (string specification, string orderDetails) ParcelFromAbroad(AppFixture app, string name, string country, string street, string postcode, string town)
+        {
+            var specification = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
+                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
+                "tap New or from address book", "tap Account address #2", "type Fornavn " + name, "type Eftirnavn Berg",
+                "tap Select country", "tap " + country, "type Street and house number " + street, "type Postnummar " + postcode,
+                "type Town / city " + town, "type Phone number 12345678", "type name@example.com berg@example.se", "tap Proceed");
+            return (specification, Do(app, "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "type 0 #5 500", "tap Proceed", "tap Order online #2"));
+        }
+
         [Fact]
         public async Task AParcelFromAbroadTakesItsCustomsItemsToTheOrderAndItsCN22()
         {
             using var app = await AppFixture.StartAsync();
-            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
-                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
-                "tap New or from address book", "tap Account address #2", "type Fornavn Lars", "type Eftirnavn Berg",
-                "tap Select country", "tap Svøríki", "type Street and house number Storgatan 1", "type Postnummar 11122",
-                "type Town / city Stockholm", "type Phone number 12345678", "type name@example.com lars@example.se", "tap Proceed");
+            var screen = ParcelFromAbroad(app, "Lars", "Svøríki", "Storgatan 1", "11122", "Stockholm").specification;
             Assert.Contains("Your reference\n<Your reference: >", screen);
-            Do(app, "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "type 0 #5 500", "tap Proceed", "tap Order online #2");
 
             // Into the islands from abroad, the items are declared: description, quantity, net weight (2 kg
             // from the specification), value, origin and HS number, each beside its caption. A second item
@@ -223,12 +232,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task AParcelFromDenmarkTakesManagedCustomsClearanceIntoItsTotal()
         {
             using var app = await AppFixture.StartAsync();
-            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
-                "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
-                "tap New or from address book", "tap Account address #2", "type Fornavn Mette", "type Eftirnavn Hansen",
-                "tap Select country", "tap Danmark", "type Street and house number Nørregade 5", "type Postnummar 1165",
-                "type Town / city København", "type Phone number 12345678", "tap Proceed",
-                "type 0 2", "type 0 #2 30", "type 0 #3 20", "type 0 #4 10", "type 0 #5 500", "tap Proceed", "tap Order online #2");
+            var screen = ParcelFromAbroad(app, "Mette", "Danmark", "Nørregade 5", "1165", "København").orderDetails;
             Assert.Contains("Tilsamans 180.00 Kr.", screen);
 
             // Ticking the clearance adds its cost to the total, and the basket shows it.
