@@ -196,7 +196,9 @@ namespace LorredexApi
 
         /// <summary>
         /// Prices the order from its chosen service: the option the price matrix gives for its
-        /// countries, weight and volume; an order for no known service keeps the total it was sent with.
+        /// countries, weight and volume, plus the option's managed customs clearance where the order's
+        /// total (its only sign of that choice) is the price with it; an order for no known service keeps
+        /// the total it was sent with.
         /// </summary>
         private static void Price(Store store, ExistingSendReceiveOrder o, Payable p, UserRec user)
         {
@@ -205,6 +207,8 @@ namespace LorredexApi
             if (option != null)
             {
                 var (cost, vat) = Prices.Cost(option, details.Weight, details.Volume);
+                var (fee, feeVat) = Prices.ManagedCustoms(option);
+                if (fee > 0 && o.TotalCost == cost + fee) { cost += fee; vat += feeVat; }
                 o.ProductTypeId = (int)option.ProductTypeId;
                 o.BarcodePrefix ??= option.BarcodePrefix;
                 p.Amount = cost;

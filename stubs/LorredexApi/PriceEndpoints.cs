@@ -132,6 +132,18 @@ namespace LorredexApi
             return (Math.Round(cost, 2), Math.Round(vat, 2));
         }
 
+        /// <summary>
+        /// The managed customs clearance extra (key "1") of an option: its group's override, else the
+        /// type's own; a base-price-only fee, with VAT where the extra includes it.
+        /// </summary>
+        public static (decimal cost, decimal vat) ManagedCustoms(TransportType t)
+        {
+            var pr = t.CountryGroups?.FirstOrDefault()?.SpecialExtrasOverrides?.FirstOrDefault(x => x.Key == "1") ?? t.SpecialExtras?.FirstOrDefault(x => x.Key == "1");
+            if (pr?.BasePriceOnly != true) return (0, 0);
+            decimal vat = pr.IncludeVAT ? Math.Round(pr.BasePrice * t.VATPercentage, 2) : 0;
+            return (pr.BasePrice + vat, vat);
+        }
+
         private static bool RoleAllows(PriceMatrixRole? role, bool business) =>
             role == null || role == PriceMatrixRole.All || role == (business ? PriceMatrixRole.Business : PriceMatrixRole.Private);
 

@@ -141,6 +141,8 @@ namespace Lorredex.Consumer.Mobile.Tests
             var prompt = app.Run("tap " + T(app, "register.proceed"));
             Assert.Contains(T(app, "private_register.user_submitted_body"), prompt);
             Assert.Contains("eva@example.fo", prompt);
+            // Continue goes on to the login.
+            Assert.Contains("# LoginPage", app.Run("tap " + T(app, "register.proceed")));
 
             var store = StoreOf(app);
             lock (store)

@@ -219,6 +219,8 @@ namespace Lorredex.Consumer.Mobile.Tests
             var item = order.CustomsItemTypes[0];
             Assert.Equal(("Books", 3, 2m, 500m, "SE", "4901"), (item.Description, item.Quantity, item.NetWeight, item.Value, item.CountryOfOrigin, item.HsTariffNo));
             Assert.Equal(("Maps", 2, 1.5m, 100m), (order.CustomsItemTypes[1].Description, order.CustomsItemTypes[1].Quantity, order.CustomsItemTypes[1].NetWeight, order.CustomsItemTypes[1].Value));
+            // Managed customs clearance is offered here too, but not chosen: the order keeps its price.
+            Assert.Equal(180m, order.TotalCost);
 
             using (var http = new HttpClient())
                 (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + order.OrderReference + "/paid", null)).EnsureSuccessStatusCode();
@@ -235,10 +237,20 @@ namespace Lorredex.Consumer.Mobile.Tests
             var screen = ParcelFromAbroad(app, "Mette", "Danmark", "Nørregade 5", "1165", "København").orderDetails;
             Assert.Contains("Tilsamans 180.00 Kr.", screen);
 
-            // Ticking the clearance adds its cost to the total, and the basket shows it.
-            Assert.Contains("Tilsamans 230.00 Kr.", app.Run("tap MCCRadio"));
+            // The clearance is offered by its text; ticking it adds its cost to the total, and the basket shows it.
+            Assert.Contains("Tilsamans 230.00 Kr.", app.Run("tap Use managed customs clearance kr. 50.00"));
             screen = Do(app, "tap Ja", "type Describe the goods Books", "tap UploadLater", "tap Proceed");
             Assert.Contains("Managed customs clearance: kr. 50.00\nTotal 230.00 Kr.", screen);
+
+            // Paid, the order is filed, shown and receipted with the clearance.
+            Do(app, "tap AgreeToTerms", "tap Proceed");
+            var reference = Assert.Single(StoreOf(app).SrOrders).Order.OrderReference;
+            using (var http = new HttpClient())
+                (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + reference + "/paid", null)).EnsureSuccessStatusCode();
+            app.WaitFor("[Download CN22]");
+            Assert.Contains("Tilsamans: kr. 230.00", Do(app, "tap Go to my orders", "tap View"));
+            app.Run("tap Download receipt");
+            Assert.Contains("Amount: 230.00 DKK", File.ReadAllText(Path.Combine(app.DataFolder, "Download", "Receipt_" + reference + ".pdf")));
         }
 
         [Fact]
@@ -286,9 +298,13 @@ namespace Lorredex.Consumer.Mobile.Tests
                 "type Fornavn Jógvan", "type Eftirnavn Poulsen", "type Street and house number Tróndargøta 5", "tap Postnummar", "tap 100 Tórshavn",
                 "type Phone number 222222", "type Fornavn #2 Mette", "type Eftirnavn #2 Hansen", "tap Select country", "tap Danmark",
                 "type Street and house number #2 Nørregade 5", "type Postnummar 1165", "type Town / city #2 København", "type Phone number #2 12345678",
-                "tap Continue", "tap Gáva", "type Description Books", "type 0 1", "type 0 #3 50", "tap Country of origin #2", "tap Danmark");
-            // The rows' net weight so far, in the unit of the rows.
-            Assert.Contains("Weight: 100 g", screen);
+                "tap Continue", "type 0 #3 120", "tap +", "type 0 #5 40", "type 0 #6 60");
+            // The rows' net weight and value so far, in the unit of the rows; they follow a deleted row and Clear all.
+            Assert.Contains("Weight: 140 g\nTilsamans kr. 180.00", screen);
+            Assert.Contains("Weight: 100 g\nTilsamans kr. 120.00", app.Run("tap Delete"));
+            Assert.Contains("Weight: 0 g\nTilsamans kr. 0.00", app.Run("tap Clear all"));
+            screen = Do(app, "tap Gáva", "type Description Books", "type 0 1", "type 0 #2 100", "type 0 #3 50", "tap Country of origin #2", "tap Danmark");
+            Assert.Contains("Weight: 100 g\nTilsamans kr. 50.00", screen);
             screen = app.Run("tap Continue");
 
             // The postage codes go to the e-mail the guest gave on the addresses step.

@@ -59,8 +59,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared
             {
                 CustomsItemTypes.Remove(item);
                 // Remove changes the collection in place and does not go through the
-                // CustomsItemTypes setter, so Count must be raised here.
+                // CustomsItemTypes setter, so Count must be raised here, and the totals follow.
                 OnPropertyChanged(nameof(Count));
+                refreshWeight?.Invoke();
+                refreshValue?.Invoke();
             });
         }
 
@@ -179,6 +181,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared
             {
                 new CustomsItemTypeViewModel(1, refreshWeight, refreshValue)
             };
+            refreshWeight?.Invoke();
+            refreshValue?.Invoke();
         }
 
         /// <summary>
