@@ -69,6 +69,16 @@ namespace Lorredex.Consumer.Mobile.Tests
         public string Run(string command) => Phone.Run(command);
 
         /// <summary>
+        /// Tells the payment site that what it holds under the service type and reference is paid.
+        /// </summary>
+        public async Task MarkPaid(int serviceTypeId, string reference)
+        {
+            using var http = new System.Net.Http.HttpClient();
+            var reply = await http.PostAsync($"{ApiUrl}/test/payments/{serviceTypeId}/{reference}/paid", null);
+            reply.EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
         /// Looks at the screen again until it shows text, for screens that wait on a timer.
         /// </summary>
         public string WaitFor(string text, int seconds = 20)

@@ -21,13 +21,6 @@ namespace Lorredex.Consumer.Mobile.Tests
     {
         private static Store StoreOf(AppFixture app) => app.Api.Services.GetRequiredService<Store>();
 
-        private static async Task MarkPaid(AppFixture app, int serviceTypeId, string reference)
-        {
-            using var http = new HttpClient();
-            var reply = await http.PostAsync($"{app.ApiUrl}/test/payments/{serviceTypeId}/{reference}/paid", null);
-            reply.EnsureSuccessStatusCode();
-        }
-
         /// <summary>
         /// A paid send &amp; receive order of the user's, a parcel in the islands or by sea to Denmark,
         /// made through the API as the send &amp; receive screens make it; returns its reference.
@@ -35,7 +28,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         private static async Task<string> PaidOrder(AppFixture app, string email, bool toDenmark = false)
         {
             var reference = await UnpaidOrder(app, email, false, toDenmark);
-            await MarkPaid(app, 6, reference);
+            await app.MarkPaid(6, reference);
             return reference;
         }
 
@@ -121,7 +114,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Equal("anna@example.fo", payable.Email);
             Assert.False(payable.IsPaid);
 
-            await MarkPaid(app, 8, "INV-70002");
+            await app.MarkPaid(8, "INV-70002");
             app.WaitFor("Payment complete");
             Assert.DoesNotContain("web ", app.Screen);
         }
@@ -179,7 +172,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("[Pay]", app.Run("answer OK"));
             Assert.False(store.Payable(3, "502").Attempted);
             Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=3&orderId=502", app.Run("tap Pay"));
-            await MarkPaid(app, 3, "502");
+            await app.MarkPaid(3, "502");
             var confirmation = app.WaitFor("# CustomsPaymentConfirmationPage");
             Assert.Contains("PO-2026-0502", confirmation);
         }
@@ -273,7 +266,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task J21_PaymentsAndReceiptsFindsAPaidDeclarationAndOpensItsReceipt()
         {
             using var app = await StartLoggedIn("anna@example.fo");
-            await MarkPaid(app, 3, "501");
+            await app.MarkPaid(3, "501");
             var reference = await PaidOrder(app, "anna@example.fo");
 
             var list = app.Run("tap Payments & receipts");
@@ -332,7 +325,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Invoice not found", app.Run("tap Continue"));
             Assert.Contains("<Invoice number: INV-70001>", app.Run("answer OK"));
 
-            await MarkPaid(app, 8, "INV-70001");
+            await app.MarkPaid(8, "INV-70001");
             app.Run("type Payment code X7Y8Z9");
             Assert.Contains("Nothing to pay", app.Run("tap Continue"));
             Assert.DoesNotContain("Outstanding", app.Run("answer OK"));
@@ -408,7 +401,7 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             // The payment asks for the order's total.
             Assert.Contains("web " + app.ApiUrl + "/payment/page?serviceType=6&orderId=" + reference + "&amount=60", app.Run("tap Pay"));
-            await MarkPaid(app, 6, reference);
+            await app.MarkPaid(6, reference);
             var confirmation = app.WaitFor("# SendReceivePaymentConfirmationPage");
             Assert.Contains("Lorredex ID: " + reference, confirmation);
             Assert.Contains("[Print label]", confirmation);

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using LorredexApi;
 using Microsoft.Extensions.DependencyInjection;
@@ -115,8 +114,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.False(payable.IsPaid);
             Assert.Equal(75m, payable.Amount);
 
-            using (var http = new HttpClient())
-                (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + reference + "/paid", null)).EnsureSuccessStatusCode();
+            await app.MarkPaid(6, reference);
 
             // The app polls the order; once paid it shows the sent stage with the order's postage code.
             var screen = app.WaitFor("Postage code 1");
@@ -222,8 +220,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             // Managed customs clearance is offered here too, but not chosen: the order keeps its price.
             Assert.Equal(180m, order.TotalCost);
 
-            using (var http = new HttpClient())
-                (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + order.OrderReference + "/paid", null)).EnsureSuccessStatusCode();
+            await app.MarkPaid(6, order.OrderReference);
             app.WaitFor("[Download CN22]");
             Assert.Contains("# PDFViewerPage", app.Run("tap Download CN22"));
             var cn22 = File.ReadAllText(Directory.GetFiles(Path.Combine(app.DataFolder, "Download"), "CN22_*.pdf").Single());
@@ -245,8 +242,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             // Paid, the order is filed, shown and receipted with the clearance.
             Do(app, "tap AgreeToTerms", "tap Proceed");
             var reference = Assert.Single(StoreOf(app).SrOrders).Order.OrderReference;
-            using (var http = new HttpClient())
-                (await http.PostAsync(app.ApiUrl + "/test/payments/6/" + reference + "/paid", null)).EnsureSuccessStatusCode();
+            await app.MarkPaid(6, reference);
             app.WaitFor("[Download CN22]");
             Assert.Contains("Tilsamans: kr. 230.00", Do(app, "tap Go to my orders", "tap View"));
             app.Run("tap Download receipt");
@@ -279,8 +275,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.False(payable.IsPaid);
             Assert.Equal("gestur@example.fo", payable.Email);
 
-            using (var http = new HttpClient())
-                (await http.PostAsync(app.ApiUrl + "/test/payments/5/" + reference + "/paid", null)).EnsureSuccessStatusCode();
+            await app.MarkPaid(5, reference);
 
             screen = app.WaitFor("Postage code 1");
             Assert.Contains(reference, screen);

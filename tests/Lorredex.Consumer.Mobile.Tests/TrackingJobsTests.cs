@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Lorredex.Consumer.Mobile.Model.Enum.Customs;
 using Lorredex.Consumer.Mobile.ViewModel;
@@ -209,8 +208,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task ADownloadedReceiptOpensInThePdfViewerAndIsShared()
         {
             using var app = await StartAsync(loggedIn: true);
-            using (var http = new HttpClient())
-                (await http.PostAsync(app.ApiUrl + "/test/payments/3/501/paid", null)).EnsureSuccessStatusCode();
+            await app.MarkPaid(3, "501");
 
             Device.BeginInvokeOnMainThread(async () => await MainViewModel.OpenCustomsNotification(501, CustomsNotificationReason.PaymentRequired));
             Assert.Contains("[" + T("view_ccs_submission.view_receipt") + "]", app.Run("show"));
