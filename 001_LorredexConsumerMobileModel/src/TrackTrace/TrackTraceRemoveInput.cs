@@ -18,7 +18,7 @@ namespace Lorredex.Consumer.Mobile.Model.TrackTrace
         /// Track trace code.
         /// </summary>
         [Required]
-        [StringLength(15)]
+        [StringLength(17)]
         [RegularExpression(@"^[A-z][A-z]\d\d\d\d\d\d\d\d\d[A-z][A-z]$|^\d\d\d\d\d\d\d\d\d\d\d\d$|^\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d$")]
         public string TrackTraceCode { get; set; }
     }
