@@ -10,11 +10,12 @@ using Xunit;
 namespace Lorredex.Consumer.Mobile.Tests
 {
     /// <summary>
-    /// RestServices against a listener on 127.0.0.1 that records each request and answers as told.
+    /// RestServices, and the payment page request built on it, against a listener on 127.0.0.1 that
+    /// records each request and answers as told.
     /// </summary>
     public class RestServicesTests
     {
-        private sealed class Seen { public string Method, Body, Auth, ContentType; }
+        private sealed class Seen { public string Method, Body, Auth, ContentType; public System.Collections.Specialized.NameValueCollection Query; }
 
         private static async Task<(T result, Seen seen)> Call<T>(int status, string reply, System.Func<string, Task<T>> call)
         {
@@ -35,6 +36,7 @@ namespace Lorredex.Consumer.Mobile.Tests
                     Body = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd(),
                     Auth = context.Request.Headers["Authorization"],
                     ContentType = context.Request.ContentType,
+                    Query = context.Request.QueryString,
                 };
                 context.Response.StatusCode = status;
                 var bytes = Encoding.UTF8.GetBytes(reply);
@@ -96,6 +98,27 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.True(done);
             var (refused, _) = await Call(401, "", url => RestServices.PutServiceDataWithNullResponse(url, "{}", "t"));
             Assert.False(refused);
+        }
+
+        [Fact]
+        public async Task ThePaymentPageIsAskedForWithThePayersEmailAndCodesAsTyped()
+        {
+            var dibsUrl = RestServices.DibsUrl;
+            try
+            {
+                var (_, seen) = await Call(200, "\"page\"", url =>
+                {
+                    RestServices.DibsUrl = url;
+                    return PaymentService.GetPaymentURL("en", 8, "INV-7&8", 100m, "anna+bills@example.fo", "Q1+W2", null, "device");
+                });
+                Assert.Equal("anna+bills@example.fo", seen.Query["paidByEmail"]);
+                Assert.Equal("INV-7&8", seen.Query["orderId"]);
+                Assert.Equal("Q1+W2", seen.Query["referenceCode"]);
+            }
+            finally
+            {
+                RestServices.DibsUrl = dibsUrl;
+            }
         }
     }
 }

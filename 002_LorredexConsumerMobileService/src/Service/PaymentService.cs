@@ -1,6 +1,7 @@
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.Payment;
 using Newtonsoft.Json;
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -46,8 +47,8 @@ namespace Lorredex.Consumer.Mobile.Service.Service
 
         public static async Task<string> GetPaymentURL(string locale, int? serviceTypeId, string orderId, decimal amount, string email, string referenceCode, string token, string scrambledDeviceIdentifier)
         {
-            // The query string is built by plain concatenation, so none of these values is
-            // URL-encoded; locale and the device identifier are inserted even when null or empty.
+            // The base query string is built by plain concatenation, so locale and the device
+            // identifier are not URL-encoded and are inserted even when null or empty.
             string url = RestServices.DibsUrl + "/payment/WebPay?locale=" + locale + "&systemType=5&deviceIdentifier=" + scrambledDeviceIdentifier;
 
             // Optional parts are added only when present, so the server sees no serviceType,
@@ -59,7 +60,7 @@ namespace Lorredex.Consumer.Mobile.Service.Service
 
             if (!string.IsNullOrEmpty(orderId))
             {
-                url = url + "&orderId=" + orderId.Trim();
+                url = url + "&orderId=" + Uri.EscapeDataString(orderId.Trim());
             }
 
             // Invariant culture keeps a dot as the decimal separator whatever the device culture,
@@ -68,12 +69,12 @@ namespace Lorredex.Consumer.Mobile.Service.Service
 
             if (!string.IsNullOrEmpty(email))
             {
-                url = url + "&paidByEmail=" + email.Trim();
+                url = url + "&paidByEmail=" + Uri.EscapeDataString(email.Trim());
             }
 
             if (!string.IsNullOrEmpty(referenceCode))
             {
-                url = url + "&referenceCode=" + referenceCode.Trim();
+                url = url + "&referenceCode=" + Uri.EscapeDataString(referenceCode.Trim());
             }
 
             return await RestServices.GetServiceData<string>(url, null, token);
