@@ -28,9 +28,13 @@ namespace Lorredex.Consumer.Mobile.Service.Service
 
         public static async Task<IEnumerable<Model.PriceMatrix.TransportType>> GetFindPricesLetterSizes()
         {
-            // Unlike GetServiceOptions, a null string is not guarded here and goes straight to
+            // As in GetServiceOptions, a null string becomes an empty list before
             // DeserializeObject.
             var str = await RestServices.GetServiceData<string>($"{RestServices.ApiUrl}/api/PriceMatrix/LetterSizes");
+            if (str == null)
+            {
+                return new List<Model.PriceMatrix.TransportType>();
+            }
             return JsonConvert.DeserializeObject<IEnumerable<Model.PriceMatrix.TransportType>>(str);
         }
 
