@@ -27,7 +27,7 @@ namespace Lorredex.Consumer.Mobile.View
             // should this subscription be on this instanceof the app
             if (Current != this && Current is App current)
             {
-                AppActions.OnAppAction -= current.AppActions_OnAppAction;
+                AppActions.OnAppAction -= AppActions_OnAppAction;
                 return;
             }
 
