@@ -712,10 +712,16 @@ namespace Lorredex.Consumer.Mobile.View
             TaskCompletionSource<string> tsc = new TaskCompletionSource<string>();
 
             ScanViewModel vM = new ScanViewModel(tsc, title);
-            // Navigation is started on a background task and is not awaited here. The returned
-            // task completes only when ScanViewModel sets the scanned string, independently of the
-            // navigation result.
-            Task.Run(async () => { return await NavigateTo(vM); });
+            // Navigation is started on the main thread and is not awaited here. The returned
+            // task completes when ScanViewModel sets the scanned string, or with null when the
+            // scan page could not be shown.
+            MainThread.BeginInvokeOnMainThread(async () =>
+            {
+                if (!await NavigateTo(vM))
+                {
+                    tsc.TrySetResult(null);
+                }
+            });
 
             return tsc.Task;
         }
