@@ -43,7 +43,8 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Specification {
             var bindingContext = this.BindingContext as BuyPostageSpecificationViewModel;
             // The view model gets its own command bound to ScrollToSize. It is recreated on every
             // binding context change.
-            bindingContext.ShowServiceOptionsCommand = new Command(this.ScrollToSize);
+            if (bindingContext != null)
+                bindingContext.ShowServiceOptionsCommand = new Command(this.ScrollToSize);
         }
 
         /// <summary>
