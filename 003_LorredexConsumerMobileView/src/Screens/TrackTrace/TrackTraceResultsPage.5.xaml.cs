@@ -8,15 +8,14 @@ namespace Lorredex.Consumer.Mobile.View.Screens.TrackTrace
     {
         public TrackTraceResultsPage()
         {
-            // Reads the page's own Resources directly; throws if the key is missing, since
-            // LookupResource's application-level fallback is not used here.
-            BackgroundColor = (Color)Resources["LorredexLightBlue"];
+            InitializeComponent();
+
+            // Reads the page's Resources, falling back to the application-level Resources.
+            BackgroundColor = (Color)LookupResource("LorredexLightBlue");
 
             // The view model receives this page's Navigation so it can push or pop pages from this
             // stack.
             BindingContext = new TrackTraceResultsViewModel(Navigation);
-
-            InitializeComponent();
         }
 
         /// <summary>
