@@ -27,9 +27,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Utility
         {
             InitializeComponent();
             TaskCompletionSource = taskCompletionSource;
-            // Completes the opener's task with the measured size. A second call throws, because
-            // SetResult may run only once.
-            FinishCommand = new Command<Vector3?>((dimensions) => { TaskCompletionSource.SetResult(dimensions); });
+            // Completes the opener's task with the measured size. A second call is ignored, because
+            // the task completes only once.
+            FinishCommand = new Command<Vector3?>((dimensions) => { TaskCompletionSource.TrySetResult(dimensions); });
         }
 
         public TaskCompletionSource<Vector3?> TaskCompletionSource { get; }
