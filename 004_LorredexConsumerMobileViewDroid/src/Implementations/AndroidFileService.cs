@@ -82,7 +82,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 
                 while (File.Exists(filePath))
                 {
-                    var fileNameSplits = fileName.Split('.');
+                    var fileNameSplits = new[] { Path.ChangeExtension(fileName, null), Path.GetExtension(fileName) };
 
                     var identifierSplit = fileNameSplits[0].Split("-");
 
@@ -100,7 +100,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
                         fileNameSplits[0] = identifierSplit[0] + "-1";
                     }
 
-                    fileName = fileNameSplits[0] + "." + fileNameSplits[1];
+                    fileName = fileNameSplits[0] + fileNameSplits[1];
 
                     filePath = Path.Combine(externalStorageDirectory.ToString(), fileName);
                 }
@@ -154,7 +154,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
 
                 while (File.Exists(filePath))
                 {
-                    var fileNameSplits = fileName.Split('.');
+                    var fileNameSplits = new[] { Path.ChangeExtension(fileName, null), Path.GetExtension(fileName) };
 
                     var identifierSplit = fileNameSplits[0].Split("-");
 
@@ -168,7 +168,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
                         fileNameSplits[0] = identifierSplit[0] + "-1";
                     }
 
-                    fileName = fileNameSplits[0] + "." + fileNameSplits[1];
+                    fileName = fileNameSplits[0] + fileNameSplits[1];
 
                     filePath = Path.Combine(externalStorageDirectory.ToString(), fileName);
                 }
