@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Lorredex.Consumer.Mobile.Model.Enum;
+using Lorredex.Consumer.Mobile.Model.PriceMatrix;
+using Lorredex.Consumer.Mobile.Model.SendReceive;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
+using Lorredex.Consumer.Mobile.ViewModel.Extensions;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders;
@@ -16,7 +20,7 @@ using Xunit;
 namespace Lorredex.Consumer.Mobile.Tests
 {
     /// <summary>
-    /// Rules of the view models that navigation and the registration and buy postage steps rest on.
+    /// Rules of the view models that navigation, pricing and the registration and buy postage steps rest on.
     /// </summary>
     public class ViewModelRulesTests
     {
@@ -106,6 +110,21 @@ namespace Lorredex.Consumer.Mobile.Tests
             };
 
             Assert.Equal(proceeds, details.CanProceedToNextStep());
+        }
+
+        // A price by the country group's range is 100 + 2 kg at 10 = 120; VAT of 25 % is added once.
+        [Fact]
+        public void VatIsAddedOnceToAPriceFromTheCountryGroup()
+        {
+            var parcel = new FindServiceOptionDetails { Weight = 2 };
+            var ranged = new PricedCountryGroup { BasePriceWeight = 100, ParcelRanges = new List<ParcelRange> { new ParcelRange { MaxWeight = 5, CostPerUnitWeight = 10 } } };
+            var typeWithVat = new TransportType { IncludeVAT = true, VATPercentage = 0.25m, CountryGroups = new List<PricedCountryGroup> { ranged } };
+            Assert.Equal((150m, 30m), typeWithVat.GetCost(null, parcel));
+
+            // A group with VAT and no ranges has its base price taxed.
+            var unranged = new PricedCountryGroup { IncludeVAT = true, BasePriceWeight = 100 };
+            var type = new TransportType { VATPercentage = 0.25m, CountryGroups = new List<PricedCountryGroup> { unranged } };
+            Assert.Equal((125m, 25m), type.GetCost(null, parcel));
         }
     }
 }

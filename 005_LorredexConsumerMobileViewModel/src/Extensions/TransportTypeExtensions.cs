@@ -200,16 +200,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Extensions
                             }
                         }
                     }
+                }
 
-                    // When the transport type also includes VAT, the check further down applies
-                    // VAT a second time on this already taxed cost.
-                    if (priceCountryDestination.IncludeVAT || transportType.IncludeVAT)
-                    {
-                        decimal prevCost = cost;
-                        decimal vatCost = prevCost * transportType.VATPercentage;
-                        totalVAT += vatCost;
-                        cost = prevCost * (1 + transportType.VATPercentage);
-                    }
+                // When the transport type also includes VAT, the check further down skips the
+                // country-group case, so this cost is taxed once.
+                if (priceCountryDestination.IncludeVAT || transportType.IncludeVAT)
+                {
+                    decimal prevCost = cost;
+                    decimal vatCost = prevCost * transportType.VATPercentage;
+                    totalVAT += vatCost;
+                    cost = prevCost * (1 + transportType.VATPercentage);
                 }
 
                 if (priceCountryDestination.IncoTermsOverrides != null && priceCountryDestination.IncoTermsOverrides.Count > 0)
@@ -248,7 +248,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Extensions
                 }
             }
 
-            if (transportType.IncludeVAT)
+            if (transportType.IncludeVAT && (transportType.CountryGroups == null || transportType.CountryGroups.Count == 0))
             {
                 decimal vatCost = transportType.VATPercentage * cost;
                 totalVAT += vatCost;
