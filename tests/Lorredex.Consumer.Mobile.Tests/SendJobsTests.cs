@@ -291,7 +291,10 @@ namespace Lorredex.Consumer.Mobile.Tests
             var screen = Do(app, "answer Agree", "tap Frímerki", "tap Norðurlond", "tap Goods", "tap Weight #2", "tap 51-100g", "tap M",
                 "tap Continue", "tap Continue as guest", "type Email gestur@example.fo",
                 "type Fornavn Jógvan", "type Eftirnavn Poulsen", "type Street and house number Tróndargøta 5", "tap Postnummar", "tap 100 Tórshavn",
-                "type Phone number 222222", "type Fornavn #2 Mette", "type Eftirnavn #2 Hansen", "tap Select country", "tap Danmark",
+                "type Phone number 222222", "tap h_profile.svg", "tap Rita inn", "back");
+            // A guest who opens the login and comes back keeps the sender typed in.
+            Assert.Contains("<Fornavn: Jógvan>", screen);
+            screen = Do(app, "type Fornavn #2 Mette", "type Eftirnavn #2 Hansen", "tap Select country", "tap Danmark",
                 "type Street and house number #2 Nørregade 5", "type Postnummar 1165", "type Town / city #2 København", "type Phone number #2 12345678",
                 "tap Continue", "type 0 #3 120", "tap +", "type 0 #5 40", "type 0 #6 60");
             // The rows' net weight and value so far, in the unit of the rows; they follow a deleted row and Clear all.

@@ -47,7 +47,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             }
             else
             {
-                FromAddressDetails = new NewAddress(GetCountries, GetAddresses);
+                if (!(FromAddressDetails is NewAddress))
+                {
+                    FromAddressDetails = new NewAddress(GetCountries, GetAddresses);
+                }
                 // A guest sender starts with country "FO", the only sender country this flow
                 // allows.
                 FromAddressDetails.CountryCode = "FO";         
