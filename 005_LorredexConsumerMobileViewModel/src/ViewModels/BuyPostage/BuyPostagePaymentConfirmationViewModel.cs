@@ -143,55 +143,62 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         }
 
         /// <summary>
-        /// This is async void, so an exception from either service call is not caught here.
-        /// PostageCodes is also left unset in that case.
+        /// This is async void, so an exception from either service call is caught and logged here.
+        /// PostageCodes is left unset in that case.
         /// </summary>
         private async void initialise()
         {
-            // The same input feeds both requests. A new app request header is built for each call.
-            var orderConfirmationInput = new BuyPostageGetInput(OrderReferenceCallbackId, new Guid());
-
-            var appRequestHeader = await MainViewModel.GetAppRequestHeader(orderConfirmationInput);
-            CreatedOrder = await Lorredex.Consumer.Mobile.Service.Service.BuyPostageService.GetOrder(appRequestHeader, await MainViewModel.GetAuthToken());
-
-            appRequestHeader = await MainViewModel.GetAppRequestHeader(orderConfirmationInput);
-            PostageConfirmation = await Lorredex.Consumer.Mobile.Service.Service.BuyPostageService.GetOrderConfirmation(appRequestHeader, await MainViewModel.GetAuthToken());
-
-            // CreatedOrder is dereferenced here without a null check. The order lookup must have
-            // returned an order for the code list to be built.
-            HasCN22 = CreatedOrder.IsGoodsInternational;
-            PostageCodes = new ObservableCollection<PaymentCode>();
-
-            // Index is one-based for display. An order with three lines shows codes numbered 1, 2
-            // and 3.
-            for (int i = 0; i < CreatedOrder.OrderDetail.Count; i++)
+            try
             {
-                var postageItem = CreatedOrder.OrderDetail[i];
-                PostageCodes.Add(new PaymentCode
+                // The same input feeds both requests. A new app request header is built for each call.
+                var orderConfirmationInput = new BuyPostageGetInput(OrderReferenceCallbackId, new Guid());
+
+                var appRequestHeader = await MainViewModel.GetAppRequestHeader(orderConfirmationInput);
+                CreatedOrder = await Lorredex.Consumer.Mobile.Service.Service.BuyPostageService.GetOrder(appRequestHeader, await MainViewModel.GetAuthToken());
+
+                appRequestHeader = await MainViewModel.GetAppRequestHeader(orderConfirmationInput);
+                PostageConfirmation = await Lorredex.Consumer.Mobile.Service.Service.BuyPostageService.GetOrderConfirmation(appRequestHeader, await MainViewModel.GetAuthToken());
+
+                // CreatedOrder is dereferenced here without a null check. The order lookup must have
+                // returned an order for the code list to be built.
+                HasCN22 = CreatedOrder.IsGoodsInternational;
+                PostageCodes = new ObservableCollection<PaymentCode>();
+
+                // Index is one-based for display. An order with three lines shows codes numbered 1, 2
+                // and 3.
+                for (int i = 0; i < CreatedOrder.OrderDetail.Count; i++)
                 {
-                    Code = postageItem.PostageCode,
-                    Index = i + 1,
-                    SizeDescription = postageItem.SizeCategoryText,
-                    WeightDescription = postageItem.WeightText
-                });
+                    var postageItem = CreatedOrder.OrderDetail[i];
+                    PostageCodes.Add(new PaymentCode
+                    {
+                        Code = postageItem.PostageCode,
+                        Index = i + 1,
+                        SizeDescription = postageItem.SizeCategoryText,
+                        WeightDescription = postageItem.WeightText
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggingHelper.LogError(ex, "BuyPostage.Initialise");
             }
         }
 
         /// <summary>
-        /// Reads CreatedOrder before the try block. If the command fires before the initial load
-        /// finishes, the null dereference escapes the catch and IsBusy stays true.
+        /// Reads CreatedOrder inside the try block. If the command fires before the initial load
+        /// finishes, the error is caught and IsBusy is cleared.
         /// </summary>
         private async void DownloadReceipt()
         {
             IsBusy = true;
-            var downloadReceiptInput = new BuyPostageDownloadReceiptInput
-            {
-                LanguageCode = this.Locale,
-                OrderReference = OrderReferenceCallbackId,
-                CreatorGuid = CreatedOrder.AnanymousUserGuid
-            };
             try
             {
+                var downloadReceiptInput = new BuyPostageDownloadReceiptInput
+                {
+                    LanguageCode = this.Locale,
+                    OrderReference = OrderReferenceCallbackId,
+                    CreatorGuid = CreatedOrder.AnanymousUserGuid
+                };
                 var appRequestHeader = await MainViewModel.GetAppRequestHeader(downloadReceiptInput);
                 var result = await Lorredex.Consumer.Mobile.Service.Service.BuyPostageService.DownloadReceipt(appRequestHeader, await MainViewModel.GetAuthToken());
 
