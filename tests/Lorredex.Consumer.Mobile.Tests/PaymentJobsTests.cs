@@ -413,7 +413,13 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task AnUnpaidPostageOrderOpensFromMyOrders()
         {
             using var app = await StartLoggedIn("anna@example.fo");
-            foreach (var command in new[] { "tap Frímerki", "tap Føroyar", "tap Weight #2", "tap 51-100g", "tap M", "tap Continue", "tap Continue", "back" })
+            // Clear all empties a chosen destination and weight without a weight alert.
+            foreach (var command in new[] { "tap Frímerki", "tap Norðurlond", "tap Documents", "tap Weight #2", "tap 51-100g" })
+                app.Run(command);
+            var cleared = app.Run("tap Clear all");
+            Assert.DoesNotContain("Weight too high", cleared);
+            Assert.DoesNotContain("51-100g", cleared);
+            foreach (var command in new[] { "tap Føroyar", "tap Weight #2", "tap 51-100g", "tap M", "tap Continue", "tap Continue", "back" })
                 app.Run(command);
             var reference = Assert.Single(StoreOf(app).BpOrders).Order.OrderReference;
             app.Run("tap h_profile.svg");

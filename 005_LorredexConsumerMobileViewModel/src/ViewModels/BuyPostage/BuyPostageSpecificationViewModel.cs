@@ -69,7 +69,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
 
         /// <summary>
         /// Country groups load first, and a failure there is logged and skipped. Weight boundaries
-        /// load after that either way, and a failure in that load is not caught here.
+        /// load after that either way, and a failure in that load is logged as well.
         /// </summary>
         private async void initialise()
         {
@@ -93,7 +93,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             }
 
             // Load weight boundaries.
-            await getWeightBoundaries();
+            try
+            {
+                await getWeightBoundaries();
+            }
+            catch (Exception ex)
+            {
+                LoggingHelper.LogError(ex, "BuyPostageSpecification.Initialise");
+            }
         }
 
         ObservableCollection<CountryGroup> countryGroups;
@@ -206,8 +213,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                 OnPropertyChanged(nameof(HasSelectedWeightBoundary));
 
 
-                // Every weight change refetches size options. Clearing the weight to null falls
-                // through to the too-high alert path in getSizeOptions.
+                // Every weight change refetches size options. Clearing the weight to null empties
+                // the size list in getSizeOptions.
                 getSizeOptions();
             }
         }
@@ -318,48 +325,65 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         }
        private async void getSizeOptions()
         {
-            // Options are fetched only when the weight ID is a decimal other than -1 and a
-            // destination is chosen. Every other case, including a null weight, shows the
-            // weight-too-high alert and empties the list.
+            // With no weight or no destination chosen the list is simply emptied.
+            if (selectedWeightBoundary == null || selectedCountryGroup == null)
+            {
+                TransportTypes = new ObservableCollection<TransportType>();
+                return;
+            }
+
+            // Options are fetched only when the weight ID is a decimal other than -1. Every
+            // other case shows the weight-too-high alert and empties the list.
             if (selectedWeightBoundary?.ID != null
                 && selectedWeightBoundary.ID is decimal weightBoundaryMax
                 && weightBoundaryMax != -1
                 && selectedCountryGroup != null)
                 {
                     MainViewModel.IsBusy = true;
-                    var transportTypes =  await Lorredex.Consumer.Mobile.Service.Service.BuyPostageService.GetSizeOptions(selectedCountryGroup.Key, weightBoundaryMax);
+                    try
+                    {
+                        var transportTypes =  await Lorredex.Consumer.Mobile.Service.Service.BuyPostageService.GetSizeOptions(selectedCountryGroup.Key, weightBoundaryMax);
                     
-                    string extraLargeDescription =  MainViewModel.TranslationManager.GetTranslation("buy_postage.extra_large_description");
-                    // The extra-large entry is always appended after the service results, so the
-                    // list is never empty on this path.
-                    transportTypes.Add(
-                        new TransportType{
-                            Name = new TranslationString("XL", "XL", "XL", "XL"),
-                            Description = new TranslationString(extraLargeDescription, extraLargeDescription, extraLargeDescription, extraLargeDescription),
-                            Key = XLProductTypeId,
-                            DefaultExtras = new List<Extra>(),
-                            IncoTermsGroups = new List<IncoTermsGroup>(),
-                            CountryGroups = new List<PricedCountryGroup>(),
-                            Tag = "",
-                            BuyPostageIconPath = "/assets/icons/buy-postage/extraLarge@3x.png",
-                            Properties =  new List<Lorredex.Consumer.Mobile.Model.SendReceive.Property>(),
-                            MinimumDeliveryDays = 0,
-                            MaximumDeliveryDays = 0,
-                            SpecialExtras = new List<Pricing>(),
-                            IsAvailableForBulk = false,
-                            ProductTypeId = ProductType.Standard,
-                            BarcodePrefix = null,
-                        });
+                        string extraLargeDescription =  MainViewModel.TranslationManager.GetTranslation("buy_postage.extra_large_description");
+                        // The extra-large entry is always appended after the service results, so the
+                        // list is never empty on this path.
+                        transportTypes.Add(
+                            new TransportType{
+                                Name = new TranslationString("XL", "XL", "XL", "XL"),
+                                Description = new TranslationString(extraLargeDescription, extraLargeDescription, extraLargeDescription, extraLargeDescription),
+                                Key = XLProductTypeId,
+                                DefaultExtras = new List<Extra>(),
+                                IncoTermsGroups = new List<IncoTermsGroup>(),
+                                CountryGroups = new List<PricedCountryGroup>(),
+                                Tag = "",
+                                BuyPostageIconPath = "/assets/icons/buy-postage/extraLarge@3x.png",
+                                Properties =  new List<Lorredex.Consumer.Mobile.Model.SendReceive.Property>(),
+                                MinimumDeliveryDays = 0,
+                                MaximumDeliveryDays = 0,
+                                SpecialExtras = new List<Pricing>(),
+                                IsAvailableForBulk = false,
+                                ProductTypeId = ProductType.Standard,
+                                BarcodePrefix = null,
+                            });
 
-                    TransportTypes = new ObservableCollection<TransportType>(transportTypes);
+                        TransportTypes = new ObservableCollection<TransportType>(transportTypes);
 
-                    // A single entry is selected automatically. Because extra-large is always
-                    // appended, this happens only when the service returns no options, and then
-                    // extra-large itself is selected and the error is raised.
-                    if (TransportTypes.Count == 1)
-                        SelectedTransportType = TransportTypes[0];
-
-                    MainViewModel.IsBusy = false;
+                        // A single entry is selected automatically. Because extra-large is always
+                        // appended, this happens only when the service returns no options, and then
+                        // extra-large itself is selected and the error is raised.
+                        if (TransportTypes.Count == 1)
+                            SelectedTransportType = TransportTypes[0];
+                    }
+                    catch (Exception ex)
+                    {
+                        LoggingHelper.LogError(ex, "BuyPostageSpecification.GetSizeOptions");
+                        TransportTypes = new ObservableCollection<TransportType>();
+                        return;
+                    }
+                    finally
+                    {
+                        MainViewModel.IsBusy = false;
+                    }
 
                     if (ShowServiceOptionsCommand != null)
                         ShowServiceOptionsCommand.Execute(null);
@@ -415,7 +439,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
 
         /// <summary>
         /// Clearing the destination already resets IsGoods. Clearing the weight triggers
-        /// getSizeOptions, which shows the weight alert and empties the size list.
+        /// getSizeOptions, which empties the size list.
         /// </summary>
         internal override void Clear()
         {
