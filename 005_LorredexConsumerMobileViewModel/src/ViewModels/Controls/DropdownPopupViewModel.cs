@@ -73,13 +73,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Controls
 
                 // The task resolves with the picked item; closing without a pick resolves it with
                 // null, so awaiting code must handle null.
-                taskCompletionSource.SetResult(item);
+                taskCompletionSource.TrySetResult(item);
             });
             ClosePopupCommand = new Command(() =>
             {
                 closePopup();
 
-                taskCompletionSource.SetResult(null);
+                taskCompletionSource.TrySetResult(null);
             });
 
             unfilteredPickerItems = pickerItems;
