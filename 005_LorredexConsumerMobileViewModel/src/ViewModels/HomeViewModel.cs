@@ -542,10 +542,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels
             // only filled in after it resolves.
             MSGT = await MainViewModel.GetMessagingToken();
 
-            if (MainViewModel.GetStaticContent()?.GetHomepage() is StaticContentCategory homepageModule)
+            if (MainViewModel.GetStaticContent()?.GetHomepage() is StaticContentCategory homepageModule && homepageModule.Modules.Any())
             {
-                // First() throws if the homepage category has no modules. The banner text falls
-                // back to empty strings so bindings never get null.
+                // The category is known to have a module here, so First() has one to return. The
+                // banner text falls back to empty strings so bindings never get null.
                 var homepageModuleContent = homepageModule.Modules.First().Content;
                 HasNewsBanner = true;
                 BannerTitle = homepageModuleContent.Title ?? string.Empty;
@@ -583,10 +583,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels
                 HasNewsBanner = false;
             }
 
-            // With no homepage links the guide falls back to the FAQ link with an empty argument;
-            // otherwise Item1Link of the link set is opened.
+            // With no homepage links, or no Item1Link among them, the guide falls back to the FAQ
+            // link with an empty argument; otherwise Item1Link of the link set is opened.
             var links = MainViewModel.GetStaticContent()?.GetLinksCollection()?.GetLinksForPage(StaticContentLinkType.Homepage);
-            if (links == null)
+            if (links?.Item1Link == null)
             {
                 UserGuideCommand = new Command(() =>
                                              {
