@@ -89,34 +89,42 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyActivity
 
         async void applyFilter()
         {
-            setBusyAction?.Invoke(true);
-
-            var filter = await MainViewModel.GetAppRequestHeader<MyActivityFilter>(new MyActivityFilter()
+            try
             {
-                FromDate = fromDate,
-                ToDate = toDate
-            });
+                setBusyAction?.Invoke(true);
 
-            string auth_token = await MainViewModel.GetAuthToken();
-            var activity = await Service.Service.MyLorredexService.GetMyActivity(filter, auth_token);
+                var filter = await MainViewModel.GetAppRequestHeader<MyActivityFilter>(new MyActivityFilter()
+                {
+                    FromDate = fromDate,
+                    ToDate = toDate
+                });
 
-            // On a null response the previously shown items stay in place and the busy state is
-            // cleared.
-            if (activity == null)
-            {
+                string auth_token = await MainViewModel.GetAuthToken();
+                var activity = await Service.Service.MyLorredexService.GetMyActivity(filter, auth_token);
+
+                // On a null response the previously shown items stay in place and the busy state is
+                // cleared.
+                if (activity == null)
+                {
+                    setBusyAction?.Invoke(false);
+                    return;
+                }
+                // Sorting puts cards without a timestamp last, since null sorts lowest.
+                unfilteredItems = activity.Select(c => MyActivityCardViewModel.GetCard(c)).OrderByDescending(c => c.Timestamp).ToList();
+
+                await Task.Run(() =>
+                {
+                    var result = unfilteredItems.Where(i => validateItem(i));
+                    Items = new ObservableCollection<MyActivityCardViewModel>(result);
+                    OnPropertyChanged(nameof(Items));
+                });
                 setBusyAction?.Invoke(false);
-                return;
             }
-            // Sorting puts cards without a timestamp last, since null sorts lowest.
-            unfilteredItems = activity.Select(c => MyActivityCardViewModel.GetCard(c)).OrderByDescending(c => c.Timestamp).ToList();
-
-            await Task.Run(() =>
+            catch (Exception ex)
             {
-                var result = unfilteredItems.Where(i => validateItem(i));
-                Items = new ObservableCollection<MyActivityCardViewModel>(result);
-                OnPropertyChanged(nameof(Items));
-            });
-            setBusyAction?.Invoke(false);
+                ex.LogError("MyActivityList.ApplyFilter", "applyFilter");
+                setBusyAction?.Invoke(false);
+            }
         }
 
         async void initialise()
