@@ -64,6 +64,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
                 {
                     showFavourites = value;
                     OnPropertyChanged(nameof(ShowOnlyFavourites));
+                    if (_addresses == null || Addresses == null) return;
                     if (showFavourites)
                     {
                         Addresses = new ObservableCollection<AddressVM>(Addresses.Where(a => a.IsFavourite));
@@ -189,6 +190,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
 
             SearchAddressCommand = new Command(() =>
             {
+                if (_addresses == null) return;
                 Addresses = new ObservableCollection<AddressVM>(_addresses.Where(a => CheckAddressFilter(a)));
             });
 
@@ -197,7 +199,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
                 // The favourites filter is switched off and the list reset to every address before
                 // the key is cleared.
                 ShowOnlyFavourites = false;
-                Addresses = new ObservableCollection<AddressVM>(_addresses);
+                if (_addresses != null) Addresses = new ObservableCollection<AddressVM>(_addresses);
                 AddressSearchKey = string.Empty;
             });
 
@@ -548,14 +550,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.MyLorredex
 
         /// <summary>
         /// Resolves the display country name once, by matching on the country code. If no country
-        /// matches, countryForAddress is null and the constructor throws.
+        /// matches, every country name is left empty.
         /// </summary>
         public AddressVM(Address address, IEnumerable<Country> countries)
         {
             Address = address;
             var countryForAddress = countries.FirstOrDefault(c => c.CountryCode == address.CountryCode);
-            CountryName = new TranslationString(countryForAddress.CountryNameEN, 
-                countryForAddress.CountryNameIS, countryForAddress.CountryNameFO, countryForAddress.CountryNameDA);
+            CountryName = new TranslationString(countryForAddress?.CountryNameEN ?? string.Empty, 
+                countryForAddress?.CountryNameIS ?? string.Empty, countryForAddress?.CountryNameFO ?? string.Empty, countryForAddress?.CountryNameDA ?? string.Empty);
         }
 
         /// <summary>
