@@ -189,6 +189,11 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# MyOrdersPage", orders);
             Assert.Contains(reference, orders);
             Assert.Contains("Nordic Books ApS", orders);
+            // Clear filters goes back to the active orders, and its tab shows so.
+            app.Run("tap Delivered");
+            orders = app.Run("tap Clear filters");
+            Assert.Contains("[Active] (selected)\n[Delivered]", orders);
+            Assert.Contains(reference, orders);
 
             var detail = app.Run("tap View");
             Assert.Contains("# OrderDetailPage", detail);

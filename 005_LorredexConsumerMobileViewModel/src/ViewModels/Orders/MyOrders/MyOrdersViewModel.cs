@@ -20,6 +20,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
     {
         private bool isActive;
         private bool hasLoadedAllData;
+        private int loadVersion;
 
         private ObservableCollection<UserOrder> orders;
         private Command loadMoreCommand;
@@ -150,9 +151,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
         private void clearFilters()
         {
             // This writes the field, not the IsActive property, so resetting filters does not
-            // trigger the property's own reload. No change notification for IsActive is raised
-            // here.
+            // trigger the property's own reload. A change notification for IsActive is raised
+            // so bound controls follow the reset.
             this.isActive = true;
+            this.OnPropertyChanged(nameof(IsActive));
             // SearchKey's setter only raises a notification, so clearing it does not reload. The
             // dates are written to their fields for the same reason, leaving the single initialise
             // call at the end to do the load.
@@ -180,6 +182,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
                 }
 
                 this.IsBusy = true;
+                var version = loadMore ? this.loadVersion : ++this.loadVersion;
+                var startOrders = this.Orders;
                 var ordersInput = new UserOrdersInput
                 {
                     Status = this.IsActive ? OrderStatus.Active : OrderStatus.Completed,
@@ -194,6 +198,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
                 var header = await MainViewModel.GetAppRequestHeader(ordersInput);
                 var authToken = await MainViewModel.GetAuthToken();
                 var orders = await MyLorredexService.GetOrderList(header, authToken);
+                // A reply for a superseded load, or a page meant for a list that has since been
+                // replaced, is dropped.
+                if (version != this.loadVersion || (loadMore && !ReferenceEquals(startOrders, this.Orders)))
+                {
+                    return;
+                }
                 // A null reply is treated as a failure. The current list is left as it is and
                 // hasLoadedAllData is unchanged.
                 if (orders == null)
