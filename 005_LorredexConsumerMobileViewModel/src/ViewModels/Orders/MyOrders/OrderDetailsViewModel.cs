@@ -498,6 +498,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             if (order == null)
             {
                 LoggingHelper.LogError("OrderGetFailed", "OrderDetails.SendReceiveInit");
+                IsBusy = false;
                 return;
             }
 
@@ -740,6 +741,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             if (order == null)
             {
                 LoggingHelper.LogError("OrderGetFailed", "OrderDetails.BuyPostageInit");
+                IsBusy = false;
                 return;
             }
 
@@ -747,9 +749,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             orderBarcode = order.Barcode;
 
             HasLabel = false;
-            HasSecondDownload = HasLabel || HasCustoms;
             // For buy postage, a customs form exists only for international goods.
             HasCustoms = order.IsGoodsInternational;
+            HasSecondDownload = HasLabel || HasCustoms;
 
             // Replaces the customs command from initialise with the same barcode-keyed buy postage
             // download used for send/receive orders.
@@ -845,10 +847,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.MyOrders
             var serviceName = MainViewModel.TranslationManager.GetTranslation("my_orders.detail.buy_postage");
             ServiceName = new Model.Platform.TranslationString(serviceName, serviceName, serviceName, serviceName);
             // The total is the sum of the lines' net amounts; for example, lines of 200 and 350
-            // give 550. Sum runs on OrderDetail directly, not behind the null check above.
-            OrderTotal = order.OrderDetail.Sum(item => item.NetAmount);
+            // give 550. A missing line list leaves the total null.
+            OrderTotal = order.OrderDetail?.Sum(item => item.NetAmount);
             if (!IsPaid && AmountToPay == 0)
-                AmountToPay = OrderTotal.Value;
+                AmountToPay = OrderTotal ?? 0;
 
             // Command to download copy of receipt
             DownloadCommand = new Command(async () =>
