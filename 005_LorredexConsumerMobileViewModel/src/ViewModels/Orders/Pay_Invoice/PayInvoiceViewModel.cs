@@ -282,7 +282,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice
             if (CurrentStep == 0)
                 await MainViewModel.Navigation.NavigateBack();
             else
+            {
+                shouldPoll = false;
                 CurrentStep = 0;
+            }
         }
 
         private async void goToPayment()		// retrieve vPOS url
@@ -337,19 +340,27 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice
         }
 
         bool shouldPoll;
+        int pollGeneration;
 
         private async void startPolling()			// checks payment status while the payment page is shown
 		{
             shouldPoll = true;
+            var generation = ++pollGeneration;
 
-            // The loop ends only after shouldPoll is set to false, which happens in
-            // onPaymentSuccessful. Failure and back navigation leave it true, so the loop keeps
-            // running after the user leaves the page.
-            while (shouldPoll)
+            // The loop ends once shouldPoll is set to false, on success, failure or back
+            // navigation, or when a newer polling loop has started.
+            while (shouldPoll && generation == pollGeneration)
             {
                 // Each check finishes before the 5-second wait starts, so checks never overlap,
                 // and the real interval is 5 seconds plus the time the check takes.
-                await poll();
+                try
+                {
+                    await poll();
+                }
+                catch (Exception e)
+                {
+                    LoggingHelper.LogError(e, "PayInvoice.Poll");
+                }
                 await Task.Delay(5000);
             }
 
@@ -373,6 +384,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Pay_Invoice
                 onPaymentSuccessful();
             else if (receipt.PaymentRequestHeader?.AttemptedPaymentYN ?? false)
             {
+                shouldPoll = false;
                 type = ServiceTypeId;
                 invoiceNo = InvoiceNumber;
                 authToken = await MainViewModel.GetAuthToken();
