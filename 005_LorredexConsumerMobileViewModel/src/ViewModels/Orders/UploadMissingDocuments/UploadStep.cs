@@ -122,20 +122,27 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.UploadMissingDocu
 
         private async void getUserProfile()
         {
-            // Assumes a non-null profile and Country. A failure surfaces only through the async
-            // void method.
-            var userProfile = await Service.Service.MyLorredexService.GetUser(await MainViewModel.GetAuthToken());
-            FirstName = userProfile.FirstName;
-            LastName = userProfile.LastName;
-            Email = userProfile.Email;
-            MobileCountryCode = userProfile.MobileCountryCode;
-            MobileNumber = userProfile.MobileNo;
-            Line1 = userProfile.AddressLine1;
-            Postcode = userProfile.Postcode;
-            TownCity = userProfile.TownCity;
-            Country = userProfile.Country.GetTranslation();
+            // Assumes a non-null profile and Country. A failure leaves the remaining fields
+            // unfilled.
+            try
+            {
+                var userProfile = await Service.Service.MyLorredexService.GetUser(await MainViewModel.GetAuthToken());
+                FirstName = userProfile.FirstName;
+                LastName = userProfile.LastName;
+                Email = userProfile.Email;
+                MobileCountryCode = userProfile.MobileCountryCode;
+                MobileNumber = userProfile.MobileNo;
+                Line1 = userProfile.AddressLine1;
+                Postcode = userProfile.Postcode;
+                TownCity = userProfile.TownCity;
+                Country = userProfile.Country.GetTranslation();
 
-            CountryCode = userProfile.Country.CountryCode;
+                CountryCode = userProfile.Country.CountryCode;
+            }
+            catch (Exception ex)
+            {
+                LoggingHelper.LogError(ex, "UploadStep.GetUserProfile");
+            }
         }
 
         public override bool CanProceedToNextStep()
@@ -152,7 +159,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.UploadMissingDocu
                 return false;
             if (!IsLoggedIn)
             {
-                if (IsGuest == true)
+                if (IsGuest == false)
                     return false;
                 if (string.IsNullOrWhiteSpace(CountryCode))
                     return false;
