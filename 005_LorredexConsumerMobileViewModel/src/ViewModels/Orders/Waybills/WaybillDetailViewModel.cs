@@ -108,29 +108,36 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.Waybills
         }
 
         /// <summary>
-        /// Nothing here catches exceptions, so a failed call leaves IsBusy set and Waybill or
-        /// UserDetail unset.
+        /// Exceptions are only logged, so a failed call leaves Waybill or UserDetail unset.
         /// </summary>
         private async void initialise(string shipmentType, string manifestNo, int waybillNo)
         {
             IsBusy = true;
-            var waybillDetailRequest = await MainViewModel.GetAppRequestHeader(new GetWaybillDetailInput
+            try
             {
-                ManifestNo = manifestNo,
-                ShipmentType = shipmentType,
-                WaybillNo = waybillNo
-            });
-            var authToken = await MainViewModel.GetAuthToken();
-            Waybill = await MyLorredexService.GetWaybillDetail(waybillDetailRequest, authToken);
+                var waybillDetailRequest = await MainViewModel.GetAppRequestHeader(new GetWaybillDetailInput
+                {
+                    ManifestNo = manifestNo,
+                    ShipmentType = shipmentType,
+                    WaybillNo = waybillNo
+                });
+                var authToken = await MainViewModel.GetAuthToken();
+                Waybill = await MyLorredexService.GetWaybillDetail(waybillDetailRequest, authToken);
 
-            // A second token is requested for the user call rather than reusing authToken.
-            UserDetail = await MyLorredexService.GetUser(await MainViewModel.GetAuthToken());
+                // A second token is requested for the user call rather than reusing authToken.
+                UserDetail = await MyLorredexService.GetUser(await MainViewModel.GetAuthToken());
 
-            IsBusy = false;
-            // This runs after IsBusy is cleared, and it throws if the user or their Country is
-            // null.
-            Country country = UserDetail.Country;
-            UserCountry = new TranslationString(country.CountryNameEN, country.CountryNameIS, country.CountryNameFO, country.CountryNameDA);
+                IsBusy = false;
+                // This runs after IsBusy is cleared, and it throws if the user or their Country is
+                // null.
+                Country country = UserDetail.Country;
+                UserCountry = new TranslationString(country.CountryNameEN, country.CountryNameIS, country.CountryNameFO, country.CountryNameDA);
+            }
+            catch (Exception ex)
+            {
+                LoggingHelper.LogError(ex, "Waybill.Initialise");
+                IsBusy = false;
+            }
         }
 
         public override void HandleLocaleChange() { handleLocaleChange(); }
