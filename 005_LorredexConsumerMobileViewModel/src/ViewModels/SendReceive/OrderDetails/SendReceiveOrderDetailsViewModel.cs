@@ -351,7 +351,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
 
             // When this branch matches, it takes precedence over the same-origin check that
             // follows.
-            if (fromBusinessDestination && toFaroeIsleDestination && !interAndLocalDestinations) //to Faroe Island
+            if (fromBusinessDestination && fromFaroeIsleDestination && !interAndLocalDestinations) //to Faroe Island
             {
                 ShowDefinitionOfGoods = true;
                 ShowShipmentType = false;
