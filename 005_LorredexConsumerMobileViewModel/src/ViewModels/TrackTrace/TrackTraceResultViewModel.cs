@@ -141,8 +141,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace
                 });
                 List<TrackTraceItemGroup> groups = new List<TrackTraceItemGroup>();
                 // Every number from min to max gets a group, including gaps with no events, which
-                // give empty groups. With a max of 255, i wraps back to 0 and the loop never ends.
-                for (byte i = minSeqNo; i <= maxSeqNo; i = (byte)(i + 1))
+                // give empty groups.
+                for (int i = minSeqNo; i <= maxSeqNo; i++)
                 {
                     int index = 0;
                     TrackTraceItemGroup group = new TrackTraceItemGroup();
