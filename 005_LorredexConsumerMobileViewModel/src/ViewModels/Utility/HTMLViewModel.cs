@@ -50,7 +50,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
 
         /// <summary>
         /// Uses only the first module's HTML; a page with no modules yields null, which SetHTML
-        /// does not accept.
+        /// treats as empty.
         /// </summary>
         public HTMLViewModel(StaticContentPage staticContentPage)
         {
@@ -86,19 +86,19 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
 
             // Turns root-relative image paths into absolute CDN paths, e.g. img src=&quot;/a.png
             // becomes img src=&quot;{cdn}/a.png.
-            htmlPageString = htmlPageString.Replace("img src=&quot;/", "img src=&quot;" + cdn + "/");
+            htmlPageString = (htmlPageString ?? string.Empty).Replace("img src=&quot;/", "img src=&quot;" + cdn + "/");
 
             if (includeStaticContentWrapper)
             {
                 var head = "&lt;html&gt;&lt;head&gt;&lt;meta charset=\"UTF-8\"&gt;";
                 // GlobalJs and GlobalCss are ';'-separated lists, one script or stylesheet tag per
                 // entry; a trailing ';' yields an empty entry and so a tag with an empty URL.
-                foreach (var js in MainViewModel.Instance.StaticContent.GlobalJs.Split(';'))
+                foreach (var js in MainViewModel.Instance.StaticContent?.GlobalJs.Split(';') ?? Array.Empty<string>())
                 {
                     head += "&lt;script src=&quot;" + js + "&quot; type=&quot;text/javascript&quot;&gt;&lt;/script&gt;";
                 }
 
-                foreach (var css in MainViewModel.Instance.StaticContent.GlobalCss.Split(';'))
+                foreach (var css in MainViewModel.Instance.StaticContent?.GlobalCss.Split(';') ?? Array.Empty<string>())
                 {
                     head += "&lt;link rel=&quot;stylesheet&quot; type=&quot;text/css&quot; href=&quot;" + css + "&quot;&gt;";
                 }
