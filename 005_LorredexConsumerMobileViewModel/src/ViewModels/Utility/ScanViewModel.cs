@@ -28,6 +28,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
             }
         }
 
+        bool _scanHandled;
+
         TaskCompletionSource<string> _taskCompletionSource;
         public TaskCompletionSource<string> TaskCompletionSource
         {
@@ -72,11 +74,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Utility
         {
             if (string.IsNullOrEmpty(result?.Text))
                 return;
+            if (_scanHandled)
+                return;
+            _scanHandled = true;
             // Navigates back before completing the task so the awaiting caller resumes with this
             // screen already closed.
             await MainViewModel.Navigation.NavigateBack();
-            // SetResult throws if the task is already completed, so a second non-empty scan
-            // arriving after the first would throw here.
+            // SetResult throws if the task is already completed, so only the first non-empty scan
+            // reaches here.
             TaskCompletionSource.SetResult(result.Text);
         }
         public override void HandleLocaleChange() { }
