@@ -251,6 +251,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                 return;
             }
 
+            if (!loadMore)
+            {
+                hasLoadedAllData = false;
+            }
+
             try
             {
                 IsBusy = true;
@@ -297,8 +302,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                     }
 
                     // Reaching the end also covers a page made only of already-shown brochures. A
-                    // replacing load with the same count as before sets the flag as well.
-                    if (currentBrochures == Brochures.Count)
+                    // replacing load never sets the flag.
+                    if (loadMore && currentBrochures == Brochures.Count)
                     {
                         // Nothing more added, so it's the end of the list
                         hasLoadedAllData = true;
@@ -316,11 +321,12 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                     Categories = new ObservableCollection<PickerItem>();
                 }
 
-                // Reached only on success; an exception skips this line and leaves IsBusy true.
+                // Reached only on success; an exception clears IsBusy in the catch below.
                 IsBusy = false;
             }
             catch (Exception ex)
             {
+                IsBusy = false;
             }
         }
 
