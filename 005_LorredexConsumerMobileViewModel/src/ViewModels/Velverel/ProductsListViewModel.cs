@@ -8,6 +8,7 @@ using Lorredex.Consumer.Mobile.Model.UI;
 using Lorredex.Consumer.Mobile.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Enum;
+using Lorredex.Consumer.Mobile.ViewModel.Helper;
 
 namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
 {
@@ -322,15 +323,28 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                 }
             };
 
-            var request = await MainViewModel.GetAppRequestHeader(input);
+            ProductsFilterable result;
+            try
+            {
+                var request = await MainViewModel.GetAppRequestHeader(input);
 
-            string token = await MainViewModel.GetAuthToken();
+                string token = await MainViewModel.GetAuthToken();
 
-            var result = await Lorredex.Consumer.Mobile.Service.Service.VelverelService.GetProductListFilterable(request, token);
+                result = await Lorredex.Consumer.Mobile.Service.Service.VelverelService.GetProductListFilterable(request, token);
+            }
+            catch (Exception ex)
+            {
+                LoggingHelper.LogError(ex, "ProductsList.Initialise");
+                result = null;
+            }
 
-            // A null response leaves IsBusy set and keeps the current products and categories as
-            // they are.
-            if (result == null) return;
+            // A null response, or a failed call, clears IsBusy and keeps the current products and
+            // categories as they are.
+            if (result == null)
+            {
+                IsBusy = false;
+                return;
+            }
 
             if (result.ProductList != null)
             {
