@@ -259,10 +259,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
                         }
                     }
                 }
+                else
+                {
+                    noItemsFailed = false;
+                }
 
-                // A list counts as uploaded only if every item add returned non-null. Only such
-                // lists are removed from local storage, and any other list makes the whole method
-                // return false.
+                // A list counts as uploaded only if it was created and every item add returned
+                // non-null. Only such lists are removed from local storage, and any other list
+                // makes the whole method return false.
                 if (!noItemsFailed)
                 {
                     noListsFailed = false;
@@ -451,11 +455,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Velverel
         public async Task RefreshShoppingLists(int? shoppingListIdToActivate = null)
         {
             // Activation runs first so the following fetch can pick up the newly active list.
-            // SetActiveList is not awaited here, so that ordering depends on how the service call
-            // completes.
+            // SetActiveList is awaited here, so the fetch starts only after activation completes.
             if(shoppingListIdToActivate != null)
             {
-                SetActiveList(shoppingListIdToActivate.Value);
+                await SetActiveList(shoppingListIdToActivate.Value);
             }
 
             if (IsLoggedIn)
