@@ -202,9 +202,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security
 				switch (loginResult)
 				{
 					case LoginResult.Success:
-						// SetResult may be called only once; a second successful login on this
-						// screen would throw.
-						LoginTask.SetResult(await MainViewModel.GetIsLoggedIn());
+						// The task completes only once; a second successful login on this screen
+						// is ignored.
+						LoginTask.TrySetResult(await MainViewModel.GetIsLoggedIn());
 						break;
 					case LoginResult.NotVerified:
 						await MainViewModel.Navigation.ShowAlert(MainViewModel.TranslationManager.GetTranslation("awaiting_verification.title"), MainViewModel.TranslationManager.GetTranslation("awaiting_verification.body"), MainViewModel.TranslationManager.GetTranslation("alert.ok"));
