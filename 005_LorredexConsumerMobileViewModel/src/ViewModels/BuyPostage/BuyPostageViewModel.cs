@@ -433,7 +433,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             shouldPoll = true;
             do
             {
-                await poll();
+                try
+                {
+                    await poll();
+                }
+                catch (Exception e)
+                {
+                    LoggingHelper.LogError(e, "BuyPostage.Poll");
+                }
                 // The delay runs even after poll() has cleared shouldPoll, so the loop exits up to
                 // five seconds after the order is settled.
                 await Task.Delay(5000);

@@ -900,7 +900,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             shouldPoll = true;
             do
             {
-                await poll();
+                try
+                {
+                    await poll();
+                }
+                catch (Exception e)
+                {
+                    LoggingHelper.LogError(e, "SendReceive.Poll");
+                }
                 await Task.Delay(5000);
             } while (shouldPoll);
             IsBusy = false;
@@ -918,7 +925,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
             string auth = await MainViewModel.GetAuthToken();
             var res = await Service.Service.SendReceiveService.GetOrder(request, auth);
             // An exception thrown by the request header, token or GetOrder call is not caught
-            // here. It goes up into startPolling.
+            // here. startPolling logs it and polls again.
             if (res == null)
             {
                 return;
