@@ -315,17 +315,16 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
             }
 
             // The first matching branch below wins, so their order decides the flags when several
-            // conditions hold at once. These flags are read as they stand, with no re-mapping
-            // between the From and To sides.
-            var toFaroeIsleDestination = addresses.FromAddressDetails.CountryCode == "FO";
-            var fromFaroeIsleDestination = addresses.ToAddressDetails.CountryCode == "FO";
+            // conditions hold at once.
+            var fromFaroeIslands = addresses.FromAddressDetails.CountryCode == "FO";
+            var toFaroeIslands = addresses.ToAddressDetails.CountryCode == "FO";
             var fromDenmark = addresses.FromAddressDetails.CountryCode == "DK";
-            var toBusinessDestination = addresses.FromAddress == SendReceiveAddressType.Commercial;
-            var fromBusinessDestination = addresses.ToAddress == SendReceiveAddressType.Commercial;
+            var fromBusiness = addresses.FromAddress == SendReceiveAddressType.Commercial;
+            var toBusiness = addresses.ToAddress == SendReceiveAddressType.Commercial;
 
             // The product type is cast to the enum before comparing. The same value also drives
             // ShowDomesticContents below.
-            var domesticDestincation = (ProductType)selectedServiceOption.ProductType == ProductType.LocalDestination;
+            var domesticDestination = (ProductType)selectedServiceOption.ProductType == ProductType.LocalDestination;
 
             // This is true only for the three product types listed first. Every other value,
             // including unknown ones, falls to false.
@@ -351,7 +350,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
 
             // When this branch matches, it takes precedence over the same-origin check that
             // follows.
-            if (fromBusinessDestination && fromFaroeIsleDestination && !interAndLocalDestinations) //to Faroe Island
+            if (toBusiness && toFaroeIslands && !interAndLocalDestinations) //to Faroe Island
             {
                 ShowDefinitionOfGoods = true;
                 ShowShipmentType = false;
@@ -361,7 +360,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
                 ShowCustomsItemTypes = false;
             }
             //from Faroe Island to Faroe Island
-            else if (toFaroeIsleDestination && fromFaroeIsleDestination)
+            else if (fromFaroeIslands && toFaroeIslands)
             {
                 ShowDefinitionOfGoods = false;
                 ShowShipmentType = false;
@@ -371,7 +370,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
 
                 // In the same-country case, collection readiness is shown only for the local
                 // product type.
-                if (domesticDestincation)
+                if (domesticDestination)
                 {
                     ShowReadyForCollection = true;
                 }
@@ -381,7 +380,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
                 }
             }
             // from Faroe island to Business traders
-            else if (toFaroeIsleDestination && fromBusinessDestination && !interAndLocalDestinations)
+            else if (fromFaroeIslands && toBusiness && !interAndLocalDestinations)
             {
                 ShowDefinitionOfGoods = false;
                 ShowShipmentType = false;
@@ -391,7 +390,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
                 ShowCustomsItemTypes = false;
             }
             //from Business trader to Faroe island
-            else if (toBusinessDestination && fromFaroeIsleDestination && !interAndLocalDestinations)
+            else if (fromBusiness && toFaroeIslands && !interAndLocalDestinations)
             {
                 ShowDefinitionOfGoods = true;
                 ShowShipmentType = false;
@@ -403,7 +402,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
                 ShowCustomsItemTypes = false;
             }
             //from Business traders in Denmark to Faroe island
-            else if (fromDenmark && fromFaroeIsleDestination && !interAndLocalDestinations)
+            else if (fromDenmark && toFaroeIslands && !interAndLocalDestinations)
             {
                 ShowDefinitionOfGoods = true;
                 ShowShipmentType = false;
@@ -413,7 +412,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
                 ShowCustomsItemTypes = false;
             }
             //from Faroese person to Faroese trader
-            else if (toFaroeIsleDestination && !fromFaroeIsleDestination)
+            else if (fromFaroeIslands && !toFaroeIslands)
             {
                 // This is the only branch where the item-types and shipment-type flags depend on
                 // the product group instead of being fixed.
@@ -448,7 +447,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.OrderDetails
             }
 
             //checks if ShowDomesticContents
-            ShowDomesticContents = domesticDestincation;
+            ShowDomesticContents = domesticDestination;
 
             //default selection to today for ShowReadyForCollection
             if (ShowReadyForCollection)
