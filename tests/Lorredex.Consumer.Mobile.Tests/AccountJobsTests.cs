@@ -21,7 +21,6 @@ namespace Lorredex.Consumer.Mobile.Tests
     {
         private const string Password = "Test1234!";
 
-        // J1
         [Fact]
         public async Task DeclinedConsentSendsNoUsageAndTheFlagSwitchesTheLanguage()
         {
@@ -45,7 +44,6 @@ namespace Lorredex.Consumer.Mobile.Tests
             }
         }
 
-        // J2
         [Fact]
         public async Task APrivateUserLogsInAndTheMenuShowsTheAccount()
         {
@@ -128,7 +126,6 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("[" + T(app, "menu.log_in") + "]", app.Run("tap h_profile.svg"));
         }
 
-        // J3
         [Fact]
         public async Task APrivateUserRegistersWithAFaroeseAddress()
         {
@@ -213,7 +210,6 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Single(store.Users, u => u.Person.Email == "anna@example.fo" && !u.IsBusiness);
         }
 
-        // J4
         [Fact]
         public async Task AForgottenPasswordRefusesABadEmailThenSendsAndResendsTheResetCodeForEitherUserType()
         {
@@ -246,7 +242,6 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.NotNull(store.FindUser("jonas@handil.fo", true).ResetCode);
         }
 
-        // J5
         [Fact]
         public async Task ALoggedInUserChangesThePassword()
         {
@@ -287,7 +282,6 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Equal(Password, store.FindUser("anna@example.fo", false).Password);
         }
 
-        // J6
         [Fact]
         public async Task TheProfileShowsTheUserAndSavesAChange()
         {
@@ -357,7 +351,6 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Equal("anna@example.fo", store.FindUser("anna@example.fo", false).Person.Email);
         }
 
-        // J7
         [Fact]
         public async Task SwitchingToBusinessLogsThePrivateUserOutAndLogOutEndsTheSession()
         {
@@ -382,7 +375,6 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Empty(store.Sessions);
         }
 
-        // J25
         [Fact]
         public async Task FeedbackNeedsTextAndIsSentAsATicket()
         {
@@ -410,7 +402,6 @@ namespace Lorredex.Consumer.Mobile.Tests
             }
         }
 
-        // J27
         [Fact]
         public async Task HelpPagesOpenFromTheMenuAndTheUserGuideInTheBrowser()
         {
@@ -433,7 +424,6 @@ namespace Lorredex.Consumer.Mobile.Tests
                 Assert.Contains(store.Metrics, m => m.MetricAppTargetFeatureSectionId == MetricAppFeatureSection.StaticContentPage);
         }
 
-        // J29
         [Fact]
         public async Task TheTestScreensOpenByDeepLinkAndRecordWhatIsTapped()
         {

@@ -95,7 +95,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
-        public async Task J15_PayInvoiceShowsTheOutstandingAmountAndCompletesOncePaid()
+        public async Task PayInvoiceShowsTheOutstandingAmountAndCompletesOncePaid()
         {
             using var app = await AppFixture.StartAsync();
             app.Run("answer Agree");
@@ -120,7 +120,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
-        public async Task J16_PayCustomsDeclinedOnThePaymentPageAlertsAndLeavesItUnpaid()
+        public async Task PayCustomsDeclinedOnThePaymentPageAlertsAndLeavesItUnpaid()
         {
             using var app = await AppFixture.StartAsync();
             app.Run("answer Agree");
@@ -142,7 +142,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
     
         [Fact]
-        public async Task J17_ACustomsDeclarationTakesItsMissingDocumentThenIsPaid()
+        public async Task ACustomsDeclarationTakesItsMissingDocumentThenIsPaid()
         {
             using var app = await StartLoggedIn("anna@example.fo");
             app.Run("tap Payments & receipts");
@@ -178,7 +178,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
     
         [Fact]
-        public async Task J18_MyOrdersOpensAPaidOrderWithItsReceipt()
+        public async Task MyOrdersOpensAPaidOrderWithItsReceipt()
         {
             using var app = await StartLoggedIn("anna@example.fo");
             var reference = await PaidOrder(app, "anna@example.fo");
@@ -217,7 +217,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
     
         [Fact]
-        public async Task J19_AnOrdersMissingInvoiceIsUploadedFromItsDetail()
+        public async Task AnOrdersMissingInvoiceIsUploadedFromItsDetail()
         {
             using var app = await StartLoggedIn("anna@example.fo");
             var reference = await PaidOrder(app, "anna@example.fo", toDenmark: true);
@@ -248,7 +248,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
     
         [Fact]
-        public async Task J20_AWaybillOpensWithItsDocument()
+        public async Task AWaybillOpensWithItsDocument()
         {
             using var app = await StartLoggedIn("jonas@handil.fo", business: true);
 
@@ -268,7 +268,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
     
         [Fact]
-        public async Task J21_PaymentsAndReceiptsFindsAPaidDeclarationAndOpensItsReceipt()
+        public async Task PaymentsAndReceiptsFindsAPaidDeclarationAndOpensItsReceipt()
         {
             using var app = await StartLoggedIn("anna@example.fo");
             await app.MarkPaid(3, "501");
@@ -296,7 +296,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
-        public async Task J22_TheAccountStatementOfLastMonthOpensAsAPdf()
+        public async Task TheAccountStatementOfLastMonthOpensAsAPdf()
         {
             using var app = await StartLoggedIn("jonas@handil.fo", business: true);
 

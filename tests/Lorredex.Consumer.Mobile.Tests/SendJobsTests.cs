@@ -8,7 +8,7 @@ using Xunit;
 namespace Lorredex.Consumer.Mobile.Tests
 {
     /// <summary>
-    /// The sending jobs: find prices (J11), book a send &amp; receive order (J12) and buy postage (J14).
+    /// The sending jobs: find prices, book a send &amp; receive order and buy postage.
     /// </summary>
     public class SendJobsTests
     {
@@ -91,7 +91,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             return (screen, order.OrderReference);
         }
 
-        // J13: a parcel's measure button opens the AR page; the size the camera measures (width, depth, height
+        // A parcel's measure button opens the AR page; the size the camera measures (width, depth, height
         // in centimetres) comes back into the parcel's length, width and height.
         [Fact]
         public async Task AParcelMeasuredByTheArCameraGetsItsSizeInCentimetres()

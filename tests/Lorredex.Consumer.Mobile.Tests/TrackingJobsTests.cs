@@ -43,7 +43,7 @@ namespace Lorredex.Consumer.Mobile.Tests
 
         private static string Owner(AppFixture app, string email) => "user:" + Store(app).Users.Single(u => u.Person.Email == email).Id;
 
-        // J8: the first parcel's events show, the second parcel's open when tapped; the code is kept on the device's list.
+        // The first parcel's events show, the second parcel's open when tapped; the code is kept on the device's list.
         [Fact]
         public async Task TrackingACodeShowsEachParcelsEventsAndKeepsTheCode()
         {
@@ -60,7 +60,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.StartsWith("device:", registration.Owner);
         }
 
-        // J8 mistakes: a blank code is refused before any call, an unknown code has no results.
+        // Mistakes: a blank code is refused before any call, an unknown code has no results.
         [Fact]
         public async Task ABlankCodeIsRefusedAndAnUnknownCodeHasNoResults()
         {
@@ -78,7 +78,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.DoesNotContain("[" + T("track_trace.item") + " 1]", unknown);
         }
 
-        // J9: the user's tracked codes list with their latest status; Delete removes one here and in the API.
+        // The user's tracked codes list with their latest status; Delete removes one here and in the API.
         [Fact]
         public async Task TheTrackedListShowsTheUsersCodesAndDeleteRemovesOne()
         {
@@ -104,7 +104,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Ready to collect at post office (Klaksvík)", app.Run("tap menu_arrow_blue.svg #2"));
         }
 
-        // J10: an empty reading leaves the scanner open; the first code read is tracked.
+        // An empty reading leaves the scanner open; the first code read is tracked.
         [Fact]
         public async Task AScannedBarcodeIsTracked()
         {
@@ -119,7 +119,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Equal("CP987654321DK", Assert.Single(Store(app).TrackRegs).Code);
         }
 
-        // J24: the notifications list; Mark all read marks them in the API; a track notification opens the trace; Delete all empties it.
+        // The notifications list; Mark all read marks them in the API; a track notification opens the trace; Delete all empties it.
         [Fact]
         public async Task NotificationsAreReadOpenedAndDeleted()
         {
@@ -146,7 +146,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.All(notifications, n => Assert.True(n.IsDeleted));
         }
 
-        // J24: my activity shows the user's cards, filtered by type and by date.
+        // My activity shows the user's cards, filtered by type and by date.
         [Fact]
         public async Task MyActivityFiltersItsCardsByTypeAndDate()
         {
@@ -172,7 +172,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("RR123456785FO", fromDate);
         }
 
-        // J24: a tapped push notification and an app link each open their screen.
+        // A tapped push notification and an app link each open their screen.
         [Fact]
         public async Task APushNotificationTapAndAnAppLinkOpenTheirScreens()
         {
@@ -188,7 +188,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("# TrackTraceListPage", app.Run("link postaappin://urldata?feature=track"));
         }
 
-        // J13: with no measurement from the platform, Finish hands back nothing: the parcel keeps its sizes and a cancel is recorded.
+        // With no measurement from the platform, Finish hands back nothing: the parcel keeps its sizes and a cancel is recorded.
         [Fact]
         public async Task AnArMeasurementWithoutAReadingLeavesTheParcelsSizes()
         {
@@ -203,7 +203,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Equal("Cancelled AR Measurement", MainViewModel.UserActivity.Last().UserActions.Last().Label);
         }
 
-        // J28: a paid customs declaration's receipt opens in the PDF viewer, and Share hands the downloaded file to the phone.
+        // A paid customs declaration's receipt opens in the PDF viewer, and Share hands the downloaded file to the phone.
         [Fact]
         public async Task ADownloadedReceiptOpensInThePdfViewerAndIsShared()
         {

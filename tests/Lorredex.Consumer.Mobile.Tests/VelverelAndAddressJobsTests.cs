@@ -36,7 +36,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
-        public async Task J23_AUserAddsEditsFavouritesAndSearchesTheirAddresses()
+        public async Task AUserAddsEditsFavouritesAndSearchesTheirAddresses()
         {
             using var app = await AppFixture.StartAsync();
             app.Run("answer Agree");
@@ -103,7 +103,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
-        public async Task J26_AGuestListIsKeptAtLoginAndTheUsersListIsFilledTickedSharedAndDeleted()
+        public async Task AGuestListIsKeptAtLoginAndTheUsersListIsFilledTickedSharedAndDeleted()
         {
             using var app = await AppFixture.StartAsync();
             app.Run("answer Agree");
@@ -191,7 +191,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         }
 
         [Fact]
-        public async Task J26_AListNeedsAName_AProductNeedsAListAndGoesOnItOnce_AnOwnItemNeedsAName()
+        public async Task AListNeedsAName_AProductNeedsAListAndGoesOnItOnce_AnOwnItemNeedsAName()
         {
             using var app = await AppFixture.StartAsync();
             app.Run("answer Agree");

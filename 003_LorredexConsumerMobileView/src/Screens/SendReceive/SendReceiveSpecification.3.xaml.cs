@@ -88,7 +88,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
             totalTitle.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.IsUnknownQuantity", source: SpecificationSource()));
             itemGrid.Children.Add(totalTitle);
 
-            // Starts the AR measurement of this item (J13); its result fills length, width and height.
+            // Starts the AR measurement of this item; its result fills length, width and height.
             var measureButton = new Button { Style = (Style)GetResource("SecondaryButton"), HorizontalOptions = LayoutOptions.End };
             measureButton.SetBinding(Button.TextProperty, TranslatedBinding("send_receive.send_receive.step_two.measure"));
             measureButton.SetBinding(Button.CommandProperty, new Binding("ARMeasurementCommand"));
