@@ -20,12 +20,12 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Style
         /// option's content beside it. parentValues must be non-null, because its Length is read
         /// when the brush is looked up.
         /// </summary>
-        private sealed class dy
+        private sealed class RadioButtonTemplate
         {
             internal object[] parentValues;
             internal Lorredex.Consumer.Mobile.View.Resources.Style.ControlStyles root;
 
-            public dy()
+            public RadioButtonTemplate()
             {
             }
 
@@ -199,7 +199,7 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Style
                 xmlname.Add("", "http://xamarin.com/schemas/2014/forms");
                 xmlname.Add("x", "http://schemas.microsoft.com/winfx/2009/xaml");
                 xmlname.Add("controls", "clr-namespace:Lorredex.Consumer.Mobile.View.Controls");
-                service2.Add(xmlrs, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(xmlname, typeof(dy).GetTypeInfo().Assembly));
+                service2.Add(xmlrs, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(xmlname, typeof(RadioButtonTemplate).GetTypeInfo().Assembly));
                 // The position given here is used in any error about the missing or wrong
                 // resource.
                 service.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(234, 30)));

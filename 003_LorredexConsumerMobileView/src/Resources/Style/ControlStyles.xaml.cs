@@ -12,10 +12,10 @@ namespace Lorredex.Consumer.Mobile.View.Resources.Style
 			// Without this call the dictionary holds none of its XAML styles.
 			InitializeComponent();
 
-			// Radio buttons: the ring with a dot that shows when checked, one copy a button from dy.
+			// Radio buttons: the ring with a dot that shows when checked, one copy a button from RadioButtonTemplate.
 			Add(new Xamarin.Forms.Style(typeof(RadioButton))
 			{
-				Setters = { new Setter { Property = RadioButton.ControlTemplateProperty, Value = new ControlTemplate(() => new dy { root = this, parentValues = new object[] { this } }.LoadDataTemplate()) } }
+				Setters = { new Setter { Property = RadioButton.ControlTemplateProperty, Value = new ControlTemplate(() => new RadioButtonTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate()) } }
 			});
 		}
 

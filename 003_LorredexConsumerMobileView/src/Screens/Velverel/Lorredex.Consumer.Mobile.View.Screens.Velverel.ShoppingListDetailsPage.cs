@@ -6,9 +6,9 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel {
     
     public partial class ShoppingListDetailsPage : ContentPage {
         
-        private sealed partial class du {
+        private sealed partial class RetailerTemplate {
     
-            internal sealed partial class dv {
+            internal sealed partial class ProductTemplate {
                 internal object[] parentValues;
                 internal ShoppingListDetailsPage root;
 

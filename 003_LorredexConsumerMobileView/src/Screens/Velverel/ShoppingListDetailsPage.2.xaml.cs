@@ -186,7 +186,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
             var retailersLayout = new StackLayout { Spacing = 20 };
             retailersLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Retailers");
             var retailerTemplate = new DataTemplate();
-            var retailerTemplateLoader = new du
+            var retailerTemplateLoader = new RetailerTemplate
             {
                 parentValues = new object[] { retailerTemplate, retailersLayout, contentLayout, scroll, contentGrid, rootGrid, this },
                 root = this

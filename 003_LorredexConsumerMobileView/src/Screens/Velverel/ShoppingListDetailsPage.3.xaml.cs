@@ -5,7 +5,7 @@ using Xamarin.Forms.Internals;
 
 namespace Lorredex.Consumer.Mobile.View.Screens.Velverel {
     public partial class ShoppingListDetailsPage : ContentPage {
-        private sealed partial class du {
+        private sealed partial class RetailerTemplate {
             internal object[] parentValues;
             internal ShoppingListDetailsPage root;
 
@@ -42,7 +42,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel {
                 var productTemplate = new DataTemplate();
                 // The product template gets the template, the list and this grid in front of the
                 // inherited parents, so its own resource lookups search them first.
-                var productLoader = new dv {
+                var productLoader = new ProductTemplate {
                     parentValues = new object[] { productTemplate, products, grid }.Concat(parentValues).ToArray(),
                     root = root
                 };

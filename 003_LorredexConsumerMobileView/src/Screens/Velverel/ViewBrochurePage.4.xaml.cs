@@ -8,7 +8,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Velverel
 {
     public partial class ViewBrochurePage : ContentPage
     {
-        private sealed partial class dx
+        private sealed partial class ProductTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -208,7 +208,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Payment
             var postageCodesLayout = new StackLayout();
             postageCodesLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("PostageCodes"));
             Grid.SetRow(postageCodesLayout, 2);
-            var postageCodeTemplateLoader = new dh();
+            var postageCodeTemplateLoader = new PostageCodeTemplate();
             var postageCodeTemplate = new DataTemplate(postageCodeTemplateLoader.LoadDataTemplate);
             postageCodeTemplateLoader.parentValues = new object[]
             {

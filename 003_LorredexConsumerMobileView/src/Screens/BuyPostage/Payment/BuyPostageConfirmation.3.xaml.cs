@@ -6,7 +6,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.BuyPostage.Payment
 
 	public partial class BuyPostageConfirmation : global::Xamarin.Forms.ContentView
 	{
-		private sealed partial class dh
+		private sealed partial class PostageCodeTemplate
 		{
 			internal object[] parentValues;
 			internal BuyPostageConfirmation root;

@@ -7,11 +7,11 @@ namespace Lorredex.Consumer.Mobile.View.Screens.Orders.MyOrders
         public OrderDetailPage()
         {
             InitializeComponent();
-            var postageCodeTemplate = new DataTemplate(() => new cj { parentValues = new object[] { PostageCodesLayout, this } }.LoadDataTemplate());
+            var postageCodeTemplate = new DataTemplate(() => new PostageCodeTemplate { parentValues = new object[] { PostageCodesLayout, this } }.LoadDataTemplate());
             BindableLayout.SetItemTemplate(PostageCodesLayout, postageCodeTemplate);
         }
 
-        private sealed partial class cj
+        private sealed partial class PostageCodeTemplate
         {
             internal object[] parentValues;
 
