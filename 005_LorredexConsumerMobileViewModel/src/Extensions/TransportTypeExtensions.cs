@@ -221,9 +221,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Extensions
                     var foundOverride = priceCountryDestination.IncoTermsOverrides.FirstOrDefault();
                     if (foundOverride != null)
                     {
-                        var test = priceCountryDestination.IncoTermsOverrides[0].IncoTerms.GetPricing(true, transportType.VATPercentage, true, specifications);
-                        cost = cost + test.Item1;
-                        totalVAT += test.Item2;
+                        var incoTermsPricing = priceCountryDestination.IncoTermsOverrides[0].IncoTerms.GetPricing(true, transportType.VATPercentage, true, specifications);
+                        cost = cost + incoTermsPricing.Item1;
+                        totalVAT += incoTermsPricing.Item2;
                     }
 
                 }
@@ -259,9 +259,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.Extensions
             // adds their own VAT.
             if (!vatOverride && transportType.IncoTermsGroups != null && transportType.IncoTermsGroups.Count > 0 && transportType.IncoTermsGroups[0] != null)
             {
-                (decimal, decimal) test = transportType.IncoTermsGroups[0].IncoTerms.GetPricing(true, transportType.VATPercentage, true, specifications);
-                cost = cost + test.Item1;
-                totalVAT += test.Item2;
+                (decimal, decimal) incoTermsPricing = transportType.IncoTermsGroups[0].IncoTerms.GetPricing(true, transportType.VATPercentage, true, specifications);
+                cost = cost + incoTermsPricing.Item1;
+                totalVAT += incoTermsPricing.Item2;
             }
 
             if (insuranceCost.HasValue)

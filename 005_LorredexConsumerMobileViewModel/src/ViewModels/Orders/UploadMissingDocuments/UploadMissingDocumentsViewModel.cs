@@ -161,17 +161,17 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.UploadMissingDocu
             {
                 // First 9 hex characters of a new GUID. This separates files uploaded within the
                 // same minute.
-                string pt1 = Guid.NewGuid().ToString().Replace("-", "").Replace("-", "");
-                pt1 = pt1.Substring(0, 9);
+                string guidPart = Guid.NewGuid().ToString().Replace("-", "");
+                guidPart = guidPart.Substring(0, 9);
 
                 // The "s" format gives yyyy-MM-ddTHH:mm:ss (19 chars). After the replacements,
                 // Substring(0, 17) keeps "yyyy.MM.dd_HH.mm." with the seconds dropped. The full
                 // prefix looks like "yyyy.MM.dd_HH.mm._a1b2c3d4e_".
-                string pt2 = DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture);
-                pt2 = pt2.Replace('-', '.').Replace('T', '_').Replace(':', '.').Substring(0, 17);
+                string timePart = DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture);
+                timePart = timePart.Replace('-', '.').Replace('T', '_').Replace(':', '.').Substring(0, 17);
 
                 // All files from one Proceed share this prefix.
-                string prefix_full = $"{pt2}_{pt1}_";
+                string prefix_full = $"{timePart}_{guidPart}_";
 
                 string AWSAccessKeyId = "YOUR_AWS_ACCESS_KEY_ID";
                 string acl = "public-read";
