@@ -11,7 +11,7 @@ namespace Lorredex.Consumer.Mobile.View.Screens.MyActivity
         public MyActivityList()
         {
             InitializeComponent();
-            // Each activity card is laid out by CreateActivityItemTemplate (MyActivityList.2.xaml.cs).
+            // Each activity card is laid out by CreateActivityItemTemplate (MyActivityList.ItemTemplate.cs).
             var card = CreateActivityItemTemplate();
             ActivityList.ItemTemplate = new DataTemplate(() => new ViewCell { View = (Xamarin.Forms.View)card.CreateContent() });
         }
