@@ -25,7 +25,7 @@ namespace Lorredex.Consumer.Mobile.View
         {
 
             // should this subscription be on this instanceof the app
-            if (Current != this && Current is App current)
+            if (Current != this && Current is App)
             {
                 AppActions.OnAppAction -= AppActions_OnAppAction;
                 return;

@@ -14,9 +14,8 @@ namespace Lorredex.Consumer.Mobile.View.Screens.SendReceive
             // instead of sharing one.
             return new DataTemplate(() =>
             {
-                // Both idioms get 20 units of bottom padding, which spaces consecutive entries
-                // apart.
-                Grid grid = new Grid { Padding = Device.Idiom == TargetIdiom.Tablet ? new Thickness(0, 0, 0, 20) : new Thickness(0, 0, 0, 20) };
+                // 20 units of bottom padding space consecutive entries apart.
+                Grid grid = new Grid { Padding = new Thickness(0, 0, 0, 20) };
 
                 var itemsView = new FindPrices.FindPricesOption();
                 grid.Children.Add(itemsView);
