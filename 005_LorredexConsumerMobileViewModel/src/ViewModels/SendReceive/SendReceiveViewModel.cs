@@ -757,7 +757,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                                 // The URL call reuses orderId as a plain holder for its result.
                                 // From here on, orderId holds the payment URL, not the order
                                 // reference.
-                                orderId = await Service.Service.PaymentService.GetPaymentURL(Locale, 6,
+                                orderId = await Service.Service.PaymentService.GetPaymentURL(Locale, (int)ServiceType.SendAndReceive,
                                     OrderReferenceCallBackId,
                                     BasketConfirmation.Total, null, null, await MainViewModel.GetAuthToken(),
                                     await MainViewModel.GetScrambledDeviceID());
@@ -942,7 +942,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                 OrderReferenceOther = res.OrderReferenceOther;
                 // Payment codes are fetched only for these two product type ids. A failure while
                 // fetching them is logged and does not stop the move to the Sent stage.
-                if (res.ProductTypeId == 4 || res.ProductTypeId == 10)
+                if (res.ProductTypeId == (int)ProductType.Postage || res.ProductTypeId == (int)ProductType.Parcel)
                 {
                     try
                     {

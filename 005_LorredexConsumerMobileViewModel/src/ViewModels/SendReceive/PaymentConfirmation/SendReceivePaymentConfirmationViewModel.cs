@@ -337,7 +337,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfi
 
             // Only product type ids 4 and 10 fetch prepaid postage codes; every other type leaves
             // PaymentCodes null, so bindings must tolerate a null collection.
-            if (CreatedOrder.ProductTypeId == 4 || CreatedOrder.ProductTypeId == 10)
+            if (CreatedOrder.ProductTypeId == (int)ProductType.Postage || CreatedOrder.ProductTypeId == (int)ProductType.Parcel)
             {
                 try
                 {
