@@ -334,10 +334,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
 
             // Options are fetched only when the weight ID is a decimal other than -1. Every
             // other case shows the weight-too-high alert and empties the list.
-            if (selectedWeightBoundary?.ID != null
-                && selectedWeightBoundary.ID is decimal weightBoundaryMax
-                && weightBoundaryMax != -1
-                && selectedCountryGroup != null)
+            if (selectedWeightBoundary.ID is decimal weightBoundaryMax
+                && weightBoundaryMax != -1)
                 {
                     MainViewModel.IsBusy = true;
                     try
