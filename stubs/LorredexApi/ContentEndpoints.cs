@@ -15,7 +15,8 @@ namespace LorredexApi
             app.On("GET", "/api/StaticContent/TranslationDictionary/{localeCode}", Auth.None, c => Dictionary(c));
             app.On("GET", "/content/GetJSON.Mobile.json", Auth.None, c => c.Store.Data.StaticContent);
 
-            // An S3-style browser upload: the file is kept under its key; Location says where.
+            // An S3-style browser upload: the file is kept under its key; Location says where. Only a
+            // "public-read" upload may be read without the storage's own credentials.
             app.MapPost("/forms-storage", async (HttpContext http, Store store) =>
             {
                 if (!http.Request.HasFormContentType) return Results.BadRequest();
@@ -23,13 +24,19 @@ namespace LorredexApi
                 string key = form["key"], file = form["file"];
                 if (string.IsNullOrWhiteSpace(key) || string.IsNullOrEmpty(file) || string.IsNullOrEmpty(form["policy"]) || string.IsNullOrEmpty(form["signature"]))
                     return Results.BadRequest();
-                lock (store) store.FormUploads[key] = file;
+                lock (store)
+                {
+                    store.FormUploads[key] = file;
+                    if (form["acl"] == "public-read") store.PublicUploads.Add(key); else store.PublicUploads.Remove(key);
+                }
                 http.Response.Headers.Location = $"{http.Request.Scheme}://{http.Request.Host}/forms-storage/{key}";
                 return Results.NoContent();
             });
             app.MapGet("/forms-storage/{**key}", (string key, Store store) =>
             {
-                lock (store) return store.FormUploads.TryGetValue(key, out var file) ? Results.Text(file) : Results.NotFound();
+                lock (store)
+                    return !store.FormUploads.TryGetValue(key, out var file) ? Results.NotFound()
+                        : store.PublicUploads.Contains(key) ? Results.Text(file) : Results.StatusCode(403);
             });
 
             // Sent bare: the missing-documents form; the host answers the plain text "success".

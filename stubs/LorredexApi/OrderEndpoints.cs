@@ -19,7 +19,7 @@ namespace LorredexApi
                 if (input == null || string.IsNullOrWhiteSpace(input.ToCountryCode) && !input.IsToLorredexDepot) return Api.Bad();
                 var order = Copy<ExistingSendReceiveOrder>(input);
                 order.OrderStateId = 2;
-                order.PaymentCodes = new List<string>();
+                order.PaymentCodes = new List<KeyValuePair<string, DateTime?>>();
                 var payable = new Payable { ServiceTypeId = 6, UserId = c.User.Id, Title = $"{order.ToFirstName} {order.ToLastName}".Trim() };
                 Price(c.Store, order, payable, c.User);
                 // A reference starts with the two-digit product type, as the app reads it.
@@ -38,7 +38,7 @@ namespace LorredexApi
                 var order = Copy<ExistingSendReceiveOrder>(input);
                 order.OrderReference = sr.Order.OrderReference;
                 order.OrderStateId = 2;
-                order.PaymentCodes = new List<string>();
+                order.PaymentCodes = new List<KeyValuePair<string, DateTime?>>();
                 order.ProductTypeId = sr.Order.ProductTypeId;
                 sr.Order = order;
                 payable.Title = $"{order.ToFirstName} {order.ToLastName}".Trim();

@@ -198,6 +198,7 @@ namespace LorredexApi
         public Dictionary<string, JObject> Devices { get; } = new Dictionary<string, JObject>();
         public List<JObject> FormSubmissions { get; } = new List<JObject>();
         public Dictionary<string, string> FormUploads { get; } = new Dictionary<string, string>();
+        public HashSet<string> PublicUploads { get; } = new HashSet<string>();
         private int nextId = 1000;
 
         public int NextId() => ++nextId;
@@ -294,12 +295,12 @@ namespace LorredexApi
                 bool domestic = string.Equals(o.FromCountryCode ?? "FO", o.ToCountryCode ?? "FO", StringComparison.OrdinalIgnoreCase);
                 o.OrderReferenceOther = domestic ? "DL" + NextId().ToString("D8") : null;
                 o.IsCDSFiled = !domestic && o.CustomsItemTypes?.Count > 0;
-                o.PaymentCodes = new List<string>();
+                o.PaymentCodes = new List<KeyValuePair<string, DateTime?>>();
                 int count = Math.Max(1, o.Parcels?.Count ?? 1);
                 for (int i = 0; i < count; i++)
                 {
                     var code = "PC" + NextId().ToString("D8");
-                    o.PaymentCodes.Add(code);
+                    o.PaymentCodes.Add(new KeyValuePair<string, DateTime?>(code, DateTime.Today.AddMonths(3)));
                     sr.Codes.Add(new PaymentCode { Code = code, ExpiryDate = DateTime.Today.AddMonths(3) });
                 }
                 if (o.IsCreateTrackTraceRegistration)

@@ -241,7 +241,10 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Contains("Lorredex PO: " + barcode, done);
             Assert.DoesNotContain("[Proceed]", done);
             var store = StoreOf(app);
-            Assert.Contains(store.FormUploads.Keys, k => k.EndsWith("invoice-" + reference + ".pdf"));
+            var key = Assert.Single(store.FormUploads.Keys, k => k.EndsWith("invoice-" + reference + ".pdf"));
+            // The invoice is stored private: the storage's address alone doesn't read it.
+            using var http = new HttpClient();
+            Assert.Equal(System.Net.HttpStatusCode.Forbidden, (await http.GetAsync(app.ApiUrl + "/forms-storage/" + key)).StatusCode);
             var form = Assert.Single(store.FormSubmissions).ToString();
             Assert.Contains(barcode, form);
             Assert.Contains("Grossist A/S", form);

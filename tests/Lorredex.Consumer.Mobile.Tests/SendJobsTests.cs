@@ -103,6 +103,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             var screen = app.Run("measure 42.4 60 30");
             Assert.Contains("# SendReceivePage", screen);
             Assert.Contains("Length*\n<0: 60>\n[cm]\nWidth*\n<0: 42>\n[cm]\nHeight*\n<0: 30>", screen);
+
+            // A size not known needs its volume.
+            Assert.Contains("Some fields are missing or not valid.", Do(app, "type 0 2", "tap Don't know", "tap Proceed"));
         }
 
         [Fact]
@@ -175,6 +178,9 @@ namespace Lorredex.Consumer.Mobile.Tests
             var order = Assert.Single(StoreOf(app).SrOrders).Order;
             Assert.Equal("DK", order.ToCountryCode);
             Assert.Equal(500m, order.ValueOfGoods);
+
+            Assert.DoesNotContain("# SendReceivePage", app.Run("back"));
+            await AttemptEndsLater(app, 6, order.OrderReference);
         }
 
         /// <summary>
@@ -288,8 +294,11 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task AGuestBuyingPostageForGoodsAbroadGivesTheirEmailOnTheAddressesStep()
         {
             using var app = await AppFixture.StartAsync();
-            var screen = Do(app, "answer Agree", "tap Frímerki", "tap Norðurlond", "tap Goods", "tap Weight #2", "tap 51-100g", "tap M",
-                "tap Continue", "tap Continue as guest", "type Email gestur@example.fo",
+            // Two documents in the basket first, then back: goods abroad are one item, paid once.
+            Do(app, "answer Agree", "tap Frímerki", "tap Norðurlond", "tap Documents", "tap Weight #2", "tap 51-100g", "tap M",
+                "tap Continue", "tap Continue as guest", "type Email gestur@example.fo", "tap Continue");
+            Assert.Contains("Total 90.00 DKK", app.Run("tap +"));
+            var screen = Do(app, "back", "tap Goods", "tap Continue", "tap Continue as guest", "type Email gestur@example.fo",
                 "type Fornavn Jógvan", "type Eftirnavn Poulsen", "type Street and house number Tróndargøta 5", "tap Postnummar", "tap 100 Tórshavn",
                 "type Phone number 222222", "tap h_profile.svg", "tap Rita inn", "back");
             // A guest who opens the login and comes back keeps the sender typed in.
@@ -300,15 +309,36 @@ namespace Lorredex.Consumer.Mobile.Tests
             // The rows' net weight and value so far, in the unit of the rows; they follow a deleted row and Clear all.
             Assert.Contains("Weight: 140 g\nTilsamans kr. 180.00", screen);
             Assert.Contains("Weight: 100 g\nTilsamans kr. 120.00", app.Run("tap Delete"));
+            Do(app, "tap Annað", "type Other type of shipment Books and toys");
             Assert.Contains("Weight: 0 g\nTilsamans kr. 0.00", app.Run("tap Clear all"));
             screen = Do(app, "tap Gáva", "type Description Books", "type 0 1", "type 0 #2 100", "type 0 #3 50", "tap Country of origin #2", "tap Danmark");
             Assert.Contains("Weight: 100 g\nTilsamans kr. 50.00", screen);
             screen = app.Run("tap Continue");
 
             // The postage codes go to the e-mail the guest gave on the addresses step.
-            var reference = Assert.Single(StoreOf(app).BpOrders).Order.OrderReference;
-            Assert.Contains("/payment/page?serviceType=5&orderId=" + reference, screen);
+            var order = Assert.Single(StoreOf(app).BpOrders).Order;
+            var reference = order.OrderReference;
+            Assert.Contains("/payment/page?serviceType=5&orderId=" + reference + "&amount=45.0&", screen);
             Assert.Equal("gestur@example.fo", StoreOf(app).Payable(5, reference).Email);
+            // The other type's text went with Clear all, so the gift carries none.
+            Assert.Null(order.CustomsOtherDescription);
+
+            // Left unpaid, the order is no longer watched: an attempt that ends later is not reported.
+            Assert.DoesNotContain("# BuyPostagePage", app.Run("back"));
+            await AttemptEndsLater(app, 5, reference);
+        }
+
+        /// <summary>
+        /// The payment site hears that an attempt ended unpaid after the user left the payment page; a
+        /// poll still running would say the payment failed and reset the attempt.
+        /// </summary>
+        private static async Task AttemptEndsLater(AppFixture app, int serviceTypeId, string reference)
+        {
+            using (var http = new System.Net.Http.HttpClient())
+                await http.GetAsync($"{app.ApiUrl}/Payment/WebPaymentRedirected?serviceType={serviceTypeId}&orderId={reference}&responseCode=Cancel");
+            await Task.Delay(6000);
+            Assert.DoesNotContain("Payment failed", app.Run("show"));
+            Assert.True(StoreOf(app).Payable(serviceTypeId, reference).Attempted);
         }
     
         [Fact]

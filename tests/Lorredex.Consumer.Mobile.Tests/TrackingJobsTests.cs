@@ -102,6 +102,14 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             // The row's arrow (the first arrow is the search box's) opens the code's trace.
             Assert.Contains("Ready to collect at post office (Klaksvík)", app.Run("tap menu_arrow_blue.svg #2"));
+
+            // With the service out of reach, Delete keeps the row and leaves the list usable.
+            app.Run("back");
+            await app.Api.StopAsync();
+            var offline = app.Run("tap " + T("track_trace.delete") + " #1");
+            Assert.DoesNotContain("crash", offline);
+            Assert.DoesNotContain("(busy)", offline);
+            Assert.Contains("RR123456785FO", offline);
         }
 
         // An empty reading leaves the scanner open; the first code read is tracked.

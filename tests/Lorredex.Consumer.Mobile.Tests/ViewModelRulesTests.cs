@@ -112,6 +112,28 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.Equal(proceeds, details.CanProceedToNextStep());
         }
 
+        // A malformed e-mail, or a mobile number the server reported taken, stops the step too.
+        [Theory]
+        [InlineData("anna@", false)]
+        [InlineData("anna@example.com", true)]
+        public void RegistrationStopsOnAMalformedEmailOrATakenMobileNumber(string email, bool mobileTaken)
+        {
+            var details = new PersonalDetailsViewModel(true)
+            {
+                FirstName = "Anna",
+                LastName = "Hansen",
+                Email = email,
+                MobileCountryCode = "+298",
+                MobileNumber = "123456",
+                Password = "secret",
+                PasswordConfirm = "secret",
+            };
+            if (mobileTaken)
+                details.IsMobileValid = false;
+
+            Assert.False(details.CanProceedToNextStep());
+        }
+
         // A price by the country group's range is 100 + 2 kg at 10 = 120; VAT of 25 % is added once.
         [Fact]
         public void VatIsAddedOnceToAPriceFromTheCountryGroup()

@@ -334,7 +334,7 @@ namespace Lorredex.Consumer.Mobile.Model.SendReceive
         /// <summary>
         /// List of keyvalue pair contain PaymentCode and PaymentExpiry. Payment code from bank to be used in giro. 
         /// </summary>
-        public List<string> PaymentCodes { get; set; }
+        public List<KeyValuePair<string, DateTime?>> PaymentCodes { get; set; }
 
         /// <summary>
         /// Unique reference number.

@@ -15,14 +15,21 @@ namespace Lorredex.Consumer.Mobile.Service.Logging
         public static bool HasConsentedToLogging { get; set; }
 
         /// <summary>
-        /// This is async void, so callers cannot await it, and any exception from CreateTicket is
-        /// not returned to the caller. The source argument is not included in the ticket.
+        /// This is async void, so callers cannot await it; a ticket that can't be sent (as when the
+        /// phone is offline) is dropped, as there is nowhere left to report it. The source argument
+        /// is not included in the ticket.
         /// </summary>
         public static async void LogError(string errorMessage, string source, string authToken)
         {
             if (HasConsentedToLogging)
             {
-                await MetricsService.CreateTicket(new Ticket(){Content = errorMessage, Email = null, Json = null, Name = "Automated Error Report"}, authToken);
+                try
+                {
+                    await MetricsService.CreateTicket(new Ticket(){Content = errorMessage, Email = null, Json = null, Name = "Automated Error Report"}, authToken);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
@@ -34,7 +41,13 @@ namespace Lorredex.Consumer.Mobile.Service.Logging
         {
             if (HasConsentedToLogging)
             {
-                await MetricsService.CreateTicket(new Ticket() { Content = errorMessage, Email = null, Json = extraInfo, Name = "Automated Error Report" }, authToken);
+                try
+                {
+                    await MetricsService.CreateTicket(new Ticket() { Content = errorMessage, Email = null, Json = extraInfo, Name = "Automated Error Report" }, authToken);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
     }

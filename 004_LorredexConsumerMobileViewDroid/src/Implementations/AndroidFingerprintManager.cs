@@ -38,8 +38,9 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
         }
 
         /// <summary>
-        /// Completes when the callback fires. A failed match, an error or the negative button all
-        /// resolve to false. Exceptions are logged and also give false.
+        /// Completes when the prompt closes: a match resolves to true, an error or the negative
+        /// button to false. A failed match leaves the prompt open for another try. Exceptions are
+        /// logged and also give false.
         /// </summary>
         public async Task<bool> Authenticate(string title, string description)
         {
@@ -50,10 +51,12 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
                 var taskCompletionSource = new TaskCompletionSource<bool>();
                 var cryptoObject = MainActivity.CryptoObjectHelper.BuildCryptoObject();
 
-                // An error reports null, and GetValueOrDefault turns it into false.
+                // An error reports null, and GetValueOrDefault turns it into false; a rejected
+                // finger (false) keeps the prompt open, so it completes nothing.
                 var callback = new BiometricCallback((result) =>
                 {
-                    taskCompletionSource.TrySetResult(result.GetValueOrDefault());
+                    if (result != false)
+                        taskCompletionSource.TrySetResult(result.GetValueOrDefault());
                 });
 
                 var biometricPrompt = new BiometricPrompt.Builder(Application.Context)

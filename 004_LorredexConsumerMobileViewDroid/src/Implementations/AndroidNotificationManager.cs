@@ -161,6 +161,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
         /// </summary>
         public void SubscribeToTopics(List<string> topicNames)
         {
+            var keptTopics = new List<string>();
             if (subscribedTopics.Count > 0)
             {
                 foreach (var subscribedTopic in subscribedTopics)
@@ -168,6 +169,7 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
                     if (topicNames.Contains(subscribedTopic))
                     {
                         topicNames.Remove(subscribedTopic);
+                        keptTopics.Add(subscribedTopic);
                     }
                     else
                     {
@@ -175,7 +177,8 @@ namespace Lorredex.Consumer.Mobile.View.Droid.Implementations
                     }
                 }
             }
-            subscribedTopics.Clear();
+            // Topics still wanted stay tracked, so a later call can unsubscribe them.
+            subscribedTopics = keptTopics;
 
             foreach (var topic in topicNames)
             {

@@ -75,9 +75,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             switch (specification.SelectedWeightBoundary.ID)
             {
                 case decimal weight:
-                    // Math.Round uses banker's rounding, so a boundary of 2.5 gives a limit of 2
-                    // and 3.5 gives 4.
-                    maxWeight = Math.Round(weight);
+                    maxWeight = weight;
                     // Starts in grams (isKg false); the item list is created synchronously before
                     // the first await, so it exists when the constructor returns.
                     initialise(maxWeight, false);
@@ -514,6 +512,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         internal override void Clear()
         {
             UserReference = null;
+            OtherTypeOfShipment = null;
             SelectedShipmentType = null;
             CustomsItemTypesViewModel.Clear();
         }

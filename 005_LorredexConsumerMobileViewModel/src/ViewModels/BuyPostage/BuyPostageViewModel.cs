@@ -332,9 +332,13 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             var container = await MainViewModel.GetAppRequestHeader(request);
             var authToken = await MainViewModel.GetAuthToken();
             string result = await BuyPostageService.CreateOrder(container, authToken);
-            // An empty or null reference from the service means the order was not created; IsBusy
-            // is left true in that case.
-            if (string.IsNullOrEmpty(result)) return false;
+            // An empty or null reference from the service means the order was not created, and the
+            // user stays on the step.
+            if (string.IsNullOrEmpty(result))
+            {
+                IsBusy = false;
+                return false;
+            }
             OrderReferenceCallbackId = result;
             // Business users who are logged in skip the payment page and go straight to polling,
             // so the stage stays where it was and IsBusy stays true until poll() finds the order
@@ -346,10 +350,10 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
             else
             {
                 // The payment amount is the single-item price times the basket quantity; for
-                // example 1.85 per item with 4 items gives 7.40. Without a basket (the customs
-                // route) the single-item price is charged.
+                // example 1.85 per item with 4 items gives 7.40. The customs route orders one item,
+                // even when a basket is left from an earlier domestic choice.
                 decimal price = GetPricePerItem();
-                if (Basket != null)
+                if (Basket != null && !request.IsGoodsInternational)
                 {
                     price *= Basket.Quantity;
                 }
@@ -422,9 +426,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
         private string _orderBarcode;
 
         /// <summary>
-        /// Runs fire-and-forget from CreateOrder. It polls every five seconds and only stops when
-        /// poll() sees a paid or an attempted-and-failed order; a null order from the service keeps
-        /// the loop going indefinitely.
+        /// Runs fire-and-forget from CreateOrder. It polls every five seconds and stops when poll()
+        /// sees a paid or an attempted-and-failed order, or when the user leaves the screen; a null
+        /// order from the service keeps the loop going until then.
         /// </summary>
         private async void startPolling()
         {
@@ -1068,6 +1072,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.BuyPostage
                     break;
                 case MetricAppFeatureSection.Payment:
                 case MetricAppFeatureSection.PaymentConfirmation:
+                    shouldPoll = false;
                     await MainViewModel.Navigation.NavigateBack();
                     return;
                 default:

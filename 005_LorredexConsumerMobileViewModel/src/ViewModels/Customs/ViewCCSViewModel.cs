@@ -346,6 +346,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             if (upload != null)
             {
                 Documents.Add(upload);
+                OnPropertyChanged(nameof(HasDocuments));
                 await MainViewModel.Navigation.ShowAlertTranslated(
                     "view_ccs_submission.upload_success",
                     "view_ccs_submission.upload_success_body"
@@ -679,8 +680,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Customs
             {
                 if (Equals(_documents, value)) return;
                 _documents = value;
-                // Uploads add to the existing collection rather than replacing it, so HasDocuments
-                // is not re-notified when the first document is added to an empty list.
+                // Uploads add to the existing collection rather than replacing it, so the upload
+                // raises HasDocuments itself.
                 OnPropertyChanged(nameof(HasDocuments));
                 OnPropertyChanged(nameof(Documents));
             }

@@ -332,11 +332,19 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
         }
 
         /// <summary>
-        /// The order details and basket read the addresses, so they are built once those have loaded.
+        /// The order details and basket read the addresses, so they are built once those have loaded;
+        /// a failed load is logged, and they are built from what loaded.
         /// </summary>
         private async void loadOrderDetails(ExistingSendReceiveOrder existingOrder)
         {
-            await Addresses.Loaded;
+            try
+            {
+                await Addresses.Loaded;
+            }
+            catch (Exception e)
+            {
+                LoggingHelper.LogError(e, "SendReceive.LoadOrderDetails");
+            }
             OrderDetails = new SendReceiveOrderDetailsViewModel(existingOrder, Addresses, Specification, SelectedServiceOption);
             BasketConfirmation =
                 new SendReceiveBasketConfirmationViewModel(Addresses, Specification, OrderDetails, SelectedServiceOption);
@@ -890,8 +898,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
         /// <summary>
         /// The loop polls once, then waits 5 seconds, and repeats until poll clears shouldPoll. So
         /// at least one request is always made, and the check can lag a change by up to 5 seconds.
-        /// Nothing else in this class clears the flag, so the loop runs until payment succeeds or
-        /// fails.
+        /// Leaving the screen from the payment page also clears the flag, so the loop runs until
+        /// payment succeeds or fails, or the user leaves.
         /// </summary>
         private async void startPolling()
         {
@@ -1035,6 +1043,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive
                     break;
                 case MetricAppFeatureSection.Payment:
                 case MetricAppFeatureSection.PaymentConfirmation:
+                    shouldPoll = false;
                     await MainViewModel.Navigation.NavigateBack();
                     return;
                 default:

@@ -118,6 +118,9 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Shared
                     for (var i = Count; i < value; i++)
                         CustomsItemTypes.Add(new CustomsItemTypeViewModel(i + 1, refreshWeight, refreshValue));
                 OnPropertyChanged();
+                // Dropped rows no longer count, so the totals follow.
+                refreshWeight?.Invoke();
+                refreshValue?.Invoke();
 
             }
         }

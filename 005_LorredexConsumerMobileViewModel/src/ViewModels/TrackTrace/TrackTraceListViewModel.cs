@@ -108,19 +108,26 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.TrackTrace
 
 		/// <summary>
 		/// The row is dropped locally only when the service reports success, so a failed delete
-		/// leaves the list unchanged. An exception here leaves IsBusy set.
+		/// leaves the list unchanged. An exception is only logged, and IsBusy is still cleared.
 		/// </summary>
 		private async void deleteRegistration(TrackTraceRegistrationViewModel registration)
 		{
 			IsBusy = true;
-			AppRequestHeaderContainer<TrackTraceRemoveInput> headerContainer = await MainViewModel.GetAppRequestHeader(new TrackTraceRemoveInput
+			try
 			{
-				TrackTraceCode = registration.TrackTraceCode
-			});
-			string authToken = await MainViewModel.GetAuthToken();
-			if (await Service.Service.TrackTraceService.RemoveTrackTraceRegistration(headerContainer, authToken))
+				AppRequestHeaderContainer<TrackTraceRemoveInput> headerContainer = await MainViewModel.GetAppRequestHeader(new TrackTraceRemoveInput
+				{
+					TrackTraceCode = registration.TrackTraceCode
+				});
+				string authToken = await MainViewModel.GetAuthToken();
+				if (await Service.Service.TrackTraceService.RemoveTrackTraceRegistration(headerContainer, authToken))
+				{
+					TrackTraceItems.Remove(registration);
+				}
+			}
+			catch (System.Exception ex)
 			{
-				TrackTraceItems.Remove(registration);
+				LoggingHelper.LogError(ex, "TrackTraceList.DeleteRegistration");
 			}
 			IsBusy = false;
 		}

@@ -174,7 +174,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Orders.UploadMissingDocu
                 string prefix_full = $"{timePart}_{guidPart}_";
 
                 string AWSAccessKeyId = "YOUR_AWS_ACCESS_KEY_ID";
-                string acl = "public-read";
+                string acl = "private";
                 string policy = "YOUR_UPLOAD_POLICY";
                 string signature = "YOUR_UPLOAD_POLICY_SIGNATURE";
 

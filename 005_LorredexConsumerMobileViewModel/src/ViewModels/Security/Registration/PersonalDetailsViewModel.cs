@@ -525,7 +525,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration
                 return false;
             }
 
-            if (string.IsNullOrEmpty(Email)) {
+            // A malformed e-mail, or one the server reported taken, fails.
+            if (string.IsNullOrEmpty(Email) || !IsEmailValid) {
                 return false;
             }
 
@@ -534,7 +535,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.Security.Registration
                 return false;
             }
 
-            if (string.IsNullOrEmpty(MobileNumber)) {
+            if (string.IsNullOrEmpty(MobileNumber) || !IsMobileValid) {
                 return false;
             }
 

@@ -357,22 +357,24 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 this.OnPropertyChanged(nameof(FromAddress));
 
                 // Waits for the country list so the saved code can be matched to a Country; an
-                // unknown code leaves none selected.
-                var fromCountries = await ((NewAddress)FromAddressDetails!).CountriesAsync;
+                // unknown code, or no list, leaves none selected. The address is held here, as the
+                // user may pick another address type while this waits.
+                var from = (NewAddress)FromAddressDetails!;
+                var fromCountries = await from.CountriesAsync;
 
-                ((NewAddress)this.FromAddressDetails!).SelectedCountry = fromCountries.FirstOrDefault(c => Equals(c.CountryCode, order.FromCountryCode));
+                from.SelectedCountry = fromCountries?.FirstOrDefault(c => Equals(c.CountryCode, order.FromCountryCode));
                 // The sender side stores the raw country code in Country as well; the receiver
                 // side does not.
-                this.FromAddressDetails!.Country = order.FromCountryCode;
-                this.FromAddressDetails!.FirstName = order.FromFirstName;
-                this.FromAddressDetails!.LastName = order.FromLastName;
-                this.FromAddressDetails!.CompanyName = order.FromCompanyName;
-                this.FromAddressDetails!.Line1 = order.FromAddressLine1;
-                this.FromAddressDetails!.Line2 = order.FromAddressLine2;
+                from.Country = order.FromCountryCode;
+                from.FirstName = order.FromFirstName;
+                from.LastName = order.FromLastName;
+                from.CompanyName = order.FromCompanyName;
+                from.Line1 = order.FromAddressLine1;
+                from.Line2 = order.FromAddressLine2;
                 // Postcode and town go through one awaited call so they are set together.
-                await ((NewAddress)this.FromAddressDetails!).SetPostcodeCity(order.FromPostcode, order.FromTownCity);
-                this.FromAddressDetails!.ContactNumber = order.FromContactNumber;
-                this.FromAddressDetails!.Email = order.FromContactEmail;
+                await from.SetPostcodeCity(order.FromPostcode, order.FromTownCity);
+                from.ContactNumber = order.FromContactNumber;
+                from.Email = order.FromContactEmail;
             }
 
             if (order.IsToAccountAddress)
@@ -390,17 +392,18 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 this.ToAddress = SendReceiveAddressType.NewAddress;
                 this.OnPropertyChanged(nameof(ToAddress));
 
-                var toCountries = await ((NewAddress)this.ToAddressDetails!).CountriesAsync;
+                var to = (NewAddress)this.ToAddressDetails!;
+                var toCountries = await to.CountriesAsync;
 
-                ((NewAddress)this.ToAddressDetails!).SelectedCountry = toCountries.FirstOrDefault(c => Equals(c.CountryCode, order.ToCountryCode));
-                this.ToAddressDetails!.FirstName = order.ToFirstName;
-                this.ToAddressDetails!.LastName = order.ToLastName;
-                this.ToAddressDetails!.CompanyName = order.ToCompanyName;
-                this.ToAddressDetails!.Line1 = order.ToAddressLine1;
-                this.ToAddressDetails!.Line2 = order.ToAddressLine2;
-                await ((NewAddress)this.ToAddressDetails!).SetPostcodeCity(order.ToPostcode, order.ToTownCity);
-                this.ToAddressDetails!.ContactNumber = order.ToContactNumber;
-                this.ToAddressDetails!.Email = order.ToContactEmail;
+                to.SelectedCountry = toCountries?.FirstOrDefault(c => Equals(c.CountryCode, order.ToCountryCode));
+                to.FirstName = order.ToFirstName;
+                to.LastName = order.ToLastName;
+                to.CompanyName = order.ToCompanyName;
+                to.Line1 = order.ToAddressLine1;
+                to.Line2 = order.ToAddressLine2;
+                await to.SetPostcodeCity(order.ToPostcode, order.ToTownCity);
+                to.ContactNumber = order.ToContactNumber;
+                to.Email = order.ToContactEmail;
             }
         }
 

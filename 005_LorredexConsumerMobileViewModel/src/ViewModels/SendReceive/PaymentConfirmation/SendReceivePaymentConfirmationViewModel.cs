@@ -405,11 +405,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.PaymentConfi
                 case Model.Enum.SendReceive.ProductType.Sea_Freight: //SEAFREIGHT
                     InstructionType = SendReceiveInstructionType.Seafreight;
                     break;
-                case Model.Enum.SendReceive.ProductType.Intl_Express_Letter_EMD_Cash:
+                case Model.Enum.SendReceive.ProductType.Intl_Airmail_Label_EMD_Cash:
                 case Model.Enum.SendReceive.ProductType.Intl_Airmail_Label_EMD:
                     InstructionType = SendReceiveInstructionType.Airfreight;
                     break;
-                case Model.Enum.SendReceive.ProductType.Intl_Airmail_Label_EMD_Cash:
+                case Model.Enum.SendReceive.ProductType.Intl_Express_Letter_EMD_Cash:
                 case Model.Enum.SendReceive.ProductType.Intl_Airmail_Parcel_EMD:
                 case Model.Enum.SendReceive.ProductType.Intl_Express_Letter_EMD:
                 case Model.Enum.SendReceive.ProductType.Domestic_Airmail_Parcel:

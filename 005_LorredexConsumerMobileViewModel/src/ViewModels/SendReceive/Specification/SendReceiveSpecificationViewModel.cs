@@ -131,7 +131,8 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
             get => IsUnknownQuantity ? 1 : quantity;
             set
             {
-                if (quantity == value) return;
+                // Items may hold fewer rows than the count after an unknown quantity is turned off.
+                if (quantity == value && Items.Count == value) return;
                 quantity = value;
                 OnPropertyChanged(nameof(Quantity));
                 // Items grows or shrinks to match the count, keeping the existing items' data and

@@ -167,8 +167,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
             if (IsUnknownDimensions)
             {
                 OnPropertyChanged(nameof(Volume));
-                // Only zero fails here; a null volume still passes.
-                if (Volume == 0)
+                if (Volume == 0 || Volume == null)
                     return false;
             }
             else
