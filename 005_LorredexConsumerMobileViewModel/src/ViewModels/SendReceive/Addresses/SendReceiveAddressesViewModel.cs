@@ -359,22 +359,22 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 // Waits for the country list so the saved code can be matched to a Country; an
                 // unknown code, or no list, leaves none selected. The address is held here, as the
                 // user may pick another address type while this waits.
-                var from = (NewAddress)FromAddressDetails!;
-                var fromCountries = await from.CountriesAsync;
+                var newFromAddress = (NewAddress)FromAddressDetails!;
+                var fromCountries = await newFromAddress.CountriesAsync;
 
-                from.SelectedCountry = fromCountries?.FirstOrDefault(c => Equals(c.CountryCode, order.FromCountryCode));
+                newFromAddress.SelectedCountry = fromCountries?.FirstOrDefault(c => Equals(c.CountryCode, order.FromCountryCode));
                 // The sender side stores the raw country code in Country as well; the receiver
                 // side does not.
-                from.Country = order.FromCountryCode;
-                from.FirstName = order.FromFirstName;
-                from.LastName = order.FromLastName;
-                from.CompanyName = order.FromCompanyName;
-                from.Line1 = order.FromAddressLine1;
-                from.Line2 = order.FromAddressLine2;
+                newFromAddress.Country = order.FromCountryCode;
+                newFromAddress.FirstName = order.FromFirstName;
+                newFromAddress.LastName = order.FromLastName;
+                newFromAddress.CompanyName = order.FromCompanyName;
+                newFromAddress.Line1 = order.FromAddressLine1;
+                newFromAddress.Line2 = order.FromAddressLine2;
                 // Postcode and town go through one awaited call so they are set together.
-                await from.SetPostcodeCity(order.FromPostcode, order.FromTownCity);
-                from.ContactNumber = order.FromContactNumber;
-                from.Email = order.FromContactEmail;
+                await newFromAddress.SetPostcodeCity(order.FromPostcode, order.FromTownCity);
+                newFromAddress.ContactNumber = order.FromContactNumber;
+                newFromAddress.Email = order.FromContactEmail;
             }
 
             if (order.IsToAccountAddress)
@@ -392,18 +392,18 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses
                 this.ToAddress = SendReceiveAddressType.NewAddress;
                 this.OnPropertyChanged(nameof(ToAddress));
 
-                var to = (NewAddress)this.ToAddressDetails!;
-                var toCountries = await to.CountriesAsync;
+                var newToAddress = (NewAddress)this.ToAddressDetails!;
+                var toCountries = await newToAddress.CountriesAsync;
 
-                to.SelectedCountry = toCountries?.FirstOrDefault(c => Equals(c.CountryCode, order.ToCountryCode));
-                to.FirstName = order.ToFirstName;
-                to.LastName = order.ToLastName;
-                to.CompanyName = order.ToCompanyName;
-                to.Line1 = order.ToAddressLine1;
-                to.Line2 = order.ToAddressLine2;
-                await to.SetPostcodeCity(order.ToPostcode, order.ToTownCity);
-                to.ContactNumber = order.ToContactNumber;
-                to.Email = order.ToContactEmail;
+                newToAddress.SelectedCountry = toCountries?.FirstOrDefault(c => Equals(c.CountryCode, order.ToCountryCode));
+                newToAddress.FirstName = order.ToFirstName;
+                newToAddress.LastName = order.ToLastName;
+                newToAddress.CompanyName = order.ToCompanyName;
+                newToAddress.Line1 = order.ToAddressLine1;
+                newToAddress.Line2 = order.ToAddressLine2;
+                await newToAddress.SetPostcodeCity(order.ToPostcode, order.ToTownCity);
+                newToAddress.ContactNumber = order.ToContactNumber;
+                newToAddress.Email = order.ToContactEmail;
             }
         }
 
