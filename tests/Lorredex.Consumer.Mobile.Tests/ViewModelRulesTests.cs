@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using System.Runtime.CompilerServices;
 using Lorredex.Consumer.Mobile.Model.Enum;
 using Lorredex.Consumer.Mobile.Model.PriceMatrix;
 using Lorredex.Consumer.Mobile.Model.SendReceive;
+using Lorredex.Consumer.Mobile.Model.TrackTrace;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Extensions;
 using Lorredex.Consumer.Mobile.ViewModel.Helper;
@@ -132,6 +134,20 @@ namespace Lorredex.Consumer.Mobile.Tests
                 details.IsMobileValid = false;
 
             Assert.False(details.CanProceedToNextStep());
+        }
+
+        // The codes of a list are checked one by one, as a single code is: a 17-digit code passes, a short one doesn't.
+        [Fact]
+        public void EachCodeOfAListToTrackIsCheckedAsASingleCodeIs()
+        {
+            static bool Valid(params string[] codes)
+            {
+                var input = new TrackTraceRegisterMultipleInput { TrackTraceCodeList = new List<string>(codes) };
+                return Validator.TryValidateObject(input, new ValidationContext(input), null, true);
+            }
+
+            Assert.True(Valid("RR123456785FO", "12345678901234567"));
+            Assert.False(Valid("RR123456785FO", "RR12"));
         }
 
         // A price by the country group's range is 100 + 2 kg at 10 = 120; VAT of 25 % is added once.

@@ -4,7 +4,8 @@ using System.ComponentModel.DataAnnotations;
 namespace Lorredex.Consumer.Mobile.Model.TrackTrace
 {
     /// <summary>
-    /// The string rules apply to the list property as a whole, not to each code in it.
+    /// The string rules apply to each code in the list, as they do to the one code of
+    /// TrackTraceRegisterInput.
     /// </summary>
     public class TrackTraceRegisterMultipleInput
     {
@@ -12,8 +13,8 @@ namespace Lorredex.Consumer.Mobile.Model.TrackTrace
         /// Track trace code.
         /// </summary>
         [Required]
-        [StringLength(15)]
-        [RegularExpression(@"^[A-z][A-z]\d\d\d\d\d\d\d\d\d[A-z][A-z]$|^\d\d\d\d\d\d\d\d\d\d\d\d$|^\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d$")]
+        [EachCodeLength(17)]
+        [EachCodePattern(@"^[A-z][A-z]\d\d\d\d\d\d\d\d\d[A-z][A-z]$|^\d\d\d\d\d\d\d\d\d\d\d\d$|^\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d\d$")]
         public List<string> TrackTraceCodeList{ get; set; }
     }
 }
