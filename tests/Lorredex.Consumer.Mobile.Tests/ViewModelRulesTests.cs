@@ -94,38 +94,21 @@ namespace Lorredex.Consumer.Mobile.Tests
             Assert.True(step.CanProceedToNextStep());
         }
 
+        // A malformed mobile country code or e-mail, or a mobile number the server reported taken, stops the step.
         [Theory]
-        [InlineData("+298", true)]
-        [InlineData("298", false)]
-        [InlineData("", false)]
-        public void RegistrationStopsOnAMalformedMobileCountryCode(string code, bool proceeds)
-        {
-            var details = new PersonalDetailsViewModel(true)
-            {
-                FirstName = "Anna",
-                LastName = "Hansen",
-                Email = "anna@example.com",
-                MobileCountryCode = code,
-                MobileNumber = "123456",
-                Password = "secret",
-                PasswordConfirm = "secret",
-            };
-
-            Assert.Equal(proceeds, details.CanProceedToNextStep());
-        }
-
-        // A malformed e-mail, or a mobile number the server reported taken, stops the step too.
-        [Theory]
-        [InlineData("anna@", false)]
-        [InlineData("anna@example.com", true)]
-        public void RegistrationStopsOnAMalformedEmailOrATakenMobileNumber(string email, bool mobileTaken)
+        [InlineData("+298", "anna@example.com", false, true)]
+        [InlineData("298", "anna@example.com", false, false)]
+        [InlineData("", "anna@example.com", false, false)]
+        [InlineData("+298", "anna@", false, false)]
+        [InlineData("+298", "anna@example.com", true, false)]
+        public void RegistrationStopsOnAMalformedMobileCountryCodeOrEmailOrATakenMobileNumber(string code, string email, bool mobileTaken, bool proceeds)
         {
             var details = new PersonalDetailsViewModel(true)
             {
                 FirstName = "Anna",
                 LastName = "Hansen",
                 Email = email,
-                MobileCountryCode = "+298",
+                MobileCountryCode = code,
                 MobileNumber = "123456",
                 Password = "secret",
                 PasswordConfirm = "secret",
@@ -133,7 +116,7 @@ namespace Lorredex.Consumer.Mobile.Tests
             if (mobileTaken)
                 details.IsMobileValid = false;
 
-            Assert.False(details.CanProceedToNextStep());
+            Assert.Equal(proceeds, details.CanProceedToNextStep());
         }
 
         // The codes of a list are checked one by one, as a single code is: a 17-digit code passes, a short one doesn't.

@@ -15,27 +15,15 @@ namespace Lorredex.Consumer.Mobile.Service.Logging
         public static bool HasConsentedToLogging { get; set; }
 
         /// <summary>
-        /// This is async void, so callers cannot await it; a ticket that can't be sent (as when the
-        /// phone is offline) is dropped, as there is nowhere left to report it. The source argument
-        /// is not included in the ticket.
+        /// The overload below with no extraInfo, so the ticket's Json field is null.
         /// </summary>
-        public static async void LogError(string errorMessage, string source, string authToken)
-        {
-            if (HasConsentedToLogging)
-            {
-                try
-                {
-                    await MetricsService.CreateTicket(new Ticket(){Content = errorMessage, Email = null, Json = null, Name = "Automated Error Report"}, authToken);
-                }
-                catch (Exception)
-                {
-                }
-            }
-        }
+        public static void LogError(string errorMessage, string source, string authToken) => LogError(errorMessage, source, null, authToken);
 
 
         /// <summary>
-        /// Same as the overload above, except that extraInfo is sent in the ticket's Json field.
+        /// This is async void, so callers cannot await it; a ticket that can't be sent (as when the
+        /// phone is offline) is dropped, as there is nowhere left to report it. extraInfo is sent in
+        /// the ticket's Json field; the source argument is not included in the ticket.
         /// </summary>
         public static async void LogError(string errorMessage, string source, string extraInfo, string authToken)
         {
