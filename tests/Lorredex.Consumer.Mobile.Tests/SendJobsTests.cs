@@ -49,9 +49,9 @@ namespace Lorredex.Consumer.Mobile.Tests
         /// Logs Anna in from the send popup and fills the addresses step, from a typed-in domestic
         /// address to her account address: the specification step shows.
         /// </summary>
-        private static string ToSpecification(AppFixture app)
+        private static string ToSpecification(AppFixture app, string consent = "Agree")
         {
-            var screen = Do(app, "answer Agree", "tap Senda", "tap Send & receive",
+            var screen = Do(app, "answer " + consent, "tap Senda", "tap Send & receive",
                 "type Teldupostur anna@example.fo", "type Loyniorð Test1234!", "tap Rita inn",
                 "tap New or from address book", "tap Account address #2",
                 "type Fornavn Jens", "type Eftirnavn Olsen",
@@ -97,7 +97,7 @@ namespace Lorredex.Consumer.Mobile.Tests
         public async Task AParcelMeasuredByTheArCameraGetsItsSizeInCentimetres()
         {
             using var app = await AppFixture.StartAsync();
-            Assert.Contains("2. Specification", ToSpecification(app));
+            Assert.Contains("2. Specification", ToSpecification(app, "Disagree"));
             Assert.Contains("# AugmentedRealityPage", app.Run("tap Measure"));
 
             var screen = app.Run("measure 42.4 60 30");
@@ -106,6 +106,17 @@ namespace Lorredex.Consumer.Mobile.Tests
 
             // A size not known needs its volume.
             Assert.Contains("Some fields are missing or not valid.", Do(app, "type 0 2", "tap Don't know", "tap Proceed"));
+
+            // With the service out of reach, Proceed leaves the form usable.
+            await app.Api.StopAsync();
+            var offline = Do(app, "answer OK", "type entry #2 0.05", "tap Proceed");
+            Assert.DoesNotContain("crash", offline);
+            Assert.DoesNotContain("(busy)", offline);
+            Assert.Contains("Volume\n<entry: 0.05>", offline);
+            // Send & receive opens again without its default sizes (no usage data is sent).
+            offline = Do(app, "back", "back", "tap Send & receive");
+            Assert.DoesNotContain("crash", offline);
+            Assert.Contains("# SendReceivePage", offline);
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using Lorredex.Consumer.Mobile.Model.StaticContent;
 using Lorredex.Consumer.Mobile.Service;
 using Lorredex.Consumer.Mobile.ViewModel.Base;
 using Lorredex.Consumer.Mobile.ViewModel.Extensions;
+using Lorredex.Consumer.Mobile.ViewModel.Helper;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.FindPrices;
 using Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Addresses;
 
@@ -296,14 +297,21 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
         }
 
         /// <summary>
-        /// async void: failures here are not observed by the constructor, and
-        /// DefaultWeightIntervals stays null until the call completes.
+        /// async void: a failed call is logged here, and DefaultWeightIntervals stays null
+        /// until the call completes.
         /// </summary>
         async void initialise()
         {
             // Until this completes, the Weight and IsKg setters find no default interval and leave item
             // sizes as they are.
-            DefaultWeightIntervals = await Service.Service.SendReceiveService.GetDefaultWeightIntervals();
+            try
+            {
+                DefaultWeightIntervals = await Service.Service.SendReceiveService.GetDefaultWeightIntervals();
+            }
+            catch (Exception e)
+            {
+                LoggingHelper.LogError(e, "SendReceive.GetDefaultWeightIntervals");
+            }
             var linksForPage = MainViewModel.GetLinksForPage(StaticContentLinkType.SendReceive);
             var termsLink = linksForPage?.GetLink(StaticContentExtensions.Item1Link);
             // Without a terms link TermsCommand stays null and is passed as null to each option.
@@ -328,7 +336,14 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
 
         async void initialise(FindPricesViewModel findPricesViewModel)
         {
-            DefaultWeightIntervals = await Service.Service.SendReceiveService.GetDefaultWeightIntervals();
+            try
+            {
+                DefaultWeightIntervals = await Service.Service.SendReceiveService.GetDefaultWeightIntervals();
+            }
+            catch (Exception e)
+            {
+                LoggingHelper.LogError(e, "SendReceive.GetDefaultWeightIntervals");
+            }
             // Boundary IDs above 1000 are treated as grams and shown in kg, e.g. 2000 becomes 2
             // kg; 1000 and below stay in grams.
             if (decimal.TryParse(findPricesViewModel.SelectedWeightBoundary.ID.ToString(), out var result))
@@ -411,16 +426,23 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
                     Role = await MainViewModel.GetRole()
                 };
 
-                // IsBusy is not reset if any awaited call throws, and since this method is async
-                // void the exception is not observed by the caller.
+                // This method is async void, so a failed call is logged here and clears IsBusy.
                 MainViewModel.IsBusy = true;
-                var header = await MainViewModel.GetAppRequestHeader(details);
-                var authToken = await MainViewModel.GetAuthToken();
-                var options = await Service.Service.SendReceiveService.GetServiceOptions(header, authToken);
-                MainViewModel.IsBusy = false;
-                // ToServiceOption receives the request details so each option can carry the inputs
-                // it was priced for.
-                SetServiceOptions(options.Select(type => type.ToServiceOption(details)));
+                try
+                {
+                    var header = await MainViewModel.GetAppRequestHeader(details);
+                    var authToken = await MainViewModel.GetAuthToken();
+                    var options = await Service.Service.SendReceiveService.GetServiceOptions(header, authToken);
+                    MainViewModel.IsBusy = false;
+                    // ToServiceOption receives the request details so each option can carry the inputs
+                    // it was priced for.
+                    SetServiceOptions(options.Select(type => type.ToServiceOption(details)));
+                }
+                catch (Exception e)
+                {
+                    LoggingHelper.LogError(e, "SendReceive.GetServiceOptions");
+                    MainViewModel.IsBusy = false;
+                }
             }
             else
             {
