@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Lorredex.Consumer.Mobile.Model.Enum.SendReceive;
 using Lorredex.Consumer.Mobile.Model.Platform;
 using Lorredex.Consumer.Mobile.Model.PriceMatrix;
@@ -304,14 +305,7 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
         {
             // Until this completes, the Weight and IsKg setters find no default interval and leave item
             // sizes as they are.
-            try
-            {
-                DefaultWeightIntervals = await Service.Service.SendReceiveService.GetDefaultWeightIntervals();
-            }
-            catch (Exception e)
-            {
-                LoggingHelper.LogError(e, "SendReceive.GetDefaultWeightIntervals");
-            }
+            await loadDefaultWeightIntervals();
             var linksForPage = MainViewModel.GetLinksForPage(StaticContentLinkType.SendReceive);
             var termsLink = linksForPage?.GetLink(StaticContentExtensions.Item1Link);
             // Without a terms link TermsCommand stays null and is passed as null to each option.
@@ -334,7 +328,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
             LoadOrder(existingOrder);
         }
 
-        async void initialise(FindPricesViewModel findPricesViewModel)
+        /// <summary>
+        /// Both initialise methods fetch the default intervals here; a failed call is logged and
+        /// leaves them as they were.
+        /// </summary>
+        async Task loadDefaultWeightIntervals()
         {
             try
             {
@@ -344,6 +342,11 @@ namespace Lorredex.Consumer.Mobile.ViewModel.ViewModels.SendReceive.Specificatio
             {
                 LoggingHelper.LogError(e, "SendReceive.GetDefaultWeightIntervals");
             }
+        }
+
+        async void initialise(FindPricesViewModel findPricesViewModel)
+        {
+            await loadDefaultWeightIntervals();
             // Boundary IDs above 1000 are treated as grams and shown in kg, e.g. 2000 becomes 2
             // kg; 1000 and below stay in grams.
             if (decimal.TryParse(findPricesViewModel.SelectedWeightBoundary.ID.ToString(), out var result))
